@@ -1,0 +1,46 @@
+using dalnefen.Toolkit14;
+using CommunityToolkit.WinUI;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Media;
+using System;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Windows.Graphics;
+using Windows.UI;
+using Windows.UI.ViewManagement;
+using static MoviesFinder.ViewModelX;
+namespace WhisperUI;
+
+[Singleton]
+public class ThemeColorViewModel : ViewModelBase
+{
+    public ThemeColorViewModel()
+    {
+        // Retrieve the theme change event
+        _UISettings = new UISettings();
+        _UISettings.ColorValuesChanged += (a, b) => ReloadThemeColor();
+    }
+    private readonly UISettings _UISettings;
+    public Func<XamlRoot> GetXamlRootCallback;
+
+    public ApplicationTheme AppTheme => Application.Current.RequestedTheme;
+    public (byte R, byte G, byte B) DarkThemeColor { get; set; }
+    public (byte R, byte G, byte B) LightThemeColor { get; set; }
+
+    /// <inheritdoc/>
+    public override async Task LoadAsync()
+    {
+    }
+    public void ReloadThemeColor()
+    {
+        if (AppTheme == ApplicationTheme.Dark)
+        {
+            BrushCallback?.Invoke(new SolidColorBrush(Color.FromArgb(0xFF, DarkThemeColor.R, DarkThemeColor.G, DarkThemeColor.B)));
+        }
+        else
+        {
+            BrushCallback?.Invoke(new SolidColorBrush(Color.FromArgb(0xFF, LightThemeColor.R, LightThemeColor.G, LightThemeColor.B)));
+        }
+    }
+    public Action<Brush> BrushCallback { get; set; }
+}

@@ -1,0 +1,63 @@
+using dalnefen.Toolkit14;
+using CliWrap;
+using DORTAREL.Toolkit.Std;
+using Windows.Storage;
+using System.Text;
+
+namespace WhisperUI.Apps.WhisperUI {
+    public class FfmpegIDv3Writer : IDv3Writer {
+        public async Task UpdateIDv3Async(StorageFile file, string artworkUrl, string title, string album, string trackNumber, string year, string[] performers, string[] genres) {
+
+            // FFMPEG
+
+            var stdOutBuffer = new StringBuilder();
+            var stdErrBuffer = new StringBuilder();
+            List<string> args = new List<string>();
+
+
+            args.Add("-i");
+            args.Add(file.Path);
+
+
+            if (artworkUrl.IsNotEmptyItems()) {
+                args.Add("-i");
+                args.Add(artworkUrl);
+            }
+
+            args.Add("-map");
+            args.Add("0:0");
+            args.Add("-map");
+            args.Add("1:0");
+            args.Add("-c");
+            args.Add("copy");
+
+            args.Add("-id3v2_version");
+            args.Add("3");
+
+            args.Add("-metadata");
+            args.Add("title=" + title);
+
+
+            if (trackNumber.IsNotEmptyItems()) {
+                args.Add("-metadata");
+                args.Add("track=" + trackNumber);
+            }
+
+            args.Add(file.Path.Replace(".flac", ".m4a"));
+
+            await Cli.Wrap(YtDlpItemViewModel.ffmpeg)
+                    .WithArguments(args)
+                    .WithStandardOutputPipe(PipeTarget.ToStringBuilder(stdOutBuffer))
+                    .WithStandardErrorPipe(PipeTarget.ToStringBuilder(stdErrBuffer))
+                    .WithValidation(CommandResultValidation.None)
+                    .ExecuteAsync();
+
+            _ = stdOutBuffer.ToString();
+            _ = stdErrBuffer.ToString();
+
+
+        }
+
+    }
+
+}

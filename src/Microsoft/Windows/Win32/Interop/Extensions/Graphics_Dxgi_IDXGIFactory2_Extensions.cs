@@ -1,0 +1,196 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Windows.Win32.Foundation;
+using Windows.Win32.Graphics.Dxgi;
+
+namespace Windows.Win32;
+
+[GeneratedCode("Microsoft.Windows.CsWin32", "0.3.106+a37a0b4b70")]
+internal static unsafe class Graphics_Dxgi_IDXGIFactory2_Extensions
+{
+    /// <inheritdoc cref="IDXGIObject.SetPrivateData" />
+    internal static void SetPrivateData(this IDXGIFactory2 @this, in global::System.Guid Name, uint DataSize, void* pData)
+    {
+        fixed (global::System.Guid* pName = &Name)
+        {
+            @this.SetPrivateData(pName, DataSize, pData);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIObject.SetPrivateDataInterface" />
+    internal static void SetPrivateDataInterface(this IDXGIFactory2 @this, in global::System.Guid Name, object pUnknown)
+    {
+        fixed (global::System.Guid* pName = &Name)
+        {
+            @this.SetPrivateDataInterface(pName, pUnknown);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIObject.GetPrivateData" />
+    internal static void GetPrivateData(this IDXGIFactory2 @this, in global::System.Guid Name, ref uint pDataSize, void* pData)
+    {
+        fixed (global::System.Guid* pName = &Name)
+        {
+            @this.GetPrivateData(pName, ref pDataSize, pData);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIObject.GetParent" />
+    internal static void GetParent(this IDXGIFactory2 @this, in global::System.Guid riid, out object ppParent)
+    {
+        fixed (global::System.Guid* pRiid = &riid)
+        {
+            @this.GetParent(pRiid, out ppParent);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory.GetWindowAssociation" />
+    internal static void GetWindowAssociation(this IDXGIFactory2 @this, out HWND pWindowHandle)
+    {
+        fixed (HWND* pWindowHandlelocal = &pWindowHandle)
+        {
+            @this.GetWindowAssociation(pWindowHandlelocal);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory.CreateSwapChain" />
+    internal static HRESULT CreateSwapChain(this IDXGIFactory2 @this, object pDevice, in DXGI_SWAP_CHAIN_DESC pDesc, out IDXGISwapChain ppSwapChain)
+    {
+        fixed (DXGI_SWAP_CHAIN_DESC* pDescLocal = &pDesc)
+        {
+            return @this.CreateSwapChain(pDevice, pDescLocal, out ppSwapChain);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory.CreateSoftwareAdapter" />
+    internal static void CreateSoftwareAdapter(this IDXGIFactory2 @this, SafeHandle Module, out IDXGIAdapter ppAdapter)
+    {
+        var HModulelocal = false;
+        try
+        {
+            HMODULE HModule;
+            if (Module != null)
+            {
+                Module.DangerousAddRef(ref HModulelocal);
+                HModule = (HMODULE)Module.DangerousGetHandle();
+            }
+            else
+            {
+                throw new ArgumentNullException(nameof(Module));
+            }
+            @this.CreateSoftwareAdapter(HModule, out ppAdapter);
+        }
+        finally
+        {
+            if (HModulelocal)
+            {
+                Module.DangerousRelease();
+            }
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory2.CreateSwapChainForCoreWindow" />
+    internal static void CreateSwapChainForCoreWindow(this IDXGIFactory2 @this, object pDevice, object pWindow, in DXGI_SWAP_CHAIN_DESC1 pDesc, IDXGIOutput pRestrictToOutput, out IDXGISwapChain1 ppSwapChain)
+    {
+        fixed (DXGI_SWAP_CHAIN_DESC1* pDescLocal = &pDesc)
+        {
+            @this.CreateSwapChainForCoreWindow(pDevice, pWindow, pDescLocal, pRestrictToOutput, out ppSwapChain);
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory2.GetSharedResourceAdapterLuid" />
+    internal static void GetSharedResourceAdapterLuid(this IDXGIFactory2 @this, SafeHandle hResource, out LUID pLuid)
+    {
+        var hResourcelocal = false;
+        try
+        {
+            fixed (LUID* pLuidLocal = &pLuid)
+            {
+                HANDLE _local;
+                if (hResource != null)
+                {
+                    hResource.DangerousAddRef(ref hResourcelocal);
+                    _local = (HANDLE)hResource.DangerousGetHandle();
+                }
+                else
+                {
+                    throw new ArgumentNullException(nameof(hResource));
+                }
+                @this.GetSharedResourceAdapterLuid(_local, pLuidLocal);
+                return;
+            }
+        }
+        finally
+        {
+            if (hResourcelocal)
+            {
+                hResource.DangerousRelease();
+            }
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory2.RegisterStereoStatusEvent" />
+    internal static void RegisterStereoStatusEvent(this IDXGIFactory2 @this, SafeHandle hEvent, out uint pdwCookie)
+    {
+        var hEventlocal = false;
+        try
+        {
+            HANDLE _local;
+            if (hEvent != null)
+            {
+                hEvent.DangerousAddRef(ref hEventlocal);
+                _local = (HANDLE)hEvent.DangerousGetHandle();
+            }
+            else
+            {
+                throw new ArgumentNullException(nameof(hEvent));
+            }
+            @this.RegisterStereoStatusEvent(_local, out pdwCookie);
+        }
+        finally
+        {
+            if (hEventlocal)
+            {
+                hEvent.DangerousRelease();
+            }
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory2.RegisterOcclusionStatusEvent" />
+    internal static void RegisterOcclusionStatusEvent(this IDXGIFactory2 @this, SafeHandle hEvent, out uint pdwCookie)
+    {
+        var hEventlocal = false;
+        try
+        {
+            HANDLE _local;
+            if (hEvent != null)
+            {
+                hEvent.DangerousAddRef(ref hEventlocal);
+                _local = (HANDLE)hEvent.DangerousGetHandle();
+            }
+            else
+            {
+                throw new ArgumentNullException(nameof(hEvent));
+            }
+            @this.RegisterOcclusionStatusEvent(_local, out pdwCookie);
+        }
+        finally
+        {
+            if (hEventlocal)
+            {
+                hEvent.DangerousRelease();
+            }
+        }
+    }
+
+    /// <inheritdoc cref="IDXGIFactory2.CreateSwapChainForComposition" />
+    internal static void CreateSwapChainForComposition(this IDXGIFactory2 @this, object pDevice, in DXGI_SWAP_CHAIN_DESC1 pDesc, IDXGIOutput pRestrictToOutput, out IDXGISwapChain1 ppSwapChain)
+    {
+        fixed (DXGI_SWAP_CHAIN_DESC1* pDescLocal = &pDesc)
+        {
+            @this.CreateSwapChainForComposition(pDevice, pDescLocal, pRestrictToOutput, out ppSwapChain);
+        }
+    }
+}

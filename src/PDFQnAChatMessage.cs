@@ -1,0 +1,5 @@
+namespace WhisperUI;
+
+public class PDFQnAChatMessage : DocumentChatMessageBase
+{
+}

@@ -1,0 +1,5 @@
+namespace Platform.Shared.VectorDB;
+
+internal class Class1
+{
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel;
+using Microsoft.UI.Xaml.Controls;
+using WhisperUI.Apps.Downloader;
+using WhisperUI.IOC;
+
+namespace TPlayer.Views;
+
+public sealed partial class DLAddNewPage : Page, INotifyPropertyChangedSystem, INotifyPropertyChanged
+{
+  public DLAddNewPageViewModel VM = Container.GetInstance<DLAddNewPageViewModel>();
+  public DLAddNewPage()
+  {
+    InitializeComponent();
+  }
+
+  public event PropertyChangedEventHandler PropertyChanged;
+}

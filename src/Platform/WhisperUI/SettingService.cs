@@ -1,0 +1,90 @@
+using System.Globalization;
+using Windows.Storage;
+
+namespace WhisperUI;
+public class SettingService
+{
+    public static void Clear(Func<string, bool> callback)
+    {
+        var LocalSettings = ApplicationData.Current.LocalSettings;
+        foreach (var item in LocalSettings.Values.ToArray())
+        {
+            if (callback(item.Key))
+            {
+                LocalSettings.Values.Remove(item);
+            }
+        }
+    }
+
+    public static void Set<T>(string key, T value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return;
+        }
+
+        try
+        {
+            ApplicationData.Current.LocalSettings.Values[key] = value;
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    public static T Get<T>(string key, T defaultValue)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return defaultValue;
+        }
+
+        try
+        {
+            var LocalSettings = ApplicationData.Current.LocalSettings;
+            if (LocalSettings.Values.ContainsKey(key))
+            {
+                return (T)LocalSettings.Values[key];
+            }
+        }
+        catch (Exception)
+        {
+            try
+            {
+                var LocalSettings = ApplicationData.Current.LocalSettings;
+                if (LocalSettings.Values.ContainsKey(key))
+                {
+                    LocalSettings.Values.Remove(key);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        return defaultValue;
+    }
+
+    /// <summary>
+    /// 将日期时间保存到本地设置中
+    /// </summary>
+    public static void SetDateTime(string key, DateTime value)
+    {
+        Set(key, value.ToString("yyyyMMddHHmmss"));
+    }
+
+    /// <summary>
+    /// 从本地设置中获取日期时间
+    /// </summary>
+    public static DateTime GetDateTime(string key, DateTime defaultValue)
+    {
+        var v = Get(key, string.Empty);
+        if (string.IsNullOrEmpty(v))
+        {
+            return defaultValue;
+        }
+
+        return DateTime.ParseExact(v, "yyyyMMddHHmmss", new CultureInfo("en-US"));
+    }
+
+}

@@ -1,0 +1,6 @@
+using Windows.Storage;
+
+namespace WhisperUI {
+    public class DOCXFileItem : DocumentFileItemBase {
+    }
+}

@@ -1,0 +1,4 @@
+namespace WhisperUI {
+    public class DOCXQnAChatMessage : DocumentChatMessageBase {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace WhisperUI;
+
+[AttributeUsage(AttributeTargets.Property)]
+public class AISettingsAttribute : Attribute
+{
+}

@@ -1,0 +1,9 @@
+namespace WhisperUI
+{
+    public class YtDlpThumbnail
+    {
+
+        public string url { get; set; } = null!;
+        public int? width { get; set; }
+    }
+}

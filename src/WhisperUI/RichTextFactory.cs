@@ -1,0 +1,14 @@
+namespace WhisperUI;
+
+public static class RichTextFactory
+{
+    public static IRichTextParagraph CreateParagraph()
+    {
+        return new UWPRichTextParagraph();
+    }
+
+    public static IRichTextContainer CreateContainer(bool select)
+    {
+        return new UWPRichTextContainer(select);
+    }
+}

@@ -1,0 +1,5 @@
+namespace WhisperUI;
+
+record SpeakResult(string path, string execution)
+{
+}

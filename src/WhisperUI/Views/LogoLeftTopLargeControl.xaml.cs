@@ -1,0 +1,30 @@
+namespace WhisperUI;
+
+public sealed partial class LogoLeftTopLargeControl : UserControl
+{
+    public SimpleCommand BackCommand;
+
+    public LogoLeftTopLargeControl()
+    {
+        this.InitializeComponent();        
+
+        BackCommand = new SimpleCommand((_) =>
+        {
+            AppGlobalSettings.RuntimeIsAIPhotoVideoUpscalerApp = default(bool?);
+            AppGlobalSettings.RuntimeIsMegaZoomApp = default(bool?);
+            MainWindow.NavigateRootCallback?.Invoke(typeof(AppSelectionPage));
+        });
+
+        MainWindow.NavigateRootChanged += (a, b) =>
+        {
+            if (AppGlobalSettings.IsAIPhotoVideoUpscalerAppForced == true)
+            {
+                if (a is AppSelectionPage)
+                    backbutton.Visibility = Visibility.Collapsed;
+                else
+                    backbutton.Visibility = Visibility.Visible;
+            }
+        };
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace WhisperUI;
+
+public class UserLanguage
+{
+    public static string CurrentLanguage()
+    {
+        return XamarinExtension.GetCurrentLanguage();
+    }
+}

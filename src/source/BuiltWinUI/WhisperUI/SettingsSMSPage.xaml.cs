@@ -1,0 +1,16 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Navigation;
+
+namespace WhisperUI
+{
+    public sealed partial class SettingsSMSPage : Page
+    {
+        public SettingSMSPageViewModel VM = IOC.Container.GetInstance<SettingSMSPageViewModel>();
+        public SettingsSMSPage()
+        {
+            this.InitializeComponent();
+        }
+    }
+
+}
