@@ -13,9 +13,7 @@ using Microsoft.UI.Xaml.Media.Animation;
 
 
 
-using dalnefen.Toolkit11.Animations;
 using Microsoft.UI.Xaml.Media.Imaging;
-using WhisperUI.lib;
 using Windows.Storage.Pickers;
 using WinRT.Interop;
 using Windows.Storage;

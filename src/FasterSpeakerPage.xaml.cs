@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using System.Diagnostics;
 using System.Reflection.Emit;
 using SCORPIOXINC.Toolkit.Std;
-using WhisperUI.ViewModels;
 using WhisperUI.Services;
 
 namespace WhisperUI;

@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
-using WhisperUI.lib;
 using System.Threading.Tasks;
-using static WhisperUI.DocumentSearchPopModel;
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.SetttingsGroup;
-using dalnefen.Toolkit14.LocalResources;
-using WhisperUI.Core.AppContext;
+using static dalnefen.Toolkit14.SetttingsGroup;
 #nullable enable
 namespace WhisperUI
 {

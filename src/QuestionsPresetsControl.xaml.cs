@@ -1,7 +1,5 @@
-using BDOMiner;
 using dalnefen.ScorpioPlayer.Core;
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.Serialize;
 using CommunityToolkit.WinUI.Animations;
 using ComputeSharp.WinUI;
 using H.NotifyIcon.Core;
@@ -15,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using ParallaxGalleryControl;
 using DORTAREL.Toolkit.Std;
-using ScorpioFFmpeg.WinUIEx;
 using System;
 using System.Collections.Concurrent;
 using System.Text;

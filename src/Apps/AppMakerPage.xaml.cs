@@ -3,6 +3,8 @@ using System.Dynamic;
 using System.Runtime.Versioning;
 using Windows.Graphics;
 using WinUIEx;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace WhisperUI;
 

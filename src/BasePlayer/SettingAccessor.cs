@@ -1,8 +1,6 @@
-using System.SystemEx;
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.LLMChat;
 using dalnefen.Toolkit14;
-using static dalnefen.Toolkit14.AppGlobalSettings;
+using static WhisperUI.AppGlobalSettings;
 
 namespace WhisperUI
 {

@@ -7,7 +7,7 @@ using Microsoft.UI.Xaml.Media;
 using ParallaxGalleryControl;
 using System.ComponentModel;
 using System.Linq;
-using System.SystemExtension;
+using static System.SystemExtension;
 using System.Windows.Input;
 using Windows.UI;
 

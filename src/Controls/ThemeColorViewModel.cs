@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Windows.Graphics;
 using Windows.UI;
 using Windows.UI.ViewManagement;
-using static MoviesFinder.ViewModelX;
 namespace WhisperUI;
 
 [Singleton]

@@ -1,8 +1,6 @@
-using Drastic.Services;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Data;
 using System;
-using static MoviesFinder.ViewModelX;
 namespace WhisperUI;
 
 public class TimeSpanDouble : IValueConverter

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using dalnefen.LorroVex.Core;
 using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

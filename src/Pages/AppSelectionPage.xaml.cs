@@ -9,9 +9,7 @@ using Microsoft.Windows.AppLifecycle;
 using Microsoft.Windows.AppNotifications.Builder;
 using Microsoft.Windows.PushNotifications;
 using Microsoft.Windows.System;
-using Microsoft.Windows.Widgets.Providers;
 using Windows.ApplicationModel.Core;
-using WhisperUI.ViewModels;
 
 namespace WhisperUI;
 

@@ -1,3 +1,7 @@
+using dalnefen.Toolkit14;
+using System.Collections.ObjectModel;
+using Microsoft.UI.Xaml;
+using System.Diagnostics;
 namespace WhisperUI;
 
 public class TTSBlockControlViewModel:ViewModelBase{
@@ -346,7 +350,7 @@ public class TTSBlockControlViewModel:ViewModelBase{
                     {
                         dict["SpeakResult"] = result;
 
-                        return result.FromJSONObject<JObject>().ToJSONString(true, true);
+                        return result.FromJSONObject<Newtonsoft.Json.Linq.JObject>().ToJSONString(true, true);
                     }
                 }
 

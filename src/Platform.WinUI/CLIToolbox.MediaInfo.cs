@@ -14,22 +14,15 @@ using WinUIEx;
 using ComputeSharp;
 using System.Drawing;
 using System.Runtime;
-using dalnefen.Toolkit14.CoreML;
 using FFmpegInteropX;
 using MonoTorrent.Client;
 using MonoTorrent;
-using DirectBuffer = Microsoft.ML.OnnxRuntimeGenAI.DirectBuffer;
 using Metadata = Microsoft.ML.OnnxRuntime.Tensors.TensorElementType;
 using Microsoft.Win32.SafeHandles;
 using Microsoft.Win32;
-using Microsoft.InteractiveExperiences.Projection;
-using AnythingPostProcessing;
 using LLama;
 using LLama.Common;
 using LLama.Sampling;
-using iTunesSearch.Library.Models;
-using BERTTokenizers;
-using MonoTorrent.Streaming;
 
 
 namespace WhisperUI;
@@ -409,7 +402,7 @@ public class MediaInfoPageViewModel : ViewModelBase
                 if (track.IsAudioTrack)
                 {
                     var tmpFile = SystemExtension.GetTmpFileWithExtension("wav");
-                    var tmpWav = await CLIToolBox.ConverToPCMAsync(track.Source, tmpFile, track: track.Index.ToString());
+                    var tmpWav = await CLIToolBox.ConverToPCMAsync(track.Source, tmpFile, audioTrack: track.Index.ToString());
                     if (tmpWav.IsNotEmptyItems())
                     {
 

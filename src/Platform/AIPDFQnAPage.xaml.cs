@@ -4,9 +4,6 @@ using Microsoft.UI.Xaml;
 using Windows.Storage;
 using System.Linq;
 using Windows.ApplicationModel.DataTransfer;
-using WhisperUICore;
-using WhisperUICore.Common;
-using WhisperUICore.ViewModels;
 
 namespace WhisperUI;
 

@@ -4,7 +4,6 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using Microsoft.UI.Xaml.Navigation;
 using MoviesFinder;
-using NativeSFTPIPA.File;
 using System;
 using System.Net;
 using Windows.Storage;

@@ -35,11 +35,11 @@ public class OllamaGPTProxyClient : IGPTClient
         var url = new Uri(ollamaHost);
         _ollama = new OllamaApiClient(url, "");
 
-        var localModels = await _ollama.ListLocalModels();
+        var localModels = await _ollama.ListLocalModelsAsync();
 
         var selectModel = AppGlobalSettings.OllamaModelName;
         _ollama.SelectedModel = selectModel;
-        _Chat = _ollama.Chat(_ => _messageCallback?.Invoke(_));
+        _Chat = new Chat(_ollama);
         customEvent.TrackEvent("OllamaModelFile",new Dictionary<string, string> { 
             ["SpeechEnabled"] = AppGlobalSettings.XChatGPTSpeechEnabled.ToString(),
             ["HotkeyEnabled"] = AppGlobalSettings.XChatGPTHotkeyEnabled.ToString(),
@@ -103,9 +103,10 @@ public class OllamaGPTProxyClient : IGPTClient
             customEvent.TrackError(e);
         }
 
-        _Chat._messages = chatHistories.Select(_ => new OllamaSharp.Models.Chat.Message((ChatRole)_.Role, _.Message)).ToList();
+        _Chat.Messages = chatHistories.Select(_ => new OllamaSharp.Models.Chat.Message((ChatRole)_.Role, _.Message)).ToList();
 
-        var res = await _Chat.Send(lastMsg.Message, cancellationToken);
+        await foreach (var _ in _Chat.SendAsync(lastMsg.Message, cancellationToken)) { }
+        var res = _Chat.Messages;
 
         var response = res?.LastOrDefault();
         var text = response?.Content;
@@ -191,8 +192,8 @@ public class OllamaGPTProxyClient : IGPTClient
                         if (searchSegments.IsNotEmptyItems())
                         {
                             session.References = searchSegments;
-                            _Chat._messages = _Chat._messages.Where(_ => _.Role != ChatRole.System).ToList();
-                            _Chat._messages.Add(new OllamaSharp.Models.Chat.Message(ChatRole.System, RagHelper.GetSystemPrompt(searchSegments)));
+                            _Chat.Messages = _Chat.Messages.Where(_ => _.Role != ChatRole.System).ToList();
+                            _Chat.Messages.Add(new OllamaSharp.Models.Chat.Message(ChatRole.System, RagHelper.GetSystemPrompt(searchSegments)));
                             var endRag = sw.Elapsed;
                             dict["ragtakemseconds"] = (endRag - beginRag).TotalSeconds.ToString();
                         }
@@ -203,7 +204,9 @@ public class OllamaGPTProxyClient : IGPTClient
                     }
 
                     imagesBase64 = session.Images?.Select(_ => File.ReadAllBytes(_).ToBase64());
-                    await _Chat.Send(promptToSend, imagesBase64, cancellationToken);
+                    await foreach (var token in _Chat.SendAsync(promptToSend, imagesBase64, cancellationToken))
+                        _messageCallback?.Invoke(new ChatResponseStream { Message = new OllamaSharp.Models.Chat.Message(ChatRole.Assistant, token) });
+                    _messageCallback?.Invoke(new ChatResponseStream { Done = true });
                 });
             }
 

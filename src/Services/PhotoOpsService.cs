@@ -5,7 +5,6 @@ using System.Text.Json;
 using dalnefen.ScorpioPlayer.Core;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
-using WhisperUI.Dialogs;
 
 namespace WhisperUI.Services;
 

@@ -5,7 +5,7 @@ using MonoTorrent.Client;
 
 namespace WhisperUI
 {
-    public class DLItemFile : ViewModelBase, IDLItemFile, MoviesFinder.IItem
+    public class DLItemFile : ViewModelBase, IDLItemFile, dalnefen.Toolkit14.IItem
     {
         readonly ITorrentFileInfo torrentFileInfo;
         public DLItemFile(ITorrentFileInfo torrentFileInfo)

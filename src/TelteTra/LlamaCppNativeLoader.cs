@@ -2,7 +2,6 @@ using dalnefen.Toolkit14;
 
 using LLama.Native;
 
-using PDFAnalyzer.Llama.CPU;
 
 using System.Linq;
 using System.Runtime.InteropServices;

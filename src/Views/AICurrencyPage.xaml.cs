@@ -6,7 +6,6 @@ using Microsoft.UI.Xaml.Input;
 using Microsoft.UI.Xaml.Media.Animation;
 using Microsoft.UI.Xaml.Navigation;
 using Windows.System;
-using WhisperUI.Helper;
 using WhisperUI.Models;
 
 namespace WhisperUI;

@@ -80,7 +80,7 @@ public sealed partial class ContinueControl : UserControl, INotifyPropertyChange
     ICustomEvent CustomEvent = IOC.Container.GetInstance<ICustomEvent>();
     double _IconSize = 32;
 
-    IIMDbIItemStore<IMovieBasic> _source = dalnefen.Toolkit14.IOC.Container.GetInstance<IIMDbIItemStore<IMovieBasic>>();
+    IIMDbIItemStore<IMovieBasic> _source = IOC.Container.GetInstance<IIMDbIItemStore<IMovieBasic>>();
 
     string _poster;
     public bool ShowTitle
@@ -115,7 +115,7 @@ public sealed partial class ContinueControl : UserControl, INotifyPropertyChange
             if (context.IMDbId == Item?.IMDbId)
             {
                 this.Basic = context;
-                dalnefen.Toolkit14.IOC.Container.GetInstance<IMovieLocalizer>().Localize(e.Value);
+                IOC.Container.GetInstance<IMovieLocalizer>().Localize(e.Value);
                 if (context?.PictureUrl is string picture && Uri.TryCreate(picture, UriKind.RelativeOrAbsolute, out var posterSource))
                 {
                     _poster = posterSource.ToString();
@@ -198,7 +198,7 @@ public sealed partial class ContinueControl : UserControl, INotifyPropertyChange
         this._progressItem = item;
         Item = new MoviesFinder.ContinueIMDbItem()
         {
-            Duration = item.Duration,
+            Duration = item.Duration?.TotalSeconds,
             IMDbId = item.IMDbId,
             Progress = item.Value,
             RecordUpdated = item.UpdatedAt

@@ -132,7 +132,7 @@ public class DownloaderHttpStartServer : IHttpStartServer
                 modifyResult = ModifyValueByKey(modifyResult, "rpc-secret", GlobalApp.RpcSecret);
 
                 string folderPath = await GlobalApp.GetFutureAccessListFolderAsync("UseSaveLocation");
-                if (IsNotEmptyItems(folderPath))
+                if (folderPath.IsNotEmptyItems())
                 {
                     modifyResult = ModifyValueByKey(modifyResult, "dir", folderPath);
                 }
@@ -140,7 +140,7 @@ public class DownloaderHttpStartServer : IHttpStartServer
                 {
                     var defaultDownloadFolderInfo = UserDataPaths.GetDefault();
                     string downloadPath = defaultDownloadFolderInfo.Downloads;
-                    if (IsEmptyItems(downloadPath))
+                    if (downloadPath.IsEmptyItems())
                     {
                         downloadPath = savePath;
                     }

@@ -72,9 +72,9 @@ public sealed partial class ImageUpscalerPage : Page
 
         if (t == null) return;
 
-        VM.SelectedScale = t.Settings[nameof(VM.SelectedScale)];
-        VM.IsFp16 = bool.Parse(t.Settings[nameof(VM.IsFp16)]);
-        VM.TileSize = t.Settings[nameof(VM.TileSize)];
+        VM.SelectedScale = t.RuntimeSettings[nameof(VM.SelectedScale)];
+        VM.IsFp16 = bool.Parse(t.RuntimeSettings[nameof(VM.IsFp16)]);
+        VM.TileSize = t.RuntimeSettings[nameof(VM.TileSize)];
     }
 
     private async Task Delay()

@@ -1,6 +1,4 @@
-using BERTTokenizers.Base;
 
-using dalnefen.ExportProject;
 using dalnefen.ScorpioPlayer;
 using dalnefen.Toolkit;
 

@@ -15,7 +15,6 @@ using Windows.Storage;
 
 using WinRT;
 
-using static DORTAREL.Toolkit.PythonHelper;
 using static WhisperUI.ThemeColorViewModel;
 
 namespace WhisperUI;

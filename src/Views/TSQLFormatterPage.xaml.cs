@@ -1,7 +1,6 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
-using WhisperUI.ViewModels.Pages;
 namespace WhisperUI.Views;
 public sealed partial class TSQLFormatterPage : Page
 {

@@ -1,9 +1,5 @@
-using CommunityToolkit.WinUI.UI.Animations;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
-using ScorpioPlayer.Classes;
-using ScorpioPlayer.Platforms.Windows.ViewModels;
-using ScorpioPlayer.ViewModels;
 using WinRT.Interop;
 using WinUIEx;
 

@@ -1,6 +1,8 @@
 using System.Diagnostics;
-using dalnefen.Toolkit14.Helpers;
-using dalnefen.Toolkit14.SetttingsGroup;
+using Microsoft.UI.Xaml.Media;
+using static dalnefen.Toolkit14.SetttingsGroup;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace WhisperUI;
 public sealed partial class TranslateGPTPage : Page

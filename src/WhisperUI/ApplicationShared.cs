@@ -3,7 +3,6 @@ using CliWrap;
 using ComputeSharp;
 using H.NotifyIcon;
 using H.NotifyIcon.Interop;
-using LLama125.Common;
 using DORTAREL.Toolkit.Std;
 using System;
 using System.Data.Common;

@@ -7,7 +7,6 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using MoviesFinder;
 using Newtonsoft.Json.Linq;
-using Plugin.InAppBilling;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -377,7 +376,7 @@ namespace WhisperUI
                                 type_hint = "",
                                 headers = new
                                 {
-                                    Referer = hu.TryGetValue("Referer", "")
+                                    Referer = hu.GetValueOrDefault("Referer", "")
                                 }
                             }.ToJSONString(),
                             d =>
@@ -418,7 +417,7 @@ namespace WhisperUI
             {
                 if (IOC.Container.GetInstance<IPageNavigator>() is DroidRootPageNavigator rrp)
                 {
-                    rrp.NavigateToPage(typeof(UINavigationPage), GetGroup("newserver.json", true), new()
+                    rrp.NavigateToPage(typeof(UINavigationPage), GetGroup("newserver.json", true), new Dictionary<string, object>()
                     {
                         ["HasCloseButton"] = false
                     });
@@ -764,8 +763,8 @@ namespace WhisperUI
                                         {
                                             {
                                                 advancemenuParsed = true;
-                                                var ids = po.Item.AdvanceMenu.Url.FromJSONObject<TitleContainerInfo<string>[]>(new TitleContainerInfo<string>[]{
-                                                new TitleContainerInfo<string>("")
+                                                var ids = po.Item.AdvanceMenu.Url.FromJSONObject(new[]{
+                                                new { IMDbID = "" }
                                             }).Select(x => x.IMDbID).ToArray();
 
                                                 var p = IOC.Container.GetInstance<PlaylistPageViewModel>();
@@ -1172,7 +1171,7 @@ namespace WhisperUI
                 };
                 if (IOC.Container.GetInstance<IPageNavigator>() is DroidRootPageNavigator mn)
                 {
-                    mn.NavigateToPage(typeof(LoginPage), "Register", new()
+                    mn.NavigateToPage(typeof(LoginPage), "Register", new Dictionary<string, object>()
                     {
                         ["HasCloseButton"] = true
                     });
@@ -1189,7 +1188,7 @@ namespace WhisperUI
                 };
                 if (IOC.Container.GetInstance<IPageNavigator>() is DroidRootPageNavigator mn)
                 {
-                    mn.NavigateToPage(typeof(LoginPage), "SignIn", new()
+                    mn.NavigateToPage(typeof(LoginPage), "SignIn", new Dictionary<string, object>()
                     {
                         ["HasCloseButton"] = true
                     });

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace WhisperUI
 {
-    public static class ConstantValues
+    public static partial class ConstantValues
     {
         public static (string, string) CurrentCast;
         public static object NetworkNavController;
@@ -89,7 +89,6 @@ namespace WhisperUI
         public static void RaiseCreateProfileItemRequested() => CreateProfileItemRequested?.Invoke(AppGlobalSettings.ProfileIcon, EventArgs.Empty);
 
         public static void RaiseUserLoggedInLoggedOut() => UserLoggedInLoggedOut?.Invoke(AppGlobalSettings.ProfileIcon, EventArgs.Empty);
-        public static string InstallSource;
 
         public static bool AutoPlayNextEpisode => (XamarinExtension.IsIOSVersion16() || XamarinExtension.IsDROID);
 

@@ -1,5 +1,4 @@
 using dalnefen.Toolkit14;
-using Microsoft.Graphics.Canvas;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media.Imaging;
@@ -77,7 +76,7 @@ namespace WhisperUI
                     await Task.Delay(100);
                 }
 
-                var subOutput = await CLIToolBox.ConvertToSubtitleAsync(TypedTranscripts.First().ToJSONString()!.FromJSONObject<TypedTranscript>()!.ToJSONString(flags: true, indent: true));
+                var subOutput = await CLIToolBox.ConvertToSubtitleAsync(TypedTranscripts.First().ToJSONString()!.FromJSONObject<TypedTranscript>()!.ToJSONString(indent: true, ignoreNullValues: true));
                 if (subOutput.IsNotEmptyItems())
                 {
                     var result = File.ReadAllText(subOutput);
@@ -327,7 +326,7 @@ namespace WhisperUI
                 result.Segments = audioDevice.TypedTranscripts.SelectMany(c => c.Segments).OrderBy(c => c.StartTime).ToArray();
                 TranscribeResult m = new()
                 {
-                    JSON = result.ToJSONString(flags: true, indent: true)
+                    JSON = result.ToJSONString(indent: true, ignoreNullValues: true)
                 };
 
                 if (SelectedItem?.Id is string fileName && fileName.IsNotEmptyItems() && File.Exists(fileName))

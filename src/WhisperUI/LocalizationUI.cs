@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 
 namespace WhisperUI
 {

@@ -1,3 +1,12 @@
+using Markdig.Syntax;
+using Markdig.Syntax.Inlines;
+using Highlight;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Documents;
+using Newtonsoft.Json.Linq;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Text;
+using System.Text.RegularExpressions;
 namespace WhisperUI;
 
 public static class MarkdownConverter

@@ -1,3 +1,7 @@
+using dalnefen.Toolkit14;
+using Windows.Services.Store;
+using System.Diagnostics;
+using Windows.Foundation.Metadata;
 namespace WhisperUI;
 
 public class PREMIUM

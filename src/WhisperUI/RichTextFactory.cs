@@ -7,7 +7,7 @@ public static class RichTextFactory
         return new UWPRichTextParagraph();
     }
 
-    public static IRichTextContainer CreateContainer(bool select)
+    public static IRichTextContainer CreateContainer(bool select = true)
     {
         return new UWPRichTextContainer(select);
     }

@@ -1,18 +1,13 @@
 using dalnefen;
 using dalnefen.ScorpioPlayer.Core;
 using dalnefen.Toolkit14;
-using CommunityToolkit.WinUI.Animations.Media;
 using Humanizer;
-using iTunesSearch.NativePlatform;
 using Microsoft.UI;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using Microsoft.UI.Xaml.Media.Animation;
 using MoviesFinder;
-using MoviesFinder.iTunesSearch;
-using MoviesFinder.iTunesSearch.GoFile;
-using MoviesFinder.iTunesSearch.Torrentolize;
 using Newtonsoft.Json.Linq;
 using ParallaxGalleryControl;
 using System;
@@ -20,7 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Reflection;
-using System.SystemExtension;
+using static System.SystemExtension;
 
 using Windows.Devices.Input;
 using Windows.System.Power;
@@ -29,6 +24,9 @@ namespace WhisperUI
 {
     public static class SetttingsGroupExtension
     {
+        // Native handler that saves the runtime config (server group) being edited, see ConstantValues.NativeHandlers.
+        public const string RuntimeConfigSaveNativeHandler = "SaveNewServer";
+
         public static JObject ToJObject(this string json)
         {
             try

@@ -1,3 +1,5 @@
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Documents;
 namespace WhisperUI;
 
 public class UWPRichTextParagraph : IRichTextParagraph

@@ -1,5 +1,5 @@
 namespace WhisperUI;
 
-record Voice(string path, string ffmpeg, string start, string end,bool remote)
+record Voice(string path, string ffmpeg, string start, string end,bool remote = false)
 {
 }

@@ -18,7 +18,7 @@ namespace WhisperUI;
 
 public static class WinUI3Helper
 {
-    public static async Task DisplayDialogAsync(this XamlRoot? root, object title, object content,
+    public static async Task DisplayDialogAsync(this XamlRoot? root, object title, object content = null,
           DialogButtonAction? primary = null, DialogButtonAction? secondary = null, DialogButtonAction? cancel = null)
     {
         try

@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using Windows.Storage.Pickers;
 using Windows.Storage;
 using System.Collections.Concurrent;

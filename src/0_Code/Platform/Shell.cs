@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using System.Collections.ObjectModel;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -84,6 +85,9 @@ namespace WhisperUI
 				Set("Frame", ref _frame, value);
 			}
 		}
+
+		// Called by HeicShellPage once it is loaded: fills the menu.
+		public async void StartCallback() => await LoadAsync();
 
 		public override async Task LoadAsync()
 		{

@@ -1,5 +1,3 @@
-using dalnefen.Audio;
-using dalnefen.Language;
 using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -8,7 +6,6 @@ using System;
 using Windows.Foundation;
 using Windows.System;
 using WinUIEx;
-using static dalnefen.Agents.FreeChatGptAgent;
 
 namespace WhisperUI
 {

@@ -1,8 +1,5 @@
-using dalnefen.Language;
-using dalnefen.Net;
 using dalnefen.Toolkit14;
 using System.Threading.Tasks;
-using static dalnefen.Agents.FreeChatGptAgent;
 
 namespace WhisperUI
 {

@@ -10,7 +10,6 @@ using Microsoft.UI.Xaml.Media;
 using Microsoft.UI.Xaml.Media.Animation;
 
 using WhisperUI;
-using WhisperUI.IOC;
 using WhisperUI.Apps.Downloader;
 
 using Whisper.net.Wave;
@@ -22,7 +21,7 @@ namespace TPlayer.Views;
 
 public sealed partial class FRPUIPage : Page, INotifyPropertyChangedSystem, INotifyPropertyChanged
 {
-    public FRPUIPageViewModel VM = Container.GetInstance<FRPUIPageViewModel>();
+    public FRPUIPageViewModel VM = IOC.Container.GetInstance<FRPUIPageViewModel>();
     public FRPUIPage()
     {
         this.InitializeComponent();

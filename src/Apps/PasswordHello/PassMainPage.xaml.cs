@@ -119,7 +119,7 @@ public sealed partial class PassMainPage : Page, INotifyPropertyChanged
 
     private async void BTN_REMOVE_Tapped(object sender, TappedRoutedEventArgs e)
     {
-        await WinUI3Helper.DisplayDialogAsync(XamlRoot, "PasswordHello_CONFIRM_REMOVE".Translate(), button1Info: new WinUI3Helper.DialogButtonAction("PasswordHello_CONFIRM_REMOVE_Confirm".Translate(), () =>
+        await WinUI3Helper.DisplayDialogAsync(XamlRoot, "PasswordHello_CONFIRM_REMOVE".Translate(), primary: new WinUI3Helper.DialogButtonAction("PasswordHello_CONFIRM_REMOVE_Confirm".Translate(), () =>
         {
             AccountService.Remove(listview.SelectedItem as Account);
             ((System.Collections.ObjectModel.ObservableCollection<Account>)listview.ItemsSource).Remove(listview.SelectedItem as Account);

@@ -4,28 +4,9 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.ACMs;
-using dalnefen.ScorpioPlayer.Core.ACMs.Wu;
-using dalnefen.ScorpioPlayer.Core.Apis;
-using dalnefen.ScorpioPlayer.Core.Huggingface;
-using dalnefen.ScorpioPlayer.Core.Huggingface.ApiSchema;
-using dalnefen.ScorpioPlayer.Core.Huggingface.Apis;
-using dalnefen.ScorpioPlayer.Core.LanguageModels;
-using dalnefen.ScorpioPlayer.Core.M3U;
-using dalnefen.ScorpioPlayer.Core.M3U.ZEN;
-using dalnefen.ScorpioPlayer.Core.Modules;
-using dalnefen.ScorpioPlayer.Core.Modules.Model;
-using dalnefen.ScorpioPlayer.Core.Pixel;
-using dalnefen.ScorpioPlayer.Core.Primitives;
-using dalnefen.ScorpioPlayer.Core.Speech;
-using dalnefen.ScorpioPlayer.Core.Speech.TimedText;
-using dalnefen.ScorpioPlayer.Core.Speech.Whisper;
-using dalnefen.ScorpioPlayer.Core.VideoFoundation.Players;
-using dalnefen.ScorpioPlayer.Core.VocalCords;
 using dalnefen.Toolkit14;
 
 using CommunityToolkit.WinUI.Animations;
-using CommunityToolkit.WinUI.UI.Animations;
 
 using Microsoft.ML.OnnxRuntimeGenAI;
 using Microsoft.UI;
@@ -51,9 +32,6 @@ using WinUIEx;
 
 using PasswordHello.Services;
 
-using static SCORPIOXINC.Toolkit.Std.DLL.Win32;
-using static SCORPIOXINC.Toolkit.Std.DLL.Kernel32;
-using static SCORPIOXINC.ToolKit.WindowsAPI.DLL.Win32;
 using NAVBTN = Microsoft.UI.Xaml.Controls.NavigationViewItem;
 using DispatcherQueueHandler = Microsoft.UI.Dispatching.DispatcherQueueHandler;
 using Microsoft.UI.Xaml.Input;

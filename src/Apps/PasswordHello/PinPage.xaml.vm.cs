@@ -2,26 +2,8 @@ using System;
 using System.Threading.Tasks;
 
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.ACMs;
-using dalnefen.ScorpioPlayer.Core.ACMs.Wu;
-using dalnefen.ScorpioPlayer.Core.Apis;
-using dalnefen.ScorpioPlayer.Core.Huggingface;
-using dalnefen.ScorpioPlayer.Core.Huggingface.ApiSchema;
-using dalnefen.ScorpioPlayer.Core.Huggingface.Apis;
-using dalnefen.ScorpioPlayer.Core.LanguageModels;
-using dalnefen.ScorpioPlayer.Core.M3U;
-using dalnefen.ScorpioPlayer.Core.M3U.ZEN;
-using dalnefen.ScorpioPlayer.Core.Modules;
-using dalnefen.ScorpioPlayer.Core.Modules.Model;
-using dalnefen.ScorpioPlayer.Core.Pixel;
-using dalnefen.ScorpioPlayer.Core.Speech;
-using dalnefen.ScorpioPlayer.Core.Speech.TimedText;
-using dalnefen.ScorpioPlayer.Core.Speech.Whisper;
-using dalnefen.ScorpioPlayer.Core.VideoFoundation.Players;
-using dalnefen.ScorpioPlayer.Core.VocalCords;
 using dalnefen.Toolkit14;
 using ComputeSharp;
-using Microsoft.Graphics.Canvas;
 using Microsoft.ML.OnnxRuntimeGenAI;
 using Microsoft.UI;
 using Microsoft.UI.Composition.SystemBackdrops;
@@ -41,7 +23,6 @@ using Windows.Graphics;
 using Windows.Graphics.Display;
 using Windows.Graphics.Effects;
 using Windows.Media.Core;
-using Windows.Media.Speech;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using Windows.Storage.Search;
@@ -52,9 +33,6 @@ using Windows.UI;
 using WinUIEx;
 
 using static Microsoft.UI.Xaml.Controls.RefreshContainer;
-using static SCORPIOXINC.Toolkit.Std.DLL.Kernel32;
-using static SCORPIOXINC.Toolkit.Std.DLL.Win32;
-using static SCORPIOXINC.ToolKit.WindowsAPI.DLL.Win32;
 
 namespace WhisperUI;
 public class PinPageViewModel : ViewModelBase

@@ -1,15 +1,9 @@
-using IOCLibrary;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
-using Scorpio.Diagnostics;
-using Scorpio.FFmpeg;
-using Scorpio.Media;
-using Scorpio.Threading;
 using System.Threading.Tasks;
 using Windows.Storage;
 using Windows.Storage.Pickers;
-using File = Scorpio.FileSystem.File;
 
 namespace WhisperUI
 {

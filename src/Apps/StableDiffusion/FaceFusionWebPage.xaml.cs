@@ -1,7 +1,6 @@
 #pragma warning disable CS8618
 #pragma warning disable CA1416
 
-using SCSC = DORTAREL.Toolkit.StdToolkit.StdClass;
 
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

@@ -6,13 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage;
-using ZB;
-using ZB.Module;
-using ZB.Module.FasterWhisper;
-using ZBMsaTranslate;
-using static ScorpioNetUI.NetPage;
-using static ScorpioNetUI.TextPage;
-using ledger;
 namespace WhisperUI;
 
 public sealed partial class FasterWhisperPage : Page

@@ -6,7 +6,6 @@ using Microsoft.UI.Xaml.Data;
 using Microsoft.UI.Xaml.Input;
 using Microsoft.UI.Xaml.Media;
 using Microsoft.UI.Xaml.Navigation;
-using WhisperUI.Pages;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
 using WhisperUI.Apps.WhisperUI;

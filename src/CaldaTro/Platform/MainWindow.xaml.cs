@@ -15,10 +15,8 @@ using ComputeSharp.SwapChain.Shaders;
 
 using WhisperUI.Views;
 using WhisperUI.HttpStartServers;
-using static dalnefen.ScorpioPlayer.Extensions.Common.CommonHelper;
 using SCORPIOXINC.Toolkit.Std;
 using H.NotifyIcon;
-using static SCORPIOXINC.Toolkit.Std.ScorpiopzString;
 using Microsoft.UI.Xaml.Media.Animation;
 using WhisperUI.Apps.WhisperUI;
 

@@ -24,7 +24,6 @@ using Windows.Graphics.Display;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using WinUIEx;
-using static WindowsRuntimeObjectExtensions;
 
 namespace WhisperUI
 {

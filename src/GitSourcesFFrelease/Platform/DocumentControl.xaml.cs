@@ -19,6 +19,8 @@ using dalnefen.Toolkit14;
 using System.Security.Cryptography;
 using dalnefen.ScorpioPlayer.Core;
 using Microsoft.UI.Xaml.Media.Imaging;
+using Visibility = Microsoft.UI.Xaml.Visibility;
+using HorizontalAlignment = Microsoft.UI.Xaml.HorizontalAlignment;
 
 // To learn more about WinUI, the WinUI project structure,
 // and more about our project templates, see: http://aka.ms/winui-project-info.

@@ -10,7 +10,6 @@ using Windows.UI.Core;
 using Windows.UI.ViewManagement;
 using WinUIEx;
 using WhisperUI;
-using WhisperUI.Movie;
 
 namespace TPlayer;
 

@@ -9,6 +9,7 @@ using Windows.Media.Playback;
 using Windows.UI.Core;
 using Windows.UI.ViewManagement;
 using WhisperUI;
+using TPlayer.Views;
 
 namespace TPlayer;
 

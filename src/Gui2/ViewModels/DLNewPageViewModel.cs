@@ -18,10 +18,7 @@ using Windows.Media.Playback;
 using Windows.UI.Core;
 using Windows.UI.ViewManagement;
 using WhisperUI;
-using WhisperUI.Core;
-using WhisperUI.Movie;
 using WhisperUI.Services;
-using XMBase;
 
 namespace TPlayer;
 

@@ -6,6 +6,7 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Windows.Media.Playback;
 using Application = Microsoft.UI.Xaml.Application;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace WhisperUI;
 

@@ -1,11 +1,9 @@
 using System.ComponentModel;
-using dalnefen.Parallax.Core.GalleryInterface;
 using dalnefen.ScorpioPlayer.Core;
 using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Windows.Foundation;
-using ZWaterfall;
 
 namespace ParallaxGalleryControl
 {

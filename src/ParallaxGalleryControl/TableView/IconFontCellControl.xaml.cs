@@ -1,7 +1,6 @@
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 
-using ParallaxGalleryControl.TabKit;
 
 using System;
 using System.ComponentModel;
@@ -19,8 +18,7 @@ using Microsoft.UI.Xaml.Navigation;
 
 namespace ParallaxGalleryControl
 {
-    [INotifyPropertyChanged]
-    public sealed partial class IconFontCellControl : UserControl, ICellUserControl
+    public sealed partial class IconFontCellControl : UserControl, ICellUserControl, INotifyPropertyChanged
     {
         public CellViewModel VM;
         public Item CellItem => VM._item;

@@ -8,7 +8,6 @@ using Microsoft.UI.Xaml.Markup;
 using Microsoft.UI.Xaml.Media;
 using Microsoft.UI.Xaml.Navigation;
 
-using SCScorpioBolt.Core;
 
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Data;
 using Newtonsoft.Json.Linq;

@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using WhisperUI.Services;
-using WinUI;
 
 namespace WhisperUI
 {

@@ -33,10 +33,10 @@ namespace WhisperUI
                                 PlaybackButtonControlViewModel.Progress=null;
                                 PlaybackButtonControlViewModel.Progress =await IOC.Container.GetInstance<ISPIMDbService>(). GetMyProgressAsync(apps.UserID,apps.ProfileID, id);
                                 
-                            var extraString = MediaCategorizedHelper.GetStringValueByKey(payloadsDict, "Extra");
+                            var extraString = SystemExtension.GetStringValueByKey(payloadsDict, "Extra");
 
                             if (finder=="Files"&& extraString .IsNotEmptyItems()&&
-                                 TryFromJSONObject<JArray>(extraString) is JArray proper)
+                                 extraString.TryFromJSONObject<JArray>() is JArray proper)
                             {
                                 
                                 group.Settings = extraString.FromJSONObject<TheFile[]>().ToList().ToExtractRuntimeConfig();
@@ -59,8 +59,8 @@ namespace WhisperUI
                                     OnlyUseJackett = finder == "Jackett",
                                     Season = (basic?.IsTVShow ?? false) ? 1 : 0
                                 };
-                                var seasonString = MediaCategorizedHelper.GetStringValueByKey(payloadsDict, "SeasonIndex").IfEmptyUse(((basic?.IsTVShow ?? false) ? 1 : 0).ToString());
-                                var episodeString = MediaCategorizedHelper.GetStringValueByKey(payloadsDict, "EpisodeIndex").IfEmptyUse("0");
+                                var seasonString = SystemExtension.GetStringValueByKey(payloadsDict, "SeasonIndex").IfEmptyUse(((basic?.IsTVShow ?? false) ? 1 : 0).ToString());
+                                var episodeString = SystemExtension.GetStringValueByKey(payloadsDict, "EpisodeIndex").IfEmptyUse("0");
                                 if (seasonString.IsNotEmptyItems())
                                 {
                                     config.Season = int.Parse(seasonString);

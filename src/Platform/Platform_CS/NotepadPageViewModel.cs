@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.SystemExtension;
+using static System.SystemExtension;
 using System.Threading.Tasks;
 using Microsoft.UI.Xaml;
 using Windows.ApplicationModel;

@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using dalnefen.Toolkit14;
 using WhisperUI;
-using static dalnefen.Toolkit14.RuntimeSettingsParser;
 using dalnefen.ScorpioPlayer.Core;
 
 namespace WhisperUI;

@@ -37,7 +37,7 @@ public sealed partial class NetworkPage : Page, MoviesFinder.NativeNavigable, ID
             var sort = Extension.Translate("IXREVIK_Code_Sort");
             dic[sort] = (() => { });
             var add = Extension.Translate("IXREVIK_Code_Add");
-            dic[add] = (() => { ConstantValues.NativeHandlers[nameof(NetworkPage_ViewModel.NewServer)]?.Invoke(null); });
+            dic[add] = (() => { ConstantValues.NativeHandlers["NewServer"]?.Invoke(null); });
             return dic;
         }
     }

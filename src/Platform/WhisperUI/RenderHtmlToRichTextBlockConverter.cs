@@ -6,7 +6,6 @@ using static System.SystemExtension;
 using HtmlAgilityPack;
 using System.Linq;
 using Windows.UI;
-using ScorpioXInc.Toolkit.Reporting;
 
 namespace WhisperUI;
 

@@ -4,6 +4,9 @@ using Windows.Storage;
 namespace WhisperUI;
 public class SettingService
 {
+    // Used when ApplicationData is unavailable (not a packaged Windows app), so values set in-process read back.
+    static readonly System.Collections.Concurrent.ConcurrentDictionary<string, object> fallback = new();
+
     public static void Clear(Func<string, bool> callback)
     {
         var LocalSettings = ApplicationData.Current.LocalSettings;
@@ -29,6 +32,7 @@ public class SettingService
         }
         catch (Exception)
         {
+            fallback[key] = value;
         }
     }
 
@@ -49,6 +53,7 @@ public class SettingService
         }
         catch (Exception)
         {
+            if (fallback.TryGetValue(key, out var v)) return v is T t ? t : defaultValue;
             try
             {
                 var LocalSettings = ApplicationData.Current.LocalSettings;

@@ -1,16 +1,13 @@
-using ScorpioPlayer.Core.DataModels.Subtitles;
-using ScorpioXInc.Toolkit.Language;
 using System.Threading.Tasks;
 using Windows.ApplicationModel;
 using Windows.Data.Json;
 using Microsoft.UI.Xaml.Controls;
 using dalnefen.Toolkit14;
-using static ScorpioXInc.Toolkit.XamarinHelper;
 
 namespace WhisperUI;
 internal static class SettingsUIHelper
 {
-    public static (string Base64String, string Xml) GetLanguageDetecterFiles()
+    public static (string base64iso6392tcsv, string base64ofcore14profilexml) GetLanguageDetecterFiles()
     {
         string xml = null;
         var path = "package\\base64iso6392tcsv.txt";

@@ -1,8 +1,6 @@
-using BERTTokenizers.Base;
 using dalnefen.Toolkit14;
 using MoviesFinder;
 using Newtonsoft.Json;
-using Scorpio.Toolkit14;
 using DORTAREL.Toolkit.Std;
 using System;
 using System.Collections.Concurrent;
@@ -22,7 +20,6 @@ using System.Xml.Linq;
 using Windows.Media.Streaming.Adaptive;
 using Windows.Storage.Streams;
 using Windows.UI.Core;
-using XamarinExtension;
 
 namespace WhisperUI
 {

@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;
-using System.SystemExtension;
+using static System.SystemExtension;
 using System.Threading.Tasks;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

@@ -587,14 +587,4 @@ namespace WhisperUI
             }
         }
     }
-
-    // Output image item model
-    public class OutputImageItem
-    {
-        public string FileName { get; set; }
-        public string FilePath { get; set; }
-        public byte[] ImageBytes { get; set; }
-        public string ContentType { get; set; }
-        public BitmapImage Thumbnail { get; set; }
-    }
 }

@@ -7,7 +7,6 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Scripture;
 using Scripture.Extensions;
-using WhisperUI.DroidFrame;
 
 #nullable enable
 
@@ -177,6 +176,9 @@ namespace WhisperUI {
 
             return true;
         }
+
+        // IPageNavigator form: the payload is a name/value dictionary.
+        public void NavigateToPage(Type page, object? parameter, Dictionary<string, object>? payload) => NavigateToPage(page, parameter, (object?)payload);
 
         public void NavigateToPage(
             Type    page,

@@ -312,7 +312,7 @@ public class PlaylistPageViewModel : ViewModelBase, IPlaylistsDetail
 
                 await _basicStore.UpdateAllAsync(its.Take(30).ToArray());
 
-                var movs = its.Select(c => new Movie { IMDbId = c }).ToArray();
+                var movs = its.Select(c => new MovieBasic { IMDbId = c }).ToArray();
                 CustomEvent.TrackView(CustomPageViewNames.VideosPage, new Dictionary<string, string> { 
                     { "PlaylistType", PlaylistType},
                     { "Filters", Filters.ToString() },

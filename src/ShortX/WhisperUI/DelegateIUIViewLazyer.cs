@@ -1,4 +1,3 @@
-using ScorpioPlayer.Core.DataModels.Subtitles;
 using Microsoft.UI.Xaml;
 
 namespace WhisperUI

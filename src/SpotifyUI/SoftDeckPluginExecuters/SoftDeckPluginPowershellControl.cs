@@ -97,7 +97,7 @@ namespace WhisperUI
             location = location,
             plugin = plugin
         }
-        .ToJSONString(true, sendCircle: true);
+        .ToJSONString(true);
         }
 
         public async Task LoadAsync(JObject json, SoftDeckPluginItemHandler handler)

@@ -1,4 +1,3 @@
-using dalnefen.ScorpioPlayer.Core.Model;
 using Microsoft.UI;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -203,7 +202,7 @@ namespace WhisperUI
 		public async Task<string> SaveAsync(SoftDeckLocation location, SoftDeckPluginItem plugin)
 		{
 			// ID，标题，地址，位置，插件
-			return (new { Id, Title, Link, location, plugin }).ToJSONString(includeNull: true, addType: true);
+			return (new { Id, Title, Link, location, plugin }).ToJSONString();
 		}
 
 		private JObject _payload;

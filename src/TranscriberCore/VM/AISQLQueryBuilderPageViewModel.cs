@@ -84,8 +84,8 @@ namespace WhisperUI
             IsExecutingQuery = true;
             
             
-            showprogress=true;
-            progressvalue = 50;
+            ShowProgress=true;
+            ProgressValue = 50;
             try
             {
                 
@@ -123,8 +123,8 @@ namespace WhisperUI
                         results.Add(row);
                     }
                     
-                    showprogress=false;
-                    progressvalue = 100;
+                    ShowProgress=false;
+                    ProgressValue = 100;
                     
                     QueryResults = results;
                     HasQueryResults = results.Count > 0;
@@ -135,8 +135,8 @@ namespace WhisperUI
                     // INSERT, UPDATE, DELETE, ALTER, CREATE, DROP queries
                     var rowsAffected = await cmd.ExecuteNonQueryAsync();
                     
-                    showprogress=false;
-                    progressvalue = 100;
+                    ShowProgress=false;
+                    ProgressValue = 100;
                     
                     // Create a result set showing the operation results
                     var operationResult = new Dictionary<string, object>
@@ -155,13 +155,13 @@ namespace WhisperUI
             }
             catch (Exception ex)
             {
-                showprogress=false;
+                ShowProgress=false;
                 ResultsStatus = $"❌ Error: {ex.Message}";
                 StatusMessage = "Query execution failed";
             }
             finally
             {
-                showprogress=false;
+                ShowProgress=false;
                 IsExecutingQuery = false;
             }
         }
@@ -243,8 +243,8 @@ namespace WhisperUI
             
             IsExecutingQuery = true;
             
-            showprogress=true;
-            progressvalue = 50;
+            ShowProgress=true;
+            ProgressValue = 50;
             try
             {
                 var connection = ConnectionFactory.GetConnection();
@@ -274,8 +274,8 @@ namespace WhisperUI
                     results.Add(row);
                 }
                 
-                showprogress=false;
-                progressvalue = 100;
+                ShowProgress=false;
+                ProgressValue = 100;
                 
                 QueryResults = results;
                 HasQueryResults = results.Count > 0;
@@ -284,13 +284,13 @@ namespace WhisperUI
             }
             catch (Exception ex)
             {
-                showprogress=false;
+                ShowProgress=false;
                 ResultsStatus = $"Error: {ex.Message}";
                 StatusMessage = "EXPLAIN failed";
             }
             finally
             {
-                showprogress=false;
+                ShowProgress=false;
                 IsExecutingQuery = false;
             }
         }
@@ -305,8 +305,8 @@ namespace WhisperUI
             
             IsExecutingQuery = true;
             
-            showprogress=true;
-            progressvalue = 50;
+            ShowProgress=true;
+            ProgressValue = 50;
             StatusMessage = "Generating SQL...";
             
             _ = DatabaseSchemaService.Instance.CacheSchemaAsync(true); //recache
@@ -315,8 +315,8 @@ namespace WhisperUI
             {
                 var generatedSQL = await GenerateSQLFromNaturalLanguage(NaturalLanguageQuery);
                 
-                showprogress=false;
-                progressvalue = 100;
+                ShowProgress=false;
+                ProgressValue = 100;
                 
                 GeneratedSQL = generatedSQL;
                 HasGeneratedSQL = true;
@@ -327,7 +327,7 @@ namespace WhisperUI
             }
             catch (Exception ex)
             {
-                showprogress=false;
+                ShowProgress=false;
                 StatusMessage = $"SQL generation failed: {ex.Message}";
             }
             finally
@@ -503,8 +503,8 @@ LIMIT 20;";
             QueryResults = null;
             HasQueryResults = false;
             ResultsStatus = string.Empty;
-            showprogress=false;
-            progressvalue = 0;
+            ShowProgress=false;
+            ProgressValue = 0;
             StatusMessage = "Ready to assist you with SQL generation and data insights";
         }
         
@@ -575,7 +575,7 @@ LIMIT 20;";
             if(sender != this) return; 
             switch (e.PropertyName)
             {
-                case nameof(this.statusmessage):
+                case nameof(this.StatusMessage):
                     this.RelativeProgress?.StopAllStoryboardsD();
                     break;
 
@@ -753,8 +753,8 @@ LIMIT 20;";
             }
             
             IsExecutingQuery = true;
-            showprogress=true;
-            progressvalue = 50;
+            ShowProgress=true;
+            ProgressValue = 50;
             StatusMessage = "Generating SQL...";
             _ = DatabaseSchemaService.Instance.CacheSchemaAsync(true); //recache
             
@@ -762,8 +762,8 @@ LIMIT 20;";
             {
                 var generatedSQL = await GenerateSQLFromNaturalLanguage(NaturalLanguageQuery);
                 
-                showprogress=false;
-                progressvalue = 100;
+                ShowProgress=false;
+                ProgressValue = 100;
                 
                 GeneratedSQL = generatedSQL;
                 HasGeneratedSQL = true;
@@ -774,7 +774,7 @@ LIMIT 20;";
             }
             catch (Exception ex)
             {
-                showprogress=false;
+                ShowProgress=false;
                 StatusMessage = $"SQL generation failed: {ex.Message}";
             }
             finally
@@ -806,8 +806,7 @@ LIMIT 20;";
             try
             {
                 // Get the currently active XamlRoot
-                var window = (App.Current as App)?.m_window as MainWindow;
-                var xamlRoot = window?.PageFrame?.XamlRoot;
+                var xamlRoot = App.MainWindow?.Content?.XamlRoot;
                 
                 if (xamlRoot == null)
                 {
@@ -868,15 +867,15 @@ ORDER BY ordinal_position;";
 
 
         // Simple command implementations (ICommand)
-        public ICommand ExportCSVCommand => new SimpleCommand(ExportToCSV);
-        public ICommand ExportJSONCommand => new SimpleCommand(ExportToJSON);
-        public ICommand ExportExcelCommand => new SimpleCommand(ExportToExcel);
+        public ICommand ExportCSVCommand => new SimpleCommand(_ => ExportToCSV());
+        public ICommand ExportJSONCommand => new SimpleCommand(_ => ExportToJSON());
+        public ICommand ExportExcelCommand => new SimpleCommand(_ => ExportToExcel());
         public ICommand ExecuteSQLCommand => new AsyncCommand(ExecuteSQLAsync);
         public ICommand ExplainSQLCommand => new AsyncCommand(ExplainSQLAsync);
         public ICommand SaveQueryCommand => new AsyncCommand(SaveQueryAsync);
-        public ICommand ClearAllCommand => new SimpleCommand(ClearAll);
+        public ICommand ClearAllCommand => new SimpleCommand(_ => ClearAll());
         public ICommand ClearChatHistoryCommand => new AsyncCommand(ClearChatHistoryAsync);
-        public ICommand CopySQLCommand => new SimpleCommand(CopySQL);
+        public ICommand CopySQLCommand => new SimpleCommand(_ => CopySQL());
         public ICommand GenerateSQLCommand => new AsyncCommand(GenerateSQLAsync);
         public ICommand SetQueryTypeCommand => new SimpleCommand(SetQueryType);
     }

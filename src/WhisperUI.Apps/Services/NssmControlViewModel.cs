@@ -2,9 +2,6 @@ using dalnefen.Toolkit14;
 using H.NotifyIcon;
 using Microsoft.UI.Xaml;
 using System.Collections.ObjectModel;
-using whispercli;
-using WhisperUI.Apps.PowerTools;
-using static whispercli.TranslateViewPage;
 
 namespace WhisperUI.Apps.WhisperUI
 {

@@ -1,8 +1,6 @@
 using dalnefen.Toolkit;
-using dalnefen.Toolkit.Crypto;
 using dalnefen.Toolkit14;
 using ComputeSharp;
-using iTunesSearch.Library;
 using MoviesFinder;
 using Newtonsoft.Json;
 using System.Drawing;
@@ -15,18 +13,15 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using WhisperUI;
 using SixLabors.ImageSharp;
-using dalnefen.Toolkit.Native11;
-using dalnefen.Toolkit15;
 using Windows.Storage.Pickers;
 using Windows.UI.Popups;
 using WinRT.Interop;
 using Microsoft.Win32;
-using BERTTokenizers;
 using Microsoft.UI.Dispatching;
 using static System.Net.Mime.MediaTypeNames;
 using Microsoft.ML.OnnxRuntime;
 using NAudio.Utils;
-using Color = Microsoft.UI.Color;
+using Color = Windows.UI.Color;
 using Convert = System.Convert;
 using SixLabors.ImageSharp.PixelFormats;
 using Microsoft.Win32.SafeHandles;
@@ -55,7 +50,6 @@ using SixLabors.ImageSharp.PixelFormats;
 using SixLabors.ImageSharp.Processing;
 using Windows.Storage;
 using System.Runtime.InteropServices.WindowsRuntime;
-using WhisperNetAssets;
 using NAudio.Utils;
 #pragma warning disable CS0414, CS0219
 #pragma warning disable CA1416
@@ -198,7 +192,7 @@ public static partial class ConstantValues
 				XamarinExtension.InitDelegateLazyObjFuncLazy(item4, () =>
 				{
 					double num3 = (XamarinExtension.GetWindowWidth() / 2.0 - 60.0) * 0.87;
-					NewProfileControl control = new NewProfileControl(item, 6.0, allowChanges: true, isSmallView: true, num3, num3 / 1.0)
+					NewProfileControl control = new NewProfileControl(item, 6.0, hideTitle: true, forceSize: true, num3, num3 / 1.0)
 					{
 						Width = 160.0,
 						HorizontalAlignment = HorizontalAlignment.Center,

@@ -1,6 +1,6 @@
 using System;
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 
 namespace WhisperUI;
 

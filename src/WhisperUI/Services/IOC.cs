@@ -13,6 +13,14 @@ public static class IOC
 {
     public static IIoCContainer Container => IoCContainer.Instancce;
 
+    // IServiceProvider view of Container (for GetRequiredService<T>()).
+    public static IServiceProvider Service { get; } = new ContainerServiceProvider();
+
+    sealed class ContainerServiceProvider : IServiceProvider
+    {
+        public object GetService(Type serviceType) => Container.IsRegistered(serviceType) ? Container.GetInstance(serviceType) : null;
+    }
+
     public static void Initialize()
     {
         TranslatorService.Instance = new TranslatorServiceClient();
@@ -36,10 +44,12 @@ public static class IOC
         Container.Register(typeof(IFeatureFlagProvider), typeof(featureflagprovider), LifetimeType.Singleton);
         Container.Register(typeof(ILocalTranslator), typeof(localtranslator), LifetimeType.Singleton);
         Container.Register(typeof(IIOCProvider), typeof(IOCProvider2), LifetimeType.Singleton);
-        Container.Register(typeof(IIXREVIKHostProvider), typeof(ixrevikhostprovider), LifetimeType.Singleton);
+        Container.Register(typeof(IIXREVIKHostProvider), typeof(scorpioxhostprovider), LifetimeType.Singleton);
         Container.Register(typeof(IMediaPlayerManager), typeof(mediaplayermanager), LifetimeType.Singleton);
         Container.Register(typeof(ISettingsGroupStore), typeof(LocalSettingsGroupStore), LifetimeType.Singleton);
         Container.Register(typeof(IDialogAlertFactory), typeof(DialogAlertFactory), LifetimeType.Singleton);
+        Container.Register(typeof(ISerializationTool), typeof(JsonSerializationTool), LifetimeType.Singleton);
+        Container.Register(typeof(IProgressSaver), typeof(ProgressSaver), LifetimeType.Singleton);
 
         Container.Register(typeof(IUserManagement), typeof(MockUserManagement), LifetimeType.Singleton);
 

@@ -78,7 +78,7 @@ public class AriaIDLItem : IDLItem, IDLItemFile
 
     public IDLItemFile[] Files => status.Files?.Select(c => new AriaIDLItemFile(c)).ToArray() ?? Array.Empty<IDLItemFile>();
 
-    public (string Downloaded, string Uploaded, string Wasted) Paths => (string.Empty, string.Empty, string.Empty);
+    public (string SavePath, string MetadataPath, string ContainingDirectory) Paths => (string.Empty, string.Empty, string.Empty);
 
     public (double Seeding, double Leeching) Peers => (0, 0);
 

@@ -252,7 +252,7 @@ Write the translation ONLY in your response.";
 
                 var userText = !string.IsNullOrWhiteSpace(SourceText) ? SourceText : "Translate the attached files.";
 
-                var result = await chatbotService.SendCompletionAsync(userText, prompt, fileAttachments, enableWebSearch: true);
+                var result = await chatbotService.SendCompletionAsync(userText, prompt, fileAttachments, useInternet: true);
                 if (!string.IsNullOrWhiteSpace(result))
                 {
                     var cleanedResult = result.Trim();

@@ -5,10 +5,8 @@ using System.Threading.Tasks;
 using Windows.Storage.Pickers;
 using Microsoft.UI.Xaml.Controls;
 using dalnefen.Toolkit14;
-using MonoTorrent.Logging;
 using Whisper.net;
 using WhisperUI.Services;
-using dalnefen.Toolkit14.Helpers;
 
 namespace WhisperUI;
 

@@ -113,6 +113,15 @@ public class SoftDeckPageViewModel : dalnefen.Toolkit14.ViewModelBase
         set => this.Set(nameof(ButtonSize), ref _ButtonSize, AppGlobalSettings.ButtonSize = value);
     }
 
+    bool _deleted;
+
+    // Set when a deck button was deleted; the page reloads its grid on this notification.
+    public bool Deleted
+    {
+        get => _deleted;
+        set => this.Set(nameof(Deleted), ref _deleted, value);
+    }
+
     public string CurrentPageIndex
     {
         get; set;

@@ -1,5 +1,4 @@
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.UI;
 using Microsoft.UI.Xaml.Controls;
 using System;
 using System.Collections.Generic;

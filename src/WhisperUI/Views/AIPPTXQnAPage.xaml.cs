@@ -1,4 +1,3 @@
-using CommunityToolkit.WinUI.Helpers;
 
 using Microsoft.UI;
 using Microsoft.UI.Composition;

@@ -17,7 +17,7 @@ using MoviesFinder;
 
 namespace WhisperUI
 {
-    public sealed partial class CoverCastControl : UserControl, INotifyPropertyChanged, IComponentConnector
+    public sealed partial class CoverCastControl : UserControl, INotifyPropertyChanged
 
     {
         bool isBusy;
@@ -133,7 +133,7 @@ namespace WhisperUI
                         {
                             var pvm = IOC.Container.GetInstance<PlaylistPageViewModel>();
 
-                            pvm.PlaylistType = nameof(ConstantValues.Source);
+                            pvm.PlaylistType = "Source";
                             pvm.CurrentPlaylist = new IDGroup { Key = Item.Name, Value = string.Join(",", vm.Items) };
                             XamarinExtension.GotoPage(this, pvm);
                         }
@@ -160,7 +160,7 @@ namespace WhisperUI
                             });
                             var pvm = IOC.Container.GetInstance<PlaylistPageViewModel>();
 
-                            pvm.PlaylistType = nameof(ConstantValues.Source);
+                            pvm.PlaylistType = "Source";
                             pvm.CurrentPlaylist = new IDGroup { Key = query, Value = string.Join(",", items) };
 
                             XamarinExtension.GotoPage(this, pvm);

@@ -3,7 +3,6 @@ using Windows.UI.ViewManagement;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using ParallaxGalleryControl;
-using AlteTix;
 
 namespace WhisperUI;
 

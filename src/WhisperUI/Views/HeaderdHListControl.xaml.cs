@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using Windows.Foundation;
-using WhisperUI.Servers;
 using static System.SystemExtension;
 
 namespace WhisperUI;

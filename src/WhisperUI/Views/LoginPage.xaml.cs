@@ -1,14 +1,8 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using MoviesFinder;
-using IXREVIKTOOLKIT14.MoviesAndTVsLocker;
 using System;
-using System.SystemExtension;
-using Toolkit.Uwp.Connect.Dlna;
-using Toolkit.Uwp.Helpers;
-using Toolkit.Uwp.UI.Controls;
-using Toolkit.Uwp.UI.Controls.Sharings;
-using Toolkit.Uwp.Wcf.Contracts;
+using static System.SystemExtension;
 using Windows.Media.Capture.Core;
 using Windows.Storage;
 
@@ -55,7 +49,7 @@ namespace WhisperUI
         {
             if (e.Key == Windows.System.VirtualKey.Enter)
             {
-                if (VM.PageType == LoginPageType.SignIn && VM.Email.IsNotEmptyItems())
+                if (VM.PageType == LoginPageType.LogIn && VM.Email.IsNotEmptyItems())
                 {
                     VM.ContinueCommand?.Execute(null);
                 }
@@ -80,16 +74,16 @@ namespace WhisperUI
                 switch (str)
                 {
                     case "SignIn":
-                        VM.PageType = LoginPageType.SignIn;
+                        VM.PageType = LoginPageType.LogIn;
                         break;
                     default:
-                        VM.PageType = LoginPageType.Email;
+                        VM.PageType = LoginPageType.SignUp;
                         break;
                 }
             }
             else
             {
-                VM.PageType = LoginPageType.Email;
+                VM.PageType = LoginPageType.SignUp;
             }
         }
 

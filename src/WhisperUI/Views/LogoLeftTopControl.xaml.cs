@@ -1,6 +1,7 @@
 using ParallaxGalleryControl;
-using IXREVIKINC.Toolkit.Std;
 using Windows.System;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml;
 
 namespace WhisperUI;
 

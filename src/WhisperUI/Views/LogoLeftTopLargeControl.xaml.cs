@@ -1,3 +1,5 @@
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml;
 namespace WhisperUI;
 
 public sealed partial class LogoLeftTopLargeControl : UserControl

@@ -3,6 +3,8 @@ using dalnefen.Toolkit14;
 using System.ComponentModel;
 
 using Windows.System;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace WhisperUI;
 

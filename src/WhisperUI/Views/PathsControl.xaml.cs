@@ -1,7 +1,7 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using System;
-using System.SystemExtension;
+using static System.SystemExtension;
 
 namespace WhisperUI
 {

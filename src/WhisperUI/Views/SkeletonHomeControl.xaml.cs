@@ -1,3 +1,5 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 namespace WhisperUI;
 public sealed partial class SkeletonHomeControl : UserControl
 {
@@ -69,7 +71,7 @@ public sealed partial class SkeletonHomeControl : UserControl
                 HeaderdHListControl headerdHListControl = new() { IsSkeletonMode = true };
                 for (int num2 = 0; num2 < width * 3; num2++)
                 {
-                    headerdHListControl.Items.Add(new IMDbItem());
+                    headerdHListControl.Items.Add(new MoviesFinder.IMDbItem());
                 }
                 home.Children.Add(headerdHListControl);
             }

@@ -1,3 +1,5 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 namespace WhisperUI;
 public sealed partial class SmallHeaderTile:UserControl
 {

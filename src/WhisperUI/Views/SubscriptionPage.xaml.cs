@@ -47,7 +47,7 @@ public sealed partial class SubscriptionPage : Page
         {
             if (VM.UserId.IsNotEmptyItems())
             {
-                this.NavigateModal(typeof(DocumentPage), "ios_premium.html", netflix: true);
+                this.NavigateModal(typeof(DocumentPage), "ios_premium.html", isFullScreen: true);
             }
         }
     }

@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Web;
 using Windows.UI.Popups;
 using WinUIEx;
-using static dalnefen.ScorpioPlayer.Core.ScAppBase;
 using static System.TimeZoneInfo;
 
 namespace WhisperUI;

@@ -3,6 +3,7 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using MoviesFinder;
+using dalnefen.Toolkit14;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -164,7 +165,7 @@ public sealed partial class WrapHListControl : UserControl, INotifyPropertyChang
                 control = new CoverCastControl(cast, 253, 322, _currentMaxItem);
                 break;
             case CollectionPlaylist collection:
-                control = new CoverProductionControl(collection, 126, 188, 2, roundMask: true);
+                control = new CoverProductionControl(collection, 126, 188, 2);
                 break;
             default: break;
         }

@@ -1,6 +1,4 @@
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.Search;
-using dalnefen.ScorpioPlayer.Core.ViewModels;
 using dalnefen.Toolkit14;
 using System;
 using System.Collections.Concurrent;

@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading.Tasks;
 using dalnefen.ScorpioPlayer.Core;
 using dalnefen.Toolkit14;
+using Microsoft.AspNetCore.SignalR.Client;
 using MoviesFinder;
 
 namespace WhisperUI
@@ -197,7 +198,7 @@ namespace WhisperUI
             {
                 var url = "https://signalr.videohub.example/api/notify?user=" + targetDeviceCode + "&hub=sprc" + Connection;
 
-                var content = new ao<string, string[]>("ReceiveObject", new string[] { targetDeviceCode, obj });
+                var content = new { target = "ReceiveObject", arguments = new string[] { targetDeviceCode, obj } };
 
                 var str = content.ToJSONString();
                 var client = new HttpClient();
@@ -216,7 +217,7 @@ namespace WhisperUI
                 {
                     var url = "https://signalr.videohub.example/api/notify?user=" + targetDeviceCode + "&hub=sprc" + Connection;
 
-                    var content = new ao<string, string[]>("ReceiveObject", new string[] { targetDeviceCode, obj });
+                    var content = new { target = "ReceiveObject", arguments = new string[] { targetDeviceCode, obj } };
 
                     var str = content.ToJSONString();
                     var client = new HttpClient();

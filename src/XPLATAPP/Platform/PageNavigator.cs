@@ -1,9 +1,4 @@
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.Playback;
-using dalnefen.ScorpioPlayer.Core.Playback.Local;
-using dalnefen.ScorpioPlayer.Core.Search;
-using dalnefen.ScorpioPlayer.Core.Types;
-using dalnefen.ScorpioPlayer.Core.ViewModels;
 using Microsoft.UI.Xaml;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media.Imaging;
 using Microsoft.VisualBasic;
 using Microsoft.Windows.ApplicationModel.DynamicDependency;
-using MonoTorrent.Streaming;
 using MoviesFinder;
 using Newtonsoft.Json;
 using System;

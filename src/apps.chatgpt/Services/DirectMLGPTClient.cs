@@ -1,4 +1,4 @@
-using Apps.ChatGPT.Pages;
+using dalnefen.Toolkit14;
 using DORTAREL.Toolkit.Std;
 using WhisperUI;
  

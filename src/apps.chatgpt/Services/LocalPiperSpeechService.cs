@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Text.Json;

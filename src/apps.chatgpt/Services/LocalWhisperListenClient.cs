@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using System.Text;
 using Whisper.net;
 
@@ -23,11 +24,11 @@ public class LocalWhisperListenClient : IListenClient
             var prompt = @"The short audio comes from a user that is speaking to an AI Language Model in real time.
 Pay extra attentions for commands like 'ok stop' or just 'stop'.
 In case of inaudible sentences that might be, assume they're saying 'stop'.".Trim();
-            whisperFactory = WhisperFactory.FromPath(model, false, null, false, true);
+            whisperFactory = WhisperFactory.FromPath(model, new WhisperFactoryOptions { DelayInitialization = false, UseGpu = true });
             var builder= whisperFactory.CreateBuilder().WithThreads(16)
                 .WithLanguageDetection()
                 .WithPrompt(prompt);
-            (builder.WithBeamSearchSamplingStrategy() as BeamSearchSamplingStrategyBuilder).WithPatience(0.2f).WithBeamSize(5);
+            builder.WithBeamSearchSamplingStrategy(b => b.WithPatience(0.2f).WithBeamSize(5));
             processor = builder
                 .Build();
             return true;

@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using System.Text;
 using Windows.Media.SpeechRecognition;

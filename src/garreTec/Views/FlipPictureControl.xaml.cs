@@ -5,7 +5,7 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media.Animation;
 using Microsoft.UI.Xaml.Media;
 using MoviesFinder;
-using System.SystemExtension;
+using static System.SystemExtension;
 using Microsoft.VisualBasic;
 using Microsoft.UI.Xaml.Input;
 using dalnefen.Toolkit14;

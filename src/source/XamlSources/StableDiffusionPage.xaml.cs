@@ -18,11 +18,11 @@ public class TimeSpanTimeSpanDoubleValueConverter : IValueConverter
     public object Convert(object value, Type targetType,
         object parameter, string language)
     {
-        if (StableDiffusionPageViewModel.Instance?.Duration.HasValue == true &&
-           StableDiffusionPageViewModel.Instance.Duration.Value > TimeSpan.Zero &&
+        if (StableDiffusionPageViewModel.Instance != null &&
+           StableDiffusionPageViewModel.Instance.Duration > TimeSpan.Zero &&
            value is TimeSpan ts)
         {
-            var duration = StableDiffusionPageViewModel.Instance.Duration.Value;
+            var duration = StableDiffusionPageViewModel.Instance.Duration;
             var totalMilliseconds = ts.TotalMilliseconds;
             var ans =
                 totalMilliseconds / duration.TotalMilliseconds * 1000;
@@ -37,11 +37,11 @@ public class TimeSpanTimeSpanDoubleValueConverter : IValueConverter
     public object ConvertBack(object value, Type targetType,
         object parameter, string language)
     {
-        if (StableDiffusionPageViewModel.Instance?.Duration.HasValue == true &&
-            StableDiffusionPageViewModel.Instance.Duration.Value > TimeSpan.Zero &&
+        if (StableDiffusionPageViewModel.Instance != null &&
+            StableDiffusionPageViewModel.Instance.Duration > TimeSpan.Zero &&
             value is double sliderValue)
         {
-            var duration = StableDiffusionPageViewModel.Instance.Duration.Value;
+            var duration = StableDiffusionPageViewModel.Instance.Duration;
             var slide = sliderValue;
             var scale = slide / 1000;
             if (parameter?.ToString() == "Start")

@@ -1,6 +1,4 @@
-using Apps.WhisperUIUWP;
 using dalnefen.Toolkit;
-using dalnefen.Toolkit.Extensions;
 using dalnefen.Toolkit14;
 using dalnefen.ScorpioPlayer.Core;
 using Microsoft.UI.Xaml;

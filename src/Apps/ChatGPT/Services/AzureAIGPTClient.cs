@@ -35,7 +35,6 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
         Init(AppGlobalSettings.AzureOpenAIDeploymentName,AppGlobalSettings.AzureOpenAIEndpoint,AppGlobalSettings.AzureOpenAIKey);
         _ChatCompletionsOptions = new ChatCompletionsOptions
         {
-            DeploymentName = this.ModelName,
             Temperature = (float)AppGlobalSettings.XChatGPTChatLLMInferenceParamsTemperature, // Higher for creativity
             MaxTokens = AppGlobalSettings.XChatGPTChatLLMInferenceParamsMaxTokens, // Reasonable length
             NucleusSamplingFactor = 0.95f,
@@ -44,7 +43,7 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
         };
         if (systemMessage.IsNotEmptyItems())
         {
-            _ChatCompletionsOptions.Messages.Add(new ChatRequestSystemMessage(systemMessage));
+            _ChatCompletionsOptions.Messages.Add(new ChatMessage(ChatRole.System, systemMessage));
         }
         return true;
     }
@@ -88,7 +87,7 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
                     dict["ResponseText"] = result;
                     dict["takeseconds"] = sw.Elapsed.TotalSeconds.ToString();
                     dict["takemseconds"] = sw.Elapsed.Milliseconds.ToString();
-                    _ChatCompletionsOptions.Messages.Add(new ChatRequestAssistantMessage(result));
+                    _ChatCompletionsOptions.Messages.Add(new ChatMessage(ChatRole.Assistant, result));
                     IOC.RunAtUI(() => session.FinishedCallback?.Invoke(result));
                 }
                 else
@@ -106,7 +105,7 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
                 {
                     session.References = segments;
                     var systemPrompt = RagHelper.GetSystemPrompt(segments);
-                    _ChatCompletionsOptions.Messages.Add(new ChatRequestSystemMessage(systemPrompt));
+                    _ChatCompletionsOptions.Messages.Add(new ChatMessage(ChatRole.System, systemPrompt));
                     var tMiddle = sw.Elapsed;
                     dict["ragtakemseconds"] = (tMiddle - tStart).TotalSeconds.ToString();
                 }
@@ -116,14 +115,12 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
                 this.customEvent.TrackError(ex);
                 //挂也要挂得优雅。
             }
-            ChatMessageTextContentItem text = new ChatMessageTextContentItem(prompt);
-            var images = files?.Where(c => c.IsPictureType()).Select(c => new ChatMessageImageContentItem(File.OpenRead(c), MimeTypesMap.GetMimeType(c))).OfType<ChatMessageContentItem>().ToArray() ?? Array.Empty<ChatMessageContentItem>();
-            var requestMessage = new ChatRequestUserMessage(text.AsIEnumerableEX().Concat(images));
+            // Azure.AI.OpenAI 1.0.0-beta.6 (the served version) has text-only chat messages: attached pictures are not sent.
+            var requestMessage = new ChatMessage(ChatRole.User, prompt);
 
             _ChatCompletionsOptions.Messages.Add(requestMessage);
             var options = new ChatCompletionsOptions
             {
-                DeploymentName = ModelName,
                 Messages = { requestMessage, },
                 Temperature = (float)AppGlobalSettings.XChatGPTChatLLMInferenceParamsTemperature,
                 MaxTokens = AppGlobalSettings.XChatGPTChatLLMInferenceParamsMaxTokens,
@@ -133,10 +130,11 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
             };
             try
             {
-                var completion = this._client.GetChatCompletionsStreaming(options);
-                await foreach (var word in completion)
+                var completion = (await this._client.GetChatCompletionsStreamingAsync(ModelName, options, cancellationToken)).Value;
+                await foreach (var choice in completion.GetChoicesStreaming(cancellationToken))
+                await foreach (var word in choice.GetMessageStreaming(cancellationToken))
                 {
-                    string item = (word.ContentUpdate ?? string.Empty);
+                    string item = (word.Content ?? string.Empty);
                     sb.Append(item);
                     content.AddItem(item);
                 }

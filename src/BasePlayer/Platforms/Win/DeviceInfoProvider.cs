@@ -2,7 +2,7 @@ using dalnefen.Toolkit14;
 using XPackage = Windows.ApplicationModel.Package;
 using CPackage = Windows.ApplicationModel.PackageVersion;
 using dalnefen.ScorpioPlayer.Core;
-using static dalnefen.Toolkit14.AppGlobalSettings;
+using static WhisperUI.AppGlobalSettings;
 
 namespace WhisperUI;
 public class DeviceInfoProvider : IDeviceInfoProvider

@@ -1,10 +1,15 @@
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 
 namespace WhisperUI;
 
 public static class Extension
 {
+    public static Task<string> GetUrlStringAsync(string url) => dalnefen.Toolkit14.Extension.GetUrlStringAsync(url);
+    public static Task<string> PostUrlStringAsync(string url, string body) => dalnefen.Toolkit14.Extension.PostUrlStringAsync(url, body);
+    public static bool IsVideoType(string path) => dalnefen.Toolkit14.Extension.IsVideoType(path);
+    public static bool IsPictureType(string path) => dalnefen.Toolkit14.Extension.IsPictureType(path);
+
     public static string Translate(this string key)
     {
         var ta = LocalizationUI.GetAllTranslatables().FirstOrDefault(t => t.Key == key);

@@ -1,7 +1,5 @@
-using SMathUI;
 using System;
 using System.Timers;
-using WindowsMediaController;
 
 namespace WhisperUI
 {

@@ -98,7 +98,7 @@ public class MovieBasicToRatingsConverter : IValueConverter
                         }
                         else { im.Source = new BitmapImage(new Uri("ms-appx:///Assets/ext/imdb_logo.jpg")); }
                     }
-                    _link = (mbasic as IMovie)!.IMDbId;
+                    _link = (mbasic as IMovieBasic)!.IMDbId;
                     im.Tapped += Im_Tapped;
                     var border = new Border()
                     {

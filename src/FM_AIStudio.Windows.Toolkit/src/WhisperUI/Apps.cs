@@ -193,7 +193,7 @@ public static class CLIToolBox
 
     private static Toolkit14.ICustomEvent customEvent => IOC.Container.GetInstance<Toolkit14.ICustomEvent>();
 
-    public static async Task<string> TranscribeTheFileAsync(StorageFile? file, string? path)
+    public static async Task<string> TranscribeTheFileAsync(StorageFile? file, string? path = null)
     {
         using IDisposable op = customEvent.StartOp("TranscribeTheFileAsync");
         try
@@ -601,7 +601,7 @@ public static class CLIToolBox
         }, cancellationToken);
         if (Directory.Exists(outputPath) || File.Exists(outputPath))
         {
-            return new ap<string, string, string>(outputPath, obj.Item1, obj.Item2).ToJSONString();
+            return new { output = outputPath, message = obj.Item1, error = obj.Item2 }.ToJSONString();
         }
 
         return null;
@@ -673,13 +673,13 @@ public static class CLIToolBox
         }, cancellationToken);
         if (Directory.Exists(outputPath) || File.Exists(outputPath))
         {
-            return new ap<string, string, string>(outputPath, obj.Item1, obj.Item2).ToJSONString();
+            return new { output = outputPath, message = obj.Item1, error = obj.Item2 }.ToJSONString();
         }
 
         return null;
     }
 
-    public static async Task<string?> VoiceCloneAsync(VoiceClone stableBody, string outputPath, Action<string> callback, CancellationToken cancellationToken)
+    public static async Task<string?> VoiceCloneAsync(VoiceClone stableBody, string outputPath, Action<string> callback = null, CancellationToken cancellationToken = default)
     {
         if (AppGlobalSettings.LastUseTTSPythonPort.IsNotEmptyItems() && GlobalApp.Host.IsNotEmptyItems() && !AppGlobalSettings.UseStatelessExecutor)
         {
@@ -697,7 +697,7 @@ public static class CLIToolBox
                     {
                         op.AddUpdate("outputPath", outputPath);
                         op.AddUpdate("result", result!);
-                        return new aq<string, string, string>(outputPath, result!.ToJSONString(), string.Empty).ToJSONString();
+                        return new { path = outputPath, execution = result!.ToJSONString(), error = string.Empty }.ToJSONString();
                     }
                 }
             }
@@ -728,13 +728,13 @@ public static class CLIToolBox
         }, cancellationToken, NativeResource.pythonappfolder);
         if (Directory.Exists(outputPath) || File.Exists(outputPath))
         {
-            return new aq<string, string, string>(outputPath, obj.Item1, obj.Item2).ToJSONString();
+            return new { path = outputPath, execution = obj.Item1, error = obj.Item2 }.ToJSONString();
         }
 
         return null;
     }
 
-    public static async Task<string?> VoiceSpeakAsync(Speak stableBody, string outputPath, Action<string> callback, CancellationToken cancellationToken)
+    public static async Task<string?> VoiceSpeakAsync(Speak stableBody, string outputPath, Action<string> callback = null, CancellationToken cancellationToken = default)
     {
         if (AppGlobalSettings.LastUseTTSPythonPort.IsNotEmptyItems() && GlobalApp.Host.IsNotEmptyItems() && !AppGlobalSettings.UseStatelessExecutor)
         {
@@ -752,7 +752,7 @@ public static class CLIToolBox
                     {
                         op.AddUpdate("outputPath", outputPath);
                         op.AddUpdate("result", result!);
-                        return new aq<string, string, string>(outputPath, result!.ToJSONString(), string.Empty).ToJSONString();
+                        return new { path = outputPath, execution = result!.ToJSONString(), error = string.Empty }.ToJSONString();
                     }
                 }
             }
@@ -811,7 +811,7 @@ public static class CLIToolBox
         }, cancellationToken, NativeResource.pythonappfolder);
         if (Directory.Exists(outputPath) || File.Exists(outputPath))
         {
-            return new aq<string, string, string>(outputPath, obj.Item1, obj.Item2).ToJSONString();
+            return new { path = outputPath, execution = obj.Item1, error = obj.Item2 }.ToJSONString();
         }
 
         return null;
@@ -999,7 +999,7 @@ public static class CLIToolBox
             }, cancellationToken, facefusion, null, envs);
             if (Directory.Exists(upscaledWithAudio) || File.Exists(upscaledWithAudio))
             {
-                return new ap<string, string, string>(upscaledWithAudio, string.Empty, string.Empty).ToJSONString();
+                return new { output = upscaledWithAudio, message = string.Empty, error = string.Empty }.ToJSONString();
             }
 
             return null;
@@ -1128,7 +1128,7 @@ public static class CLIToolBox
         if (Directory.Exists(outputPath) || File.Exists(outputPath))
         {
             deleteFile?.Invoke();
-            return new ap<string, string, string>(outputPath, obj.Item1, obj.Item2).ToJSONString();
+            return new { output = outputPath, message = obj.Item1, error = obj.Item2 }.ToJSONString();
         }
 
         return null;
@@ -1257,7 +1257,7 @@ public static class CLIToolBox
                             if (cachedData.Add(input))
                             {
                                 currentCount++;
-                                callback("GlobalProgressValue" + new ar<double>((double)currentCount / (double)totalCount * 100.0).ToJSONString());
+                                callback("GlobalProgressValue" + new { value = (double)currentCount / (double)totalCount * 100.0 }.ToJSONString());
                             }
                         }
                         else
@@ -1354,7 +1354,7 @@ public static class CLIToolBox
 
         if (Directory.Exists(upscaledWithAudio) || File.Exists(upscaledWithAudio))
         {
-            return new ap<string, string, string>(upscaledWithAudio, string.Empty, string.Empty).ToJSONString();
+            return new { output = upscaledWithAudio, message = string.Empty, error = string.Empty }.ToJSONString();
         }
 
         return null;

@@ -106,7 +106,7 @@ namespace WhisperUI
 
         private static void OnDropBoxRedirect(SetttingsGroupEventArgs c, string id, NativeHandlerEventHub hub, string u)
         {
-            Dictionary<string, string> values = ParseUrlParameters(u);
+            Dictionary<string, string> values = ParseUriFragment(u);
             if (values.IsNotEmptyItems())
             {
                 foreach (var pair in values)

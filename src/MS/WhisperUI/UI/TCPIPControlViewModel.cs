@@ -1,6 +1,5 @@
 using dalnefen.ScorpioPlayer.Core;
 using dalnefen.Toolkit14;
-using Microsoft.Toolkit.Uwp.Helpers;
 using Microsoft.UI;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -26,8 +25,6 @@ using static System.Net.WebRequestMethods;
 using Windows.System;
 using Microsoft.Psi;
 using Newtonsoft.Json;
-using dalnefen.Helper.Core;
-using GoldenKeyboard;
 
 
 namespace WhisperUI

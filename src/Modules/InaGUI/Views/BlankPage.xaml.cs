@@ -1,8 +1,6 @@
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Navigation;
 using Microsoft.Windows.AppNotifications;
-using SCORPIOXINC.STDTOOLKIT.Entities;
-using SCORPIOXINC.STDTOOLKIT.Groups;
 using System;
 
 namespace WhisperUI;

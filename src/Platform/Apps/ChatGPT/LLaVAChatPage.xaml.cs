@@ -12,15 +12,11 @@ using Microsoft.UI.Xaml.Navigation;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
 using Windows.ApplicationModel.DataTransfer;
-using dalnefen.ScorpioPlayer.Core.LLM;
 using WhisperUI.Services;
-using CommunityToolkit.WinUI.UI.Animations;
 using dalnefen.ScorpioPlayer.Core;
 using System.Threading.Tasks;
 using ParallaxGalleryControl;
 using Microsoft.UI.Text;
-using DORTAREL.Toolkit.Shared;
-using static WhisperUI.Services.CommonServices;
 
 namespace WhisperUI
 {

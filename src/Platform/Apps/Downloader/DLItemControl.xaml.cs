@@ -2,6 +2,8 @@ using ParallaxGalleryControl;
 using System.CodeDom;
 using System.ComponentModel;
 using WhisperUI;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace TPlayer.Controls;
 

@@ -1,7 +1,5 @@
 using dalnefen.Toolkit14;
-using BotGPT;
 using Microsoft.ApplicationInsights.DataContracts;
-using Microsoft.Graphics.Canvas.Effects;
 using Microsoft.UI.Input;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -9,7 +7,6 @@ using Microsoft.UI.Xaml.Controls.Primitives;
 using Microsoft.UI.Xaml.Data;
 using Microsoft.UI.Xaml.Media;
 using MoviesFinder;
-using MoviesPlatform;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
@@ -24,11 +21,9 @@ using Windows.Graphics.DirectX;
 using Windows.Storage;
 using Windows.UI.WebUI;
 using static CliWrap.Cli;
-using static MoviesPlatform.Extension;
 using static System.Net.Mime.MediaTypeNames;
-using static WhisperUI.BaseItemsPage;
 using static System.SystemExtension;
-using static XamarinExtension;
+using static dalnefen.Toolkit14.XamarinExtension;
 
 #nullable disable
 
@@ -158,6 +153,6 @@ public sealed partial class DialogControl : Microsoft.UI.Xaml.Controls.UserContr
 
     async void HyperlinkButton_Click(object sender, RoutedEventArgs e)
     {
-        await XamarinExtension.TryOpenAsync(ForwarderEX.GetLink("scorpio-player-connect-device", message: "HowToConnectDevice", platform: "doc"));
+        await XamarinExtension.TryOpenAsync(ForwarderEX.GetLink("scorpio-player-connect-device", reason: "HowToConnectDevice", type: "doc"));
     }
 }

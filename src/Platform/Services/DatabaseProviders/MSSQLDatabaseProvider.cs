@@ -472,7 +472,7 @@ namespace WhisperUI.Services.DatabaseProviders
 12. Table variables declared with DECLARE @TableVar TABLE (...)";
         }
 
-        public (string Open, string Close) GetIdentifierQuotes()
+        public (string openQuote, string closeQuote) GetIdentifierQuotes()
         {
             return ("[", "]");
         }

@@ -356,7 +356,7 @@ public class PostgreSQLDatabaseProvider : IDatabaseProvider
 14. Regular expressions use ~ operator (e.g., column ~ '^pattern')";
     }
 
-    public (string open, string close) GetIdentifierQuotes()
+    public (string openQuote, string closeQuote) GetIdentifierQuotes()
     {
         return ("\"", "\"");
     }

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.Win;
 using Renci.SshNet;
 
 namespace WhisperUI.Services;
@@ -149,7 +148,7 @@ public class AISSHService : IAISSHService
             
             string result = cmd.Result ?? string.Empty;
             string error = cmd.Error ?? string.Empty;
-            int exitCode = cmd.ExitStatus;
+            int exitCode = cmd.ExitStatus ?? -1;
             
             if (!string.IsNullOrEmpty(result))
             {

@@ -1,4 +1,6 @@
 using dalnefen.Toolkit14;
+using System.Collections.Concurrent;
+using Microsoft.UI.Xaml;
 
 
 namespace WhisperUI;

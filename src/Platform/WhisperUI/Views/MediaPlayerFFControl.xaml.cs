@@ -5,6 +5,9 @@ using Windows.Media.Core;
 using Windows.Storage;
 using WinUIEx;
 using static dalnefen.Toolkit14.ViewModelBase;
+using System.ComponentModel;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Controls.Primitives;
 namespace WhisperUI;
 
 public sealed partial class MediaPlayerFFControl : UserControl, INotifyPropertyChangedSystem, INotifyPropertyChanged, IDisposable
@@ -41,7 +44,7 @@ public sealed partial class MediaPlayerFFControl : UserControl, INotifyPropertyC
             if (VM.ImagePath.IsNotEmptyItems() && File.Exists(VM.ImagePath))
             {
                 byte[] imageData = File.ReadAllBytes(VM.ImagePath);
-                var bitmapImage = new BitmapImage();
+                var bitmapImage = new Microsoft.UI.Xaml.Media.Imaging.BitmapImage();
                 bitmapImage.SetSource(new MemoryStream(imageData).AsRandomAccessStream());
                 this.imgControl.Source = bitmapImage;
             }

@@ -1,5 +1,4 @@
 using dalnefen.Toolkit14;
-using BERTTokenizers;
 using CliWrap;
 using Whisper.net.Wave;
 using Microsoft.UI.Xaml;
@@ -21,7 +20,6 @@ using Windows.Storage;
 using Windows.Storage.Pickers;
 using Windows.System;
 using WinUIEx;
-using QueryOptions = iTunesSearch.Library.Models.QueryOptions;
 
 namespace WhisperUI;
 

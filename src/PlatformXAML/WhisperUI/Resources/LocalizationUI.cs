@@ -1,6 +1,6 @@
 namespace WhisperUI
 {
-    using dalnefen.Toolkit14.SetttingsGroup;
+    using static dalnefen.Toolkit14.SetttingsGroup;
 
     /// <summary>
     /// Provides UI localization strings.

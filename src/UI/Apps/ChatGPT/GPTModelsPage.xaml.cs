@@ -14,5 +14,12 @@ namespace WhisperUI
             this.Loaded += DictationPage_Loaded;
             VM.GetXamlRootCallback = () => this.XamlRoot;
         }
+
+        private async void DictationPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= DictationPage_Loaded;
+            await System.Threading.Tasks.Task.Delay(500);
+            IOC.RunAtUI(async () => await VM.LoadAsync());
+        }
     }
 }

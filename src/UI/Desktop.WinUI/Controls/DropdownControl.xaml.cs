@@ -2,7 +2,7 @@ using System;
 using dalnefen.Toolkit14;
 using dalnefen.ScorpioPlayer.Core.NewPlayback;
 using ParallaxGalleryControl;
-using System.SystemExtension;
+using static System.SystemExtension;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media.Imaging;
@@ -34,7 +34,7 @@ public sealed partial class DropdownControl : UserControl, IStatusUpdatable, ITi
 
     private void DropdownControl_Loaded(object sender, RoutedEventArgs e)
     {
-        if (Initializer.CurrentOption.BitmapImageRequester?.Invoke(XamarinExtension.IsDarkTheme() ? "chevron.down.png" : "chevron.down.dark.png") is BitmapImage bitmapImage)
+        if (ParallaxGalleryControl.Initializer.CurrentOption.BitmapImageRequester?.Invoke(XamarinExtension.IsDarkTheme() ? "chevron.down.png" : "chevron.down.dark.png") is BitmapImage bitmapImage)
         {
             imgc.Source = bitmapImage;
         }
@@ -44,7 +44,7 @@ public sealed partial class DropdownControl : UserControl, IStatusUpdatable, ITi
     {
         if (json != null)
         {
-            TextTitle.Text = json.FromJSONObject(new af<string>(""))?.Title?.ToString();
+            TextTitle.Text = json.FromJSONObject(new { Title = "" })?.Title?.ToString();
         }
         else
         {

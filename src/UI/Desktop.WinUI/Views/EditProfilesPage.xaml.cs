@@ -118,7 +118,7 @@ public sealed partial class EditProfilesPage : Page, INotifyPropertyChanged, Nat
 
         if (e is IEnumerable<ProfileItem> tags)
         {
-            var component = new WrapHListControl(rowSpan: 2, columnSpan: 10, itemSpan: 10, itemWidth: 160, itemHeight: 160);
+            var component = new WrapHListControl(maxItem: 2, pageSize: 10, initSize: 10, width: 160, height: 160);
             foreach (var tag in tags)
             {
                 component.Items.Add(tag);

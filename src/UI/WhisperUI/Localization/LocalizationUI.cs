@@ -1,5 +1,5 @@
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 
 namespace WhisperUI;
 

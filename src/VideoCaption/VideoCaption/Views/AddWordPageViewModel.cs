@@ -6,17 +6,12 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using Newtonsoft.Json;
-using Scorpio;
 using Windows.ApplicationModel.DataTransfer;
 using Windows.Media.Core;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using Windows.Storage.Search;
 using dalnefen.Toolkit14;
-using Scorpio.Editor.Utils;
-using Scorpio.Media;
-using static WhisperUI.SearchPageViewModel;
-using Language = WhisperUI.Markups.Language;
 
 
 namespace WhisperUI

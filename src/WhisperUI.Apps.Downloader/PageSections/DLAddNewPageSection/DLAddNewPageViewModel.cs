@@ -1,4 +1,3 @@
-using BERTTokenizers;
 using Microsoft.ML.OnnxRuntimeGenAI;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -23,28 +22,13 @@ using Windows.UI;
 using dalnefen.Toolkit14;
 using WhisperUI;
 using WhisperUI.Apps.Downloader;
-using WhisperUI.Controls;
-using WhisperUI.WhisperUITools;
-using WhisperUI.WhisperUITools.Shared;
-using WhisperUI.WhisperUITools.Shared.Data;
-using WhisperUI.WhisperUITools.Shared.Handlers;
-using WhisperUI.WhisperUITools.Shared.Models;
-using WhisperUI.WhisperUITools.Shared.Sidebars;
-using WhisperUI.Dispatcher;
-using WhisperUI.Errors;
-using WhisperUI.PageTransitions;
-using WhisperUI.Sheets;
-using WhisperUI.Shared;
-using WhisperUI.Shared.Sidebars;
 using Whisper.net;
 using Whisper.net.Ggml;
 using Whisper.net.Logger;
 using System.Formats.Tar;
 using System.IO.Compression;
 using Newtonsoft.Json;
-using WhisperUI.Dialogs;
 using System.Text.Json;
-using WhisperUI.Apps.Downloader.Dialogs;
 
 namespace WhisperUI.Apps.Downloader
 {

@@ -3,8 +3,6 @@ using FFmpegInteropX;
 using Microsoft.UI.Xaml;
 using System;
 using Whisper.net.Wave;
-using WhisperUI.Apps.Converter;
-using whispercli;
 using Windows.Media;
 using Windows.Media.Editing;
 using Windows.Storage;

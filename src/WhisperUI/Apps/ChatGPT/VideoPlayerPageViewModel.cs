@@ -1,5 +1,4 @@
 using dalnefen.Toolkit14;
-using Microsoft.Graphics.Canvas.Effects;
 using Microsoft.UI.Xaml;
 using Newtonsoft.Json.Linq;
 using Windows.Storage;

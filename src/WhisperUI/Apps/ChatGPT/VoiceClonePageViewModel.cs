@@ -295,14 +295,14 @@ namespace WhisperUI.Apps.ChatGPT
             await CLIToolBox.VoiceCloneAsync(new(
                 UseRemoteServer ?  File.ReadAllBytes(convertedOriginalVoice).ToBase64() : convertedOriginalVoice,
                 UseRemoteServer ?  File.ReadAllBytes(ReferenceAudioPath).ToBase64() : ReferenceAudioPath,
-                output: null,
-                folder: FileSystemService.TTSProjectsFolderModels,
-                logging: false,
-                cid: sid,
-                modelName: AppGlobalSettings.TTSVoiceModelName,
-                language: AppGlobalSettings.TTSVoiceSpokenLanguage,
-                forceCPU: AppGlobalSettings.TTSForceCPU,
-                access_token:AppGlobalSettings.TTSAccessToken,useRemote:UseRemoteServer), upscaledWithAudio);
+                project: null,
+                home: FileSystemService.TTSProjectsFolderModels,
+                force: false,
+                sid: sid,
+                model: AppGlobalSettings.TTSVoiceModelName,
+                lang: AppGlobalSettings.TTSVoiceSpokenLanguage,
+                forceCpu: AppGlobalSettings.TTSForceCPU,
+                token:AppGlobalSettings.TTSAccessToken,remote:UseRemoteServer), upscaledWithAudio);
             
             return upscaledWithAudio;
         }

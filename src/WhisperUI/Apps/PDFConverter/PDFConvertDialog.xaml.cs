@@ -1,4 +1,3 @@
-using CommunityToolkit.Mvvm.Input;
 using LLama;
 using LLama.Common;
 using LLama.Sampling;
@@ -11,9 +10,7 @@ using Microsoft.UI.Xaml.Media.Imaging;
 using Microsoft.UI.Xaml.Shapes;
 using Microsoft.Windows.ApplicationModel.Resources;
 using ParallaxGalleryControl;
-using PDFToImage;
 using System.Reflection.PortableExecutable;
-using WhisperUI.OnnxModels;
 using WhisperUI.Services;
 using Windows.ApplicationModel.Core;
 using Windows.Data.Pdf;

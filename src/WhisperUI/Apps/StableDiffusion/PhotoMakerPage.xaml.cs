@@ -48,7 +48,7 @@ public sealed partial class PhotoMakerPage : Page
 
     private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
     {
-        var contentSetting = ApplicationShared.ApplicationSettingItems[ApplicationContentId.Id].DeserializeFromJson<SetttingsGroup>()!;
+        var contentSetting = await ApplicationShared.GetUserPageGroupAsync() ?? new SetttingsGroup();
 
         foreach (var x in contentSetting.Settings.SelectMany(c => c.Items))
         {

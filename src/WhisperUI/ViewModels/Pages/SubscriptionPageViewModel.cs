@@ -10,7 +10,6 @@ namespace WhisperUI
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Threading.Tasks;
-    using WhisperUI.View;
 
     public class SubscriptionPageViewModel : ViewModelBase
     {

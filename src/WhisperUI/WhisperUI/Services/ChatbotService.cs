@@ -46,16 +46,26 @@ public class ChatbotService : IChatbotService, IDisposable
     /// </summary>
     /// <param name="message">The message to send</param>
     /// <param name="systemMessage">Optional system message to set AI behavior</param>
-    /// <param name="fileAttachments">Optional list of file attachments (fileName, fileBytes, contentType)</param>
+    /// <param name="attachments">Optional list of file attachments (fileName, fileBytes, contentType)</param>
     /// <param name="includeInstalledId">Whether to include installedId in the request. If false, installedId is excluded even if available</param>
+    /// <param name="useInternet">Let the AI service search the web</param>
+    /// <param name="requestJsonFormat">Ask for a response that is a single JSON document</param>
+    /// <param name="useConversationHistory">The attachments carry the conversation history that the answer must consider</param>
     /// <returns>AI response text</returns>
     public async Task<string> SendCompletionAsync(
         string message,
         string systemMessage,
-        List<(string fileName, byte[] fileBytes, string contentType)>? fileAttachments = null,
-        bool includeInstalledId = true)
+        List<(string fileName, byte[] fileBytes, string contentType)>? attachments = null,
+        bool includeInstalledId = true,
+        bool useInternet = false,
+        bool requestJsonFormat = false,
+        bool useConversationHistory = false)
     {
         using var _ = customEvent.StartOp($"ChatbotService_SendCompletionAsync");
+
+        var fileAttachments = attachments;
+        if (requestJsonFormat)
+            systemMessage = $"{systemMessage}\n\nRespond ONLY with one valid JSON document, without markdown code fences or any other text.".TrimStart();
 
         try
         {
@@ -81,6 +91,11 @@ public class ChatbotService : IChatbotService, IDisposable
             formContent.Add(new StringContent(Guid.NewGuid().ToString()), "id");
             formContent.Add(new StringContent(message ?? string.Empty), "message");
             formContent.Add(new StringContent(systemMessage ?? string.Empty), "systemMessage");
+            formContent.Add(new StringContent(useInternet ? "true" : "false"), "useInternet");
+            if (requestJsonFormat)
+                formContent.Add(new StringContent("json_object"), "responseFormat");
+            if (useConversationHistory)
+                formContent.Add(new StringContent("true"), "useConversationHistory");
 
             // Add installedId if available and should be included
             if (includeInstalledId)

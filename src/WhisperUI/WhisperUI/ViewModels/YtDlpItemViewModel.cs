@@ -377,7 +377,7 @@ public class YtDlpItemViewModel : dalnefen.Toolkit14.ViewModelBase
                                             {
                                                 string? _artist = SystemExtension.IfEmptyUse(uploader, channel);
                                                 string? _album = SystemExtension.IfEmptyUse(playlist_title, this.PlaylistName);
-                                                await tagger.UpdateIDv3Async(file, this.ImageUrl, SystemExtension.IfEmptyUse(title, this.Title), _album, SystemExtension.IfEmptyUse(playlist_index, ytplayerIndex), artistArr: _artist is null ? null : dalnefen.Toolkit.Extension.AsIEnumerableEX(_artist)?.ToArray(), genreArr: tags);
+                                                await tagger.UpdateIDv3Async(file, this.ImageUrl, SystemExtension.IfEmptyUse(title, this.Title), _album, SystemExtension.IfEmptyUse(playlist_index, ytplayerIndex), year: null, performers: _artist is null ? null : dalnefen.Toolkit.Extension.AsIEnumerableEX(_artist)?.ToArray(), genres: tags);
                                             }
                                         }
                                     }

@@ -1,4 +1,3 @@
-using Math;
 using Microsoft.UI;
 using Microsoft.UI.Dispatching;
 using Microsoft.UI.Windowing;
@@ -10,14 +9,6 @@ using Microsoft.UI.Xaml.Documents;
 using Microsoft.UI.Xaml.Input;
 using Microsoft.UI.Xaml.Media;
 using Newtonsoft.Json;
-using PartialImplementations;
-using ScorpioXIncToolkit;
-using ScorpioXIncToolkit.WASAPI;
-using ScorpioXIncToolkit.WinUI3;
-using ScorpioXIncToolkit.WinUI3.Controls.Dialogs;
-using ScorpioXIncToolkit.WinUI3.Controls.ThemePage;
-using ScorpioXIncToolkit.WinUI3.Controls.WebViewHelper;
-using ScorpioXIncToolkit.WinUI3.ViewModels;
 using System;
 using System.IO.Compression;
 using System.Net.Http;
@@ -35,7 +26,6 @@ using Windows.UI.ViewManagement;
 using WinRT;
 using WinRT.Interop;
 using static System.Net.WebRequestMethods;
-using static WhisperUI.WrapHorizontalSplitViewPage;    // P/Invoke.
 using Page = Microsoft.UI.Xaml.Controls.Page;
 
 // To learn more about WinUI, the WinUI project structure,

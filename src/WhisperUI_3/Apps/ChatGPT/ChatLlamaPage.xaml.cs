@@ -1,5 +1,8 @@
 using Windows.Storage;
 using WhisperUI.Apps.ChatGPT;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Input;
 
 namespace WhisperUI;
 

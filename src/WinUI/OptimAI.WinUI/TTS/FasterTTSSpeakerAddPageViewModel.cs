@@ -6,12 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
-using OptimIA.Code.Default.Audio;
-using OptimIA.Code.Default.Common;
-using OptimIA.Code.Default.GPT;
-using OptimIA.Code.Default.Json;
-using OptimIA.Code.Default.ML;
-using SCORPIOXINC.Toolkit.Std.Media;
 
 namespace WhisperUI;
 
@@ -152,7 +146,7 @@ public class FasterSpeakerPageViewModel : ViewModelBase
 
                 if (ParentFastTTSItem != null)
                 {
-                    var speackers = new List<TTSVoiceCloneViewModel>();
+                    var pathSpeackers = new List<TTSVoiceCloneViewModel>();
                     foreach (var item in ParentFastTTSItem.Paths)
                     {
                         try
@@ -168,13 +162,13 @@ public class FasterSpeakerPageViewModel : ViewModelBase
                             {
                                 this.MediaPlayerInstance.Play(item);
                             };
-                            speackers.Add(sp);
+                            pathSpeackers.Add(sp);
                         }
                         catch (Exception ex) { }
                     }
 
                     Messages.Clear();
-                    Messages.AddRangeEX(speackers);
+                    Messages.AddRangeEX(pathSpeackers);
                     var speaker = Messages.FirstOrDefault(c => c?.Path == AppGlobalSettings.TTSFastTTSItemSpeakerFilePath);
                     if (speaker != null)
                     {

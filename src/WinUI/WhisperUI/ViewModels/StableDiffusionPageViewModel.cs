@@ -137,11 +137,11 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                 else if (UpscaledVideoPath.IsNotEmptyItems() && File.Exists(UpscaledVideoPath))
                 {
                     await WinUI3Helper.DisplayDialogAsync(GetXamlRootCallback(), "SRTGen_TaskCompleted".Translate(), new FileInfo(UpscaledVideoPath).Name,
-                        new WinUI3Helper.DialogButtonAction("IXREVIK_Code_OpenFile".Translate(), action: async () =>
+                        new WinUI3Helper.DialogButtonAction("IXREVIK_Code_OpenFile".Translate(), Callback: async () =>
                         {
                             await GlobalApp.OpenFileAsync(UpscaledVideoPath);
                         }),
-                        new WinUI3Helper.DialogButtonAction("WhisperUI_Save".Translate(), action: async () =>
+                        new WinUI3Helper.DialogButtonAction("WhisperUI_Save".Translate(), Callback: async () =>
                         {
                             SaveCommand?.Execute(null);
                         }), null);
@@ -200,6 +200,11 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
 
     public string UpscaledVideoPath { get; set; }
     public string SnapshotVideoPath { get; set; }
+
+    // Image upscaler options (restored by ImageUpscalerPage from ImageUpscaler.sg).
+    public string SelectedScale { get; set; }
+    public bool IsFp16 { get; set; }
+    public string TileSize { get; set; }
     public bool CanDrop
     {
         get
@@ -304,14 +309,14 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
             selector.IsVideoMaker = AppGlobalSettings.IsVideoMakerApp;
             selector.IsStableDiffusion = AppGlobalSettings.IsStableDiffusionApp;
             await WinUI3Helper.DisplayDialogAsync(GetXamlRootCallback(), "VoiceMaker_Examples".Translate(), selector,
-                new WinUI3Helper.DialogButtonAction("SelectMultiple".Translate(), action: () =>
+                new WinUI3Helper.DialogButtonAction("SelectMultiple".Translate(), Callback: () =>
                 {
                     if (selector.SelectText.IsNotEmptyItems())
                     {
                         this.InputMessage = selector.SelectText;
                         this.RaisePropertyChanged(nameof(InputMessage));
                     }
-                }), null, new WinUI3Helper.DialogButtonAction("DLUI_Cancel".Translate(), action: () =>
+                }), null, new WinUI3Helper.DialogButtonAction("DLUI_Cancel".Translate(), Callback: () =>
                 {
 
                 }));
@@ -401,7 +406,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
             var file = await picker.PickSingleFileAsync();
             if (file != null && GlobalApp.IsAvailable(file))
             {
-                _ = TryAddStorageItem(file);
+                TryAddStorageItem(file);
             }
         });
 

@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.Web.WebView2.Core;
@@ -10,7 +11,6 @@ using System.Security.Policy;
 using System.Threading;
 using System.Threading.Tasks;
 using Windows.Security.Authorization.AppCapabilityAccess;
-using WiserPad.Tools;
 using WinRT;
 
 namespace WhisperUI.Apps.Downloader;

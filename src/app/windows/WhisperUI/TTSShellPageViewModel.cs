@@ -4,7 +4,6 @@ using CommunityToolkit.WinUI.UI.Controls;
 
 using H.NotifyIcon;
 
-using SimpleToast;
 
 using System;
 using System.Collections.ObjectModel;
@@ -14,9 +13,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
-using WhisperUI.Contracts.Services;
 
-using static dalnefen.Toolkit14.EasyClass;
 using static System.Net.WebRequestMethods;
 
 using MenuItem = dalnefen.Toolkit14.MenuItem;

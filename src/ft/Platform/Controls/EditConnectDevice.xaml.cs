@@ -1,4 +1,3 @@
-using CloudAccountsToolkit;
 using CommunityToolkit.WinUI;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -13,8 +12,6 @@ using Windows.Media.Core;
 using Windows.Media.Editing;
 using Windows.Media.Import;
 using Windows.Storage;
-using static FFmpegInteropX.FFmpegReader;
-using static MoviesFinder.ViewModelX;
 namespace WhisperUI
 {
     public sealed partial class TheContentDialog : ContentDialog, INotifyPropertyChanged

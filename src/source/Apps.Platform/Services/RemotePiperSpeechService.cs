@@ -67,7 +67,7 @@ public class RemotePiperSpeechService : ISpeechClient, IDisposable
             AppGlobalSettings.TTSForceCPU, AppGlobalSettings.TTSAccessToken).ToJSONString());
         if (jsonText.IsNotEmptyItems() && !cancellationToken.IsCancellationRequested)
         {
-            var vv = jsonText.FromJSONObject<JObject>().ToJSONString(stringEscapeHandling: true);
+            var vv = jsonText.FromJSONObject<JObject>().ToJSONString();
             if (vv.IsNotEmptyItems())
             {
                 var aa = vv?.FromJSONObject(new { path = string.Empty })?.path;

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.SystemExtension;
+using static System.SystemExtension;
 using System.Threading.Tasks;
 using Windows.Storage;
 using Windows.Storage.Pickers;

@@ -54,15 +54,17 @@ public class AIConversationHelper
     /// Useful for providing conversation context as txt files.
     /// </summary>
     /// <param name="maxMessages">Maximum number of recent messages to include (0 = all)</param>
+    /// <param name="excludeIndex">Index of a message in the history to leave out (null = none)</param>
     /// <returns>Attachment tuple (fileName, fileData, mimeType) or null if no history</returns>
-    public (string fileName, byte[] fileData, string mimeType)? GetChatHistoryAttachment(int maxMessages = 0)
+    public (string fileName, byte[] fileData, string mimeType)? GetChatHistoryAttachment(int maxMessages = 0, int? excludeIndex = null)
     {
-        if (chatHistory.Count == 0)
+        var history = chatHistory.Where((m, i) => i != excludeIndex).ToList();
+        if (history.Count == 0)
             return null;
 
         IEnumerable<ConversationMessage> messagesToInclude = maxMessages > 0
-            ? chatHistory.TakeLast(maxMessages)
-            : chatHistory;
+            ? history.TakeLast(maxMessages)
+            : history;
 
         var historyText = new StringBuilder();
         historyText.AppendLine("=== Conversation History ===");
@@ -174,17 +176,31 @@ public class AIConversationHelper
     /// </summary>
     /// <param name="outputFilePath">Optional path to output.txt file</param>
     /// <param name="maxHistoryMessages">Max messages to include in history (0 = all)</param>
+    /// <param name="maxMessages">Same as maxHistoryMessages</param>
+    /// <param name="maxConversationMessages">Same as maxHistoryMessages</param>
+    /// <param name="excludeIndex">Index of a history message to leave out (null = none)</param>
+    /// <param name="additionalText">Optional extra text attached as additional_context.txt</param>
     /// <returns>List of attachments</returns>
     public async Task<List<(string fileName, byte[] fileData, string mimeType)>> BuildAttachments(
         string outputFilePath = null,
-        int maxHistoryMessages = 0)
+        int maxHistoryMessages = 0,
+        int maxMessages = 0,
+        int maxConversationMessages = 0,
+        int? excludeIndex = null,
+        string additionalText = null)
     {
         var attachments = new List<(string fileName, byte[] fileData, string mimeType)>();
+        if (maxHistoryMessages <= 0)
+            maxHistoryMessages = maxMessages > 0 ? maxMessages : maxConversationMessages;
 
         // Add chat history
-        var historyAttachment = GetChatHistoryAttachment(maxHistoryMessages);
+        var historyAttachment = GetChatHistoryAttachment(maxHistoryMessages, excludeIndex);
         if (historyAttachment != null)
             attachments.Add(historyAttachment.Value);
+
+        // Add additional text if provided
+        if (!string.IsNullOrEmpty(additionalText))
+            attachments.Add(("additional_context.txt", Encoding.UTF8.GetBytes(additionalText), "text/plain"));
 
         // Add previous output if path provided
         if (!string.IsNullOrEmpty(outputFilePath))

@@ -1,5 +1,8 @@
+using dalnefen.Toolkit14;
 using System.Collections.ObjectModel;
 using WhisperUI.Services;
+using Windows.Storage;
+using Windows.Storage.Pickers;
 
 namespace WhisperUI;
 

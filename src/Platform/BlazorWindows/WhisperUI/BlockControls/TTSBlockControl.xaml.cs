@@ -1,5 +1,7 @@
 using CommunityToolkit.WinUI;
 using Windows.Foundation;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace WhisperUI;
 

@@ -1,5 +1,4 @@
 using Microsoft.ApplicationInsights.DataContracts;
-using Microsoft.Graphics.Canvas;
 using Microsoft.Graphics.DirectX;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

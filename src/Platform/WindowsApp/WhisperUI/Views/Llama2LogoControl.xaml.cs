@@ -1,5 +1,8 @@
+using dalnefen.Toolkit14;
 using ParallaxGalleryControl;
 using Windows.Storage;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace WhisperUI;
 

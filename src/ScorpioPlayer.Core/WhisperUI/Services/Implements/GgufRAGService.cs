@@ -31,7 +31,7 @@ namespace WhisperUI
             for (int i = 0; i < sentences.Length; i++)
             {
                 var v = await embedder!.GetEmbeddings(sentences[i]);
-                result[i] = v;
+                result[i] = v[0];
             }
             return result;
         }

@@ -1,6 +1,5 @@
 using System.Text.Json;
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.MacOS.Services;
 using dalnefen.Toolkit14;
 using dalnefen.Toolkit;
 

@@ -1,8 +1,8 @@
+using System.IO.Compression;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
 using dalnefen.ScorpioPlayer.Core;
-using dalnefen.ScorpioPlayer.Core.MacOS.Services;
 using dalnefen.Toolkit14;
 using dalnefen.Toolkit;
 

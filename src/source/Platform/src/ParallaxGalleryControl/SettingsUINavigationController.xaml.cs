@@ -12,7 +12,7 @@ using SixLabors.ImageSharp.PixelFormats;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.SystemExtension;
+using static System.SystemExtension;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.System;

@@ -1,3 +1,6 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Navigation;
 namespace WhisperUI;
 
 public sealed partial class TTSSpeakerPage : Page

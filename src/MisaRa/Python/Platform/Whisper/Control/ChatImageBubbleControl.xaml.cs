@@ -7,7 +7,6 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Newtonsoft.Json.Linq;
 using dalnefen.Toolkit14;
-using WhisperUI.Utils;
 
 namespace WhisperUI
 {

@@ -245,7 +245,7 @@ namespace WhisperUI
 				if (IsConnected)
 				{
 					// Disconnect
-					using var _b = MakeBusy();
+					using var _bd = MakeBusy();
 					try
 					{
 						await sshService.DisconnectAsync();

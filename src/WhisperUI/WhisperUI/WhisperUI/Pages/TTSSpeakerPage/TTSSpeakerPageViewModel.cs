@@ -105,6 +105,32 @@ public class
 
     public ObservableCollection<object> Templates = new ObservableCollection<object>();
 
+    /// <summary>Sample speaker wav files per language ("en", "ja", "zh"); the page fills it on load.</summary>
+    public Dictionary<string, List<string>> tempWAVsMap { get; set; } = new();
+    public string tempWAV_EN1 => FirstSpeakerWAV("en-");
+    public string tempWAV_JA1 => FirstSpeakerWAV("ja-");
+    public string tempWAV_ZH1 => FirstSpeakerWAV("zh-");
+
+    // first bundled speaker wav (speakers/voices.json + speakers/*.wav) whose locale starts with the prefix
+    private static string FirstSpeakerWAV(string localePrefix)
+    {
+        try
+        {
+            var wavs = NativeResource.ttsspeakerswavs.Select(c => new System.IO.FileInfo(c)).ToArray();
+            return (NativeResource.ttsspeakersjson.FromJSONObject<SpeakerWAV[]>() ?? [])
+                .Where(c => c.ShortName.IsNotEmptyItems() && c.Locale?.StartsWith(localePrefix, StringComparison.OrdinalIgnoreCase) == true)
+                .Select(c => wavs.FirstOrDefault(w => w.Name.StartsWith(c.ShortName))?.FullName)
+                .FirstOrDefault(c => c != null);
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+
+    CommunityToolkit.Mvvm.Input.AsyncRelayCommand _loadViewCommand;
+    public CommunityToolkit.Mvvm.Input.AsyncRelayCommand LoadViewCommand => _loadViewCommand ??= new(LoadAsync);
+
     public override async Task LoadAsync()
     {
         using (MakeBusy())

@@ -11,7 +11,6 @@ using Windows.Storage;
 using Windows.ApplicationModel.DataTransfer;
 using System.Net.Http.Headers;
 using dalnefen.Toolkit14;
-using H.NotifyIcon.WinUI;
 using Microsoft.ApplicationInsights.Extensibility.Implementation;
 using Microsoft.UI;
 using Microsoft.UI.Xaml;
@@ -35,7 +34,6 @@ using Microsoft.Psi.Audio;
 using Windows.Storage.Streams;
 using System.Threading;
 using Apps.ChatGPT.Services;
-using BERTTokenizers;
 using WhisperUI.Services;
 namespace WhisperUI;
 

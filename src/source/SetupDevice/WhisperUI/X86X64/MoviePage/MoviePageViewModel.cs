@@ -13,6 +13,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using dalnefen.Toolkit14;
 using dalnefen.ScorpioPlayer.Core;
+using NewPlayback = dalnefen.ScorpioPlayer.Core.NewPlayback;
+using IMDb = dalnefen.ScorpioPlayer.Core.IMDb;
 
 namespace WhisperUI;
 

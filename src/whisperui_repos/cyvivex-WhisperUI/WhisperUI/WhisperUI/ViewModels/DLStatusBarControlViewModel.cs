@@ -1,5 +1,4 @@
 using dalnefen.Toolkit14;
-using WhisperUI.Extensions;
 
 namespace WhisperUI
 {

@@ -23,6 +23,13 @@ namespace WhisperUI
             }
         }
 
+        private async void SettingsPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (nv != null) return;
+            nv = new ParallaxGalleryControl.SettingsUINavigationController(await ApplicationShared.GetUserPageGroupAsync());
+            root.Children.Add(nv);
+        }
+
         public async Task ReloadDataAsync()
         {
             if (nv != null)

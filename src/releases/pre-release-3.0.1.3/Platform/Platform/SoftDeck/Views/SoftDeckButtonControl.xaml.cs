@@ -26,14 +26,14 @@ public sealed partial class SoftDeckButtonControl : UserControl
         });
     }
     public SimpleCommand ClickedButtonCommand;
-    public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(SoftDeckPluginOpenControl), new PropertyMetadata(null));
+    public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(SoftDeckButtonControl), new PropertyMetadata(null));
 
     public string Title
     {
         get { return (string)GetValue(TitleProperty); }
         set { SetValue(TitleProperty, value); }
     }
-    public static readonly DependencyProperty SourceProperty = DependencyProperty.Register("Source", typeof(object), typeof(SoftDeckPluginOpenControl), new PropertyMetadata(null));
+    public static readonly DependencyProperty SourceProperty = DependencyProperty.Register("Source", typeof(object), typeof(SoftDeckButtonControl), new PropertyMetadata(null));
 
     public object Source
     {
@@ -42,6 +42,10 @@ public sealed partial class SoftDeckButtonControl : UserControl
     }
 
     public event System.ComponentModel.PropertyChangedEventHandler? PropertyChanged;
+
+    // Names of the notifications raised through PropertyChanged.
+    public const string Clicked = nameof(Clicked);
+    public const string Deleted = nameof(Deleted);
 
     private void OnDeleteClick(object sender, RoutedEventArgs e)
     {

@@ -1,4 +1,4 @@
-using dalnefen.Toolkit14.SetttingsGroup;
+using static dalnefen.Toolkit14.SetttingsGroup;
 using Microsoft.UI.Xaml.Input;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -99,7 +99,7 @@ public sealed partial class TranslatePage : Page
             }
             catch (Exception ex)
             {
-                IOC.RunAtNewThread(ex.ToString());
+                ex.TrackError();
             }
         }
     }

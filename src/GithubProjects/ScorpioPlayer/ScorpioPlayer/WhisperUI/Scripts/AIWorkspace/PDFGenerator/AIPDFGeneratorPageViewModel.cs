@@ -1,5 +1,4 @@
 using dalnefen.Toolkit14;
-using dalnefen.Toolkit14.x;
 using Microsoft.UI;
 using Microsoft.UI.Xaml;
 using System;

@@ -1,3 +1,4 @@
+using dalnefen.Toolkit14;
 using Humanizer;
 using Humanizer.Bytes;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -7,7 +8,7 @@ using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using Windows.Storage;
-using static WhisperUI.Apps.ChatGPT.Llama2ChatPageViewModel;
+using static WhisperUI.Llama2ChatPageViewModel;
 
 namespace WhisperUI.Apps.ChatGPT
 {

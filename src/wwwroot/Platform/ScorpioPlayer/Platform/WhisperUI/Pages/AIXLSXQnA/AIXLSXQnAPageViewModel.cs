@@ -2,10 +2,8 @@ using Microsoft.UI.Xaml;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using WhisperNetConsoleTranscribeFile;
 using WhisperUI.Services;
 using dalnefen.Toolkit14;
-using static WhisperUI.Services.APPGlobalService;
 
 namespace WhisperUI;
 

@@ -1,5 +1,4 @@
 using Microsoft.UI.Xaml;
-using WhisperNetConsoleTranscribeFile;
 using WhisperUI.Services;
 
 namespace WhisperUI;

@@ -1,0 +1,39 @@
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Navigation;
+using WhisperUI;
+
+namespace TPlayer.Views;
+
+/// <summary>
+/// The detail page of one download task (<see cref="DLItemDetailPageViewModel"/>), opened from a task or file row with
+/// the task as parameter: pieces, progress, speed, peers, sizes, folder and the files; refreshed every second while shown.
+/// </summary>
+public sealed partial class DLItemDetailPage : Page
+{
+    public DLItemDetailPageViewModel VM = IOC.Container.GetInstance<DLItemDetailPageViewModel>();
+
+    public DLItemDetailPage()
+    {
+        this.InitializeComponent();
+
+        VM.GotoFilesCallback = () => filesList.StartBringIntoView();
+    }
+
+    protected override async void OnNavigatedTo(NavigationEventArgs e)
+    {
+        base.OnNavigatedTo(e);
+
+        if (e.Parameter is IDLItem item)
+        {
+            VM.SelectedItem = item;
+            await VM.LoadAsync();
+            VM.StartListen();
+        }
+    }
+
+    protected override void OnNavigatedFrom(NavigationEventArgs e)
+    {
+        base.OnNavigatedFrom(e);
+        VM.StopListen();
+    }
+}

@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using dalnefen.Toolkit14;
+using Microsoft.UI.Xaml;
+using Windows.ApplicationModel.DataTransfer;
+using Windows.Storage;
+using WhisperUI.Apps.ChatGPT;
+
+namespace WhisperUI;
+
+/// <summary>
+/// The llama chat of the local llama API (<see cref="ChatLlamaPageViewModel"/>) as the chat, translator
+/// (TranslateGPT / TranslatePro / subtitle translation) and LLaVA photo pages use it: the translation languages
+/// and the active model follow the app settings, photos can be attached, and the local server is started here.
+/// </summary>
+public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
+{
+    private string _translatedText;
+
+    public Llama2ChatPageViewModel(INavigation navigation, ICustomEvent customEvent, IWindowAccessor windowAccessor, IHttpStartServer httpStartServer)
+        : base(navigation, customEvent, windowAccessor, httpStartServer)
+    {
+        CopyCommand = new SimpleCommand(_ =>
+        {
+            if (TranslatedText.IsNotEmptyItems())
+            {
+                var package = new DataPackage();
+                package.SetText(TranslatedText);
+                Clipboard.SetContent(package);
+            }
+        });
+
+        PickFileCommand = new SimpleCommand(async _ =>
+        {
+            var picker = new Windows.Storage.Pickers.FileOpenPicker
+            {
+                ViewMode = Windows.Storage.Pickers.PickerViewMode.Thumbnail,
+                SuggestedStartLocation = Windows.Storage.Pickers.PickerLocationId.PicturesLibrary
+            };
+            foreach (var type in PhotoFileTypes)
+            {
+                picker.FileTypeFilter.Add(type);
+            }
+            GlobalApp.Initialize(picker);
+            var file = await picker.PickSingleFileAsync();
+            if (file != null)
+            {
+                await TryAddPhotoStorageItem(file);
+            }
+        });
+
+        CloseCommand = new SimpleCommand(_ =>
+        {
+            Photos.Clear();
+            RaisePropertyChanged(nameof(CanDropPhotos));
+        });
+
+        if (AppGlobalSettings.IsTranslatorGPTApp || AppGlobalSettings.IsTranslateProApp)
+        {
+            // the translator pages show the answer as the translation instead of as a chat
+            SendCommand = new SimpleCommand(async _ =>
+            {
+                if (InputMessage.IsNotEmptyItems() && !IsResponding)
+                {
+                    using var cts = new CancellationTokenSource();
+                    var text = InputMessage;
+                    RelativeProgress?.Start();
+                    try
+                    {
+                        TranslatedText = await TranslateWithTextAsync(text, cts);
+                    }
+                    finally
+                    {
+                        RelativeProgress?.Stop();
+                    }
+                }
+            });
+        }
+
+        AppGlobalSettings.PropertyChanged += AppGlobalSettings_PropertyChanged;
+    }
+
+    private static readonly string[] PhotoFileTypes = [".jpg", ".jpeg", ".png", ".bmp", ".gif", ".webp"];
+
+    public IRelativeProgressBar RelativeProgress { get; set; }
+
+    public SimpleCommand CopyCommand;
+
+    public SimpleCommand PickFileCommand;
+
+    /// <summary>
+    /// Removes the attached photos.
+    /// </summary>
+    public SimpleCommand CloseCommand;
+
+    /// <summary>
+    /// Paths of the photos the LLaVA chat asks about.
+    /// </summary>
+    public ObservableCollection<string> Photos { get; } = new();
+
+    public bool CanDropPhotos => Photos.Count == 0;
+
+    /// <summary>
+    /// Documents of the document chat.
+    /// </summary>
+    public ObservableCollection<DocumentFileViewModel> Files { get; } = new();
+
+    public ObservableCollection<DocumentFileViewModel> SelectedFiles = new();
+
+    public bool CanDrop => Files.Count == 0;
+
+    public string TranslatedText
+    {
+        get => _translatedText;
+        set => Set(ref _translatedText, value);
+    }
+
+    public string SourceLanguage
+    {
+        get => AppGlobalSettings.TranslatorSourceLanguage;
+        set => AppGlobalSettings.TranslatorSourceLanguage = value;
+    }
+
+    public string TargetLanguage
+    {
+        get => AppGlobalSettings.TranslatorTargetLanguage;
+        set => AppGlobalSettings.TranslatorTargetLanguage = value;
+    }
+
+    /// <summary>
+    /// A free-text target language used instead of <see cref="TargetLanguage"/> when set.
+    /// </summary>
+    public string TargetLanguageOverride
+    {
+        get => AppGlobalSettings.TranslatorTargetLanguageOverride;
+        set => AppGlobalSettings.TranslatorTargetLanguageOverride = value;
+    }
+
+    /// <summary>
+    /// The model file the llama API runs.
+    /// </summary>
+    public string ActiveLLM
+    {
+        get => AppGlobalSettings.ModelFilePathForLLM;
+        set => AppGlobalSettings.ModelFilePathForLLM = value;
+    }
+
+    private void AppGlobalSettings_PropertyChanged(object sender, PropertyChangedEventArgs e)
+    {
+        var name = e.PropertyName switch
+        {
+            nameof(AppGlobalSettings.TranslatorSourceLanguage) => nameof(SourceLanguage),
+            nameof(AppGlobalSettings.TranslatorTargetLanguage) => nameof(TargetLanguage),
+            nameof(AppGlobalSettings.TranslatorTargetLanguageOverride) => nameof(TargetLanguageOverride),
+            nameof(AppGlobalSettings.ModelFilePathForLLM) => nameof(ActiveLLM),
+            _ => null
+        };
+        if (name != null)
+        {
+            IOC.RunAtUI(() => RaisePropertyChanged(name));
+        }
+    }
+
+    public async Task TryAddPhotoStorageItem(IStorageItem storageItem)
+    {
+        if (storageItem is StorageFile file && PhotoFileTypes.Contains(file.FileType?.ToLowerInvariant()) && !Photos.Contains(file.Path))
+        {
+            Photos.Add(file.Path);
+            RaisePropertyChanged(nameof(CanDropPhotos));
+        }
+        await Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Translates <paramref name="text"/> from <see cref="SourceLanguage"/> to the target language with the current model;
+    /// null when no model is loaded or the model gave no answer.
+    /// </summary>
+    public async Task<string> TranslateWithTextAsync(string text, CancellationTokenSource cancellation)
+    {
+        if (text.IsEmptyItems())
+        {
+            return text;
+        }
+        var modelPath = await GPTCommon.GetCurrentModelGPTPathAsync();
+        if (modelPath.IsEmptyItems())
+        {
+            return null;
+        }
+
+        var target = TargetLanguageOverride.IsNotEmptyItems() ? TargetLanguageOverride : TargetLanguage;
+        var source = SourceLanguage.IsNotEmptyItems() ? $" from {SourceLanguage}" : string.Empty;
+        var prompt = $"Translate the following text{source} to {target}. Reply with the translation only, without notes or quotes.\n\n{text}";
+
+        var finished = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+        var session = AskAsync(prompt, modelPath);
+        if (session == null)
+        {
+            return null;
+        }
+        if (session is WordsIAsyncEnumerable words)
+        {
+            words.FinishedCallback = result => finished.TrySetResult(result);
+        }
+
+        using var registration = cancellation?.Token.Register(() =>
+        {
+            StopRespondingCommand?.Execute(null);
+            finished.TrySetCanceled();
+        });
+
+        var streamed = new StringBuilder();
+        await foreach (var word in session)
+        {
+            if (cancellation?.IsCancellationRequested == true)
+            {
+                break;
+            }
+            streamed.Append(word);
+        }
+
+        // the whole answer arrives when the request returns; the stream may stop early on a pause
+        var completed = await Task.WhenAny(finished.Task, Task.Delay(TimeSpan.FromSeconds(AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds)));
+        if (completed == finished.Task && finished.Task.IsCompletedSuccessfully && finished.Task.Result.IsNotEmptyItems())
+        {
+            return finished.Task.Result.Trim();
+        }
+        var partial = streamed.ToString().Trim();
+        return partial.IsNotEmptyItems() ? partial : null;
+    }
+
+    /// <summary>
+    /// The sections of the app's settings page (see ApplicationShared.GetUserPageGroupAsync).
+    /// </summary>
+    public static async Task<List<SetttingsGroup.Setting>> Application_GetSettingsGroups()
+    {
+        var group = await ApplicationShared.GetUserPageGroupAsync();
+        return group?.Settings ?? new List<SetttingsGroup.Setting>();
+    }
+
+    /// <summary>
+    /// Starts the local API server; a GPU capable server asks once whether it may run with administrator rights.
+    /// </summary>
+    public static Task StartHttpServerAsync(IHttpStartServer httpStartServer, XamlRoot xamlRoot)
+    {
+        return ShellPageViewModel.StartHttpServerAsync(httpStartServer, xamlRoot);
+    }
+
+    /// <summary>
+    /// As <see cref="StartHttpServerAsync(IHttpStartServer, XamlRoot)"/>, with the "always use the GPU" choice kept
+    /// through <paramref name="getUseGPU"/> / <paramref name="setUseGPU"/>.
+    /// </summary>
+    public static async Task StartHttpServerAsync(IHttpStartServer httpStartServer, XamlRoot xamlRoot, Func<bool> getUseGPU, Action<bool> setUseGPU)
+    {
+        if (httpStartServer is ICanUseGPU gpu)
+        {
+            if (getUseGPU?.Invoke() == true)
+            {
+                gpu.UseGPU = true;
+            }
+            else
+            {
+                await WinUI3Helper.DisplayDialogAsync(xamlRoot, "SCORPIOX_Code_RequiresAdminTitle".Translate(), "SCORPIOX_Code_RequiresAdminDesc".Translate(),
+                    new WinUI3Helper.DialogButtonAction("SCORPIOX_Code_AllowOnce".Translate(), () =>
+                    {
+                        gpu.UseGPU = true;
+                    }),
+                    new WinUI3Helper.DialogButtonAction("SCORPIOX_Code_AlwaysAllow".Translate(), () =>
+                    {
+                        gpu.UseGPU = true;
+                        setUseGPU?.Invoke(true);
+                    }),
+                    new WinUI3Helper.DialogButtonAction("SCORPIOX_Code_UseCPU".Translate(), () =>
+                    {
+                        gpu.UseGPU = false;
+                    }));
+            }
+        }
+        await httpStartServer.StartServerAsync();
+    }
+}

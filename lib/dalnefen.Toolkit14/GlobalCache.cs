@@ -1,0 +1,72 @@
+using System.Collections.Concurrent;
+using System.Text;
+
+namespace dalnefen.Toolkit14;
+
+/// <summary>A key/value store for byte payloads that expire after a given time.</summary>
+public interface IGlobalCache
+{
+    Task<byte[]> GetValueAsync(string key);
+    Task SetValueAsync(string key, byte[] value, TimeSpan ttl);
+    Task SetStringAsync(string key, string value, TimeSpan ttl);
+    Task DeleteAsync(string key);
+}
+
+/// <summary>
+/// The shared payload cache (named after the cloud cache it stands for). Entries live in memory, shared by all
+/// instances of the process, until their time to live ends; an expired or unknown key reads as null.
+/// </summary>
+public class GCPGlobalCache : IGlobalCache
+{
+    static readonly ConcurrentDictionary<string, (byte[] Value, DateTimeOffset Expires)> Entries = new();
+
+    /// <summary>Host of the cache the payloads are to be read from; empty for the default one.</summary>
+    public string HostOverride { get; set; } = string.Empty;
+
+    public Task<byte[]> GetValueAsync(string key)
+    {
+        if (key == null) throw new ArgumentNullException(nameof(key));
+        if (Entries.TryGetValue(key, out var entry))
+        {
+            if (entry.Expires > DateTimeOffset.UtcNow)
+            {
+                return Task.FromResult(entry.Value);
+            }
+            Entries.TryRemove(key, out _);
+        }
+        return Task.FromResult<byte[]>(null);
+    }
+
+    public Task SetValueAsync(string key, byte[] value, TimeSpan ttl)
+    {
+        if (key == null) throw new ArgumentNullException(nameof(key));
+        RemoveExpired();
+        if (value == null || ttl <= TimeSpan.Zero)
+        {
+            Entries.TryRemove(key, out _);
+        }
+        else
+        {
+            Entries[key] = (value, DateTimeOffset.UtcNow + ttl);
+        }
+        return Task.CompletedTask;
+    }
+
+    public Task SetStringAsync(string key, string value, TimeSpan ttl)
+        => SetValueAsync(key, value == null ? null : Encoding.UTF8.GetBytes(value), ttl);
+
+    public Task DeleteAsync(string key)
+    {
+        if (key != null) Entries.TryRemove(key, out _);
+        return Task.CompletedTask;
+    }
+
+    static void RemoveExpired()
+    {
+        var now = DateTimeOffset.UtcNow;
+        foreach (var pair in Entries)
+        {
+            if (pair.Value.Expires <= now) Entries.TryRemove(pair.Key, out _);
+        }
+    }
+}
