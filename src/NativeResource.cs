@@ -237,8 +237,15 @@ public static class NativeResource
     {
         get
         {
-            string installedLocation = Package.Current.InstalledLocation.Path;
-            return installedLocation;
+            try
+            {
+                string installedLocation = Package.Current.InstalledLocation.Path;
+                return installedLocation;
+            }
+            catch (Exception)
+            {
+                return AppContext.BaseDirectory; // unpackaged (WindowsPackageType None): the install folder is the app's own
+            }
         }
     }
     public static string llamacpplib
