@@ -117,10 +117,4 @@ namespace dalnefen.ScorpioPlayer.Core.IMDb
         InHighSpeed = 4,
         InScorpioPlus = 8,
     }
-
-    /// <summary>A title in a playlist page, known by its IMDb id.</summary>
-    public class Movie : dalnefen.Toolkit14.IItem
-    {
-        public string IMDbId { get; set; }
-    }
 }
