@@ -2,6 +2,7 @@ using System.Data.Common;
 using dalnefen.Toolkit14;
 using Newtonsoft.Json;
 using Npgsql;
+using WhisperUI.Services.DatabaseProviders;
 
 namespace Data.DatabaseExporter;
 
@@ -14,15 +15,17 @@ public class ChatEntry
 }
 
 /// <summary>
-/// PostgreSQL connection of the SQL query builder (host, port, database and credentials come from the app settings
-/// "SQLQueryBuilder_Host", "_Port", "_Database", "_Username", "_Password") and the builder's question history,
-/// kept in a JSON file in the user's local app data.
+/// Database connection of the SQL query builder and the builder's question history (a JSON file in the user's
+/// local app data). The connection is the one set up in SQLConnectionSettingsDialog (engine, server, port, database,
+/// authentication on <see cref="WhisperUI.AISQLQueryBuilderPageViewModel.Instance"/>), built by that engine's
+/// <see cref="IDatabaseProvider"/>; when no server is set there, a PostgreSQL connection from the app settings
+/// "SQLQueryBuilder_Host", "_Port", "_Database", "_Username", "_Password" is used.
 /// </summary>
 public static class ConnectionFactory
 {
     private const string Prefix = "SQLQueryBuilder_";
     private static readonly object Sync = new();
-    private static NpgsqlConnection _connection;
+    private static DbConnection _connection;
     private static string _connectionString;
 
     private static SettingsAccessor Settings
@@ -40,9 +43,17 @@ public static class ConnectionFactory
         return string.IsNullOrEmpty(value) ? fallback : value;
     }
 
-    /// <summary>Npgsql connection string built from the settings.</summary>
-    public static string CreateConnectionString()
+    /// <summary>The engine and connection string in use (see the class summary).</summary>
+    public static (IDatabaseProvider Provider, string ConnectionString) GetCurrent()
     {
+        var vm = WhisperUI.AISQLQueryBuilderPageViewModel.Instance;
+        if (vm != null && !string.IsNullOrWhiteSpace(vm.ServerAddress))
+        {
+            var provider = DatabaseProviderFactory.GetProvider(vm.DatabaseType);
+            var cs = provider.BuildConnectionString(vm.ServerAddress, vm.ServerPort, vm.DatabaseName, vm.AuthTypeIndex == 0, vm.Username, vm.Password);
+            return (provider, cs);
+        }
+
         var builder = new NpgsqlConnectionStringBuilder
         {
             Host = Setting("Host", "localhost"),
@@ -51,19 +62,23 @@ public static class ConnectionFactory
             Username = Setting("Username", "postgres"),
             Password = Setting("Password", string.Empty),
         };
-        return builder.ConnectionString;
+        return (DatabaseProviderFactory.GetProvider(DatabaseType.PostgreSQL), builder.ConnectionString);
     }
 
-    /// <summary>An open connection to the configured database (shared; reopened when the settings change or it broke).</summary>
+    /// <summary>Connection string of the connection in use.</summary>
+    public static string CreateConnectionString() => GetCurrent().ConnectionString;
+
+    /// <summary>An open connection to the database in use (shared; reopened when the settings change or it broke).</summary>
     public static DbConnection GetConnection()
     {
         lock (Sync)
         {
-            var cs = CreateConnectionString();
+            var (provider, cs) = GetCurrent();
             if (_connection == null || _connectionString != cs || _connection.State is System.Data.ConnectionState.Broken or System.Data.ConnectionState.Closed)
             {
                 _connection?.Dispose();
-                _connection = new NpgsqlConnection(cs);
+                _connection = provider.CreateConnection(cs) as DbConnection
+                    ?? throw new NotSupportedException($"{provider.DisplayName} does not give a DbConnection.");
                 _connectionString = cs;
                 _connection.Open();
             }
