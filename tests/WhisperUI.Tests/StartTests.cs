@@ -23,5 +23,10 @@ public class StartTests
         Assert.IsType<ChatbotService>(IOC.Container.GetInstance<IChatbotService>());
         Assert.IsType<NoOpHttpStartServer>(IOC.Container.GetInstance<IHttpStartServer>());
         Assert.Same(IOC.Container.GetInstance<ICustomEvent>(), IOC.Container.GetInstance<ICustomEvent>());
+
+        // Settings went to the in-process store after WinRT's ApplicationData failed; the host survives its clean-up.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        Assert.Equal("AIPDFQnA", AppGlobalSettings.AppDebuggingIdentity);
     }
 }
