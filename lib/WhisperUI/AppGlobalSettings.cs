@@ -281,7 +281,7 @@ public static partial class AppGlobalSettings
     public static bool StableDiffusionUpscale2 { get => Get(false); set => Set(value); }
     public static bool StableDiffusionUseGPU { get => Get(false); set => Set(value); }
     public static bool StableDiffusionVaeOnCPU { get => Get(false); set => Set(value); }
-    public static bool TSQLFormatter_UppercaseKeywords { get => Get(false); set => Set(value); }
+    public static bool TSQLFormatter_UppercaseKeywords { get => Get(true); set => Set(value); }
     public static bool TTSAskedChangedFolder { get => Get(false); set => Set(value); }
     public static bool TTSForceCPU { get => Get(false); set => Set(value); }
     public static bool TranslatorKeepOriginalText { get => Get(false); set => Set(value); }
@@ -357,9 +357,9 @@ public static partial class AppGlobalSettings
     public static int StableDiffusionTimeoutSeconds { get => Get(0); set => Set(value); }
     public static int SubtitleStyleIndex { get => Get(0); set => Set(value); }
     public static int SutitleOpacity { get => Get(0); set => Set(value); }
-    public static int TSQLFormatter_LinesBetweenQueries { get => Get(0); set => Set(value); }
-    public static int TSQLFormatter_MaxLineWidth { get => Get(0); set => Set(value); }
-    public static int TSQLFormatter_SpacesPerTab { get => Get(0); set => Set(value); }
+    public static int TSQLFormatter_LinesBetweenQueries { get => Get(2); set => Set(value); }
+    public static int TSQLFormatter_MaxLineWidth { get => Get(120); set => Set(value); }
+    public static int TSQLFormatter_SpacesPerTab { get => Get(4); set => Set(value); }
     public static int TTSCumulativeDelay { get => Get(0); set => Set(value); }
     public static int TTSVolume { get => Get(0); set => Set(value); }
     public static int XChatGPTChatLLMInferenceParamsMaxTokens { get => Get(0); set => Set(value); }

@@ -29,6 +29,7 @@ namespace WhisperUI
         public string FullName { get; set; }
         public int MessageCount { get; set; }
         public string MessageCountDisplay => $"({MessageCount})";
+        public override string ToString() => Name;
     }
 
     public class EmailMessage
@@ -41,6 +42,7 @@ namespace WhisperUI
         public bool HasAttachments { get; set; }
         public bool IsSelected { get; set; }
         public MimeMessage MimeMessage { get; set; }
+        public override string ToString() => $"{Date:g}  {From}  {Subject}";
     }
 
     [Singleton]
@@ -54,7 +56,7 @@ namespace WhisperUI
         private bool _useSSL = true;
         private bool _isConnectionSuccessful = false;
         private string _connectionStatus = string.Empty;
-        private Brush _connectionStatusColor = new SolidColorBrush(Colors.Gray);
+        private Brush _connectionStatusColor;
 
         public string IMAPServer
         {
@@ -100,7 +102,7 @@ namespace WhisperUI
 
         public Brush ConnectionStatusColor
         {
-            get => _connectionStatusColor;
+            get => _connectionStatusColor ??= new SolidColorBrush(Colors.Gray);
             set => Set(nameof(ConnectionStatusColor), ref _connectionStatusColor, value);
         }
 
@@ -244,9 +246,6 @@ namespace WhisperUI
         
         public EmailExporterPageViewModel()
         {
-            // Initialize password vault for secure credential storage
-            _passwordVault = new Windows.Security.Credentials.PasswordVault();
-            
             // Initialize commands
             TestConnectionCommand = new SimpleCommand(async _ => await TestConnectionAsync());
             RefreshFoldersCommand = new SimpleCommand(async _ => await LoadFoldersAsync());
@@ -285,7 +284,7 @@ namespace WhisperUI
                 
                 IsConnectionSuccessful = true;
                 ConnectionStatus = "Connection successful!";
-                ConnectionStatusColor = new SolidColorBrush(Colors.LimeGreen);
+                IOC.RunAtUI(() => ConnectionStatusColor = new SolidColorBrush(Colors.LimeGreen));
                 
                 // Save credentials securely
                 SaveCredentials();
@@ -297,7 +296,7 @@ namespace WhisperUI
             {
                 IsConnectionSuccessful = false;
                 ConnectionStatus = $"Connection failed: {ex.Message}";
-                ConnectionStatusColor = new SolidColorBrush(Colors.Red);
+                IOC.RunAtUI(() => ConnectionStatusColor = new SolidColorBrush(Colors.Red));
             }
             finally
             {
@@ -518,7 +517,7 @@ namespace WhisperUI
             {
                 var emailsToExport = exportAll 
                     ? Emails.ToList() 
-                    : Emails.Where(e => e.IsSelected).ToList();
+                    : Emails.Where(e => e.IsSelected || e == SelectedEmail).ToList();
 
                 if (!emailsToExport.Any())
                 {
@@ -543,16 +542,13 @@ namespace WhisperUI
                     
                     switch (FormatIndex)
                     {
-                        case 0: // PDF
-                            await ExportToPDFAsync(email, Path.Combine(OutputFolder, $"{fileNameBase}.pdf"));
-                            break;
-                        case 1: // HTML
+                        case 2: // HTML
                             await ExportToHTMLAsync(email, Path.Combine(OutputFolder, $"{fileNameBase}.html"));
                             break;
-                        case 2: // EML
+                        case 0: // EML
                             await ExportToEMLAsync(email, Path.Combine(OutputFolder, $"{fileNameBase}.eml"));
                             break;
-                        case 3: // TXT
+                        case 1: // TXT
                             await ExportToTXTAsync(email, Path.Combine(OutputFolder, $"{fileNameBase}.txt"));
                             break;
                     }
@@ -702,6 +698,7 @@ Subject: {email.Subject}
         {
             try
             {
+                _passwordVault ??= new Windows.Security.Credentials.PasswordVault();
                 // Remove existing credentials first
                 try
                 {
@@ -748,7 +745,8 @@ Subject: {email.Subject}
                 if (localSettings.Values.ContainsKey("EmailExporter_UseSSL"))
                     UseSSL = (bool)(localSettings.Values["EmailExporter_UseSSL"] ?? true);
                 
-                // Load credentials
+                // Load credentials (the password vault for secure credential storage)
+                _passwordVault ??= new Windows.Security.Credentials.PasswordVault();
                 var credentials = _passwordVault.FindAllByResource("EmailExporter");
                 if (credentials.Any())
                 {

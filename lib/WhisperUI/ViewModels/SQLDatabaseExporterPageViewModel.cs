@@ -137,6 +137,10 @@ public class SQLDatabaseExporterPageViewModel : ViewModelBase
 
     public string BuildConnectionString()
     {
+        if (string.IsNullOrWhiteSpace(ServerAddress))
+        {
+            throw new InvalidOperationException("Enter the server address in the connection settings");
+        }
         var dataSource = ServerAddress;
         if (!string.IsNullOrWhiteSpace(ServerPort) && int.TryParse(ServerPort, out int port))
         {
@@ -488,7 +492,7 @@ public class SQLDatabaseExporterPageViewModel : ViewModelBase
         }
     }
 
-    string Format(DataTable table) => ExportFormatIndex == 1 ? ToJson(table) : ToCsv(table);
+    internal string Format(DataTable table) => ExportFormatIndex == 1 ? ToJson(table) : ToCsv(table);
 
     string ToCsv(DataTable table)
     {
