@@ -52,7 +52,7 @@ public sealed partial class FasterSpeakerPage : Page
     }
     private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
     {
-
+        await VM.LoadAsync();
     }
 
     private void gv_ItemClick(object sender, ItemClickEventArgs e)

@@ -232,7 +232,7 @@ public class TTSBlockControlViewModel:ViewModelBase{
                 if (AppGlobalSettings.IsFasterSpeechStudioApp)
                 {
                     voiceModelName = string.Empty;
-                   inputPrompt=Newtonsoft.Json.JsonConvert.SerializeObject(new {message =prompt}, Newtonsoft.Json.Formatting.None);
+                   inputPrompt=Newtonsoft.Json.JsonConvert.SerializeObject(new {text =prompt}, Newtonsoft.Json.Formatting.None);
                    alreadyJSON = true;
                     
                     string modelPath = null;
@@ -258,7 +258,7 @@ public class TTSBlockControlViewModel:ViewModelBase{
                                 speakerId = result;
                             }
 
-                            inputPrompt = Newtonsoft.Json.JsonConvert.SerializeObject(new { message = prompt, speaker_id = speakerId }, Newtonsoft.Json.Formatting.None);
+                            inputPrompt = Newtonsoft.Json.JsonConvert.SerializeObject(new { text = prompt, speaker_id = speakerId }, Newtonsoft.Json.Formatting.None);
                             alreadyJSON = true;
                         }
 

@@ -15,5 +15,6 @@ public sealed partial class TTSVoicePage : Page {
     }
 
     private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e) {
+        await VM.LoadAsync();
     }
 }

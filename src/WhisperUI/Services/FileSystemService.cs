@@ -85,7 +85,7 @@ public static class FileSystemService
             if (!Directory.Exists(path))
                 Directory.CreateDirectory(path);
 
-            return path.Replace("\\", "/").Trim('/');
+            return path.Replace("\\", "/").TrimEnd('/');
         }
     }
 

@@ -84,8 +84,7 @@ namespace WhisperUI
 
         private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
         {
-
-
+            await VM.LoadAsync();
         }
     }
 }
