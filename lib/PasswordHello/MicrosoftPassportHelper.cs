@@ -7,11 +7,16 @@ namespace PasswordHello.Services
     {
         const string AccountId = "PasswordHello";
 
+        /// <summary>Stand-in for Windows Hello where it can't be had (off Windows, tests): when set, it answers both checks
+        /// (true = Hello is set up and the user verified).</summary>
+        public static Func<Task<bool>> StandIn { get; set; }
+
         /// <summary>True when Windows Hello is set up on this device.</summary>
         public static async Task<bool> MicrosoftPassportAvailableCheckAsync()
         {
             try
             {
+                if (StandIn != null) return await StandIn();
                 return await KeyCredentialManager.IsSupportedAsync();
             }
             catch (Exception)
@@ -25,6 +30,7 @@ namespace PasswordHello.Services
         {
             try
             {
+                if (StandIn != null) return await StandIn();
                 var result = await KeyCredentialManager.RequestCreateAsync(AccountId, KeyCredentialCreationOption.ReplaceExisting);
                 return result.Status == KeyCredentialStatus.Success;
             }

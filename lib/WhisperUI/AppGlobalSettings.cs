@@ -286,7 +286,7 @@ public static partial class AppGlobalSettings
     public static bool TTSForceCPU { get => Get(false); set => Set(value); }
     public static bool TranslatorKeepOriginalText { get => Get(false); set => Set(value); }
     public static bool TranslatorTranslateTextAtFirstLine { get => Get(false); set => Set(value); }
-    public static bool UTCNowIs24HourFormat { get => Get(false); set => Set(value); }
+    public static bool UTCNowIs24HourFormat { get => Get(true); set => Set(value); }
     public static bool UTCNowIsPinnedToTop { get => Get(false); set => Set(value); }
     public static bool UseBackgroundImage { get => Get(false); set => Set(value); }
     public static bool UseChatGPT { get => Get(false); set => Set(value); }

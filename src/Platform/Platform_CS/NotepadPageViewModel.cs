@@ -86,122 +86,123 @@ namespace WhisperUI
                     this.WebView2.CoreWebView2.PostWebMessageAsString(c);
                 };
 
-                this.WebView2.CoreWebView2.WebMessageReceived += async (sender, args) =>
+                this.WebView2.CoreWebView2.WebMessageReceived += async (sender, args) => await OnWebMessageReceivedAsync(args.WebMessageAsJson);
+
+                var folder = Path.Combine(NativeResource.appxFolder, "monaco");
+                this.WebView2.CoreWebView2.SetVirtualHostNameToFolderMapping("appassets", folder, Microsoft.Web.WebView2.Core.CoreWebView2HostResourceAccessKind.Allow);
+                this.WebView2.Source = new Uri(pageUrl);
+            }
+        }
+
+        /// <summary>Handles a message of the editor page: languages, language-changed, content-changed (auto language).</summary>
+        public async Task OnWebMessageReceivedAsync(string messageMessageAsJson)
+        {
+            if (messageMessageAsJson.IsNotEmptyItems())
+            {
+                var data = messageMessageAsJson.TryFromJSONObject<JObject>();
+
+                if (data != null)
                 {
-                    var messageMessageAsJson = args.WebMessageAsJson;
+                    var type = data.GetStringValue("type");
 
-                    if (messageMessageAsJson.IsNotEmptyItems())
+                    if (type == "languages")
                     {
-                        var data = messageMessageAsJson.TryFromJSONObject<JObject>();
+                        var text = data?.GetStringValue("text");
 
-                        if (data != null)
+                        WebView2Hub.Languages = text.TryFromJSONObject<JObject[]>();
+
+                        this.WebView2Hub.RaiseLanguageChanged(this.WebView2Hub?.Languages?.FirstOrDefault());
+                    }
+
+                    if (type == "language-changed")
+                    {
+                        var text = data?.GetStringValue("text");
+
+                        if (text.IsNotEmptyItems())
                         {
-                            var type = data.GetStringValue("type");
+                            JObject o = text.TryFromJSONObject<JObject>();
 
-                            if (type == "languages")
+                            var newLanguage = o?.GetStringValue("newLanguage");
+
+                            this.WebView2Hub.RaiseLanguageChanged(this.WebView2Hub?.Languages?.FirstOrDefault(c => c.GetStringValue("id") == newLanguage));
+                        }
+                    }
+
+                    if (type == "content-changed" && AppGlobalSettings.NotepadAutoLanguage)
+                    {
+                        string text = data?.GetStringValue("text");
+
+                        if (text.IsNotEmptyItems() && text != this.lastext)
+                        {
+                            var flag = false;
+
+                            if (!flag)
                             {
-                                var text = data?.GetStringValue("text");
+                                JObject o = text.TryFromJSONObject<JObject>();
 
-                                WebView2Hub.Languages = text.TryFromJSONObject<JObject[]>();
-
-                                this.WebView2Hub.RaiseLanguageChanged(this.WebView2Hub?.Languages?.FirstOrDefault());
-                            }
-
-                            if (type == "language-changed")
-                            {
-                                var text = data?.GetStringValue("text");
-
-                                if (text.IsNotEmptyItems())
+                                if (o != null)
                                 {
-                                    JObject o = text.TryFromJSONObject<JObject>();
-
-                                    var newLanguage = o?.GetStringValue("newLanguage");
-
-                                    this.WebView2Hub.RaiseLanguageChanged(this.WebView2Hub?.Languages?.FirstOrDefault(c => c.GetStringValue("id") == newLanguage));
+                                    flag = true;
+                                    this.lastext = o.ToJSONString();
+                                    this.WebView2Hub.PostMessageCallback?.Invoke("tojson");
                                 }
                             }
 
-                            if (type == "content-changed" && AppGlobalSettings.NotepadAutoLanguage)
+                            if (!flag)
                             {
-                                string text = data?.GetStringValue("text");
+                                JArray o = text.TryFromJSONObject<JArray>();
 
-                                if (text.IsNotEmptyItems() && text != this.lastext)
+                                if (o != null)
                                 {
-                                    var flag = false;
-
-                                    if (!flag)
-                                    {
-                                        JObject o = text.TryFromJSONObject<JObject>();
-
-                                        if (o != null)
-                                        {
-                                            flag = true;
-                                            this.lastext = o.ToJSONString();
-                                            this.WebView2.CoreWebView2.PostWebMessageAsString("tojson");
-                                        }
-                                    }
-
-                                    if (!flag)
-                                    {
-                                        JArray o = text.TryFromJSONObject<JArray>();
-
-                                        if (o != null)
-                                        {
-                                            flag = true;
-                                            this.lastext = o.ToJSONString();
-                                            this.WebView2.CoreWebView2.PostWebMessageAsString("tojson");
-                                        }
-                                    }
-
-                                    if (!flag)
-                                    {
-                                        var html = await StringLanguageDetector.IsHtmlString(text);
-
-                                        if (html != null && html.IsNotEmptyItems())
-                                        {
-                                            flag = true;
-                                            this.lastext = html;
-                                            this.WebView2.CoreWebView2.PostWebMessageAsString("tohtml");
-                                        }
-                                    }
-
-                                    if (!flag)
-                                    {
-                                        var xml = StringLanguageDetector.IsXmlString(text);
-
-                                        if (xml != null && xml.IsNotEmptyItems())
-                                        {
-                                            flag = true;
-                                            this.lastext = xml;
-                                            this.WebView2.CoreWebView2.PostWebMessageAsString("toxml");
-                                        }
-                                    }
-
-                                    if (!flag)
-                                    {
-                                        var xml = StringLanguageDetector.IsCSharpCode(text);
-
-                                        if (xml != null && xml.IsNotEmptyItems())
-                                        {
-                                            flag = true;
-                                            this.lastext = xml;
-                                            this.WebView2.CoreWebView2.PostWebMessageAsString("tocsharp");
-                                        }
-                                    }
-
-                                    if (!flag)
-                                    {
-                                        this.WebView2.CoreWebView2.PostWebMessageAsString("toplaintext");
-                                    }
+                                    flag = true;
+                                    this.lastext = o.ToJSONString();
+                                    this.WebView2Hub.PostMessageCallback?.Invoke("tojson");
                                 }
+                            }
+
+                            if (!flag)
+                            {
+                                var html = await StringLanguageDetector.IsHtmlString(text);
+
+                                if (html != null && html.IsNotEmptyItems())
+                                {
+                                    flag = true;
+                                    this.lastext = html;
+                                    this.WebView2Hub.PostMessageCallback?.Invoke("tohtml");
+                                }
+                            }
+
+                            if (!flag)
+                            {
+                                var xml = StringLanguageDetector.IsXmlString(text);
+
+                                if (xml != null && xml.IsNotEmptyItems())
+                                {
+                                    flag = true;
+                                    this.lastext = xml;
+                                    this.WebView2Hub.PostMessageCallback?.Invoke("toxml");
+                                }
+                            }
+
+                            if (!flag)
+                            {
+                                var xml = StringLanguageDetector.IsCSharpCode(text);
+
+                                if (xml != null && xml.IsNotEmptyItems())
+                                {
+                                    flag = true;
+                                    this.lastext = xml;
+                                    this.WebView2Hub.PostMessageCallback?.Invoke("tocsharp");
+                                }
+                            }
+
+                            if (!flag)
+                            {
+                                this.WebView2Hub.PostMessageCallback?.Invoke("toplaintext");
                             }
                         }
                     }
-                };
-
-                var folder = Path.Combine(Package.Current.InstalledLocation.Path, "monaco");
-                this.WebView2.CoreWebView2.SetVirtualHostNameToFolderMapping("appassets", folder, Microsoft.Web.WebView2.Core.CoreWebView2HostResourceAccessKind.Allow);
-                this.WebView2.Source = new Uri(pageUrl);
+                }
             }
         }
     }

@@ -51,7 +51,7 @@ public class RuntimeService
         return null;
     }
 
-    public static string Host = "https://config.example";
+    public static string Host => AppGlobalSettings.RuntimeConfigHost;
 
     private static string _folder
     {
@@ -124,10 +124,23 @@ public class RuntimeService
 
     static void Restore()
     {
-        foreach (var file in System.IO.Directory.GetFiles(_folder))
+        try
         {
-            var fileInfo = new System.IO.FileInfo(file);
-            RuntimeConfigs[fileInfo.Name] = File.ReadAllText(file);
+            foreach (var file in System.IO.Directory.GetFiles(_folder))
+            {
+                var fileInfo = new System.IO.FileInfo(file);
+                RuntimeConfigs[fileInfo.Name] = File.ReadAllText(file);
+            }
+        }
+        catch (Exception)
+        {
+            // no app data folder (unpackaged): only the shipped configs
+        }
+
+        var shipped = System.IO.Path.Combine(NativeResource.appxFolder, "package", "runtimetemplates");
+        foreach (var file in System.IO.Directory.Exists(shipped) ? System.IO.Directory.GetFiles(shipped, "*.json") : Array.Empty<string>())
+        {
+            RuntimeConfigs.TryAdd(System.IO.Path.GetFileName(file), File.ReadAllText(file));
         }
 
         var bundles = GetRuntimeTemplatebundle().FromJSONObject<Dictionary<string, string>>();

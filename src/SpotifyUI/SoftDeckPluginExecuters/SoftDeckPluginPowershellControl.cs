@@ -91,11 +91,11 @@ namespace WhisperUI
             return
         new
         {
-            id = this.Id,
-            title = this.Title,
-            scrip = this.PressedScript,
-            location = location,
-            plugin = plugin
+            Id = this.Id,
+            Title = this.Title,
+            PressedScript = this.PressedScript,
+            Location = location,
+            Plugin = plugin
         }
         .ToJSONString(true);
         }

@@ -7,6 +7,7 @@ using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.Formatting;
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
@@ -45,6 +46,10 @@ namespace WhisperUI
             try
             {
                 var syntaxTree = CSharpSyntaxTree.ParseText(code);
+                if (syntaxTree.GetDiagnostics().Any(d => d.Severity == DiagnosticSeverity.Error))
+                {
+                    return null; // the parser takes any text: only text that parses cleanly is C#
+                }
                 var root = syntaxTree.GetRoot().NormalizeWhitespace();
 
 

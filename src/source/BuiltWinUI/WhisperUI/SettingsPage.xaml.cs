@@ -36,6 +36,9 @@ namespace WhisperUI
 
         private async void SettingsPage_Loaded(object sender, RoutedEventArgs e)
         {
+            if (nv != null) return;
+            nv = new SettingsUINavigationController(await ApplicationShared.GetUserPageGroupAsync());
+            root.Children.Add(nv);
         }
 
         public void UpdateGroupData(SetttingsGroup group)
