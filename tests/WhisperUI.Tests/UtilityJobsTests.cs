@@ -201,6 +201,27 @@ public class UtilityJobsTests
         Assert.Equal(!before, typeof(AppGlobalSettings).GetProperty(key).GetValue(null));
     }
 
+    [Fact]
+    public async Task Settings_EntriesOffForWindowsAndEmptySections_AreNotShown()
+    {
+        AppGlobalSettings.AppDebuggingIdentity = "JustNotepad";
+        IOC.Initialize();
+        LoadRuntimeConfigs();
+        RuntimeService.RuntimeConfigs["npsettings.json"] = // as a refreshed config could read
+            "{\"Settings\":[{\"Key\":\"Editor\",\"Items\":[{\"Key\":\"NotepadWordWrap\",\"Type\":\"ToggleSwitch\"}," +
+            "{\"Key\":\"NotepadAutoLanguage\",\"Type\":\"ToggleSwitch\",\"Extension\":{\"UWP\":{\"Enabled\":\"False\"}}}]},{\"Key\":\"Empty\",\"Items\":[]}]}";
+        try
+        {
+            var group = await ApplicationShared.GetUserPageGroupAsync();
+
+            Assert.Equal("NotepadWordWrap", group.Settings.Single().Items.Single().Key);
+        }
+        finally
+        {
+            RuntimeService.RuntimeConfigs.Remove("npsettings.json"); // the shipped one is read again
+        }
+    }
+
     // Password Hello: Windows Hello answered by the stand-in, accounts stored with the password encrypted
 
     [Fact]
@@ -259,8 +280,8 @@ public class UtilityJobsTests
     public void MediaServer_TcpServesTheFolder_ListFileBytesAndSubtitles()
     {
         var vm = Start<TCPIPControlViewModel>("ScorpioMediaServer");
-        var logs = new List<string>();
-        IOC.Container.GetInstance<IMessageHub>().MessageReceived += (_, e) => logs.Add(e.Message);
+        var logs = new System.Collections.Concurrent.ConcurrentQueue<string>(); // written by the server's sessions
+        IOC.Container.GetInstance<IMessageHub>().MessageReceived += (_, e) => logs.Enqueue(e.Message);
         var folder = Directory.CreateTempSubdirectory("sms").FullName;
         File.WriteAllText(Path.Combine(folder, "movie.mp4"), "0123456789");
         File.WriteAllText(Path.Combine(folder, "movie.srt"), "1\n00:00:01,000 --> 00:00:02,000\nHi\n");
