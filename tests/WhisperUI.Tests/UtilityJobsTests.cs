@@ -280,8 +280,7 @@ public class UtilityJobsTests
     public void MediaServer_TcpServesTheFolder_ListFileBytesAndSubtitles()
     {
         var vm = Start<TCPIPControlViewModel>("ScorpioMediaServer");
-        var logs = new System.Collections.Concurrent.ConcurrentQueue<string>(); // written by the server's sessions
-        IOC.Container.GetInstance<IMessageHub>().MessageReceived += (_, e) => logs.Enqueue(e.Message);
+        var logs = IOC.Container.GetInstance<MessageBarControlViewModel>(); // the Logs page's view model
         var folder = Directory.CreateTempSubdirectory("sms").FullName;
         File.WriteAllText(Path.Combine(folder, "movie.mp4"), "0123456789");
         File.WriteAllText(Path.Combine(folder, "movie.srt"), "1\n00:00:01,000 --> 00:00:02,000\nHi\n");
@@ -326,7 +325,7 @@ public class UtilityJobsTests
             writer.Write(0);
             writer.Flush();
             Assert.True(vm.IsRunnning);
-            Assert.Contains(logs, l => l.Contains("connected"));
+            Assert.Contains("connected.", logs.Message);
         }
         finally
         {
