@@ -34,7 +34,16 @@ public class GCPGlobalCache : IGlobalCache
             }
             Entries.TryRemove(key, out _);
         }
-        return Task.FromResult<byte[]>(null);
+        return ReadThroughAsync(key);
+    }
+
+    /// <summary>A key not held here is read from the cache service's /api/cache/{key}; null when it has none.</summary>
+    async Task<byte[]> ReadThroughAsync(string key)
+    {
+        using var client = new System.Net.Http.HttpClient();
+        var host = string.IsNullOrEmpty(HostOverride) ? WhisperUI.AppGlobalSettings.GlobalCacheHost : HostOverride;
+        using var response = await client.GetAsync(host.TrimEnd('/') + "/api/cache/" + Uri.EscapeDataString(key));
+        return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : null;
     }
 
     public Task SetValueAsync(string key, byte[] value, TimeSpan ttl)

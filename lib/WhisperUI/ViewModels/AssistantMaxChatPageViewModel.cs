@@ -30,6 +30,8 @@ public class AssistantMaxChatPageViewModel : ViewModelBase
 
     public INavigation Navigation { get; }
 
+    public AIConversationHelper ConversationHelper => conversationHelper;
+
     public SimpleCommand SendMessageCommand;
     public SimpleCommand ClearChatCommand;
     public SimpleCommand CopyLastResponseCommand;
@@ -99,7 +101,7 @@ public class AssistantMaxChatPageViewModel : ViewModelBase
         {
             RelativeProgress?.Start();
             UserInput = string.Empty;
-            AddMessage("user", Extension.Translate("AssistantMax_You").IfEmptyUse("You"), userPrompt, "\uE77B", Microsoft.UI.Colors.DodgerBlue, Microsoft.UI.Colors.White);
+            AddMessage("user", Extension.Translate("AssistantMax_You").IfEmptyUse("You"), userPrompt, "\uE77B", () => Microsoft.UI.Colors.DodgerBlue, () => Microsoft.UI.Colors.White);
             StatusMessage = Extension.Translate("AssistantMax_Thinking").IfEmptyUse("Thinking...");
 
             op.AddUpdate("user_input_length", userPrompt.Length.ToString());
@@ -137,7 +139,7 @@ public class AssistantMaxChatPageViewModel : ViewModelBase
 
             op.AddUpdate("response_length", response.Length.ToString());
             conversationHelper.AddMessage("assistant", response);
-            AddMessage("assistant", Extension.Translate("AssistantMax_Assistant").IfEmptyUse("Assistant Max"), response.Trim(), "\uE99A", Microsoft.UI.Colors.MediumPurple, Microsoft.UI.Colors.White);
+            AddMessage("assistant", Extension.Translate("AssistantMax_Assistant").IfEmptyUse("Assistant Max"), response.Trim(), "\uE99A", () => Microsoft.UI.Colors.MediumPurple, () => Microsoft.UI.Colors.White);
             StatusMessage = Extension.Translate("AssistantMax_Ready").IfEmptyUse("Ready");
         }
         catch (Exception ex)
@@ -145,7 +147,7 @@ public class AssistantMaxChatPageViewModel : ViewModelBase
             ex.TrackError();
             op.AddUpdate("error", ex.Message);
             conversationHelper.AddMessage("system", $"Error: {ex.Message}");
-            AddMessage("system", Extension.Translate("AssistantMax_Error").IfEmptyUse("Error"), ex.Message, "\uE783", Microsoft.UI.Colors.Red, Microsoft.UI.Colors.OrangeRed);
+            AddMessage("system", Extension.Translate("AssistantMax_Error").IfEmptyUse("Error"), ex.Message, "\uE783", () => Microsoft.UI.Colors.Red, () => Microsoft.UI.Colors.OrangeRed);
             StatusMessage = ex.Message;
         }
         finally
@@ -154,7 +156,7 @@ public class AssistantMaxChatPageViewModel : ViewModelBase
         }
     }
 
-    private void AddMessage(string role, string header, string content, string icon, Windows.UI.Color iconColor, Windows.UI.Color contentColor)
+    private void AddMessage(string role, string header, string content, string icon, Func<Windows.UI.Color> iconColor, Func<Windows.UI.Color> contentColor)
     {
         IOC.RunAtUI(() =>
         {
@@ -163,8 +165,8 @@ public class AssistantMaxChatPageViewModel : ViewModelBase
                 Header = header,
                 Content = content,
                 Icon = icon,
-                IconColor = new SolidColorBrush(iconColor),
-                ContentColor = new SolidColorBrush(contentColor),
+                IconColor = new SolidColorBrush(iconColor()),
+                ContentColor = new SolidColorBrush(contentColor()),
                 Timestamp = DateTime.Now.ToString("HH:mm:ss"),
                 Role = role
             });

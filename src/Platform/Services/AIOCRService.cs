@@ -168,7 +168,7 @@ namespace WhisperUI.Services
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.Timeout = TimeSpan.FromSeconds(10);
-                    var response = await httpClient.GetAsync("https://api.translator.example/api/Translator/GetLanguageNames");
+                    var response = await httpClient.GetAsync(AppGlobalSettings.TranslatorApiHost.TrimEnd('/') + "/api/Translator/GetLanguageNames");
 
                     if (response.IsSuccessStatusCode)
                     {

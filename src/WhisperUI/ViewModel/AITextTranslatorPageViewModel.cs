@@ -464,7 +464,7 @@ Write the translation ONLY in your response.";
                 using var httpClient = new HttpClient();
                 httpClient.Timeout = TimeSpan.FromSeconds(10);
 
-                var response = await httpClient.GetAsync("https://gcp.languages.example/api/Translator/GetLanguageNames");
+                var response = await httpClient.GetAsync(AppGlobalSettings.LanguagesApiHost.TrimEnd('/') + "/api/Translator/GetLanguageNames");
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
