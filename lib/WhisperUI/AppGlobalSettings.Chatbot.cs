@@ -13,4 +13,9 @@ public static partial class AppGlobalSettings
 
     /// <summary>Host of the languages API whose /api/Translator/GetLanguageNames lists the AI text translator's languages.</summary>
     public static string LanguagesApiHost { get => Get("https://gcp.languages.example"); set => Set(value); }
+
+    /// <summary>USD exchange rates of the AI currency app (ExchangeRateService), and the address it tries when that one fails.</summary>
+    public static string CurrencyApiUrl { get => Get("https://cdn.jsdelivr.net/npm/@fawazahmed0/currency-api@latest/v1/currencies/usd.json"); set => Set(value); }
+
+    public static string CurrencyApiFallbackUrl { get => Get("https://latest.currency-api.pages.dev/v1/currencies/usd.json"); set => Set(value); }
 }

@@ -14,8 +14,8 @@ public class ExchangeRateService : ICurrencyService
     private readonly Dictionary<string, CurrencyRowItem> currencyDatabase;
     private ExchangeRateInfo lastUpdateInfo;
     private DateTime lastFetchTime;
-    private const string API_URL = "https://cdn.jsdelivr.net/npm/@fawazahmed0/currency-api@latest/v1/currencies/usd.json";
-    private const string API_URL_FALLBACK = "https://latest.currency-api.pages.dev/v1/currencies/usd.json";
+    private static string API_URL => AppGlobalSettings.CurrencyApiUrl;
+    private static string API_URL_FALLBACK => AppGlobalSettings.CurrencyApiFallbackUrl;
     private readonly TimeSpan cacheExpiration = TimeSpan.FromHours(1);
 
     public ExchangeRateService()
@@ -188,14 +188,14 @@ public class ExchangeRateService : ICurrencyService
 
             try
             {
-                jsonResponse = await API_URL.GetUrlStringAsync();
+                jsonResponse = await API_URL.GetUrlStringAsync() ?? throw new HttpRequestException("No answer from " + API_URL);
             }
             catch (Exception ex)
             {
                 ex.TrackError();
                 try
                 {
-                    jsonResponse = await API_URL_FALLBACK.GetUrlStringAsync();
+                    jsonResponse = await API_URL_FALLBACK.GetUrlStringAsync() ?? throw new HttpRequestException("No answer from " + API_URL_FALLBACK);
                 }
                 catch (Exception fallbackEx)
                 {
