@@ -28,8 +28,11 @@ public static class ChatbotJobsEndpoints
             reply = quoted.Success ? quoted.Groups[1].Value : "echo '" + request.Replace("'", "") + "'";
         else if (system.Contains("expert SQL query generator"))
         {
-            var tables = Regex.Matches(system, @"CREATE TABLE\s+(\S+)\s*\(").Select(t => t.Groups[1].Value).ToList();
-            var table = tables.FirstOrDefault(t => Regex.IsMatch(request, @"\b" + Regex.Escape(t.Trim('"', '`', '[', ']').Split('.').Last().Trim('"', '`', '[', ']')) + @"\b", RegexOptions.IgnoreCase));
+            // "CREATE TABLE "public.items" (": each part of the qualified name quoted on its own
+            var table = Regex.Matches(system, @"CREATE TABLE\s+(\S+)\s*\(").Select(t => t.Groups[1].Value)
+                .Select(t => (open: "\"`[".Contains(t[0]) ? t[0].ToString() : "", parts: t.Trim('"', '`', '[', ']').Split('.')))
+                .Where(t => Regex.IsMatch(request, @"\b" + Regex.Escape(t.parts.Last()) + @"\b", RegexOptions.IgnoreCase))
+                .Select(t => string.Join(".", t.parts.Select(p => t.open + p + (t.open == "[" ? "]" : t.open)))).FirstOrDefault();
             reply = quoted.Success ? quoted.Groups[1].Value
                 : table == null ? "-- no table of the schema is named in the request\nSELECT 1"
                 : Regex.IsMatch(request, @"\bhow many\b|\bcount\b", RegexOptions.IgnoreCase) ? $"SELECT COUNT(*) AS count FROM {table}" : $"SELECT * FROM {table}";

@@ -48,7 +48,7 @@ public class ChatbotJobsDataTests
         Start("AICurrency", fixture.BaseUrl);
         AppGlobalSettings.CurrencyApiUrl = DeadHost + "/usd.json";
         AppGlobalSettings.CurrencyApiFallbackUrl = DeadHost + "/fallback.json";
-        var rates = IOC.Container.GetInstance<ICurrencyService>();
+        var rates = (ExchangeRateService)IOC.Container.GetInstance<ICurrencyService>();
 
         var info = await rates.GetExchangeRatesAsync();
 

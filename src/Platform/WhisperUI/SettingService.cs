@@ -7,9 +7,12 @@ public class SettingService
     // Used when ApplicationData is unavailable (not a packaged Windows app), so values set in-process read back.
     static readonly System.Collections.Concurrent.ConcurrentDictionary<string, object> fallback = new();
 
+    // Off Windows there is no WinRT to ask (asking leaves a COM module whose finalizer fails).
+    static ApplicationData CurrentData => OperatingSystem.IsWindows() ? ApplicationData.Current : throw new PlatformNotSupportedException();
+
     public static void Clear(Func<string, bool> callback)
     {
-        var LocalSettings = ApplicationData.Current.LocalSettings;
+        var LocalSettings = CurrentData.LocalSettings;
         foreach (var item in LocalSettings.Values.ToArray())
         {
             if (callback(item.Key))
@@ -28,7 +31,7 @@ public class SettingService
 
         try
         {
-            ApplicationData.Current.LocalSettings.Values[key] = value;
+            CurrentData.LocalSettings.Values[key] = value;
         }
         catch (Exception)
         {
@@ -45,7 +48,7 @@ public class SettingService
 
         try
         {
-            var LocalSettings = ApplicationData.Current.LocalSettings;
+            var LocalSettings = CurrentData.LocalSettings;
             if (LocalSettings.Values.ContainsKey(key))
             {
                 return (T)LocalSettings.Values[key];
@@ -56,7 +59,7 @@ public class SettingService
             if (fallback.TryGetValue(key, out var v)) return v is T t ? t : defaultValue;
             try
             {
-                var LocalSettings = ApplicationData.Current.LocalSettings;
+                var LocalSettings = CurrentData.LocalSettings;
                 if (LocalSettings.Values.ContainsKey(key))
                 {
                     LocalSettings.Values.Remove(key);

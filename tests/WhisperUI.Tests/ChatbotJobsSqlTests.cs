@@ -1,0 +1,90 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using WhisperUI.Services;
+using WhisperUI.Services.DatabaseProviders;
+using Xunit;
+using static WhisperUI.Tests.ChatbotJobsTests;
+
+namespace WhisperUI.Tests;
+
+/// <summary>AI SQL query builder: SQL generated from a described question against the real schema of Debian's
+/// PostgreSQL, run, and its rows read back.</summary>
+[Collection(StandInServerCollection.Name)]
+public class ChatbotJobsSqlTests
+{
+    readonly StandInServerFixture fixture;
+
+    public ChatbotJobsSqlTests(StandInServerFixture fixture) => this.fixture = fixture;
+
+    [Fact]
+    public async Task SQLQueryBuilder_GeneratesSqlFromTheSchemaAndRunsIt()
+    {
+        using var pg = new PostgresHost();
+        Start("AISQLQueryBuilder", fixture.BaseUrl);
+        var builder = IOC.Container.GetInstance<IAISQLQueryBuilderService>();
+        var db = DatabaseProviderFactory.GetProvider(DatabaseType.PostgreSQL);
+        var cs = db.BuildConnectionString("127.0.0.1", pg.Port.ToString(), "postgres", false, "tester", "unused");
+        await db.ExecuteNonQueryAsync(cs, "CREATE TABLE items (id int PRIMARY KEY, name text NOT NULL); INSERT INTO items VALUES (1, 'pen'), (2, 'ink'), (3, 'nib')");
+        var schema = await db.GetDatabaseSchemaAsync(cs);
+
+        var countSql = await builder.GenerateSQLAsync("how many items are there?", "SELECT", schema, DatabaseType.PostgreSQL);
+        var count = await db.ExecuteQueryAsync(cs, countSql);
+        var listSql = await builder.GenerateSQLAsync("show the items", "SELECT", schema, DatabaseType.PostgreSQL);
+        var list = await db.ExecuteQueryAsync(cs, listSql);
+
+        Assert.Contains("TABLE:public.items", schema.Keys);
+        Assert.Equal(3L, Convert.ToInt64(count.Rows.Single()["count"]));
+        Assert.Equal(new[] { "pen", "ink", "nib" }, list.Rows.Select(r => r["name"].ToString()));
+        await Assert.ThrowsAsync<ArgumentException>(() => builder.GenerateSQLAsync("", "SELECT", schema, DatabaseType.PostgreSQL));
+    }
+
+    /// <summary>A PostgreSQL cluster made now in a temporary folder (run as the postgres account: initdb refuses root).</summary>
+    sealed class PostgresHost : IDisposable
+    {
+        readonly Process server;
+        public int Port { get; }
+
+        public PostgresHost()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "chatbotjobs-pg-" + Guid.NewGuid().ToString("N")[..8])).FullName;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Run("/bin/sh", "-c", $"chown postgres {dir} && runuser -u postgres -- /usr/lib/postgresql/15/bin/initdb -D {dir}/data -A trust -U tester --no-sync");
+            server = Process.Start(new ProcessStartInfo("runuser", $"-u postgres -- /usr/lib/postgresql/15/bin/postgres -D {dir}/data -p {Port} -k {dir} -c listen_addresses=127.0.0.1 -c fsync=off")
+            {
+                RedirectStandardError = true,
+            });
+            server.ErrorDataReceived += (_, _) => { };
+            server.BeginErrorReadLine();
+            for (var i = 0; i < 100; i++, Thread.Sleep(100))
+            {
+                try
+                {
+                    using var probe = new TcpClient("127.0.0.1", Port);
+                    Thread.Sleep(300);
+                    return;
+                }
+                catch (SocketException)
+                {
+                }
+            }
+            throw new TimeoutException("postgres did not start");
+        }
+
+        static void Run(string file, params string[] args)
+        {
+            using var p = Process.Start(new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true });
+            p.WaitForExit();
+            if (p.ExitCode != 0) throw new InvalidOperationException($"{file} failed: {p.StandardError.ReadToEnd()}");
+        }
+
+        public void Dispose()
+        {
+            server.Kill(true);
+            server.Dispose();
+        }
+    }
+}
