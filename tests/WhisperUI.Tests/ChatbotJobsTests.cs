@@ -6,10 +6,8 @@ namespace WhisperUI.Tests;
 
 /// <summary>The apps that ask the cloud chatbot service (ChatbotService), against the stand-in server.</summary>
 [Collection(StandInServerCollection.Name)]
-public class ChatbotJobsTests : IDisposable
+public class ChatbotJobsTests
 {
-    public void Dispose() { GC.Collect(); GC.WaitForPendingFinalizers(); }
-
     /// <summary>A loopback port with nothing listening: an endpoint that can't be reached.</summary>
     public const string DeadHost = "http://127.0.0.1:9";
 
