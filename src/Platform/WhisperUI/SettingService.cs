@@ -7,12 +7,9 @@ public class SettingService
     // Used when ApplicationData is unavailable (not a packaged Windows app), so values set in-process read back.
     static readonly System.Collections.Concurrent.ConcurrentDictionary<string, object> fallback = new();
 
-    // Off Windows there is no WinRT to ask (asking leaves a COM module whose finalizer fails).
-    static ApplicationData CurrentData => OperatingSystem.IsWindows() ? ApplicationData.Current : throw new PlatformNotSupportedException();
-
     public static void Clear(Func<string, bool> callback)
     {
-        var LocalSettings = CurrentData.LocalSettings;
+        var LocalSettings = ApplicationData.Current.LocalSettings;
         foreach (var item in LocalSettings.Values.ToArray())
         {
             if (callback(item.Key))
@@ -31,7 +28,7 @@ public class SettingService
 
         try
         {
-            CurrentData.LocalSettings.Values[key] = value;
+            ApplicationData.Current.LocalSettings.Values[key] = value;
         }
         catch (Exception)
         {
@@ -48,7 +45,7 @@ public class SettingService
 
         try
         {
-            var LocalSettings = CurrentData.LocalSettings;
+            var LocalSettings = ApplicationData.Current.LocalSettings;
             if (LocalSettings.Values.ContainsKey(key))
             {
                 return (T)LocalSettings.Values[key];
@@ -59,7 +56,7 @@ public class SettingService
             if (fallback.TryGetValue(key, out var v)) return v is T t ? t : defaultValue;
             try
             {
-                var LocalSettings = CurrentData.LocalSettings;
+                var LocalSettings = ApplicationData.Current.LocalSettings;
                 if (LocalSettings.Values.ContainsKey(key))
                 {
                     LocalSettings.Values.Remove(key);
