@@ -239,6 +239,7 @@ public static class NativeResource
         {
             try
             {
+                if (!OperatingSystem.IsWindows()) return AppContext.BaseDirectory;   // no WinRT package here
                 string installedLocation = Package.Current.InstalledLocation.Path;
                 return installedLocation;
             }
