@@ -59,7 +59,9 @@ namespace WhisperUI
 
         private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
         {
-        
+            this.Loaded -= ChatLLMPage_Loaded;
+            VM.PropertyChanged += VM_PropertyChanged;
+            await ReloadAfterDelayAsync();
         }
 
         private async void VM_PropertyChanged(object sender, PropertyChangedEventArgs e)

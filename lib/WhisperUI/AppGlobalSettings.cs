@@ -372,9 +372,9 @@ public static partial class AppGlobalSettings
     public static int XChatGPTChatLLMModelParamsMainGpu { get => Get(0); set => Set(value); }
     public static int XChatGPTChatLLMModelParamsSeed { get => Get(0); set => Set(value); }
     public static int XChatGPTChatLLMModelParamsThreads { get => Get(0); set => Set(value); }
-    public static int XChatGPTChatLLMStopSeconds { get => Get(0); set => Set(value); }
-    public static int XChatGPTChatLLMStopSecondsLong { get => Get(0); set => Set(value); }
-    public static int XChatGPTChatLLMTimeoutSeconds { get => Get(0); set => Set(value); }
+    public static int XChatGPTChatLLMStopSeconds { get => Get(60); set => Set(value); }
+    public static int XChatGPTChatLLMStopSecondsLong { get => Get(300); set => Set(value); }
+    public static int XChatGPTChatLLMTimeoutSeconds { get => Get(600); set => Set(value); }
     public static string AICurrencyLastSelected { get => Get(string.Empty); set => Set(value); }
     public static string AISSSHHost { get => Get(string.Empty); set => Set(value); }
     public static string AISSSHPassword { get => Get(string.Empty); set => Set(value); }

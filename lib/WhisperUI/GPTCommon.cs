@@ -12,7 +12,8 @@ public static class GPTCommon
 {
     /// <summary>
     /// The path of the current model: for the TTS apps the voices folder (it holds voices.json);
-    /// otherwise the chosen model file or folder in <see cref="NativeResource.modelsPath"/>, else the smallest model there;
+    /// otherwise the chosen model file or folder in AppGlobalSettings.LlamaModelsFolder (when it exists) or
+    /// <see cref="NativeResource.modelsPath"/>, else the smallest model there;
     /// null when no model is present.
     /// </summary>
     public static Task<string> GetCurrentModelGPTPathAsync()
@@ -23,6 +24,11 @@ public static class GPTCommon
             if (AppGlobalSettings.IsFasterTTSApp || AppGlobalSettings.IsFasterSpeechStudioApp)
             {
                 return folder;
+            }
+            if (Directory.Exists(AppGlobalSettings.LlamaModelsFolder))
+            {
+                // the models folder the models page lists and picks from
+                folder = AppGlobalSettings.LlamaModelsFolder;
             }
             if (!Directory.Exists(folder))
             {

@@ -107,6 +107,11 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
     public bool CanDropPhotos => Photos.Count == 0;
 
     /// <summary>
+    /// The LLaVA chat asks about the attached photos.
+    /// </summary>
+    protected override string[] AskDocuments => Photos.Count > 0 ? Photos.ToArray() : null;
+
+    /// <summary>
     /// Documents of the document chat.
     /// </summary>
     public ObservableCollection<DocumentFileViewModel> Files { get; } = new();

@@ -63,18 +63,26 @@ public sealed partial class ChatPage : Page
 
                 Messages.Add(new MessageItem() { Message = input });
 
-                string uri = "https://ai.chatservice.example/api/chatgpt/asks";
-
-                HttpClient client = new();
-                StringContent? content = new(JsonConvert.SerializeObject(Messages.ToArray()));
-
-                HttpResponseMessage? result2 = await client.PostAsync(uri, content);
-                string result3 = await result2.Content.ReadAsStringAsync();
+                string result3 = await AskAsync(Messages.ToArray());
                 Messages.Add(new MessageItem() { Message = result3, IsSystemMessage = true });
             }
         };
 
         InitializeComponent();
+    }
+
+    /// <summary>
+    /// Posts the conversation to the chat service and returns its answer.
+    /// </summary>
+    public static async Task<string> AskAsync(MessageItem[] messages)
+    {
+        string uri = AppGlobalSettings.ChatServiceHost + "/api/chatgpt/asks";
+
+        HttpClient client = new();
+        StringContent? content = new(JsonConvert.SerializeObject(messages));
+
+        HttpResponseMessage? result2 = await client.PostAsync(uri, content);
+        return await result2.Content.ReadAsStringAsync();
     }
 
     private void ClearMessageInput()

@@ -83,6 +83,7 @@ public static class IOC
 
         Container.Register(typeof(IRecordClient), typeof(NAudioRecordClient), LifetimeType.Singleton);
         Container.Register(typeof(IListenClient), typeof(RemoteWhisperListenClient), LifetimeType.Singleton);
+        if (AppGlobalSettings.IsVoiceAssistantApp) Container.Register(typeof(ISpeechClient), typeof(RemotePiperSpeechService), LifetimeType.Singleton);
         Container.Register(typeof(IGoogleTV), typeof(SharpCastGoogleTV), LifetimeType.Singleton);
         Container.Register(typeof(ICastManager), typeof(CastManager), LifetimeType.Singleton);
         RegisterHttpServer();
@@ -227,7 +228,7 @@ public static class IOC
     }
     static void RegisterHttpServer()
     {
-        if(AppGlobalSettings.IsCodeLlamaApp || AppGlobalSettings.IsAzureOpenAIChatApp)
+        if(AppGlobalSettings.IsCodeLlamaApp || AppGlobalSettings.IsAzureOpenAIChatApp || AppGlobalSettings.IsLLAMA2App || AppGlobalSettings.IsLLAMA3App || AppGlobalSettings.IsPhi3MiniApp || AppGlobalSettings.IsMistral7BApp || AppGlobalSettings.IsGemma7BChatApp || AppGlobalSettings.IsChatGGUFApp || AppGlobalSettings.IsIntelliAIChatApp || AppGlobalSettings.IsVoiceAssistantApp || AppGlobalSettings.IsChatPDFApp || AppGlobalSettings.IsLLaVAApp || AppGlobalSettings.IsTranslatorGPTApp || AppGlobalSettings.IsTranslateProApp)
         {
             Container.Register(typeof(IHttpStartServer), typeof(XChatGPTHttpStartServer), LifetimeType.Singleton);
             return;

@@ -15,7 +15,7 @@ public class RemotePiperSpeechService : ISpeechClient, IDisposable
     {
     }
 
-    private string _host => "https://speech-api.example";
+    private string _host => AppGlobalSettings.SpeechApiHost;
 
     public RemotePiperSpeechService(ICustomEvent customEvent)
     {

@@ -97,6 +97,12 @@ namespace WhisperUI
 
         private async void Page_Loaded(object sender, RoutedEventArgs e)
         {
+            await Task.Delay(500);
+            IOC.RunAtUI(async () =>
+            {
+                await VM.LoadAsync();
+                await NavigateToMenuItem(VM.MenuItems.First());
+            });
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)

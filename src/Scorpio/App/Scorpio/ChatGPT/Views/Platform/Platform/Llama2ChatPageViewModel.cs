@@ -321,10 +321,7 @@ namespace WhisperUI.Apps.ChatGPT
                             {
                                 if (sid == user)
                                 {
-                                    IOC.RunAtUI(() =>
-                                    {
-                                        content.AddItem(message);
-                                    });
+                                    content.AddItem(message);
                                 }
                             });
 
@@ -361,7 +358,7 @@ namespace WhisperUI.Apps.ChatGPT
 
                             var result = await $"{GlobalApp.Host}/api/llama/ask?id={SessionID}&sid={sid}"
                                 .PostUrlStringAsync(new AskBody(path, string.Empty, prompt, AppGlobalSettings.XChatGPTChatLLMInferenceParams, AppGlobalSettings.XChatGPTChatLLMInferenceParamsPromptTemplate2,
-                                AppGlobalSettings.XChatGPTChatLLMInferenceParamsAntiPromptsTrim2, AppGlobalSettings.XChatGPTChatLLMInferenceParamsAntiPrompts2, jsonPromptModelParams).ToJSONString(), 
+                                AppGlobalSettings.XChatGPTChatLLMInferenceParamsAntiPromptsTrim2, AppGlobalSettings.XChatGPTChatLLMInferenceParamsAntiPrompts2, jsonPromptModelParams, AskDocuments).ToJSONString(), 
                                 false, TimeSpan.FromSeconds(AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds));
 
                             if (result.IsNotEmptyItems())
@@ -402,6 +399,11 @@ namespace WhisperUI.Apps.ChatGPT
         }
 
         static bool _serverStarted = false;
+
+        /// <summary>
+        /// Files sent with the question (AskBody.Documents).
+        /// </summary>
+        protected virtual string[] AskDocuments => null;
     }
 
     public record DocumentBody(string ModelPath, string Message, string[] Documents);
