@@ -239,7 +239,6 @@ public static class NativeResource
         {
             try
             {
-                if (!OperatingSystem.IsWindows()) return AppContext.BaseDirectory;   // no WinRT package here
                 string installedLocation = Package.Current.InstalledLocation.Path;
                 return installedLocation;
             }

@@ -28,8 +28,6 @@ public class SettingService
 
         try
         {
-            // off Windows there is no ApplicationData (a failed WinRT activation leaves an object that crashes when finalized)
-            if (!OperatingSystem.IsWindows()) throw new PlatformNotSupportedException();
             ApplicationData.Current.LocalSettings.Values[key] = value;
         }
         catch (Exception)
@@ -47,7 +45,6 @@ public class SettingService
 
         try
         {
-            if (!OperatingSystem.IsWindows()) throw new PlatformNotSupportedException();
             var LocalSettings = ApplicationData.Current.LocalSettings;
             if (LocalSettings.Values.ContainsKey(key))
             {
@@ -57,7 +54,6 @@ public class SettingService
         catch (Exception)
         {
             if (fallback.TryGetValue(key, out var v)) return v is T t ? t : defaultValue;
-            if (!OperatingSystem.IsWindows()) return defaultValue;
             try
             {
                 var LocalSettings = ApplicationData.Current.LocalSettings;

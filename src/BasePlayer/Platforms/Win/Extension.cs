@@ -29,7 +29,7 @@ public static class Extension
 
         try
         {
-            if (OperatingSystem.IsWindows() && Windows.Globalization.ApplicationLanguages.PrimaryLanguageOverride.IsNotEmptyItems())
+            if (Windows.Globalization.ApplicationLanguages.PrimaryLanguageOverride.IsNotEmptyItems())
             {
                 if (System.Globalization.CultureInfo.CurrentCulture?.Name != Windows.Globalization.ApplicationLanguages.PrimaryLanguageOverride)
                     System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(Windows.Globalization.ApplicationLanguages.PrimaryLanguageOverride);
