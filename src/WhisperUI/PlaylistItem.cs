@@ -35,7 +35,7 @@ namespace WhisperUI
                 if (this.path.IsNotEmptyItems() && File.Exists(path))
                 {
 
-                    this.NaturalDuration = (await FFmpegInteropX.FFmpegMediaSource.CreateFromStreamAsync(File.OpenRead(path).AsRandomAccessStream()))?.Duration ?? TimeSpan.Zero;
+                    this.NaturalDuration = (await FFmpegInteropX.FFmpegMediaSource.CreateFromUriAsync(path))?.Duration ?? TimeSpan.Zero;
                     return NaturalDuration!.Value;
                 }
             }

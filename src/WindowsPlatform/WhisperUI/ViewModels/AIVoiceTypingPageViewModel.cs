@@ -564,7 +564,7 @@ namespace WhisperUI
 					Encoding.UTF8,
 					"application/json");
 
-				var response = await httpClient.PostAsync("https://textservice.example/api/SystemPrompt/Chat", content);
+				var response = await httpClient.PostAsync(AppGlobalSettings.VoiceTypingTextServiceHost + "/api/SystemPrompt/Chat", content);
 
 				if (response.IsSuccessStatusCode)
 				{

@@ -15,7 +15,7 @@ public class RemoteWhisperListenClient : IListenClient, IDisposable
         this.customEvent = customEvent;
     }
 
-    private string _host => "https://speech-api.example/api/whispercpp";
+    private string _host => AppGlobalSettings.WhisperSpeechApiHost + "/api/whispercpp";
 
     public async Task<bool> CreateNewSession(string sessionId)
     {
@@ -31,11 +31,11 @@ public class RemoteWhisperListenClient : IListenClient, IDisposable
     {
         if (AppGlobalSettings.IsIOSApp)
         {
-            var pingText = await "https://speech-api.example/api/chrome/ping".GetUrlStringAsync();
+            var pingText = await (AppGlobalSettings.WhisperSpeechApiHost + "/api/chrome/ping").GetUrlStringAsync();
             if (pingText.IsNotEmptyItems())
             {
                 var inputBytes = await File.ReadAllBytesAsync(wavFile);
-                var base64Text = await "https://speech-api.example/api/chrome/towav".PostUrlStringAsync(null, false, null, new ByteArrayContent(inputBytes));
+                var base64Text = await (AppGlobalSettings.WhisperSpeechApiHost + "/api/chrome/towav").PostUrlStringAsync(null, false, null, new ByteArrayContent(inputBytes));
                 var wavBytes = base64Text.FromBase64ToBytes();
                 var convertedFile = Path.ChangeExtension(wavFile, ".wav");
                 if (File.Exists(convertedFile))

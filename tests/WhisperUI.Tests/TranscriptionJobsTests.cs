@@ -1,0 +1,229 @@
+using System.Diagnostics;
+using dalnefen.Toolkit14;
+using WhisperUI.Apps.WhisperUI;
+using Apps.ChatGPT.Services;
+using Xunit;
+
+namespace WhisperUI.Tests;
+
+/// <summary>The transcription apps: ffmpeg (Debian's) and whisper.cpp's main.exe (stubs/whisper.cpp/main, words by
+/// pocketsphinx) in the install folder, a small ggml model in the models folder, speech made with espeak-ng.</summary>
+[Collection(StandInServerCollection.Name)]
+public class TranscriptionJobsTests(StandInServerFixture server)
+{
+    static readonly string Work = Directory.CreateTempSubdirectory("transcription_").FullName;
+
+    static void Start(string app, string model = "ggml-tiny.bin")
+    {
+        AppGlobalSettings.AppDebuggingIdentity = app;
+        IOC.Initialize();
+        InstallFolder.LinkProgram("ffmpeg/ffmpeg.exe", "/usr/bin/ffmpeg");
+        InstallFolder.LinkProgram("ffmpeg/ffprobe.exe", "/usr/bin/ffprobe");
+        InstallFolder.LinkProgram("whispercpp/main.exe", Path.Combine(StandInServerFixture.RepoRoot, "stubs", "whisper.cpp", "main"));
+        var models = Directory.CreateDirectory(Path.Combine(Work, "models")).FullName;
+        File.WriteAllBytes(Path.Combine(models, "ggml-tiny.bin"), "lmgg-tiny-stand-in"u8.ToArray());   // ggml magic, 18 bytes
+        AppGlobalSettings.LlamaModelsFolder = models;
+        AppGlobalSettings.WhisperModelName = model;
+        AppGlobalSettings.WhisperCppMainFolder = string.Empty;
+        AppGlobalSettings.WhisperSourceLanguage = "Auto";
+        AppGlobalSettings.WhisperSourceMaxLen = string.Empty;
+        AppGlobalSettings.WhisperSubtitleFormat = "srt";
+        AppGlobalSettings.IgnoreCache = true;          // the transcript cache lives in ApplicationData, which this machine lacks
+        AppGlobalSettings.ParallelThreadCount = 0;
+    }
+
+    static string Speak(string text, string name)
+    {
+        var file = Path.Combine(Work, name);
+        var wav = Path.ChangeExtension(file, ".wav");
+        Process.Start("espeak-ng", new[] { "-v", "en-us", "-w", wav, text })!.WaitForExit();
+        if (file != wav) Process.Start("ffmpeg", new[] { "-nostdin", "-loglevel", "error", "-y", "-i", wav, file })!.WaitForExit();
+        return file;
+    }
+
+    /// <summary>What DictationPageViewModel's RecodingCommand does with a picked file: PlaylistItem's duration, an
+    /// AudioSessionDir that cuts it, transcribes each piece and raises Arrived (the VM adds the lines through
+    /// IOC.RunAtUI, which has no dispatcher here, so the test listens to Arrived itself).</summary>
+    static async Task<TypedTranscript[]> DictateAsync(string file)
+    {
+        var item = new PlaylistItem(file);
+        Assert.True(await item.GetDurationAsync() > TimeSpan.Zero);
+        var arrived = new List<TypedTranscript>();
+        var done = new TaskCompletionSource();
+        var session = new AudioSessionDir(null, Guid.NewGuid().ToString(), Work);
+        session.Arrived += (_, e) => { lock (arrived) arrived.Add(e.Value); };
+        session.Start(null, null, () => done.TrySetResult(), item);
+        await done.Task.WaitAsync(TimeSpan.FromMinutes(2));
+        session.Dispose();
+        return arrived.ToArray();
+    }
+
+    [Fact]
+    public async Task Dictation_PickedFile_StreamsTimedLinesOfTheSpokenWords()
+    {
+        Start("WhisperUI");
+        Assert.IsType<DictationPageViewModel>(IOC.Container.GetInstance<DictationPageViewModel>());
+
+        var transcripts = await DictateAsync(Speak("hello world", "dictation.wav"));
+
+        var segment = Assert.Single(Assert.Single(transcripts).Segments);
+        Assert.Equal("hello world", segment.Text.Trim());
+        Assert.True(segment.EndTime > segment.StartTime && segment.EndTime < TimeSpan.FromSeconds(3));
+    }
+
+    [Fact]
+    public async Task Dictation_MaxLenOne_GivesOneLinePerWord_AndABrokenModelGivesNothing()
+    {
+        Start("WhisperUI");
+        var wav = Speak("hello world", "maxlen.wav");
+        AppGlobalSettings.WhisperSourceMaxLen = "1";
+        var words = (await CLIToolBox.TranscribeTheFileAsync(null, wav)).FromJSONObject<TypedTranscript>()!;
+        Assert.Equal(new[] { "hello", "world" }, words.Segments.Select(c => c.Text.Trim()));
+        Assert.True(words.Segments[0].EndTime <= words.Segments[1].StartTime);
+
+        File.WriteAllText(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-base.bin"), "<html>not found</html>");
+        AppGlobalSettings.WhisperModelName = "ggml-base.bin";     // a download that went wrong: main.exe can't load it
+        Assert.Null(await CLIToolBox.TranscribeTheFileAsync(null, wav));
+        Assert.Empty(await DictateAsync(wav));
+    }
+
+    [Fact]
+    public async Task SubtitleGenerator_WritesNameDotFormatBesideTheInput()
+    {
+        Start("SRTGen");
+        var vm = IOC.Container.GetInstance<SubtitleGeneratorViewModel>();
+        var wav = Speak("hello world", "morning.mp3");
+        vm.SelectedSubtitleFormat = "vtt";
+        foreach (var t in await DictateAsync(wav)) vm.TypedTranscripts.Add(t);
+
+        // the file is written before the "saved" dialog, which can't open here
+        await Record.ExceptionAsync(() => vm.AddEditorCommandButtonAsync(wav));
+
+        var vtt = File.ReadAllText(Path.Combine(Work, "morning.vtt"));
+        Assert.StartsWith("WEBVTT", vtt);
+        Assert.Contains("hello world", vtt);
+    }
+
+    [Fact]
+    public async Task Editor_ConvertsTheTranscriptToTheChosenFormat_AndLeavesEmptyTextAlone()
+    {
+        Start("WhisperUI");
+        var json = await CLIToolBox.TranscribeTheFileAsync(null, Speak("hello world", "editor.wav"));
+        var vm = IOC.Container.GetInstance<EditorPageViewModel>();
+        var text = json;
+        vm.GetTextCallback = () => text;
+        vm.SetTextCallback = c => text = c;
+        AppGlobalSettings.WhisperSubtitleFormat = "ass";
+
+        await vm.ConvertToSubtitleAsync();
+        Assert.Contains("[Events]", text);
+        Assert.Contains("hello world", text);
+
+        text = string.Empty;
+        await vm.ConvertToSubtitleAsync();
+        Assert.Equal(string.Empty, text);
+    }
+
+    /// <summary>Runs the click handlers (async void) under a context that keeps what they throw: the WinUI dialogs
+    /// they open can't be created here.</summary>
+    sealed class KeepErrors : SynchronizationContext
+    {
+        public Exception? Error;
+        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            try { d(state); } catch (Exception e) { Error = e; }
+        });
+    }
+
+    static async Task<Exception?> ClickAsync(WhisperModelViewModel item)
+    {
+        var context = new KeepErrors();
+        var old = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(context);
+        try { item.ClickCommand.Execute(null); } finally { SynchronizationContext.SetSynchronizationContext(old); }
+        await Task.Delay(300);
+        return context.Error;
+    }
+
+    [Fact]
+    public async Task Models_ListedFromWhisperModelsJson_AvailableByMD5_LargeOnesStayBehindTheLicence()
+    {
+        Start("WhisperUI", model: "ggml-base.bin");
+        var tiny = File.ReadAllBytes(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-tiny.bin"));
+        File.WriteAllText(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-base.bin"), "a broken download");
+        RuntimeService.RuntimeConfigs["whispermodels.json"] = new
+        {
+            sources = new[] { "https://huggingface.co/ggerganov/whisper.cpp/resolve/main/" },
+            models = new object[]
+            {
+                new { Name = "ggml-large-v3.bin", Size = 3_095_033_483L, MD5 = "0000" },
+                new { Name = "ggml-base.bin", Size = 147_951_465L, MD5 = "ffff" },
+                new { Name = "ggml-tiny.bin", Size = (long)tiny.Length, MD5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(tiny)).ToLowerInvariant() },
+            }
+        }.ToJSONString();
+        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"BuyProMinSizeMB\",\"DefaultValue\":\"500\"}]}";
+        AppGlobalSettings.IsLicenseActive = false;
+        try
+        {
+            var vm = new ModelsPageViewModel(IOC.Container.GetInstance<INavigation>(), IOC.Container.GetInstance<ICustomEvent>());
+            await vm.LoadAsync();
+
+            Assert.Equal(new[] { "ggml-tiny.bin", "ggml-base.bin", "ggml-large-v3.bin" }, vm.Models.Select(c => c.Item.Name));
+            Assert.Equal(new[] { true, false, false }, vm.Models.Select(c => c.IsAvailable));
+
+            Assert.NotNull(await ClickAsync(vm.Models[2]));                // the "upgrade to pro" dialog, nothing picked
+            Assert.Equal("ggml-base.bin", AppGlobalSettings.WhisperModelName);
+
+            Assert.Null(await ClickAsync(vm.Models[0]));
+            Assert.Equal("ggml-tiny.bin", AppGlobalSettings.WhisperModelName);
+            Assert.Same(vm.Models[0], vm.SelectedItem);
+        }
+        finally
+        {
+            RuntimeService.RuntimeConfigs.Remove("ffws.json");
+        }
+    }
+
+    [Fact]
+    public async Task VoiceTyping_RecordedWavIsTranscribedByTheWhisperServer_AndCorrected()
+    {
+        Start("AIVoiceTyping");
+        AppGlobalSettings.WhisperSpeechApiHost = server.BaseUrl;
+        AppGlobalSettings.VoiceTypingTextServiceHost = server.BaseUrl;
+        var vm = IOC.Container.GetInstance<AIVoiceTypingPageViewModel>();
+        var listen = IOC.Container.GetInstance<IListenClient>();
+        Assert.True(await listen.CreateNewSession("s1"));
+
+        // what TranscribeAudioFileAsync does with the recorder's wav (it shows the text through IOC.RunAtUI)
+        var wav = Speak("hello world", "typing.wav");
+        var text = await listen.TranscribeAsync(wav, CancellationToken.None);
+        Assert.Equal("hello world", text.Trim());
+        Assert.False(File.Exists(wav));                                   // the recording is dropped once sent
+
+        var correct = typeof(AIVoiceTypingPageViewModel).GetMethod("CorrectTextAsync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!;
+        var corrected = await (Task<string>)correct.Invoke(vm, new object[] { "hello   world" })!;
+        Assert.Equal("Hello world.", corrected);
+        Assert.Equal("   ", await (Task<string>)correct.Invoke(vm, new object[] { "   " })!);   // nothing to correct: not sent
+    }
+
+    [Fact]
+    public async Task FasterWhisper_WritesAnSrtBesideEachFile_AndSkipsOneItCantRead()
+    {
+        Start("FasterWhisper");
+        InstallFolder.LinkProgram("fasterwhisper/faster-whisper-xxl.exe", Path.Combine(StandInServerFixture.RepoRoot, "stubs", "faster-whisper", "faster-whisper-xxl"));
+        var vm = IOC.Container.GetInstance<FasterWhisperPageViewModel>();
+        var broken = Path.Combine(Work, "notes.mp3");
+        File.WriteAllText(broken, "not audio");
+        vm.InputFiles.Add(broken);
+        vm.InputFiles.Add(Speak("hello world", "fw hello.ogg"));
+
+        vm.GenerateNowCommand.Execute(null);
+        var srt = Path.Combine(Work, "fw hello.srt");
+        for (var i = 0; i < 300 && (vm.IsBusy || !File.Exists(srt)); i++) await Task.Delay(100);
+
+        Assert.Contains("hello world", File.ReadAllText(srt));
+        Assert.Matches(@"^1\r?\n00:00:0\d,\d{3} --> 00:00:0\d,\d{3}", File.ReadAllText(srt));
+        Assert.False(File.Exists(Path.Combine(Work, "notes.srt")));
+    }
+}
