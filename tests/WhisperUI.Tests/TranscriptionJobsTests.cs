@@ -226,4 +226,37 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         Assert.Matches(@"^1\r?\n00:00:0\d,\d{3} --> 00:00:0\d,\d{3}", File.ReadAllText(srt));
         Assert.False(File.Exists(Path.Combine(Work, "notes.srt")));
     }
+
+    /// <summary>What LiveHomePageViewModel's RecodingCommand starts (its floating window can't open here):
+    /// whisper.cpp's stream with the model from the install folder, "hearing" a wav file as its microphone; the
+    /// lines that LiveDictationPageViewModel shows come as LinesReceived and go to the output file.</summary>
+    [Fact]
+    public async Task Live_StreamHearsTheMicrophone_FinishedLinesArriveAndAreWritten_AndABrokenModelStopsIt()
+    {
+        Start("InstantMicToText");
+        InstallFolder.LinkProgram("whispercpp/stream.exe", Path.Combine(StandInServerFixture.RepoRoot, "stubs", "whisper.cpp", "stream"));
+        var bundled = Path.Combine(Directory.CreateDirectory(Path.Combine(InstallFolder.Path, "whisper_models")).FullName, "ggml-tiny.bin");
+        File.Copy(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-tiny.bin"), bundled, true);
+        Environment.SetEnvironmentVariable("STANDIN_MICROPHONE_WAV", Speak("hello world", "microphone.wav"));
+        var output = Path.Combine(Work, "live.txt");
+        using var mini = new HttpStartServers.StreamWhisperHttpStartServerMini { GetOutputFile = () => output };
+        var lines = new List<string>();
+        var live = new List<string>();
+        mini.LinesReceived += (_, b) => { lock (lines) lines.AddRange(b); };
+        mini.LiveLineReceived += (_, b) => { lock (live) live.Add(b); };
+
+        await mini.StartServerAsync();
+        for (var i = 0; i < 200 && lines.Count == 0; i++) await Task.Delay(100);
+        Assert.True(mini.IsRunning());
+        Assert.Equal("hello world", Assert.Single(lines));
+        Assert.Contains("hello", live);
+        Assert.Equal("hello world", File.ReadAllText(output).Trim());
+        await mini.CancelAsync();
+        Assert.False(mini.IsRunning());
+
+        File.WriteAllText(bundled, "<html>");
+        await mini.StartServerAsync();
+        for (var i = 0; i < 50 && mini.IsRunning(); i++) await Task.Delay(100);
+        Assert.False(mini.IsRunning());
+    }
 }
