@@ -259,4 +259,18 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         for (var i = 0; i < 50 && mini.IsRunning(); i++) await Task.Delay(100);
         Assert.False(mini.IsRunning());
     }
+
+    /// <summary>The shells' menus (ShellPageViewModel.LoadAsync builds them before it makes a WinUI Frame per item,
+    /// which can't be made here): ShellPSPage of TranscribePro picks PickFile, Dictation, Editor, Models by position.</summary>
+    [Theory]
+    [InlineData("WhisperUI", new[] { typeof(TranscribePage), typeof(DictationPage), typeof(LiveHomePage), typeof(EditorPage), typeof(ModelsPage), typeof(SettingsPage) })]
+    [InlineData("TranscribePro", new[] { typeof(DictationPage), typeof(LiveHomePage), typeof(EditorPage), typeof(ModelsPage) })]
+    public async Task Shell_MenuOpensTheTranscriptionPagesInOrder(string app, Type[] pages)
+    {
+        Start(app);
+        var vm = IOC.Container.GetInstance<ShellPageViewModel>();
+        vm.MenuItems.Clear();
+        await Record.ExceptionAsync(vm.LoadAsync);
+        Assert.Equal(pages, vm.MenuItems.Select(c => c.PageType));
+    }
 }
