@@ -88,12 +88,14 @@ public class TranscriptionJobsTests(StandInServerFixture server)
     }
 
     [Fact]
-    public async Task SubtitleGenerator_WritesNameDotFormatBesideTheInput()
+    public async Task SubtitleGenerator_WritesNameDotFormatBesideTheInput_NothingWhenNothingWasHeard()
     {
         Start("SRTGen");
         var vm = IOC.Container.GetInstance<SubtitleGeneratorViewModel>();
         var wav = Speak("hello world", "morning.mp3");
         vm.SelectedSubtitleFormat = "vtt";
+        await vm.AddEditorCommandButtonAsync(wav);                      // nothing transcribed yet: nothing written
+        Assert.False(File.Exists(Path.Combine(Work, "morning.vtt")));
         foreach (var t in await DictateAsync(wav)) vm.TypedTranscripts.Add(t);
 
         // the file is written before the "saved" dialog, which can't open here
