@@ -28,6 +28,7 @@ public class SettingService
 
         try
         {
+            if (!OperatingSystem.IsWindows()) throw new PlatformNotSupportedException();   // no WinRT: don't make COM objects whose finalizers fail
             ApplicationData.Current.LocalSettings.Values[key] = value;
         }
         catch (Exception)
@@ -45,6 +46,7 @@ public class SettingService
 
         try
         {
+            if (!OperatingSystem.IsWindows()) throw new PlatformNotSupportedException();
             var LocalSettings = ApplicationData.Current.LocalSettings;
             if (LocalSettings.Values.ContainsKey(key))
             {
@@ -53,7 +55,7 @@ public class SettingService
         }
         catch (Exception)
         {
-            if (fallback.TryGetValue(key, out var v)) return v is T t ? t : defaultValue;
+            if (fallback.TryGetValue(key, out var v) || !OperatingSystem.IsWindows()) return v is T t ? t : defaultValue;
             try
             {
                 var LocalSettings = ApplicationData.Current.LocalSettings;
