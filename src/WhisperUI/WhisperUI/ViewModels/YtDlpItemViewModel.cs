@@ -12,7 +12,7 @@ namespace WhisperUI;
 
 public class YtDlpItemViewModel : dalnefen.Toolkit14.ViewModelBase
 {
-    static string appxFolder => Windows.ApplicationModel.Package.Current.InstalledLocation.Path;
+    static string appxFolder => NativeResource.appxFolder;
     internal static string ffmpeg => Path.Combine(appxFolder, "ytdlp", "ffmpeg.exe");
     public XamlCommand<string> PlayCommand;
     public XamlCommand<string> DeleteCommand;

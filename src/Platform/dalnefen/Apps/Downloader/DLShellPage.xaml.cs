@@ -83,6 +83,11 @@ public sealed partial class DLShellPage : Page
     public object MainGrid => root;
     private async void Page_Loaded(object sender, RoutedEventArgs e)
     {
+        IOC.RunAtUI(async () =>
+        {
+            await VM.LoadAsync();
+            await NavigateToMenuItem(VM.MenuItems.First());
+        });
     }
 
     public UIElementCollection Root => this.root.Children;
