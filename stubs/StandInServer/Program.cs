@@ -292,7 +292,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
     return Results.Json(new { path = Convert.ToBase64String(gz.ToArray()) });
 });
 
-app.MapDownloadStationEndpoints();
+app.MapDownloadsEndpoints();
 app.Run();
 
 // ---- helpers

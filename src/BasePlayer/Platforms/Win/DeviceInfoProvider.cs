@@ -9,7 +9,7 @@ public class DeviceInfoProvider : IDeviceInfoProvider
 {
     DeviceInfoHelper helper = new();
 
-    public string PackageName => XPackage.Current.Id.Name;
+    public string PackageName => AppInfo.PackageFamilyName.Split('_')[0];
     public string Model => helper.Model;
 
     public string Manufacturer => helper.Manufacturer;

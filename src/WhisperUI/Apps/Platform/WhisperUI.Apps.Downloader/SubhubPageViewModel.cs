@@ -108,7 +108,7 @@ public class SubhubPageViewModel : ViewModelBase
     }
     string _item;
 
-    public const string base_url = "https://api.captionhub.example/api/hub";
+    public static string base_url => AppGlobalSettings.CaptionHubHost + "/api/hub";
     public Dictionary<string, Frame> Frames = new();
 
 

@@ -1,4 +1,9 @@
-// Stand-in for a Synology NAS's Download Station Web API (GET /webapi/entry.cgi), as called by
+// Stand-ins for the download apps' servers.
+// 1. GET /api/hub?method=..&name=..&lang=.. : the subtitle search service of the subtitle downloader
+// (SubhubPageViewModel.base_url, setting AppGlobalSettings.CaptionHubHost): a JSON array of SubtitleSelection
+// ({File, Selection{Id, FileName, Language, ...}}) built from the searched name (an .srt and an .ass in the asked
+// language); an empty name answers "" (nothing found). GET /api/hub/files/{name} serves such a subtitle.
+// 2. A Synology NAS's Download Station Web API (GET /webapi/entry.cgi), as called by
 // DownloadStationForSynologyPageViewModel: SYNO.API.Auth login/logout and SYNO.DownloadStation.Task
 // list/create/pause/resume/delete. It keeps the tasks in memory; the one account is "admin" with password
 // "synology" (a wrong password answers error 400, a missing or unknown _sid error 119, an unknown task id 404).
@@ -7,7 +12,7 @@ using System.Text.Json.Nodes;
 
 namespace StandInServer;
 
-public static class DownloadStationEndpoints
+public static class DownloadsEndpoints
 {
     sealed record DsTask(string Id, string Title, string Uri)
     {
@@ -21,8 +26,24 @@ public static class DownloadStationEndpoints
     static IResult Ok(JsonNode? data = null) => Results.Json(new JsonObject { ["success"] = true, ["data"] = data ?? new JsonObject() });
     static IResult Error(int code) => Results.Json(new JsonObject { ["success"] = false, ["error"] = new JsonObject { ["code"] = code } });
 
-    public static void MapDownloadStationEndpoints(this WebApplication app)
+    public static void MapDownloadsEndpoints(this WebApplication app)
     {
+        app.MapGet("/api/hub", (HttpRequest r) =>
+        {
+            var name = r.Query["name"].ToString().Trim();
+            if (name.Length == 0) return Results.Text("");
+            var lang = r.Query["lang"].ToString() is { Length: > 0 } l ? l : "eng";
+            var stem = string.Join('.', name.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            var host = $"{r.Scheme}://{r.Host}";
+            return Results.Json(new[] { "srt", "ass" }.Select((ext, i) => new
+            {
+                File = $"{host}/api/hub/files/{Uri.EscapeDataString($"{stem}.{lang}.{ext}")}",
+                Selection = new { Id = $"{stem.ToLowerInvariant()}-{i + 1}", FileName = $"{stem}.{lang}.{ext}", Language = lang, UploadDate = DateTime.UtcNow.ToString("yyyy-MM-dd"), UploaderNameex = "stand-in", DownloadCountex = "0" },
+            }));
+        });
+        app.MapGet("/api/hub/files/{name}", (string name) =>
+            Results.Text($"1\n00:00:01,000 --> 00:00:03,000\n{Path.GetFileNameWithoutExtension(name)}\n", "application/x-subrip"));
+
         app.MapGet("/webapi/entry.cgi", (HttpRequest r) =>
         {
             string Q(string name) => r.Query[name].ToString();

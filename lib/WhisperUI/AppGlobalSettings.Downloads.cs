@@ -1,0 +1,7 @@
+namespace WhisperUI;
+
+public static partial class AppGlobalSettings
+{
+    /// <summary>The subtitle search service of the subtitle downloader (SubhubPageViewModel.base_url is its /api/hub).</summary>
+    public static string CaptionHubHost { get => Get("https://api.captionhub.example"); set => Set(value); }
+}
