@@ -293,6 +293,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
 });
 
 app.MapChatbotJobsEndpoints();
+app.MapDownloadsEndpoints();
 app.Run();
 
 // ---- helpers
