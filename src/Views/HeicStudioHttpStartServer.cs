@@ -32,7 +32,7 @@ public class HeicStudioHttpStartServer : IHttpStartServer
         }
     }
 
-    private static string appxFolder => Package.Current.InstalledLocation.Path;
+    private static string appxFolder => NativeResource.appxFolder;
     
     private string llamaapi
     {

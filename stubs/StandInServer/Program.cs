@@ -63,6 +63,7 @@ app.MapPost("/api/Chatbot/CompletionWithFiles", async (HttpRequest req) =>
     if (!req.HasFormContentType) return Results.Json(new { message = "", error = "multipart form expected" }, statusCode: 400);
     var form = await req.ReadFormAsync();
     string message = form["message"].ToString(), system = form["systemMessage"].ToString();
+    if (MediaAnswers.FFmpegCommand(system, message) is { } ffmpegCommand) return Results.Json(new { message = ffmpegCommand });
     var files = new List<(string name, byte[] bytes, string type)>();
     foreach (var f in form.Files)
     {
@@ -292,6 +293,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
     return Results.Json(new { path = Convert.ToBase64String(gz.ToArray()) });
 });
 
+app.MapMediaEndpoints();
 app.Run();
 
 // ---- helpers

@@ -247,7 +247,7 @@ namespace WhisperUI.Apps.WhisperUI
                                         }
                                     }
                                 }
-                                if (AppGlobalSettings.IsHevcStudioApp)
+                                if (IsHevcStudioApp) // the HEVC studio and the AI format converter transcode alike
                                 {
                                     string? outputFormat = AppGlobalSettings.TranscodeVideoFormat;
                                     if (outputFormat is not null && outputFormat.IsNotEmptyItems())

@@ -500,7 +500,7 @@ public static class CLIToolBox
         string? imagedir = null;
         if (stableBody.InferenceParams.IsNotEmptyItems())
         {
-            Newtonsoft.Json.Linq.JObject? jObject = stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>();
+            Newtonsoft.Json.Linq.JObject? jObject = ScreenOptionKeys.Join(stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>());
             if (jObject != null)
             {
                 string? stringValue = jObject.GetStringValue("loradir");
@@ -614,7 +614,7 @@ public static class CLIToolBox
         string? negativePrompt = null;
         if (stableBody.InferenceParams.IsNotEmptyItems())
         {
-            Newtonsoft.Json.Linq.JObject? jObject = stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>();
+            Newtonsoft.Json.Linq.JObject? jObject = ScreenOptionKeys.Join(stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>());
             if (jObject != null)
             {
                 string? stringValue = jObject.GetStringValue("cfgscale");
@@ -825,7 +825,7 @@ public static class CLIToolBox
             {
                 Directory.Delete(outputPath, recursive: true);
             });
-            Newtonsoft.Json.Linq.JObject? jo = stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>();
+            Newtonsoft.Json.Linq.JObject? jo = ScreenOptionKeys.Join(stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>());
             await Console.Out.WriteLineAsync(jo.ToJSONString(indent: true, ignoreNullValues: true));
             string? videopath = jo.GetStringValue("videopath");
             string? cutvideo = jo.GetStringValue("cutvideo");
@@ -833,7 +833,7 @@ public static class CLIToolBox
             string? end = jo.GetStringValue("end");
             string? facefusion = jo.GetStringValue("facefusion");
             string? imagedir = jo.GetStringValue("imagedir");
-            Newtonsoft.Json.Linq.JObject? facefusionconfig = jo.GetStringValue("facefusionconfig").FromJObject();
+            Newtonsoft.Json.Linq.JObject? facefusionconfig = ScreenOptionKeys.JoinFaceFusion(jo.GetStringValue("facefusionconfig").FromJObject());
             string pythonexe = Path.Combine(facefusion!, "python.exe");
             string? cuttedvideopath = null;
             string upscaledWithAudio = Path.GetExtension(videopath).Trim('.').GetTmpFileWithExtension();
@@ -1018,7 +1018,7 @@ public static class CLIToolBox
         string? cfgscale = null;
         if (stableBody.InferenceParams.IsNotEmptyItems())
         {
-            Newtonsoft.Json.Linq.JObject? jObject = stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>();
+            Newtonsoft.Json.Linq.JObject? jObject = ScreenOptionKeys.Join(stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>());
             if (jObject != null)
             {
                 imagedir = jObject.GetStringValue("imagedir");
@@ -1136,7 +1136,7 @@ public static class CLIToolBox
 
     public static async Task<string?> UpscaleVideoAsync(UpscalerBody stableBody, Action<string?> callback, CancellationToken cancellationToken)
     {
-        Newtonsoft.Json.Linq.JObject? jObject = stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>();
+        Newtonsoft.Json.Linq.JObject? jObject = ScreenOptionKeys.Join(stableBody.InferenceParams.TryFromJSONObject<Newtonsoft.Json.Linq.JObject>());
         string? stringValue = jObject.GetStringValue("videoformat");
         string? text = jObject.GetStringValue("temppath");
         if (text.IsEmptyItems() || !Directory.Exists(text))
@@ -1522,7 +1522,7 @@ public static class CLIToolBox
                 mediaInfo.Logs.Add(item2);
             }
 
-            if (jObject != null)
+            if (jObject != null && jObject.HasValues)   // ffprobe answers {} for a file that is no media
             {
                 mediaInfo.Info = jObject;
             }

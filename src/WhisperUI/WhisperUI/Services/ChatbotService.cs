@@ -17,7 +17,7 @@ public class ChatbotService : IChatbotService, IDisposable
 {
     private readonly ICustomEvent customEvent;
     private readonly HttpClient httpClient;
-    private const string API_ENDPOINT = "https://api.chatbot.example/api/Chatbot/CompletionWithFiles";
+    private static string API_ENDPOINT => AppGlobalSettings.ChatbotHost.TrimEnd('/') + "/api/Chatbot/CompletionWithFiles";
     
     /// <summary>
     /// Initializes a new instance of the ChatbotService class

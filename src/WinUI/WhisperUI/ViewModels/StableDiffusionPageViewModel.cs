@@ -601,7 +601,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                     }
                 }
 
-                if (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsAIVideoUpscalerApp || AppGlobalSettings.IsFaceFusionApp)
+                if (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsMegaZoomApp || AppGlobalSettings.IsAIVideoUpscalerApp || AppGlobalSettings.IsFaceFusionApp)
                 {
                     if (this.IsResponding)
                     {
@@ -626,12 +626,12 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                     return this.Photos.IsNotEmptyItems();
                 }
 
-                if (AppGlobalSettings.IsAIVideoUpscalerApp || AppGlobalSettings.IsFaceFusionApp)
+                if ((AppGlobalSettings.IsAIVideoUpscalerApp && !AppGlobalSettings.IsMegaZoomApp) || AppGlobalSettings.IsFaceFusionApp)
                 {
                     return this.VideoPath.IsNotEmptyItems();
                 }
 
-                if (AppGlobalSettings.IsPixelPioneerApp)
+                if (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsMegaZoomApp)
                 {
                     if (this.Photos.IsNotEmptyItems())
                     {
@@ -1446,7 +1446,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                          };
                      }
 
-                     var exectuable = (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsAIVideoUpscalerApp) ? NativeResource.RealESRGANMainExe : NativeResource.StableDiffusionCppMainExe;
+                     var exectuable = (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsMegaZoomApp || AppGlobalSettings.IsAIVideoUpscalerApp) ? NativeResource.RealESRGANMainExe : NativeResource.StableDiffusionCppMainExe;
                      string photoFolder = null;
                      if (this.Photos.IsNotEmptyItems())
                      {
@@ -1476,7 +1476,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                      string result = null;
                      string tmpbody = null;
 
-                     if (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsAIVideoUpscalerApp || AppGlobalSettings.IsFaceFusionApp)
+                     if (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsMegaZoomApp || AppGlobalSettings.IsAIVideoUpscalerApp || AppGlobalSettings.IsFaceFusionApp)
                      {
                          string faceDic = null;
                          if (AppGlobalSettings.IsFaceFusionApp)
@@ -1954,7 +1954,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
             }, cancellationToken);
         }
 
-        if (AppGlobalSettings.IsPixelPioneerApp)
+        if (AppGlobalSettings.IsPixelPioneerApp || AppGlobalSettings.IsMegaZoomApp)
         {
             var upscalerBody = postBody.FromJSONObject<UpscalerBody>();
             string newImagePath = null;
@@ -1970,6 +1970,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
             {
                 var tmp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
                 Directory.CreateDirectory(tmp);
+                newImagePath = tmp;   // realesrgan writes the upscaled photos of the input folder into this folder
             }
             return await CLIToolBox.UpscaleImageAsync(upscalerBody, newImagePath, (message) =>
             {

@@ -1,0 +1,250 @@
+using System.Diagnostics;
+using WhisperUI.Apps.WhisperUI;
+using WhisperUI.HttpStartServers;
+using WhisperUI.Services;
+using Xunit;
+
+namespace WhisperUI.Tests;
+
+/// <summary>The media and image apps: their view models and services driving ffmpeg/ffprobe, libheif and ImageMagick
+/// (Debian's) and the stand-ins in stubs/ for the programs and servers that can't be had here.</summary>
+[Collection(StandInServerCollection.Name)]
+public class MediaJobsTests
+{
+    /// <summary>No Windows Runtime here: a WinRT activation (StorageFile in MediaInfoFileItem's metadata, ...) fails at once
+    /// instead of creating CsWinRT's COM module, whose finalizer would call the missing combase and end the test process.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void RefuseWinRTActivation() =>
+        WinRT.ActivationFactory.ActivationHandler = (type, iid) => throw new PlatformNotSupportedException("no Windows Runtime: " + type);
+
+    readonly StandInServerFixture server;
+    public MediaJobsTests(StandInServerFixture server) => this.server = server;
+
+    static string Stub(string relative) => Path.Combine(StandInServerFixture.RepoRoot, "stubs", relative);
+
+    static string NewFolder()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "mediajobs", Guid.NewGuid().ToString("N")[..8]);
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>Starts the app as App does: the identity picks the app, IOC registers its classes; ffmpeg/ffprobe in the install folder.</summary>
+    static void Start(string app)
+    {
+        AppGlobalSettings.AppDebuggingIdentity = app;
+        IOC.Initialize();
+        InstallFolder.LinkProgram("ffmpeg/ffmpeg.exe", "/usr/bin/ffmpeg");
+        InstallFolder.LinkProgram("ffprobe/ffprobe.exe", "/usr/bin/ffprobe");
+    }
+
+    /// <summary>Makes a test input with a program of this machine (ffmpeg's lavfi sources, ImageMagick, heif-enc).</summary>
+    static string Make(string path, string program, string args)
+    {
+        using var p = Process.Start(new ProcessStartInfo(program, args) { RedirectStandardError = true, RedirectStandardOutput = true })!;
+        p.StandardError.ReadToEnd();
+        p.WaitForExit();
+        Assert.True(File.Exists(path), $"{program} {args}");
+        return path;
+    }
+
+    static string Video(string dir, string name = "clip.mp4", int seconds = 2) => Make(Path.Combine(dir, name), "/usr/bin/ffmpeg",
+        $"-v quiet -f lavfi -i testsrc=size=160x120:rate=10:duration={seconds} -f lavfi -i sine=frequency=440:duration={seconds} -c:v libx264 -pix_fmt yuv420p -c:a aac -shortest \"{Path.Combine(dir, name)}\"");
+
+    static string Image(string dir, string name, string spec = "gradient:red-blue", string size = "64x48") =>
+        Make(Path.Combine(dir, name), "/usr/bin/convert", $"-size {size} {spec} \"{Path.Combine(dir, name)}\"");
+
+    static async Task<bool> Until(Func<bool> done, int seconds = 60)
+    {
+        for (var i = 0; i < seconds * 10 && !done(); i++) await Task.Delay(100);
+        return done();
+    }
+
+    static async Task<string> Probe(string file, string entries, string streams = "0") =>
+        (await CLIToolBox.ExecuteCLIAsync(new[] { "-v", "error", "-select_streams", streams, "-show_entries", entries, "-of", "csv=p=0", file }, "/usr/bin/ffprobe")).Item1.Trim();
+
+    // ---- 4. media info probe: the VM's playback/open command shows ffprobe's JSON of the file
+    [Fact]
+    public async Task MediaInfoProbe_OpensAFileWithFfprobe_AndRefusesNonMedia()
+    {
+        Start("MediaInfoProbe");
+        var dir = NewFolder();
+        var vm = IOC.Container.GetInstance<MediaInfoPageViewModel>();
+
+        vm.ReferenceAudioPath = Video(dir);
+        vm.PlaybackCommand.Execute(null);
+        Assert.True(await Until(() => vm.SelectedItem?.Info != null));
+        var json = vm.SelectedItem.Info.ToJSONString(true, true);
+        Assert.Contains("\"codec_name\": \"h264\"", json);
+        Assert.Contains("\"codec_name\": \"aac\"", json);
+        Assert.Equal(2, vm.SelectedItem.Info["streams"].Count());
+
+        var wav = Make(Path.Combine(dir, "tone.wav"), "/usr/bin/ffmpeg", $"-v quiet -f lavfi -i sine=duration=1 -ar 8000 \"{Path.Combine(dir, "tone.wav")}\"");
+        var item = await CLIToolBox.OpenMediaInfoFileAsync(wav);
+        Assert.Equal("8000", item.Info["streams"][0]["sample_rate"].ToString());
+
+        var text = Path.Combine(dir, "notes.txt");
+        File.WriteAllText(text, "not a media file");
+        item = await CLIToolBox.OpenMediaInfoFileAsync(text);
+        Assert.Null(item.Info);
+    }
+
+    // ---- 1. HEIC studio: heifapi (stand-in) started by HeicStudioHttpStartServer; the conversion page converts through it
+    [Fact]
+    public async Task HeicStudio_ConvertsHeicThroughHeifapi_IntoTheSaveFolder_AndSkipsNonHeif()
+    {
+        Start("HeicStudio");
+        InstallFolder.LinkProgram("heifapi/heifapi.exe", Stub("heifapi/heifapi.py"));
+        var dir = NewFolder();
+        var output = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName;
+        var png = Image(dir, "photo.png");
+        var heic = Make(Path.Combine(dir, "photo.heic"), "heif-enc", $"-o \"{Path.Combine(dir, "photo.heic")}\" \"{png}\"");
+        var wide = Make(Path.Combine(dir, "wide.heic"), "heif-enc", $"-o \"{Path.Combine(dir, "wide.heic")}\" \"{Image(dir, "wide.png", "plasma:", "128x32")}\"");
+
+        var starter = IOC.Container.GetInstance<IHttpStartServer>();
+        Assert.IsType<HeicStudioHttpStartServer>(starter);
+        await starter.StartServerAsync();
+        try
+        {
+            Assert.True(await Until(() => (GlobalApp.Host + "/api/whisper/version").GetUrlStringAsync().Result?.Contains("libheif") == true));
+            AppGlobalSettings.HeicStudioPreferFormat = "png";
+            AppGlobalSettings.UseSaveLocation = true;
+            AppGlobalSettings.SaveLocationPath = output;
+            var vm = IOC.Container.GetInstance<HeicConversionPageViewModel>();
+            vm.CancellationToken = new CancellationTokenSource();
+            vm.SelectedItem.Clear();
+            foreach (var file in new[] { heic, wide, png })
+                vm.SelectedItem.Add(new HeicFileItem { Path = file, CancellationToken = vm.CancellationToken });
+
+            vm.GenerateNowCommand.Execute(null);
+            Assert.True(await Until(() => vm.SelectedItem[1].NewPath != null));
+            await Until(() => !vm.IsBusy);
+
+            Assert.Equal(Path.Combine(output, "photo.png"), vm.SelectedItem[0].NewPath);
+            Assert.Contains("64x48", vm.SelectedItem[0].Info);
+            Assert.Equal("128,32", await Probe(vm.SelectedItem[1].NewPath, "stream=width,height"));
+            Assert.Null(vm.SelectedItem[2].NewPath);   // a PNG is no HEIF image: heifapi refuses it
+            Assert.Null(vm.SelectedItem[2].Info);
+        }
+        finally
+        {
+            AppGlobalSettings.UseSaveLocation = false;
+            await starter.CancelAsync();
+        }
+    }
+
+    // ---- 2. HEVC studio / AI format converter / image conversion studio / AAC studio: HeicConversionPage with ffmpeg
+    static async Task<HeicFileItem> ConvertAsync(string app, string input)
+    {
+        Start(app);
+        var vm = IOC.Container.GetInstance<HeicConversionPageViewModel>();
+        vm.CancellationToken = new CancellationTokenSource();
+        vm.SelectedItem.Clear();
+        vm.SelectedItem.Add(new HeicFileItem { Path = input, CancellationToken = vm.CancellationToken });
+        vm.GenerateNowCommand.Execute(null);
+        await Until(() => !vm.IsBusy);
+        return vm.SelectedItem[0];
+    }
+
+    [Fact]
+    public async Task ConversionStudios_TranscodeWithFfmpeg_ByTheChosenOptions()
+    {
+        var dir = NewFolder();
+        AppGlobalSettings.TranscodeVideoFormat = "mkv";
+        AppGlobalSettings.VideoResolution = "80:60";
+        AppGlobalSettings.VideoUpScaleToMode = "ignoreratio";
+        AppGlobalSettings.TranscodeVideoEncoder = "mpeg4";
+        try
+        {
+            var hevc = await ConvertAsync("HevcStudio", Video(dir));
+            Assert.Equal(Path.Combine(dir, "clip.mkv"), hevc.NewPath);
+            Assert.Equal("mpeg4,80,60", await Probe(hevc.NewPath, "stream=codec_name,width,height", "v"));
+
+            var again = await ConvertAsync("AIFormatConverter", Path.Combine(dir, "clip.mp4"));
+            Assert.Equal(Path.Combine(dir, "clip.1.mkv"), again.NewPath);   // an existing output is not overwritten
+        }
+        finally
+        {
+            AppGlobalSettings.VideoResolution = AppGlobalSettings.VideoUpScaleToMode = AppGlobalSettings.TranscodeVideoEncoder = string.Empty;
+        }
+
+        AppGlobalSettings.ImageConversionStudioPreferFormat = "jpg";
+        AppGlobalSettings.FaceFusionOutputImageResolution = "32:24";
+        try
+        {
+            var image = await ConvertAsync("ImageConversionStudio", Image(dir, "photo.png"));
+            Assert.Equal(Path.Combine(dir, "photo.jpg"), image.NewPath);
+            Assert.Equal("mjpeg,32,24", await Probe(image.NewPath, "stream=codec_name,width,height"));
+        }
+        finally
+        {
+            AppGlobalSettings.FaceFusionOutputImageResolution = string.Empty;
+        }
+
+        AppGlobalSettings.YtDlpPostProcessingAudioFormat = "mp3";
+        AppGlobalSettings.ConvertToMono = true;
+        AppGlobalSettings.AudioSamplingRate = "16000";
+        try
+        {
+            var audio = await ConvertAsync("AacStudio", Path.Combine(dir, "clip.mp4"));
+            Assert.Equal(Path.Combine(dir, "clip.mp3"), audio.NewPath);
+            Assert.Equal("mp3,16000,1", await Probe(audio.NewPath, "stream=codec_name,sample_rate,channels"));
+
+            var text = Path.Combine(dir, "notes.txt");
+            File.WriteAllText(text, "no audio here");
+            var refused = await ConvertAsync("AacStudio", text);   // ffmpeg fails: no file, the log keeps why
+            Assert.Null(refused.NewPath);
+            Assert.Contains(refused.Logs, l => l.Contains("Invalid data"));
+        }
+        finally
+        {
+            AppGlobalSettings.YtDlpPostProcessingAudioFormat = AppGlobalSettings.AudioSamplingRate = string.Empty;
+            AppGlobalSettings.ConvertToMono = false;
+        }
+    }
+
+    // ---- 5. AI FFmpeg and AI media toolkit: a request (or a preset's wording) becomes an ffmpeg command, which runs
+    IAIFFmpegService StartFFmpegService(string app)
+    {
+        Start(app);
+        AppGlobalSettings.ChatbotHost = server.BaseUrl;
+        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        return IOC.Container.GetInstance<IAIFFmpegService>();
+    }
+
+    [Fact]
+    public async Task AIFFmpeg_TurnsARequestIntoACommand_ThatRuns_AndRefusesAnEmptyRequest()
+    {
+        var service = StartFFmpegService("AIFFmpeg");
+        var clip = Video(NewFolder());
+        var info = (await CLIToolBox.OpenMediaInfoFileAsync(clip)).Info.ToJSONString(true, true);
+
+        var command = await service.GenerateFFmpegCommandAsync(clip, info, "Extract the audio as MP3");
+        Assert.StartsWith($"ffmpeg -y -i \"{clip}\"", command);
+        var progress = new List<double>();
+        var (exitCode, output) = await service.ExecuteFFmpegCommandAsync(command, info, progress.Add);
+        Assert.Equal(0, exitCode);
+        Assert.Equal("mp3", await Probe(output, "stream=codec_name"));
+        Assert.Equal(100, progress.Last());
+
+        await Assert.ThrowsAsync<ArgumentException>(() => service.GenerateFFmpegCommandAsync(clip, info, ""));
+    }
+
+    [Fact]
+    public async Task AIMediaToolkit_RunsAPresetsCommand_AndReportsAFailedCommand()
+    {
+        var service = StartFFmpegService("AIMediaToolkit");
+        var dir = NewFolder();
+        var photo = Image(dir, "photo.png", "plasma:", "120x80");
+        var info = (await CLIToolBox.OpenMediaInfoFileAsync(photo)).Info.ToJSONString(true, true);
+
+        var command = await service.GenerateFFmpegCommandAsync(photo, info, "Resize image to 50% of original size");   // the "Resize 50%" preset
+        var (exitCode, output) = await service.ExecuteFFmpegCommandAsync(command, info);
+        Assert.Equal(0, exitCode);
+        Assert.Equal("60,40", await Probe(output, "stream=width,height"));
+
+        (exitCode, _) = await service.ExecuteFFmpegCommandAsync(command.Replace(photo, Path.Combine(dir, "gone.png")), info);
+        Assert.NotEqual(0, exitCode);
+        Assert.Equal(4, service.ConversationHelper.MessageCount);   // request, command, success, failure
+    }
+}
