@@ -247,4 +247,76 @@ public class MediaJobsTests
         Assert.NotEqual(0, exitCode);
         Assert.Equal(4, service.ConversationHelper.MessageCount);   // request, command, success, failure
     }
+
+    // ---- 7. upscalers: realesrgan-ncnn-vulkan (stand-in) with the model folder of the models page
+    static StableDiffusionPageViewModel StartUpscaler(string app)
+    {
+        Start(app);
+        InstallFolder.LinkProgram("realesrgan/realesrgan-ncnn-vulkan.exe", Stub("realesrgan/realesrgan-ncnn-vulkan.py"));
+        var models = Directory.CreateDirectory(Path.Combine(NativeResource.modelsPath, "realesrgan-models")).FullName;
+        foreach (var ext in new[] { ".param", ".bin" }) File.WriteAllText(Path.Combine(models, "realesr-animevideov3" + ext), "stand-in model");
+        AppGlobalSettings.WhisperModelName = "realesrgan-models";
+        AppGlobalSettings.ImageUpScaleModel = "realesr-animevideov3";
+        AppGlobalSettings.HeicStudioPreferFormat = "png";
+        AppGlobalSettings.ImageUpscleFactor = string.Empty;
+        return IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+    }
+
+    [Fact]
+    public async Task MegaZoom_SendUpscalesThePhotoIntoTheOutputFolder()
+    {
+        var vm = StartUpscaler("MegaZoom");
+        var dir = NewFolder();
+        await vm.LoadAsync();
+        vm.OutputFolderPath = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName;
+        Assert.False(vm.SendCommand.CanExecute(null));   // nothing to upscale yet
+        vm.Photos.Add(Image(dir, "photo.png", "plasma:", "40x30"));
+
+        vm.SendCommand.Execute(null);
+        var upscaled = Path.Combine(vm.OutputFolderPath, "photo@4.png");
+        Assert.True(await Until(() => File.Exists(upscaled)), string.Join(",", Directory.GetFiles(vm.OutputFolderPath)));
+        Assert.Equal("160,120", await Probe(upscaled, "stream=width,height"));
+    }
+
+    [Fact]
+    public async Task PixelPioneer_UpscalesAFolderByTheScreensOptions_AndFailsOnAMissingModel()
+    {
+        var vm = StartUpscaler("PixelPioneer");
+        var photos = Directory.CreateDirectory(Path.Combine(NewFolder(), "photos")).FullName;
+        Image(photos, "a.png", "plasma:", "20x10");
+        Image(photos, "b.jpg", "gradient:", "30x20");
+        string Body(string model) => new UpscalerBody(NativeResource.RealESRGANMainExe, GPTCommon.GetCurrentModelGPTPathAsync().Result,
+            new { InputPhotoPath = photos, ImageMagickPath = "webp", ModelName = model, UpscaleFactor = "2", EnableTTAMode = true }.ToJSONString()).ToJSONString();
+
+        var result = await vm.CallAPIAsync(Body("realesr-animevideov3"), "sid", null, CancellationToken.None);
+        var folder = result.FromJObject().GetStringValue("output");
+        Assert.Equal("40,20", await Probe(Path.Combine(folder, "a.webp"), "stream=width,height"));
+        Assert.Equal("60,40", await Probe(Path.Combine(folder, "b.webp"), "stream=width,height"));
+
+        folder = (await vm.CallAPIAsync(Body("no-such-model"), "sid", null, CancellationToken.None)).FromJObject().GetStringValue("output");
+        Assert.Empty(Directory.GetFiles(folder));   // realesrgan refuses to start without the model
+    }
+
+    [Fact]
+    public async Task VideoUpscaler_SendUpscalesTheVideoFrameByFrame_KeepingItsAudio()
+    {
+        var vm = StartUpscaler("AIVideoUpscaler");
+        AppGlobalSettings.TranscodeVideoFormat = "mp4";
+        AppGlobalSettings.TranscodeAudioEncoder = "copy";
+        AppGlobalSettings.TranscodeVideoEncoder = "libx264";
+        AppGlobalSettings.ImageUpscleFactor = "2";
+        try
+        {
+            await vm.LoadAsync();
+            vm.VideoPath = Video(NewFolder(), seconds: 1);
+            vm.SendCommand.Execute(null);
+            Assert.True(await Until(() => vm.UpscaledVideoPath != null, 120));
+            Assert.Equal("h264,320,240", await Probe(vm.UpscaledVideoPath, "stream=codec_name,width,height", "v"));
+            Assert.Equal("aac", await Probe(vm.UpscaledVideoPath, "stream=codec_name", "a"));
+        }
+        finally
+        {
+            AppGlobalSettings.TranscodeAudioEncoder = AppGlobalSettings.TranscodeVideoEncoder = AppGlobalSettings.ImageUpscleFactor = string.Empty;
+        }
+    }
 }
