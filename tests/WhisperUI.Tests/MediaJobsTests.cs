@@ -319,4 +319,34 @@ public class MediaJobsTests
             AppGlobalSettings.TranscodeAudioEncoder = AppGlobalSettings.TranscodeVideoEncoder = AppGlobalSettings.ImageUpscleFactor = string.Empty;
         }
     }
+
+    // ---- 6. Stable Diffusion: sd.exe (stand-in) gets the screen's options under the names its command builder reads
+    [Fact]
+    public async Task StableDiffusion_PaintsThePromptWithTheScreensOptions_AndNeedsAPrompt()
+    {
+        Start("StableDiffusion");
+        InstallFolder.LinkProgram("stablediffusioncpp/sd.exe", Stub("stablediffusioncpp/sd.py"));
+        var model = Directory.CreateDirectory(Path.Combine(NativeResource.modelsPath, "sd-model")).FullName;
+        File.WriteAllText(Path.Combine(model, "v1-5-fp16.safetensors"), "stand-in weights");
+        File.WriteAllText(Path.Combine(model, "v1-5-vae.safetensors"), "stand-in vae");
+        AppGlobalSettings.WhisperModelName = "sd-model";
+        var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+        Assert.False(vm.SendCommand.CanExecute(null));   // no prompt, nothing to send
+
+        var init = Directory.CreateDirectory(Path.Combine(NewFolder(), "init")).FullName;
+        Image(init, "start.png", "xc:navy", "64x64");
+        async Task<string> Paint(string prompt, string photos)
+        {
+            var options = new { SampleMethod = "dpm++2m", CFGScale = 4.5, NegativePrompt = "blurry", Steps = 4, InputPhotoPath = photos, EnableLoRA = false }.ToJSONString();
+            var body = new StableDiffusionBody(NativeResource.StableDiffusionCppMainExe, await GPTCommon.GetCurrentModelGPTPathAsync(), prompt, null, options).ToJSONString();
+            var image = (await vm.CallAPIAsync(body, "sid", null, CancellationToken.None)).FromJObject().GetStringValue("output");
+            return (await CLIToolBox.ExecuteCLIAsync(new[] { "-format", "%wx%h %[fx:int(255*mean.b)] %c", image }, "/usr/bin/identify")).Item1;
+        }
+
+        var fox = await Paint("a red fox in the snow", null);
+        Assert.StartsWith("512x512", fox);
+        Assert.Contains("a red fox in the snow\nNegative prompt: blurry\nSteps: 4, CFG scale: 4.5, Sampler: dpm++2m", fox);
+        var fromPhoto = await Paint("a lake at night", init);   // img2img from the photo: navy stays
+        Assert.True(int.Parse(fromPhoto.Split(' ')[1]) > 100, fromPhoto);
+    }
 }
