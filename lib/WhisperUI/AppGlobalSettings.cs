@@ -109,7 +109,8 @@ public static partial class AppGlobalSettings
     public static bool IsDroidApp => IsApp("Droid");
     public static bool IsEmailExporterApp => IsApp("EmailExporter");
     public static bool IsFRPCUIApp => IsApp("FRPCUI");
-    public static bool IsFaceFusionApp => IsApp("FaceFusion");
+    /// <summary>FaceFusion and its siblings (face swap studio, face clone, batch colorizer/face changer) all run facefusion.</summary>
+    public static bool IsFaceFusionApp => IsApp("FaceFusion") || IsFaceSwapStudioApp || IsAIFaceCloneApp || IsBatchPhotoColorizerApp || IsBatchPhotoFaceChangerApp;
     public static bool IsFaceSwapStudioApp => IsApp("FaceSwapStudio");
     public static bool IsFastTranscribeApp => IsApp("FastTranscribe");
     public static bool IsFasterSpeechStudioApp => IsApp("FasterSpeechStudio");

@@ -349,4 +349,33 @@ public class MediaJobsTests
         var fromPhoto = await Paint("a lake at night", init);   // img2img from the photo: navy stays
         Assert.True(int.Parse(fromPhoto.Split(' ')[1]) > 100, fromPhoto);
     }
+
+    // ---- 8. FaceFusion: run.py --headless (stand-in) swaps the picked face into the target photo or video
+    [Fact]
+    public async Task FaceFusion_SwapsTheFaceIntoAPhotoAndAVideo_AndNeedsATarget()
+    {
+        var dir = NewFolder();
+        var face = Image(dir, "face.png", "xc:red", "20x20");
+        async Task<string> Swap(string target)
+        {
+            Start("FaceFusion");   // a new screen for each run: the finished run is only reported through the UI dispatcher
+            InstallFolder.LinkProgram("facefusion/python.exe", Stub("facefusion/python.py"));
+            AppGlobalSettings.FaceFusionFrameProcessors = "face_swapper";
+            var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+            await vm.LoadAsync();
+            vm.Photos.Add(face);
+            Assert.False(vm.SendCommand.CanExecute(null));   // no target photo or video yet
+            vm.VideoPath = target;
+            vm.SendCommand.Execute(null);
+            Assert.True(await Until(() => vm.UpscaledVideoPath != null, 120));
+            return vm.UpscaledVideoPath;
+        }
+        static string Centre(string image) => CLIToolBox.ExecuteCLIAsync(new[] { image, "-format", "%[fx:int(255*p{w/2,h/2}.r)],%[fx:int(255*p{1,1}.b)]", "info:" }, "/usr/bin/convert").Result.Item1.Trim();
+
+        var photo = await Swap(Image(dir, "target.png", "xc:blue", "90x60"));
+        Assert.Equal("255,255", Centre(photo));
+        var video = await Swap(Make(Path.Combine(dir, "target.mp4"), "/usr/bin/ffmpeg", $"-v quiet -f lavfi -i color=blue:size=120x90:rate=5:duration=1 -pix_fmt yuv420p \"{Path.Combine(dir, "target.mp4")}\""));
+        var frame = Make(Path.Combine(dir, "frame.png"), "/usr/bin/ffmpeg", $"-v quiet -i \"{video}\" -frames:v 1 \"{Path.Combine(dir, "frame.png")}\"");
+        Assert.StartsWith("25", Centre(frame));
+    }
 }

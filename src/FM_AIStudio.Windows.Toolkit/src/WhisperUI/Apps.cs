@@ -938,7 +938,7 @@ public static class CLIToolBox
             {
                 string item = item2.Name;
                 string? stringValueInvariant = facefusionconfig.GetStringValueInvariant(item);
-                if (stringValueInvariant != null)
+                if (stringValueInvariant.IsNotEmptyItems())   // an option left unset is not passed to run.py
                 {
                     string text2 = kv.TryGetValue(item);
                     if (text2 != null && !stringValueInvariant.IsEqualToInsensitive("None") && !(text2 == "--face-mask-padding"))
