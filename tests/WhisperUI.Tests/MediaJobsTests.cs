@@ -378,4 +378,34 @@ public class MediaJobsTests
         var frame = Make(Path.Combine(dir, "frame.png"), "/usr/bin/ffmpeg", $"-v quiet -i \"{video}\" -frames:v 1 \"{Path.Combine(dir, "frame.png")}\"");
         Assert.StartsWith("25", Centre(frame));
     }
+
+    // ---- 9. video maker: python -m opensora.serve.main (stand-in) makes the clip of the prompt
+    [Fact]
+    public async Task VideoMaker_MakesAClipOfThePrompt_WithTheChosenSteps_AndNeedsAPrompt()
+    {
+        Start("VideoMaker");
+        InstallFolder.LinkProgram("pythonapp/python.exe", Stub("opensora/python.py"));
+        var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+        vm.RelativeProgress = new Bar();   // the page's progress bar (a WinUI control, not to be had here)
+        await vm.LoadAsync();
+        Assert.False(vm.SendCommand.CanExecute(null));   // no prompt
+
+        foreach (var (steps, fps) in new[] { ("20", "10/1"), ("50", "13/1") })
+        {
+            AppGlobalSettings.VideoMakerSampleSteps = steps;
+            vm.UpscaledVideoPath = null;
+            vm.InputMessage = "a sailing boat at sunset";
+            vm.SendCommand.Execute(null);
+            Assert.True(await Until(() => vm.UpscaledVideoPath != null, 120));
+            Assert.Equal($"h264,256,144,{fps}", await Probe(vm.UpscaledVideoPath, "stream=codec_name,width,height,r_frame_rate"));
+        }
+    }
+
+    sealed class Bar : IRelativeProgressBar
+    {
+        public TimeSpan MinDuration { get; set; }
+        public void Start() { }
+        public void Stop() { }
+        public void Cancel() { }
+    }
 }
