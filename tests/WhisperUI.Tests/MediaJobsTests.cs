@@ -401,6 +401,42 @@ public class MediaJobsTests
         }
     }
 
+    // ---- 3. app generator: copy an app project under a new name, give it icons made from a picture, add it to the solution
+    [Fact]
+    public async Task AppGenerator_CopiesTheProject_MakesItsIcons_AndAddsItToTheSolution()
+    {
+        Start("AppGenerator");
+        var root = NewFolder();
+        var package = Directory.CreateDirectory(Path.Combine(root, "AacStudio", "AacStudio (Package)")).FullName;
+        File.WriteAllText(Path.Combine(package, "AacStudio (Package).wapproj"),
+            "<Project><PropertyGroup><ProjectGuid>{3B6A2F0E-5D7C-4F65-9E32-8D7B1C2A4E10}</ProjectGuid><DefaultProjectTypeGuid>C7167F0D-BC9F-4E6E-AFE1-012C56B48DB5</DefaultProjectTypeGuid><AssemblyName>AacStudio</AssemblyName></PropertyGroup></Project>");
+        File.WriteAllText(Path.Combine(package, "Package.appxmanifest"), "<Package><Properties><DisplayName>AacStudio</DisplayName></Properties></Package>");
+        Directory.CreateDirectory(Path.Combine(package, "bin", "x64"));
+        Directory.CreateDirectory(Path.Combine(root, "resources.shared", "Images", "AacStudio", "Assets"));
+        Make(Path.Combine(root, "WhisperUI.sln"), "dotnet", $"new sln --format sln -n WhisperUI -o \"{root}\"");
+
+        var vm = IOC.Container.GetInstance<AppMakerPageViewModel>();
+        Assert.False(vm.DuplicateProjectCommand.CanExecute(null));   // no name for the new app yet
+        vm.QueryText = "MediaProbe";
+        vm.SelectedMediaFilePath = Path.Combine(package, "AacStudio (Package).wapproj");
+        vm.SelectedIconFilePath = Image(root, "logo.png", "plasma:", "512x512");
+
+        vm.DuplicateProjectCommand.Execute(null);
+        var copy = Path.Combine(root, "MediaProbe", "MediaProbe (Package)");
+        Assert.True(await Until(() => !vm.IsBusy));
+        Assert.Contains("<DisplayName>MediaProbe</DisplayName>", File.ReadAllText(Path.Combine(copy, "Package.appxmanifest")));
+        Assert.False(Directory.Exists(Path.Combine(copy, "bin")));
+
+        vm.CreateIconCommand.Execute(null);
+        Assert.True(await Until(() => !vm.IsBusy));
+        var images = Path.Combine(root, "resources.shared", "Images", "MediaProbe");
+        Assert.Equal("300,300", await Probe(Path.Combine(images, "Images", "Square150x150Logo.scale-200.png"), "stream=width,height"));
+        Assert.True(new FileInfo(Path.Combine(images, "Assets", "AppLogo.ico")).Length > 0);
+
+        vm.AssociateSolutionCommand.Execute(null);
+        Assert.True(await Until(() => !vm.IsBusy && File.ReadAllText(Path.Combine(root, "WhisperUI.sln")).Contains("MediaProbe (Package).wapproj")));
+    }
+
     sealed class Bar : IRelativeProgressBar
     {
         public TimeSpan MinDuration { get; set; }
