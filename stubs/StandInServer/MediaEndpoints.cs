@@ -2,6 +2,8 @@
 //  - Chatbot CompletionWithFiles with AIFFmpegService's system prompt ("You are an FFmpeg expert ..."): the answer is
 //    one ffmpeg command built from the request (input file, ffprobe JSON, wording of the request or preset), as the
 //    AI FFmpeg and AI media toolkit apps expect.
+//  - POST /api/AIVideo/Generate?timeoutSeconds=N  {Prompt, SessionId} (bearer token) -> video/mp4: AIVideoCreatorPageViewModel.
+//    No model: ffmpeg draws a 3-second clip of moving gradients seeded by the prompt, with the prompt written over it.
 using System.Text.RegularExpressions;
 
 namespace StandInServer;
@@ -47,5 +49,28 @@ public static class MediaEndpoints
 {
     public static void MapMediaEndpoints(this WebApplication app)
     {
+        app.MapPost("/api/AIVideo/Generate", async (HttpRequest req) =>
+        {
+            if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+                return Results.Json(new { error = "missing bearer token" }, statusCode: 401);
+            var body = await System.Text.Json.JsonSerializer.DeserializeAsync<System.Text.Json.JsonElement>(req.Body);
+            var prompt = body.TryGetProperty("Prompt", out var p) ? p.GetString() ?? "" : "";
+            if (prompt.Trim().Length == 0) return Results.Json(new { error = "Prompt is required" }, statusCode: 400);
+            var output = Path.Combine(Path.GetTempPath(), $"standin_video_{Guid.NewGuid():N}.mp4");
+            var seed = (uint)prompt.GetHashCode() % 100000;
+            var text = prompt.Length > 40 ? prompt[..40] : prompt;
+            text = text.Replace("\\", "\\\\").Replace(":", "\\:").Replace("'", "\u2019");
+            var psi = new System.Diagnostics.ProcessStartInfo("ffmpeg") { RedirectStandardError = true };
+            foreach (var a in new[] { "-y", "-v", "error", "-f", "lavfi", "-i", $"gradients=s=320x180:r=12:d=3:seed={seed}:speed=0.05",
+                         "-vf", $"drawtext=text='{text}':fontcolor=white:fontsize=16:x=(w-tw)/2:y=h-30", "-c:v", "libx264", "-pix_fmt", "yuv420p", output })
+                psi.ArgumentList.Add(a);
+            using var ffmpeg = System.Diagnostics.Process.Start(psi)!;
+            var err = await ffmpeg.StandardError.ReadToEndAsync();
+            await ffmpeg.WaitForExitAsync();
+            if (ffmpeg.ExitCode != 0) return Results.Json(new { error = err }, statusCode: 500);
+            var bytes = await File.ReadAllBytesAsync(output);
+            File.Delete(output);
+            return Results.Bytes(bytes, "video/mp4");
+        });
     }
 }

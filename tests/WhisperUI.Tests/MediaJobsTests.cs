@@ -279,7 +279,7 @@ public class MediaJobsTests
     }
 
     [Fact]
-    public async Task PixelPioneer_UpscalesAFolderByTheScreensOptions_AndFailsOnAMissingModel()
+    public async Task PixelPioneer_UpscalesAFolderByTheScreensOptions_AndWritesNothingWithoutTheModel()
     {
         var vm = StartUpscaler("PixelPioneer");
         var photos = Directory.CreateDirectory(Path.Combine(NewFolder(), "photos")).FullName;
@@ -435,6 +435,28 @@ public class MediaJobsTests
 
         vm.AssociateSolutionCommand.Execute(null);
         Assert.True(await Until(() => !vm.IsBusy && File.ReadAllText(Path.Combine(root, "WhisperUI.sln")).Contains("MediaProbe (Package).wapproj")));
+    }
+
+    // ---- 10. cloud apps: the AI video creator posts its prompt and keeps the video that comes back
+    [Fact]
+    public async Task AIVideoCreator_PostsThePrompt_AndKeepsTheVideo_AndStopsWithoutAToken()
+    {
+        Start("AIVideoCreator");
+        AppGlobalSettings.AIVideoCreatorHost = server.BaseUrl;
+        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"ScorpioXApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        var vm = IOC.Container.GetInstance<AIVideoCreatorPageViewModel>();
+        var before = DateTime.Now;
+        vm.PromptText = "a paper boat on a stream";
+        vm.GenerateCommand.Execute(null);
+        Assert.True(await Until(() => !vm.IsBusy && vm.HasVideo, 120), vm.StatusText);
+        var video = new DirectoryInfo(Path.GetTempPath()).GetFiles("aivideocreator_*.mp4").Where(f => f.LastWriteTime >= before.AddSeconds(-1)).Single();
+        Assert.Equal("h264,320,180", await Probe(video.FullName, "stream=codec_name,width,height"));
+
+        RuntimeService.RuntimeConfigs.Remove("ffws.json");   // no token: nothing is sent
+        vm.GenerateCommand.Execute(null);
+        Assert.True(await Until(() => !vm.IsBusy));
+        Assert.False(vm.HasVideo);
+        Assert.Equal("Error: Failed to obtain API token", vm.StatusText);
     }
 
     sealed class Bar : IRelativeProgressBar

@@ -24,7 +24,7 @@ namespace WhisperUI;
 [Singleton]
 public class AIVideoCreatorPageViewModel : ViewModelBase
 {
-    private const string API_ENDPOINT = "https://videogen.example/api/AIVideo/Generate";
+    private static string API_ENDPOINT => AppGlobalSettings.AIVideoCreatorHost.TrimEnd('/') + "/api/AIVideo/Generate";
     private const int DEFAULT_TIMEOUT_SECONDS = 900; // 15 minutes
 
     private readonly ICustomEvent customEvent;
