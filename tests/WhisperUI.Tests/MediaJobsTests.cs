@@ -12,7 +12,12 @@ namespace WhisperUI.Tests;
 public class MediaJobsTests
 {
     readonly StandInServerFixture server;
-    public MediaJobsTests(StandInServerFixture server) => this.server = server;
+    public MediaJobsTests(StandInServerFixture server)
+    {
+        this.server = server;
+        // Start from the defaults: other apps' tests leave their folders and options in the in-process settings.
+        ((System.Collections.IDictionary)typeof(SettingService).GetField("fallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+    }
 
     static string Stub(string relative) => Path.Combine(StandInServerFixture.RepoRoot, "stubs", relative);
 
