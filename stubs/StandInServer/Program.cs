@@ -15,7 +15,7 @@
 //  POST /api/chatgpt/asks                 ChatPage (Apps/ChatGPT)
 //  GET  /api/Translator/GetLanguageNames  AITextTranslatorPageViewModel, AIOCRService, TesseractOCRService
 //  POST /api/SystemPrompt/Chat            AIVoiceTypingPageViewModel (CorrectTextAsync)
-//  GET  /api/llama/paths, POST /api/llama/ask, POST /api/llama/document, GET /api/llama/cancel,
+//  GET  /api/llama/paths, POST /api/llama/ask, POST /api/llama/document (answers quote the documents), GET /api/llama/cancel,
 //       GET /api/control/shutdown, SignalR hub /api/chatHub (ReceiveMessage(sid, chunk))
 //                                         Llama2ChatPageViewModel, ChatPDFPageViewModel, GPTModelsPageViewModel,
 //                                         XChatGPTHttpStartServerMini
@@ -152,13 +152,15 @@ app.MapPost("/api/llama/ask", async (HttpRequest req, string? id, string? sid, I
         history.Add(message);
         count = history.Count;
     }
-    var answer = Answer.Of(message, count, LocalFiles(body?["Documents"] as JsonArray), Path.GetFileName(Str(body, "ModelPath")));
+    var answer = Answer.Of(message, count, LocalFiles(body?["Documents"] as JsonArray), Path.GetFileName(Str(body, "ModelPath")))
+        + await QuoteAsync(message, body?["Documents"] as JsonArray);
     return Results.Json(await StreamAsync(hub, sid ?? "", answer));
 });
 app.MapPost("/api/llama/document", async (HttpRequest req, string? id, string? sid, IHubContext<ChatHub> hub) =>
 {
     var body = await ReadJsonAsync(req);
-    var answer = Answer.Of(Str(body, "Message"), 1, LocalFiles(body?["Documents"] as JsonArray), Path.GetFileName(Str(body, "ModelPath")));
+    var answer = Answer.Of(Str(body, "Message"), 1, LocalFiles(body?["Documents"] as JsonArray), Path.GetFileName(Str(body, "ModelPath")))
+        + await QuoteAsync(Str(body, "Message"), body?["Documents"] as JsonArray);
     return Results.Json(await StreamAsync(hub, sid ?? "", answer));
 });
 app.MapGet("/api/llama/cancel", (string? sid) =>
@@ -320,6 +322,26 @@ async Task<string> StreamAsync(IHubContext<ChatHub> hub, string sid, string answ
 
 static IEnumerable<string> LocalFiles(JsonArray? paths) => (paths ?? new JsonArray()).Select(p => p?.ToString() ?? "")
     .Select(p => File.Exists(p) ? $"{Path.GetFileName(p)} ({new FileInfo(p).Length} bytes)" : $"{Path.GetFileName(p)} (missing)");
+
+// The documents' sentence sharing the most words with the question (PDF text by poppler's pdftotext): " From a.pdf: ...".
+static async Task<string> QuoteAsync(string question, JsonArray? paths)
+{
+    static IEnumerable<string> Words(string s) => Regex.Matches(s.ToLowerInvariant(), @"\w{3,}").Select(m => m.Value);
+    var asked = Words(question).ToHashSet();
+    var sentences = new List<(string file, string text)>();
+    foreach (var p in (paths ?? new JsonArray()).Select(p => p?.ToString() ?? "").Where(File.Exists))
+    {
+        var text = Path.GetExtension(p).ToLowerInvariant() switch
+        {
+            ".pdf" => (await Speech.RunAsync("pdftotext", default, "-q", p, "-")).stdout,
+            ".txt" or ".md" => await File.ReadAllTextAsync(p),
+            _ => "",
+        };
+        sentences.AddRange(Regex.Split(Regex.Replace(text, @"\s+", " "), @"(?<=[.!?])\s").Where(t => t.Trim().Length > 0).Select(t => (Path.GetFileName(p), t.Trim())));
+    }
+    var best = sentences.OrderByDescending(x => Words(x.text).Count(asked.Contains)).FirstOrDefault();
+    return best.text == null ? "" : $" From {best.file}: {best.text}";
+}
 
 static async Task<JsonNode?> ReadJsonAsync(HttpRequest req)
 {

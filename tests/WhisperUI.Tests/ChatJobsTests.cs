@@ -120,6 +120,22 @@ public class ChatJobsTests
         Assert.Equal("Answer to: And now? (2 messages, model: tiny-chat.gguf)", await ReadAsync(vm.AskAsync("And now?", model)));
     }
 
+    [Fact]
+    public async Task ChatPDF_AnswersFromTheAddedPdfsText()
+    {
+        var vm = await LoadedChatAsync("ChatPDF");
+        var pdf = Path.Combine(Directory.CreateTempSubdirectory("chatpdf").FullName, "comets.pdf");
+        File.WriteAllText(pdf, "%PDF-1.4\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj\n2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj\n"
+            + "3 0 obj<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]/Resources<</Font<</F1 4 0 R>>>>/Contents 5 0 R>>endobj\n"
+            + "4 0 obj<</Type/Font/Subtype/Type1/BaseFont/Helvetica>>endobj\n5 0 obj<<>>stream\nBT /F1 12 Tf 50 700 Td "
+            + "(Comets are balls of ice and dust.) Tj 0 -20 Td (Their tails always point away from the Sun.) Tj ET\nendstream\nendobj\ntrailer<</Root 1 0 R>>\n%%EOF\n");
+        vm.Documents.Add(pdf);   // what TryAddStorageItem does for a .pdf dropped in the ChatPDF app (StorageFile can't be made here)
+        var model = await GPTCommon.GetCurrentModelGPTPathAsync();
+
+        Assert.EndsWith("From comets.pdf: Their tails always point away from the Sun.", await ReadAsync(vm.AskAsync("Where do the tails of comets point?", model)));
+        Assert.EndsWith("From comets.pdf: Comets are balls of ice and dust.", await ReadAsync(vm.AskAsync("What are comets made of?", model)));
+    }
+
     [Theory]
     [InlineData("TranslatorGPT")]
     [InlineData("TranslatePro")]

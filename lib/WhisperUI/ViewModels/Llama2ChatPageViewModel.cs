@@ -43,7 +43,7 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
                 ViewMode = Windows.Storage.Pickers.PickerViewMode.Thumbnail,
                 SuggestedStartLocation = Windows.Storage.Pickers.PickerLocationId.PicturesLibrary
             };
-            foreach (var type in PhotoFileTypes)
+            foreach (var type in AppGlobalSettings.IsChatPDFApp ? ["*"] : PhotoFileTypes)
             {
                 picker.FileTypeFilter.Add(type);
             }
@@ -51,7 +51,7 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
             var file = await picker.PickSingleFileAsync();
             if (file != null)
             {
-                await TryAddPhotoStorageItem(file);
+                await (AppGlobalSettings.IsChatPDFApp ? TryAddStorageItem(file) : TryAddPhotoStorageItem(file));
             }
         });
 
@@ -107,14 +107,35 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
     public bool CanDropPhotos => Photos.Count == 0;
 
     /// <summary>
-    /// The LLaVA chat asks about the attached photos.
+    /// The LLaVA chat asks about the attached photos, the ChatPDF chat about its documents.
     /// </summary>
-    protected override string[] AskDocuments => Photos.Count > 0 ? Photos.ToArray() : null;
+    protected override string[] AskDocuments => Photos.Count > 0 ? Photos.ToArray() : Documents.Count > 0 ? Documents.ToArray() : null;
 
     /// <summary>
     /// Documents of the document chat.
     /// </summary>
     public ObservableCollection<DocumentFileViewModel> Files { get; } = new();
+
+    /// <summary>
+    /// Paths of the documents the ChatPDF chat asks about (<see cref="Files"/>).
+    /// </summary>
+    public ObservableCollection<string> Documents { get; } = new();
+
+    /// <summary>
+    /// A dropped .gguf model is loaded (<see cref="ChatLlamaPageViewModel.TryAddStorageItem"/>); the ChatPDF app takes
+    /// other files as the documents it asks about.
+    /// </summary>
+    public new async Task TryAddStorageItem(IStorageItem storageItem)
+    {
+        if (AppGlobalSettings.IsChatPDFApp && storageItem is StorageFile file && GlobalApp.IsAvailable(file) && file.FileType?.ToLower() != ".gguf")
+        {
+            Files.Add(new(file));
+            Documents.Add(file.Path);
+            RaisePropertyChanged(nameof(CanDrop));
+            return;
+        }
+        await base.TryAddStorageItem(storageItem);
+    }
 
     public ObservableCollection<DocumentFileViewModel> SelectedFiles = new();
 
