@@ -12,7 +12,8 @@ public static class GPTCommon
 {
     /// <summary>
     /// The path of the current model: for the TTS apps the voices folder (it holds voices.json);
-    /// otherwise the chosen model file or folder in AppGlobalSettings.LlamaModelsFolder (when it exists) or
+    /// otherwise the model file dropped on the chat page (AppGlobalSettings.ModelFilePathForLLM) until one is picked
+    /// in the models page, else the chosen model file or folder in AppGlobalSettings.LlamaModelsFolder (when it exists) or
     /// <see cref="NativeResource.modelsPath"/>, else the smallest model there;
     /// null when no model is present.
     /// </summary>
@@ -24,6 +25,10 @@ public static class GPTCommon
             if (AppGlobalSettings.IsFasterTTSApp || AppGlobalSettings.IsFasterSpeechStudioApp)
             {
                 return folder;
+            }
+            if (File.Exists(AppGlobalSettings.ModelFilePathForLLM))
+            {
+                return AppGlobalSettings.ModelFilePathForLLM;
             }
             if (Directory.Exists(AppGlobalSettings.LlamaModelsFolder))
             {

@@ -96,6 +96,7 @@ namespace WhisperUI.Apps.WhisperUI {
                                     this.customEvent.TrackEvent($"ClickModel", new() { ["Size"] = item.Size, ["Name"] = item.Item.Name, ["IsAvailable"] = item.IsAvailable.ToString() });
                                     if (item.IsAvailable) {
                                         AppGlobalSettings.WhisperModelName = item.Item.Name;
+                                        AppGlobalSettings.ModelFilePathForLLM = string.Empty;
                                         items.ForEach(c => c.RaisePropertyChanged(nameof(c.IsSelected)));
                                         this.SelectedItem = item;
                                     } else {
@@ -211,6 +212,7 @@ namespace WhisperUI.Apps.WhisperUI {
                                     this.customEvent.TrackEvent($"ClickModel", new() { ["Size"] = newItem.Size, ["Name"] = newItem.Item.Name, ["IsAvailable"] = newItem.IsAvailable.ToString(), ["IsCustom"] = newItem.IsCustom.ToString() });
                                     if (newItem.IsAvailable) {
                                         AppGlobalSettings.WhisperModelName = newItem.Item.Name;
+                                        AppGlobalSettings.ModelFilePathForLLM = string.Empty;
                                         this.Models.ToList().ForEach(c => c.RaisePropertyChanged(nameof(c.IsSelected)));
                                         this.SelectedItem = newItem;
                                     }

@@ -40,6 +40,7 @@ public class ChatJobsTests
         AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
         AppGlobalSettings.LlamaModelsFolder = ModelsFolder;
         AppGlobalSettings.WhisperModelName = "tiny-chat.gguf";
+        AppGlobalSettings.ModelFilePathForLLM = "";
         AppGlobalSettings.XChatGPTChatLLMStopSeconds = 1;
         AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds = 3;
         File.WriteAllText(Path.Combine(ModelsFolder, "tiny-chat.gguf"), "GGUF stand-in");
@@ -178,6 +179,11 @@ public class ChatJobsTests
         Assert.False(vm.Models.Single(m => m.Item.Name == "phi-3-mini.gguf").IsAvailable);
         var custom = vm.Models.Single(m => m.Item.Name == "tiny-chat.gguf");
         Assert.True(custom.IsAvailable && custom.IsCustom);
+
+        var dropped = Path.Combine(Directory.CreateTempSubdirectory("chatjobs-drop").FullName, "dropped.gguf");
+        File.WriteAllText(dropped, "GGUF stand-in");
+        AppGlobalSettings.ModelFilePathForLLM = dropped;   // what a .gguf dropped on the chat page sets
+        Assert.Equal(dropped, await GPTCommon.GetCurrentModelGPTPathAsync());
 
         custom.ClickCommand.Execute(null);
         Assert.Same(custom, vm.SelectedItem);
