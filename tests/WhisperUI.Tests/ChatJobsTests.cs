@@ -77,6 +77,7 @@ public class ChatJobsTests
         shell.Frames["WhisperUI_Code_Chat".Translate()] = null;   // the menu's Frames are WinUI objects that can't be made here
         await shell.LoadAsync();
         Assert.Equal([typeof(ChatPage), typeof(Llama2ChatPage), typeof(SettingsPage)], shell.MenuItems.Select(m => m.PageType));
+        Assert.IsType<XChatGPTHttpStartServer>(IOC.Container.GetInstance<IHttpStartServer>());   // the llama chat's server
 
         AppGlobalSettings.ChatServiceHost = server.BaseUrl;
         var conversation = new List<MessageItem> { new() { Message = "What is a comet?" } };
