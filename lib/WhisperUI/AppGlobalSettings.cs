@@ -261,7 +261,7 @@ public static partial class AppGlobalSettings
     public static bool IgnoreCache { get => Get(false); set => Set(value); }
     public static bool IgnoreTrimCacheCache { get => Get(false); set => Set(value); }
     public static bool ImageUpscaleDouble { get => Get(false); set => Set(value); }
-    public static bool ImagineItUseCloudGeneration { get => Get(false); set => Set(value); }
+    public static bool ImagineItUseCloudGeneration { get => ImagineItImageGenerationMode == "Cloud"; set => ImagineItImageGenerationMode = value ? "Cloud" : "Local"; }
     public static bool IsAIPhotoVideoUpscalerAppForced { get => Get(false); set => Set(value); }
     public static bool IsAITerminal { get => Get(false); set => Set(value); }
     public static bool IsFirstTime { get => Get(true); set => Set(value); }
@@ -355,7 +355,7 @@ public static partial class AppGlobalSettings
     public static int PrimarySubtitleFontSize { get => Get(0); set => Set(value); }
     public static int ProfileID { get => Get(0); set => Set(value); }
     public static int RowsCount { get => Get(0); set => Set(value); }
-    public static int StableDiffusionTimeoutSeconds { get => Get(0); set => Set(value); }
+    public static int StableDiffusionTimeoutSeconds { get => Get(3600); set => Set(value); }
     public static int SubtitleStyleIndex { get => Get(0); set => Set(value); }
     public static int SutitleOpacity { get => Get(0); set => Set(value); }
     public static int TSQLFormatter_LinesBetweenQueries { get => Get(2); set => Set(value); }

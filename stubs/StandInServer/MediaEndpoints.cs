@@ -4,6 +4,9 @@
 //    AI FFmpeg and AI media toolkit apps expect.
 //  - POST /api/AIVideo/Generate?timeoutSeconds=N  {Prompt, SessionId} (bearer token) -> video/mp4: AIVideoCreatorPageViewModel.
 //    No model: ffmpeg draws a 3-second clip of moving gradients seeded by the prompt, with the prompt written over it.
+//  - POST /api/AIImage/Generate?timeoutSeconds=N  {Prompt|prompt, SessionId|sessionId|session_id, aspect_ratio?} (bearer
+//    token) -> image/png: the cloud image generator of ImagineIt (cloud mode), AITinyBanana and the AI photo generator.
+//    No model: ImageMagick paints a picture seeded by the prompt (512 wide or high by the aspect ratio) with the prompt on it.
 using System.Text.RegularExpressions;
 
 namespace StandInServer;
@@ -71,6 +74,29 @@ public static class MediaEndpoints
             var bytes = await File.ReadAllBytesAsync(output);
             File.Delete(output);
             return Results.Bytes(bytes, "video/mp4");
+        });
+
+        app.MapPost("/api/AIImage/Generate", async (HttpRequest req) =>
+        {
+            if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+                return Results.Json(new { error = "missing bearer token" }, statusCode: 401);
+            var body = await System.Text.Json.Nodes.JsonNode.ParseAsync(req.Body, new System.Text.Json.Nodes.JsonNodeOptions { PropertyNameCaseInsensitive = true });
+            var prompt = body?["prompt"]?.ToString() ?? "";
+            if (prompt.Trim().Length == 0) return Results.Json(new { error = "Prompt is required" }, statusCode: 400);
+            var size = body?["aspect_ratio"]?.ToString() switch { "16:9" => "512x288", "9:16" => "288x512", _ => "512x512" };
+            var output = Path.Combine(Path.GetTempPath(), $"standin_image_{Guid.NewGuid():N}.png");
+            var seed = Convert.ToUInt32(Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(prompt)))[..7], 16);
+            var psi = new System.Diagnostics.ProcessStartInfo("/usr/bin/convert") { RedirectStandardError = true };
+            foreach (var a in new[] { "-size", size, "-seed", seed.ToString(), "plasma:", "-gravity", "south", "-font", "DejaVu-Sans", "-pointsize", "20", "-fill", "white",
+                         "-stroke", "black", "-annotate", "+0+10", prompt.Length > 50 ? prompt[..50] : prompt, "-set", "comment", prompt, output })
+                psi.ArgumentList.Add(a);
+            using var convert = System.Diagnostics.Process.Start(psi)!;
+            var err = await convert.StandardError.ReadToEndAsync();
+            await convert.WaitForExitAsync();
+            if (convert.ExitCode != 0) return Results.Json(new { error = err }, statusCode: 500);
+            var bytes = await File.ReadAllBytesAsync(output);
+            File.Delete(output);
+            return Results.Bytes(bytes, "image/png");
         });
     }
 }

@@ -25,7 +25,7 @@ background = [init, "-resize", f"{w}x{h}!"] if init else ["-size", f"{w}x{h}", "
 comment = f"{prompt}\nNegative prompt: {negative}\nSteps: {steps}, CFG scale: {cfg}, Sampler: {sampler}, Seed: {seed}, Model: {os.path.basename(model or '')}"
 if opt("--lora-model-dir"):
     comment += f", LoRA dir: {opt('--lora-model-dir')}"
-r = subprocess.run(["/usr/bin/convert"] + background + ["-gravity", "center", "-pointsize", "24", "-fill", "white",
+r = subprocess.run(["/usr/bin/convert"] + background + ["-gravity", "center", "-font", "DejaVu-Sans", "-pointsize", "24", "-fill", "white",
                     "-stroke", "black", "-annotate", "0", prompt[:60], "-set", "comment", comment, out], capture_output=True, text=True)
 if r.returncode != 0:
     sys.stderr.write(r.stderr); sys.exit(1)

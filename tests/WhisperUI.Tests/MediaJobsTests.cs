@@ -458,6 +458,97 @@ public class MediaJobsTests
         Assert.Equal("Error: Failed to obtain API token", vm.StatusText);
     }
 
+    // ---- 6. PhotoMaker AI and ImagineIt: the sdapi server (stand-in: the stand-in server) behind StableDiffusionHttpStartServer
+    StableDiffusionPageViewModel StartSdApi(string app)
+    {
+        Start(app);
+        AppGlobalSettings.WhisperDebug = true;   // debug mode: sdapi already runs on the custom port (here the stand-in server)
+        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        AppGlobalSettings.StableDiffusionUseGPU = true;   // no question about administrator rights
+        Directory.CreateDirectory(Path.Combine(NativeResource.modelsPath, "sd-model"));
+        AppGlobalSettings.WhisperModelName = "sd-model";
+        AppGlobalSettings.StableDiffusionWidth = AppGlobalSettings.StableDiffusionHeight = 128;
+        AppGlobalSettings.StableDiffusionSteps = 4;
+        var starter = IOC.Container.GetInstance<IHttpStartServer>();
+        Assert.IsType<StableDiffusionHttpStartServer>(starter);
+        starter.StartServerAsync().Wait();
+        var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+        vm.GetXamlRootCallback = () => null;
+        return vm;
+    }
+
+    static string Identify(string image, string format = "%wx%h %[fx:int(255*p{w/2,h/2}.r)] %c") =>
+        CLIToolBox.ExecuteCLIAsync(new[] { image, "-format", format, "info:" }, "/usr/bin/convert").Result.Item1.Trim();
+
+    /// <summary>The image the sdapi stand-in made for the screen's session (the finished run is reported only through the UI dispatcher).</summary>
+    static async Task<string> SdApiImage(StableDiffusionPageViewModel vm)
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "sdapi", vm.SessionID);
+        Assert.True(await Until(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.png").Length > 0), "no image from sdapi");
+        return Directory.GetFiles(folder, "*.png").Single();
+    }
+
+    [Fact]
+    public async Task PhotoMakerAI_PaintsThePromptWithTheIdPhoto_ThroughSdapi_AndNeedsAPrompt()
+    {
+        var face = Image(NewFolder(), "face.png", "xc:red", "40x40");
+        try
+        {
+            foreach (var (gender, photos) in new[] { ("woman", new[] { face }), ("man", new string[0]) })
+            {
+                var vm = StartSdApi("PhotoMakerAI");   // a new screen for each run
+                await vm.LoadAsync();
+                Assert.True(vm.IsReady);
+                Assert.False(vm.SendCommand.CanExecute(null));   // no prompt yet
+                AppGlobalSettings.PhotoMakerGenderSelection = gender;
+                foreach (var photo in photos) vm.Photos.Add(photo);
+                vm.InputMessage = "smiling on a beach";
+                vm.SendCommand.Execute(null);
+
+                var image = Identify(await SdApiImage(vm));
+                Assert.StartsWith(photos.Length > 0 ? "128x128 255 " : "128x128 ", image);   // the ID photo in the middle
+                Assert.Contains($"a {gender} img, smiling on a beach\nNegative prompt", image);
+                Assert.Contains($"ID images: {photos.Length}", image);
+            }
+        }
+        finally
+        {
+            AppGlobalSettings.WhisperDebug = false;
+            AppGlobalSettings.HttpStartServerCustomPort = null;
+        }
+    }
+
+    [Fact]
+    public async Task ImagineIt_PaintsLocallyThroughSdapi_OrInTheCloudByTheScreensMode_AndStopsWithoutAToken()
+    {
+        AppGlobalSettings.AIImageHost = server.BaseUrl;
+        try
+        {
+            var vm = StartSdApi("ImagineIt");
+            await vm.LoadAsync();
+            vm.InputMessage = "a lighthouse in a storm";
+            vm.SendCommand.Execute(null);
+            var local = Identify(await SdApiImage(vm));
+            Assert.StartsWith("128x128", local);
+            Assert.Contains("a lighthouse in a storm\nNegative prompt", local);
+
+            RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+            vm = StartSdApi("ImagineIt");
+            vm.GenerationModeIndex = 1;   // the screen's "Cloud" choice
+            var body = new StableDiffusionBody(NativeResource.StableDiffusionCppMainExe, null, "a fox in the snow", null, "{}").ToJSONString();
+            var cloud = (await vm.CallAPIAsync(body, "sid", null, CancellationToken.None)).FromJObject().GetStringValue("output");
+            Assert.Equal("512x512 a fox in the snow", Identify(cloud, "%wx%h %c"));
+
+            RuntimeService.RuntimeConfigs.Remove("ffws.json");   // no token: nothing is sent
+            await Assert.ThrowsAsync<InvalidOperationException>(() => vm.CallAPIAsync(body, "sid", null, CancellationToken.None));
+        }
+        finally
+        {
+            AppGlobalSettings.WhisperDebug = false;
+            AppGlobalSettings.HttpStartServerCustomPort = null;
+        }
+    }
+
     sealed class Bar : IRelativeProgressBar
     {
         public TimeSpan MinDuration { get; set; }

@@ -233,7 +233,7 @@ public static class IOC
             Container.Register(typeof(IHttpStartServer), typeof(XChatGPTHttpStartServer), LifetimeType.Singleton);
             return;
         }
-        if (AppGlobalSettings.IsPhotoMakerAIApp || AppGlobalSettings.IsVideoMakerApp)
+        if (AppGlobalSettings.IsPhotoMakerAIApp || AppGlobalSettings.IsImagineItApp || AppGlobalSettings.IsVideoMakerApp)
         {
             Container.Register(typeof(IHttpStartServer), typeof(StableDiffusionHttpStartServer), LifetimeType.Singleton);
             return;

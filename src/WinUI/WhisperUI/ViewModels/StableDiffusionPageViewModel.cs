@@ -2033,7 +2033,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                 // Call the cloud image generation API
                 progressCallback?.Invoke("Generating image in cloud...");
 
-                var response = await httpClient.PostAsync($"{"https://images.example/api/AIImage/Generate"}?timeoutSeconds={600}", content, cancellationToken);
+                var response = await httpClient.PostAsync($"{AppGlobalSettings.AIImageHost.TrimEnd('/')}/api/AIImage/Generate?timeoutSeconds={600}", content, cancellationToken);
 
                 if (!response.IsSuccessStatusCode)
                 {
