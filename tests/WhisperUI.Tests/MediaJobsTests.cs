@@ -549,6 +549,29 @@ public class MediaJobsTests
         }
     }
 
+    // ---- 10. cloud image apps: the prompt goes to the image generator, the picture that comes back is kept
+    [Fact]
+    public async Task AITinyBanana_PostsThePrompt_AndKeepsTheImage_AndNeedsAPrompt()
+    {
+        Start("AITinyBanana");
+        AppGlobalSettings.AIImageHost = server.BaseUrl;
+        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        var vm = IOC.Container.GetInstance<AITinyBananaPageViewModel>();
+        vm.GetXamlRootCallback = () => null;
+        Assert.False(vm.GenerateCommand.CanExecute(null));   // no prompt
+        foreach (var prompt in new[] { "a tiny banana", "a castle on a hill" })
+        {
+            var before = DateTime.Now.AddSeconds(-1);
+            vm.PromptText = prompt;
+            vm.GenerateCommand.Execute(null);
+            Assert.True(await Until(() => !vm.IsBusy && vm.StatusText == "Image generated successfully", 60), vm.StatusText);
+            vm.CopyImageCommand.Execute(null);   // writes the picture to a file before handing it to the clipboard
+            Assert.True(await Until(() => new DirectoryInfo(Path.GetTempPath()).GetFiles("AITinyBanana_*.png").Any(f => f.LastWriteTime >= before)));
+            var copy = new DirectoryInfo(Path.GetTempPath()).GetFiles("AITinyBanana_*.png").Where(f => f.LastWriteTime >= before).OrderBy(f => f.LastWriteTime).Last();
+            Assert.Equal($"512x512 {prompt}", Identify(copy.FullName, "%wx%h %c"));
+        }
+    }
+
     sealed class Bar : IRelativeProgressBar
     {
         public TimeSpan MinDuration { get; set; }

@@ -17,7 +17,7 @@ namespace WhisperUI;
 [Singleton]
 public class AIVideoFrameRateEnhancherPageViewModel : ViewModelBase
 {
-	private const string API_ENDPOINT = "https://ixrevik.net/api/AIVideo/Generate?app=enhanceframerate";
+	private static string API_ENDPOINT => AppGlobalSettings.AIVideoFrameRateEnhancherHost.TrimEnd('/') + "/api/AIVideo/Generate?app=enhanceframerate";
 	private const int DEFAULT_TIMEOUT_SECONDS = 20 * 60; // 20 minutes
 
 	readonly ICustomEvent customEvent;

@@ -10,7 +10,7 @@ namespace WhisperUI;
 public class AITinyBananaPageViewModel : ViewModelBase
 {
     #region variables
-    private const string API_ENDPOINT = "https://images.example/api/AIImage/Generate";
+    private static string API_ENDPOINT => AppGlobalSettings.AIImageHost.TrimEnd('/') + "/api/AIImage/Generate";
     private const int DEFAULT_TIMEOUT_SECONDS = 600;
     private readonly ICustomEvent customEvent;
     public Func<XamlRoot> GetXamlRootCallback;

@@ -17,8 +17,8 @@ public class AIPhotoOpsService : IAIPhotoOpsService
     private readonly ICustomEvent customEvent;
     private readonly AIConversationHelper conversationHelper;
     private readonly HttpClient httpClient;
-    private const string API_ENDPOINT = "https://photoops-api.example/api/PhotoOps/Generate";
-    private const string API_GET_IMAGES_ENDPOINT = "https://photoops-api.example/api/PhotoOps/GetImages";
+    private static string API_ENDPOINT => AppGlobalSettings.AIPhotoOpsHost.TrimEnd('/') + "/api/PhotoOps/Generate";
+    private static string API_GET_IMAGES_ENDPOINT => AppGlobalSettings.AIPhotoOpsHost.TrimEnd('/') + "/api/PhotoOps/GetImages";
 
     public AIPhotoOpsService(ICustomEvent customEvent)
     {

@@ -40,7 +40,7 @@ namespace WhisperUI;
 [Singleton]
 public class AIPhotoGeneratorPageViewModel : ViewModelBase
 {
-    private const string API_ENDPOINT = "https://imagegen.example/api/AIImage/Generate";
+    private static string API_ENDPOINT => AppGlobalSettings.AIPhotoGeneratorHost.TrimEnd('/') + "/api/AIImage/Generate";
     private const int DEFAULT_TIMEOUT_SECONDS = 600;
 
     private readonly ICustomEvent customEvent;
