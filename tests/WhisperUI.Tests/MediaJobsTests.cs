@@ -572,6 +572,29 @@ public class MediaJobsTests
         }
     }
 
+    // ---- 8. batch photo colorizer: each photo of the batch is the target that run.py (stand-in) colours
+    [Fact]
+    public async Task BatchPhotoColorizer_ColoursEachPhotoOfTheBatch_AndNeedsPhotos()
+    {
+        Start("BatchPhotoColorizer");
+        InstallFolder.LinkProgram("facefusion/python.exe", Stub("facefusion/python.py"));
+        AppGlobalSettings.FaceFusionFrameProcessors = "frame_colorizer";
+        var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+        await vm.LoadAsync();
+        Assert.False(vm.SendCommand.CanExecute(null));   // no photos yet
+        var dir = NewFolder();
+        vm.Photos.Add(Image(dir, "old1.png", "xc:gray50", "37x23"));
+        vm.Photos.Add(Image(dir, "old2.png", "xc:gray70", "41x29"));
+        var before = DateTime.Now.AddSeconds(-1);
+
+        vm.SendCommand.Execute(null);
+        Assert.True(await Until(() => vm.GlobalProgressValue == 100, 120));
+        var outputs = new DirectoryInfo(Path.GetTempPath()).GetFiles("*.png").Where(f => f.LastWriteTime >= before)
+            .Select(f => Identify(f.FullName, "%wx%h %[fx:p{1,1}.r>p{1,1}.b]")).ToList();
+        Assert.Contains("37x23 1", outputs);   // tinted: red above blue
+        Assert.Contains("41x29 1", outputs);
+    }
+
     sealed class Bar : IRelativeProgressBar
     {
         public TimeSpan MinDuration { get; set; }

@@ -1743,7 +1743,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
 
                         var tmpbody = new
                         {
-                            VideoPath = this.VideoPath,
+                            VideoPath = AppGlobalSettings.IsBatchPhotoColorizerApp ? singleImagePath : this.VideoPath,
                             CutVideo = this.CutVideo,
                             InputPhotoPath = tmpImgFolder,
                             FFMpegPath = NativeResource.FFmpegExecutable,
