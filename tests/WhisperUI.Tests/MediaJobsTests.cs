@@ -595,6 +595,28 @@ public class MediaJobsTests
         Assert.Contains("41x29 1", outputs);
     }
 
+    [Fact]
+    public async Task BatchPhotoFaceChanger_LaysEachFaceOfTheBatchOverThePickedPhoto()
+    {
+        Start("BatchPhotoFaceChanger");
+        InstallFolder.LinkProgram("facefusion/python.exe", Stub("facefusion/python.py"));
+        AppGlobalSettings.FaceFusionFrameProcessors = "face_swapper";
+        var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
+        await vm.LoadAsync();
+        var dir = NewFolder();
+        vm.VideoPath = Image(dir, "group.png", "xc:blue", "93x61");   // the page's picked file
+        vm.Photos.Add(Image(dir, "red.png", "xc:red", "20x20"));
+        vm.Photos.Add(Image(dir, "lime.png", "xc:lime", "20x20"));
+        var before = DateTime.Now.AddSeconds(-1);
+
+        vm.SendCommand.Execute(null);
+        Assert.True(await Until(() => vm.GlobalProgressValue == 100, 120));
+        var outputs = new DirectoryInfo(Path.GetTempPath()).GetFiles("*.png").Where(f => f.LastWriteTime >= before)
+            .Select(f => Identify(f.FullName, "%wx%h %[pixel:p{w/2,h/2}]")).ToList();
+        Assert.Contains("93x61 srgb(255,0,0)", outputs);
+        Assert.Contains("93x61 srgb(0,255,0)", outputs);
+    }
+
     sealed class Bar : IRelativeProgressBar
     {
         public TimeSpan MinDuration { get; set; }
