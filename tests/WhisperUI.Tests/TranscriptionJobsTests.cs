@@ -2,6 +2,8 @@ using System.Diagnostics;
 using dalnefen.Toolkit14;
 using WhisperUI.Apps.WhisperUI;
 using Apps.ChatGPT.Services;
+using dalnefen.ScorpioPlayer.Core;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace WhisperUI.Tests;
@@ -207,6 +209,56 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         var corrected = await (Task<string>)correct.Invoke(vm, new object[] { "hello   world" })!;
         Assert.Equal("Hello world.", corrected);
         Assert.Equal("   ", await (Task<string>)correct.Invoke(vm, new object[] { "   " })!);   // nothing to correct: not sent
+    }
+
+    /// <summary>The llama server (debug mode: the one already running on the custom port, here the stand-in, which
+    /// answers with what it was asked) and a .gguf model in the models folder (no weights: only its name is read).</summary>
+    void UseLlamaServer()
+    {
+        File.WriteAllText(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "tiny-chat.gguf"), "GGUF stand-in");
+        AppGlobalSettings.WhisperModelName = "tiny-chat.gguf";
+        AppGlobalSettings.WhisperDebug = true;
+        AppGlobalSettings.XChatGPTUseGPU = true;
+        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        AppGlobalSettings.XChatGPTChatLLMStopSeconds = 1;
+        AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds = 3;
+    }
+
+    [Fact]
+    public async Task SubtitleTranslator_TranslatesEachLineOfTheSrt_AndWritesTheTranslatedSubtitle()
+    {
+        Start("SubtitleTranslator");
+        UseLlamaServer();
+        AppGlobalSettings.TranslatorSourceLanguage = "English";
+        AppGlobalSettings.TranslatorTargetLanguage = "French";
+        AppGlobalSettings.TranslatorTargetLanguageOverride = string.Empty;
+        AppGlobalSettings.TranslatorKeepOriginalText = false;
+        AppGlobalSettings.TranslatorTranslateStartTime = "soon";          // not a time: no line is skipped
+        var srt = Path.Combine(Work, "movie.srt");
+        File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,500\nGood morning\n\n2\n00:00:03,000 --> 00:00:04,000\n<i>See you</i>\n");
+        var vm = IOC.Container.GetInstance<TranslatePageViewModel>();
+        vm.GetXamlRootCallback = () => null;                              // the page hands on its XamlRoot
+
+        // what TryAddStorageItem does with the dropped file (a StorageFile can't be made here)
+        using (var stream = File.OpenRead(srt))
+        {
+            vm.Items = new(SubtitleService.TryParseDetectSubtitle(stream, null).SubtitleItems.Select(c => JObject.FromObject(new
+            {
+                StartTime = c.StartTimeTimeSpan.ToString(), EndTime = (c.StartTimeTimeSpan + c.Duration).ToString(), Text = string.Join(Environment.NewLine, c.Lines)
+            })));
+        }
+        vm.TranslateCommand.Execute(null);
+        for (var i = 0; i < 300 && vm.IsBusy; i++) await Task.Delay(100);
+
+        // what ConvertCommand writes before its save picker (which can't open here) copies it
+        var json = (string)typeof(TranslatePageViewModel).GetMethod("CreateSubtitleAIFormat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.Invoke(vm, null)!;
+        var written = File.ReadAllText((await CLIToolBox.ConvertToSubtitleAsync(json))!);
+        var cues = written.ReplaceLineEndings("\n").Split("\n\n", StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(2, cues.Length);
+        Assert.StartsWith("1\n00:00:01,000 --> 00:00:02,500\nAnswer to: Translate the following text from English to French.", cues[0]);
+        Assert.EndsWith("\nGood morning (1 message, model: tiny-chat.gguf)", cues[0]);
+        Assert.StartsWith("2\n00:00:03,000 --> 00:00:04,000\nAnswer to: Translate", cues[1]);
+        Assert.EndsWith("\nSee you (2 messages, model: tiny-chat.gguf)", cues[1].TrimEnd());
     }
 
     [Fact]

@@ -102,6 +102,7 @@ public sealed partial class TranslatePage : Page
                 ex.TrackError();
             }
         }
+        await VM.LoadAsync();
     }
 
     private void Grid_DragOver(object sender, DragEventArgs e)
