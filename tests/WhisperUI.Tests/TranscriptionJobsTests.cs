@@ -199,8 +199,15 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         var listen = IOC.Container.GetInstance<IListenClient>();
         Assert.True(await listen.CreateNewSession("s1"));
 
-        // what TranscribeAudioFileAsync does with the recorder's wav (it shows the text through IOC.RunAtUI)
-        var wav = Speak("hello world", "typing.wav");
+        // the page's record button: the recorder (NAudio's WaveInEvent, which hears STANDIN_MICROPHONE_WAV here) records
+        // until stopped and hands on its wav, which TranscribeAudioFileAsync sends (it shows the text through IOC.RunAtUI)
+        Environment.SetEnvironmentVariable("STANDIN_MICROPHONE_WAV", Speak("hello world", "typing.wav"));
+        var recorder = IOC.Container.GetInstance<IRecordClient>();
+        var recorded = new TaskCompletionSource<string>();
+        await recorder.StartRecordingAsync(c => recorded.TrySetResult(c), CancellationToken.None);
+        await Task.Delay(2500);
+        await recorder.StopRecordingAsync();
+        var wav = await recorded.Task.WaitAsync(TimeSpan.FromSeconds(10));
         var text = await listen.TranscribeAsync(wav, CancellationToken.None);
         Assert.Equal("hello world", text.Trim());
         Assert.False(File.Exists(wav));                                   // the recording is dropped once sent
