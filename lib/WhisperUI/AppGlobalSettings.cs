@@ -347,7 +347,7 @@ public static partial class AppGlobalSettings
     public static int ContinuePlaybackFixedMinutes { get => Get(0); set => Set(value); }
     public static int ContinuePlaybackPercentage { get => Get(0); set => Set(value); }
     public static int DSFSPort { get => Get(0); set => Set(value); }
-    public static int ParallelThreadCount { get => Get(0); set => Set(value); }
+    public static int ParallelThreadCount { get => Get(4); set => Set(value); }
     public static int PodcastDlAttempts { get => Get(0); set => Set(value); }
     public static int PodcastDlLimit { get => Get(0); set => Set(value); }
     public static int PodcastDlOffset { get => Get(0); set => Set(value); }

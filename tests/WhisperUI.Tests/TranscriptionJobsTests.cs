@@ -128,6 +128,55 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         Assert.Equal(string.Empty, text);
     }
 
+    /// <summary>Dictation from a microphone: the helper server (stand-in: its "microphones" are sound files) lists the
+    /// devices, records the picked one in pieces that the page's watcher hands to whisper, and stops; a device that is
+    /// gone when recording starts records nothing. The lines reach the page through IOC.RunAtUI (no dispatcher here),
+    /// so the test listens to the session's Arrived itself.</summary>
+    [Fact]
+    public async Task Dictation_Microphone_RecordsInPiecesThatAreTranscribed_AndAGoneDeviceRecordsNothing()
+    {
+        Start("WhisperUI");
+        AppGlobalSettings.WhisperDebug = true;
+        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        AppGlobalSettings.UseFFmpegListDevices = true;
+        AppGlobalSettings.ParallelThreadCount = 1;
+        AppGlobalSettings.ffmpeg_segment_time = "2";
+        await IOC.Container.GetInstance<IHttpStartServer>().StartServerAsync();   // the shell's start: GlobalApp.Host
+        var microphones = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "standin-microphones")).FullName;
+        var sound = Path.Combine(microphones, "Desk microphone.wav");
+        File.Copy(Speak("hello world", "desk.wav"), sound, true);
+        var vm = IOC.Container.GetInstance<DictationPageViewModel>();
+        await vm.LoadAsync();
+        var microphone = Assert.Single(vm.Devices, c => c.Id == "Desk microphone");
+        microphone.ClickCommand.Execute(null);
+
+        var context = new KeepErrors();
+        void Run(SimpleCommand command)
+        {
+            var old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { command.Execute(null); } finally { SynchronizationContext.SetSynchronizationContext(old); }
+        }
+        var field = typeof(DictationPageViewModel).GetField("audioSessionDir", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!;
+
+        Run(vm.RecodingCommand);
+        for (var i = 0; i < 100 && !vm.IsRecording; i++) await Task.Delay(50);
+        var session = (AudioSessionDir)field.GetValue(vm)!;
+        var heard = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+        session.Arrived += (_, e) => { if (e.Value.Segments.Length > 0) heard.TrySetResult(string.Join(" ", e.Value.Segments.Select(c => c.Text.Trim()))); };
+        Assert.Equal("hello world", await heard.Task.WaitAsync(TimeSpan.FromSeconds(60)));
+
+        Run(vm.StopCommand);                                              // then the "save the recording" dialog, which can't open here
+        for (var i = 0; i < 100 && context.Error == null; i++) await Task.Delay(100);
+        Assert.True(await new PlaylistItem(session.outputFile).GetDurationAsync() > TimeSpan.FromSeconds(2));
+
+        field.SetValue(vm, null);                                         // what StopCommand does after the dialog
+        File.Delete(sound);                                               // unplugged after it was listed
+        Run(vm.RecodingCommand);
+        for (var i = 0; i < 20 && vm.IsBusy; i++) await Task.Delay(100);
+        Assert.False(vm.IsRecording);
+    }
+
     /// <summary>Runs the click handlers (async void) under a context that keeps what they throw: the WinUI dialogs
     /// they open can't be created here.</summary>
     sealed class KeepErrors : SynchronizationContext
