@@ -2,6 +2,8 @@ using System.Diagnostics;
 using dalnefen.Toolkit14;
 using WhisperUI.Apps.WhisperUI;
 using Apps.ChatGPT.Services;
+using dalnefen.ScorpioPlayer.Core;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace WhisperUI.Tests;
@@ -126,6 +128,55 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         Assert.Equal(string.Empty, text);
     }
 
+    /// <summary>Dictation from a microphone: the helper server (stand-in: its "microphones" are sound files) lists the
+    /// devices, records the picked one in pieces that the page's watcher hands to whisper, and stops; a device that is
+    /// gone when recording starts records nothing. The lines reach the page through IOC.RunAtUI (no dispatcher here),
+    /// so the test listens to the session's Arrived itself.</summary>
+    [Fact]
+    public async Task Dictation_Microphone_RecordsInPiecesThatAreTranscribed_AndAGoneDeviceRecordsNothing()
+    {
+        Start("WhisperUI");
+        AppGlobalSettings.WhisperDebug = true;
+        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        AppGlobalSettings.UseFFmpegListDevices = true;
+        AppGlobalSettings.ParallelThreadCount = 1;
+        AppGlobalSettings.ffmpeg_segment_time = "2";
+        await IOC.Container.GetInstance<IHttpStartServer>().StartServerAsync();   // the shell's start: GlobalApp.Host
+        var microphones = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "standin-microphones")).FullName;
+        var sound = Path.Combine(microphones, "Desk microphone.wav");
+        File.Copy(Speak("hello world", "desk.wav"), sound, true);
+        var vm = IOC.Container.GetInstance<DictationPageViewModel>();
+        await vm.LoadAsync();
+        var microphone = Assert.Single(vm.Devices, c => c.Id == "Desk microphone");
+        microphone.ClickCommand.Execute(null);
+
+        var context = new KeepErrors();
+        void Run(SimpleCommand command)
+        {
+            var old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { command.Execute(null); } finally { SynchronizationContext.SetSynchronizationContext(old); }
+        }
+        var field = typeof(DictationPageViewModel).GetField("audioSessionDir", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!;
+
+        Run(vm.RecodingCommand);
+        for (var i = 0; i < 100 && !vm.IsRecording; i++) await Task.Delay(50);
+        var session = (AudioSessionDir)field.GetValue(vm)!;
+        var heard = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+        session.Arrived += (_, e) => { if (e.Value.Segments.Length > 0) heard.TrySetResult(string.Join(" ", e.Value.Segments.Select(c => c.Text.Trim()))); };
+        Assert.Equal("hello world", await heard.Task.WaitAsync(TimeSpan.FromSeconds(60)));
+
+        Run(vm.StopCommand);                                              // then the "save the recording" dialog, which can't open here
+        for (var i = 0; i < 100 && context.Error == null; i++) await Task.Delay(100);
+        Assert.True(await new PlaylistItem(session.outputFile).GetDurationAsync() > TimeSpan.FromSeconds(2));
+
+        field.SetValue(vm, null);                                         // what StopCommand does after the dialog
+        File.Delete(sound);                                               // unplugged after it was listed
+        Run(vm.RecodingCommand);
+        for (var i = 0; i < 20 && vm.IsBusy; i++) await Task.Delay(100);
+        Assert.False(vm.IsRecording);
+    }
+
     /// <summary>Runs the click handlers (async void) under a context that keeps what they throw: the WinUI dialogs
     /// they open can't be created here.</summary>
     sealed class KeepErrors : SynchronizationContext
@@ -197,8 +248,15 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         var listen = IOC.Container.GetInstance<IListenClient>();
         Assert.True(await listen.CreateNewSession("s1"));
 
-        // what TranscribeAudioFileAsync does with the recorder's wav (it shows the text through IOC.RunAtUI)
-        var wav = Speak("hello world", "typing.wav");
+        // the page's record button: the recorder (NAudio's WaveInEvent, which hears STANDIN_MICROPHONE_WAV here) records
+        // until stopped and hands on its wav, which TranscribeAudioFileAsync sends (it shows the text through IOC.RunAtUI)
+        Environment.SetEnvironmentVariable("STANDIN_MICROPHONE_WAV", Speak("hello world", "typing.wav"));
+        var recorder = IOC.Container.GetInstance<IRecordClient>();
+        var recorded = new TaskCompletionSource<string>();
+        await recorder.StartRecordingAsync(c => recorded.TrySetResult(c), CancellationToken.None);
+        await Task.Delay(2500);
+        await recorder.StopRecordingAsync();
+        var wav = await recorded.Task.WaitAsync(TimeSpan.FromSeconds(10));
         var text = await listen.TranscribeAsync(wav, CancellationToken.None);
         Assert.Equal("hello world", text.Trim());
         Assert.False(File.Exists(wav));                                   // the recording is dropped once sent
@@ -207,6 +265,56 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         var corrected = await (Task<string>)correct.Invoke(vm, new object[] { "hello   world" })!;
         Assert.Equal("Hello world.", corrected);
         Assert.Equal("   ", await (Task<string>)correct.Invoke(vm, new object[] { "   " })!);   // nothing to correct: not sent
+    }
+
+    /// <summary>The llama server (debug mode: the one already running on the custom port, here the stand-in, which
+    /// answers with what it was asked) and a .gguf model in the models folder (no weights: only its name is read).</summary>
+    void UseLlamaServer()
+    {
+        File.WriteAllText(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "tiny-chat.gguf"), "GGUF stand-in");
+        AppGlobalSettings.WhisperModelName = "tiny-chat.gguf";
+        AppGlobalSettings.WhisperDebug = true;
+        AppGlobalSettings.XChatGPTUseGPU = true;
+        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        AppGlobalSettings.XChatGPTChatLLMStopSeconds = 1;
+        AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds = 3;
+    }
+
+    [Fact]
+    public async Task SubtitleTranslator_TranslatesEachLineOfTheSrt_AndWritesTheTranslatedSubtitle()
+    {
+        Start("SubtitleTranslator");
+        UseLlamaServer();
+        AppGlobalSettings.TranslatorSourceLanguage = "English";
+        AppGlobalSettings.TranslatorTargetLanguage = "French";
+        AppGlobalSettings.TranslatorTargetLanguageOverride = string.Empty;
+        AppGlobalSettings.TranslatorKeepOriginalText = false;
+        AppGlobalSettings.TranslatorTranslateStartTime = "soon";          // not a time: no line is skipped
+        var srt = Path.Combine(Work, "movie.srt");
+        File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,500\nGood morning\n\n2\n00:00:03,000 --> 00:00:04,000\n<i>See you</i>\n");
+        var vm = IOC.Container.GetInstance<TranslatePageViewModel>();
+        vm.GetXamlRootCallback = () => null;                              // the page hands on its XamlRoot
+
+        // what TryAddStorageItem does with the dropped file (a StorageFile can't be made here)
+        using (var stream = File.OpenRead(srt))
+        {
+            vm.Items = new(SubtitleService.TryParseDetectSubtitle(stream, null).SubtitleItems.Select(c => JObject.FromObject(new
+            {
+                StartTime = c.StartTimeTimeSpan.ToString(), EndTime = (c.StartTimeTimeSpan + c.Duration).ToString(), Text = string.Join(Environment.NewLine, c.Lines)
+            })));
+        }
+        vm.TranslateCommand.Execute(null);
+        for (var i = 0; i < 300 && vm.IsBusy; i++) await Task.Delay(100);
+
+        // what ConvertCommand writes before its save picker (which can't open here) copies it
+        var json = (string)typeof(TranslatePageViewModel).GetMethod("CreateSubtitleAIFormat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.Invoke(vm, null)!;
+        var written = File.ReadAllText((await CLIToolBox.ConvertToSubtitleAsync(json))!);
+        var cues = written.ReplaceLineEndings("\n").Split("\n\n", StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(2, cues.Length);
+        Assert.StartsWith("1\n00:00:01,000 --> 00:00:02,500\nAnswer to: Translate the following text from English to French.", cues[0]);
+        Assert.EndsWith("\nGood morning (1 message, model: tiny-chat.gguf)", cues[0]);
+        Assert.StartsWith("2\n00:00:03,000 --> 00:00:04,000\nAnswer to: Translate", cues[1]);
+        Assert.EndsWith("\nSee you (2 messages, model: tiny-chat.gguf)", cues[1].TrimEnd());
     }
 
     [Fact]
