@@ -296,6 +296,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
 app.MapChatbotJobsEndpoints();
 app.MapDownloadsEndpoints();
 app.MapMediaEndpoints();
+app.MapPdfEndpoints();
 app.Run();
 
 // ---- helpers

@@ -259,3 +259,56 @@ public class DataToolJobsTests
         }
     }
 }
+
+/// <summary>The PDF converter: its tools from the shipped spdfsettings.json, run by the stand-in Stirling-PDF server.</summary>
+[Collection(StandInServerCollection.Name)]
+public class PdfConverterJobsTests(StandInServerFixture fixture)
+{
+    // A one-page PDF showing the text
+    static string Pdf(string folder, string name, string text)
+    {
+        var objects = new[]
+        {
+            "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 100] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+            $"<< /Length {text.Length + 30} >>\nstream\nBT /F1 18 Tf 20 40 Td ({text}) Tj ET\nendstream", "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
+        };
+        var pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+        var offsets = objects.Select((o, i) => { var at = pdf.Length; pdf.Append($"{i + 1} 0 obj\n{o}\nendobj\n"); return at; }).ToList();
+        var xref = pdf.Length;
+        pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n").Append(string.Concat(offsets.Select(o => $"{o:D10} 00000 n \n")));
+        pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+        var path = Path.Combine(folder, name);
+        File.WriteAllText(path, pdf.ToString());
+        return path;
+    }
+
+    [Fact]
+    public async Task PDFConverter_MergesTwoPdfsThenExtractsTheirText()
+    {
+        AppGlobalSettings.AppDebuggingIdentity = "PDFConverter";
+        IOC.Initialize();
+        AppGlobalSettings.RuntimeConfigHost = "http://127.0.0.1:9"; // nothing listens: the shipped configs are used
+        RuntimeService.Init(null, true);
+        AppGlobalSettings.PDFConverterHost = fixture.BaseUrl;
+        var vm = IOC.Container.GetInstance<PDFHomePageViewModel>();
+        var folder = Directory.CreateTempSubdirectory("pdfconverter_").FullName;
+        var first = Pdf(folder, "first.pdf", "Alpha page");
+        var second = Pdf(folder, "second.pdf", "Beta page");
+
+        await vm.LoadAsync("Organize");
+        Assert.Equal(["general/merge-pdfs", "general/rotate-pdf"], vm.Tools.Select(t => t.Key));
+        Assert.False(await vm.ConvertAsync(vm.Tools[0], null)); // nothing picked: nothing is sent
+        Assert.Empty(vm.Outputs);
+        Assert.True(await vm.ConvertAsync(vm.Tools[0], [first, second]));
+        var merged = Assert.Single(vm.Outputs);
+        Assert.Equal(Path.Combine(folder, "first_merged.pdf"), merged);
+
+        await vm.LoadAsync("Converters");
+        Assert.True(await vm.ConvertAsync(vm.Tools.Single(t => t.Key == "convert/pdf/text"), [merged, second]));
+        Assert.Equal(2, vm.Outputs.Length);
+        var text = File.ReadAllText(vm.Outputs[0]);
+        Assert.True(text.IndexOf("Alpha page") < text.IndexOf("Beta page"), text);
+        Assert.Equal("Beta page", File.ReadAllText(vm.Outputs[1]).Trim());
+    }
+}

@@ -23,6 +23,8 @@ public sealed partial class PDFHomePage : Page
     }
     private async void PDFHomePage_Loaded(object sender, RoutedEventArgs e)
     {
+        gv.ItemsSource = VM.Tools;
+        await VM.LoadAsync(_group);
     }
     protected override void OnNavigatedTo(NavigationEventArgs e)
     {
