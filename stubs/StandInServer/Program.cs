@@ -76,6 +76,8 @@ app.MapPost("/api/Chatbot/CompletionWithFiles", async (HttpRequest req) =>
     var kind = Regex.Match(system, @"\b(pdf|docx|xlsx|pptx)_generator_", RegexOptions.IgnoreCase);
     if (kind.Success)   // the document generators: make the file, keep it in the cache, answer with its key
     {
+        if (files.Count > 0 && files.All(f => f.bytes.Length == 0))   // nothing to build from: the {success:false, error} reply
+            return Results.Json(new { message = JsonSerializer.Serialize(new { success = false, error = "The attached files are empty: nothing to build the document from." }, json) });
         var k = kind.Groups[1].Value.ToLowerInvariant();
         var fileName = Regex.Match(message, @"with the filename:\s*(.+)").Groups[1].Value.Trim();
         if (fileName.Length == 0) fileName = "output." + k;

@@ -98,6 +98,8 @@ public class ChatbotJobsTests
         Assert.Contains("Write meeting minutes", xml);
         Assert.Contains("Hire two engineers", xml);
         await Assert.ThrowsAsync<ArgumentException>(() => service.GenerateDOCXAsync(new() { TempFile("tool.exe") }, "Describe it", "tool.docx"));
+        var failed = await Assert.ThrowsAsync<InvalidOperationException>(() => service.GenerateDOCXAsync(new() { TempFile("blank.txt", bytes: []) }, "Write meeting minutes", "blank.docx"));
+        Assert.Equal("DOCX generation failed: The attached files are empty: nothing to build the document from.", failed.Message);
     }
 
     [Fact]
