@@ -9,7 +9,7 @@ using static WhisperUI.Tests.ChatbotJobsTests;
 namespace WhisperUI.Tests;
 
 /// <summary>AI SQL query builder: SQL generated from a described question against the real schema of Debian's
-/// PostgreSQL, run, and its rows read back.</summary>
+/// PostgreSQL and MariaDB, run, and its rows read back.</summary>
 [Collection(StandInServerCollection.Name)]
 public class ChatbotJobsSqlTests
 {
@@ -17,46 +17,55 @@ public class ChatbotJobsSqlTests
 
     public ChatbotJobsSqlTests(StandInServerFixture fixture) => this.fixture = fixture;
 
-    [Fact]
-    public async Task SQLQueryBuilder_GeneratesSqlFromTheSchemaAndRunsIt()
+    [Theory]
+    [InlineData(DatabaseType.PostgreSQL, "TABLE:public.items")]
+    [InlineData(DatabaseType.MySQL, "TABLE:items")]
+    public async Task SQLQueryBuilder_GeneratesSqlFromTheSchemaAndRunsIt(DatabaseType type, string table)
     {
-        using var pg = new PostgresHost();
+        using var host = new DatabaseHost(type);
         Start("AISQLQueryBuilder", fixture.BaseUrl);
         var builder = IOC.Container.GetInstance<IAISQLQueryBuilderService>();
-        var db = DatabaseProviderFactory.GetProvider(DatabaseType.PostgreSQL);
-        var cs = db.BuildConnectionString("127.0.0.1", pg.Port.ToString(), "postgres", false, "tester", "unused");
+        var db = DatabaseProviderFactory.GetProvider(type);
+        var cs = db.BuildConnectionString("127.0.0.1", host.Port.ToString(), host.Database, false, "tester", "");
         await db.ExecuteNonQueryAsync(cs, "CREATE TABLE items (id int PRIMARY KEY, name text NOT NULL); INSERT INTO items VALUES (1, 'pen'), (2, 'ink'), (3, 'nib')");
         var schema = await db.GetDatabaseSchemaAsync(cs);
 
-        var countSql = await builder.GenerateSQLAsync("how many items are there?", "SELECT", schema, DatabaseType.PostgreSQL);
+        var countSql = await builder.GenerateSQLAsync("how many items are there?", "SELECT", schema, type);
         var count = await db.ExecuteQueryAsync(cs, countSql);
-        var listSql = await builder.GenerateSQLAsync("show the items", "SELECT", schema, DatabaseType.PostgreSQL);
+        var listSql = await builder.GenerateSQLAsync("show the items", "SELECT", schema, type);
         var list = await db.ExecuteQueryAsync(cs, listSql);
 
-        Assert.Contains("TABLE:public.items", schema.Keys);
+        Assert.Contains(table, schema.Keys);
         Assert.Equal(3L, Convert.ToInt64(count.Rows.Single()["count"]));
         Assert.Equal(new[] { "pen", "ink", "nib" }, list.Rows.Select(r => r["name"].ToString()));
-        await Assert.ThrowsAsync<ArgumentException>(() => builder.GenerateSQLAsync("", "SELECT", schema, DatabaseType.PostgreSQL));
+        await Assert.ThrowsAsync<ArgumentException>(() => builder.GenerateSQLAsync("", "SELECT", schema, type));
     }
 
-    /// <summary>A PostgreSQL cluster made now in a temporary folder (run as the postgres account: initdb refuses root).</summary>
-    sealed class PostgresHost : IDisposable
+    /// <summary>A PostgreSQL cluster (run as the postgres account: initdb refuses root) or a MariaDB server (any user
+    /// without password, database "shop") made now in a temporary folder.</summary>
+    sealed class DatabaseHost : IDisposable
     {
         readonly Process server;
         public int Port { get; }
+        public string Database { get; }
 
-        public PostgresHost()
+        public DatabaseHost(DatabaseType type)
         {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "chatbotjobs-pg-" + Guid.NewGuid().ToString("N")[..8])).FullName;
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "chatbotjobs-db-" + Guid.NewGuid().ToString("N")[..8])).FullName;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            Run("/bin/sh", "-c", $"chown postgres {dir} && runuser -u postgres -- /usr/lib/postgresql/15/bin/initdb -D {dir}/data -A trust -U tester --no-sync");
-            server = Process.Start(new ProcessStartInfo("runuser", $"-u postgres -- /usr/lib/postgresql/15/bin/postgres -D {dir}/data -p {Port} -k {dir} -c listen_addresses=127.0.0.1 -c fsync=off")
-            {
-                RedirectStandardError = true,
-            });
+            var mariadb = type == DatabaseType.MySQL;
+            Database = mariadb ? "shop" : "postgres";
+            Run("/bin/sh", "-c", mariadb
+                ? $"chown mysql {dir} && mariadb-install-db --no-defaults --datadir={dir}/data --user=mysql --skip-test-db"
+                : $"chown postgres {dir} && runuser -u postgres -- /usr/lib/postgresql/15/bin/initdb -D {dir}/data -A trust -U tester --no-sync");
+            var start = mariadb
+                ? new ProcessStartInfo("mariadbd", $"--no-defaults --datadir={dir}/data --user=mysql --port={Port} --bind-address=127.0.0.1 --socket={dir}/sock --skip-grant-tables --skip-log-bin")
+                : new ProcessStartInfo("runuser", $"-u postgres -- /usr/lib/postgresql/15/bin/postgres -D {dir}/data -p {Port} -k {dir} -c listen_addresses=127.0.0.1 -c fsync=off");
+            start.RedirectStandardError = true;
+            server = Process.Start(start);
             server.ErrorDataReceived += (_, _) => { };
             server.BeginErrorReadLine();
             for (var i = 0; i < 100; i++, Thread.Sleep(100))
@@ -65,13 +74,14 @@ public class ChatbotJobsSqlTests
                 {
                     using var probe = new TcpClient("127.0.0.1", Port);
                     Thread.Sleep(300);
+                    if (mariadb) Run("mariadb", "--no-defaults", "-h", "127.0.0.1", "-P", Port.ToString(), "-u", "tester", "-e", "CREATE DATABASE shop");
                     return;
                 }
                 catch (SocketException)
                 {
                 }
             }
-            throw new TimeoutException("postgres did not start");
+            throw new TimeoutException(type + " did not start");
         }
 
         static void Run(string file, params string[] args)
