@@ -11,7 +11,7 @@ namespace WhisperUI;
 /// <summary>
 /// The FRP client page (FRPUIPage): runs frpc with the bundled frpc.toml; the text box takes extra frpc arguments.
 /// The start button (<see cref="DownloadNowCommand"/>) starts frpc, Cancel (<see cref="CloseCommand"/>) stops it.
-/// The page stays busy while frpc runs.
+/// The page is busy while frpc starts: its panel (with Cancel) hides while busy.
 /// </summary>
 [Singleton]
 public class FRPUIPageViewModel : ViewModelBase
@@ -19,7 +19,6 @@ public class FRPUIPageViewModel : ViewModelBase
     private readonly ICustomEvent customEvent;
     private string _queryText;
     private Process _process;
-    private IDisposable _busy;
 
     public FRPUIPageViewModel(ICustomEvent customEvent)
     {
@@ -55,6 +54,7 @@ public class FRPUIPageViewModel : ViewModelBase
             return;
         }
 
+        using var busy = MakeBusy();
         var dict = new Dictionary<string, string>();
         using var op = customEvent.StartOp(nameof(FRPUIPageViewModel) + "_Start");
         try
@@ -78,10 +78,8 @@ public class FRPUIPageViewModel : ViewModelBase
             dict["FileName"] = startInfo.FileName;
             dict["Arguments"] = startInfo.Arguments;
 
-            _process = new Process { StartInfo = startInfo, EnableRaisingEvents = true };
-            _process.Exited += (a, b) => IOC.RunAtUI(() => ReleaseBusy());
+            _process = new Process { StartInfo = startInfo };
             _process.Start();
-            _busy = MakeBusy();
         }
         catch (Exception ex)
         {
@@ -108,12 +106,5 @@ public class FRPUIPageViewModel : ViewModelBase
             customEvent.TrackError(ex);
         }
         _process = null;
-        ReleaseBusy();
-    }
-
-    void ReleaseBusy()
-    {
-        _busy?.Dispose();
-        _busy = null;
     }
 }
