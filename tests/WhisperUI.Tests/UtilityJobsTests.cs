@@ -353,4 +353,76 @@ public class UtilityJobsTests
             taken.Stop();
         }
     }
+
+    // Scorpio media server: the HTTP page's server, asked as a browser or player does
+
+    static async Task Until(Func<bool> done)
+    {
+        for (var sw = System.Diagnostics.Stopwatch.StartNew(); !done() && sw.Elapsed.TotalSeconds < 20;) await Task.Delay(100);
+    }
+
+    [Fact]
+    public async Task MediaServer_HttpServesTheSharedFolderAndTheAddedPath_InRangesWithCors()
+    {
+        var vm = Start<HTTPControlViewModel>("ScorpioMediaServer");
+        var shared = Directory.CreateTempSubdirectory("sms").FullName;
+        var music = Directory.CreateTempSubdirectory("sms").FullName;
+        File.WriteAllText(Path.Combine(shared, "movie.mp4"), "0123456789");
+        File.WriteAllText(Path.Combine(music, "song.mp3"), "la la la");
+        IPersistSettings.AddPath("Music", music); // as the Paths dialog adds a folder
+        vm.BasePath = shared;
+        vm.ListenIP = "127.0.0.1";
+        vm.Port = FreePort().ToString();
+        vm.UseCors = true;
+        try
+        {
+            vm.StartCommand.Execute(null);
+            await Until(() => vm.IsRunnning);
+            using var http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{vm.Port}/") };
+
+            var range = new HttpRequestMessage(HttpMethod.Get, "Shared/movie.mp4") { Headers = { Range = new(2, 5) } };
+            range.Headers.Add("Origin", "http://player.local");
+            var part = await http.SendAsync(range);
+            Assert.Equal(System.Net.HttpStatusCode.PartialContent, part.StatusCode);
+            Assert.Equal("2345", await part.Content.ReadAsStringAsync());
+            Assert.Equal("video/mp4", part.Content.Headers.ContentType.MediaType);
+            Assert.Equal("*", part.Headers.GetValues("Access-Control-Allow-Origin").Single());
+
+            Assert.Contains("song.mp3", await http.GetStringAsync("Music/"));
+            Assert.Equal("la la la", await http.GetStringAsync("Music/song.mp3"));
+
+            vm.StopCommand.Execute(null);
+            await Until(() => !vm.IsRunnning);
+            await Assert.ThrowsAsync<HttpRequestException>(() => http.GetStringAsync("Shared/movie.mp4"));
+        }
+        finally
+        {
+            vm.StopCommand.Execute(null);
+            IPersistSettings.RemovePath(music);
+        }
+    }
+
+    [Fact]
+    public async Task MediaServer_HttpPortInUse_DoesNotStart()
+    {
+        var vm = Start<HTTPControlViewModel>("ScorpioMediaServer");
+        var taken = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        taken.Start();
+        var logs = new List<string>();
+        IOC.Container.GetInstance<IMessageHub>().MessageReceived += (a, b) => logs.Add(b.Message);
+        try
+        {
+            vm.BasePath = Directory.CreateTempSubdirectory("sms").FullName;
+            vm.ListenIP = "127.0.0.1";
+            vm.Port = ((System.Net.IPEndPoint)taken.LocalEndpoint).Port.ToString();
+            vm.StartCommand.Execute(null);
+            await Until(() => logs.Any(l => l.Contains("address already in use", StringComparison.OrdinalIgnoreCase)));
+            Assert.False(vm.IsRunnning);
+        }
+        finally
+        {
+            vm.StopCommand.Execute(null);
+            taken.Stop();
+        }
+    }
 }
