@@ -344,6 +344,7 @@ public sealed partial class SoftDeckPage : Page
 	private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
 	{
 		this.Loaded -= ChatLLMPage_Loaded;
+		this.cvs.Source = CreateItems().GroupBy(c => c.Catagory);
 	}
 
 	public static List<SoftDeckPluginItem> CreateItems()

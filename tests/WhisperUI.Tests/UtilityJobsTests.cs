@@ -265,6 +265,22 @@ public class UtilityJobsTests
         PasswordHello.Services.MicrosoftPassportHelper.StandIn = null;
     }
 
+    // Soft Deck: the plugin list that the page shows (its plugins are WinUI controls, which can't be created here)
+
+    [Fact]
+    public void SoftDeck_PluginList_OffersEachPlugin_WithAnEditorThatLoadsSavesAndRuns()
+    {
+        AppGlobalSettings.AppDebuggingIdentity = "SoftDeck";
+        IOC.Initialize();
+
+        var items = SoftDeckPage.CreateItems();
+
+        Assert.Equal(new[] { "Close", "Open", "Powershell", "Website" }, items.Select(i => i.Name).Order());
+        Assert.All(items, i => Assert.Equal("System", i.Catagory));
+        var editors = items.Select(i => typeof(SoftDeckPage).Assembly.GetTypes().Single(t => t.Name == i.EditorControl)); // as the drop finds it
+        Assert.All(editors, t => Assert.True(typeof(ISoftDeckPluginItemLoader).IsAssignableFrom(t) && typeof(ISoftDeckPluginItemSaver).IsAssignableFrom(t) && typeof(ISoftDeckPluginItemExecuter).IsAssignableFrom(t)));
+    }
+
     // Scorpio media server: the TCP/IP page's server, asked as a remote player does
 
     static int FreePort()
