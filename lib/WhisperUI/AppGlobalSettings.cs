@@ -254,7 +254,7 @@ public static partial class AppGlobalSettings
     public static bool FloatWindowAlwaysOnTop { get => Get(false); set => Set(value); }
     public static bool FloatWindowIsResize { get => Get(false); set => Set(value); }
     public static bool FloatWindowIsTransparent { get => Get(false); set => Set(value); }
-    public static bool HasAspNetCore { get => Get(false); set => Set(value); }
+    public static bool HasAspNetCore { get => Get(true); set => Set(value); }
     public static bool HttpStartServer { get => Get(false); set => Set(value); }
     public static bool HttpStartServerAnyIP { get => Get(false); set => Set(value); }
     public static bool IXREVIKDisplayFileName { get => Get(false); set => Set(value); }
