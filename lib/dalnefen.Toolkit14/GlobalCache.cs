@@ -14,7 +14,8 @@ public interface IGlobalCache
 
 /// <summary>
 /// The shared payload cache (named after the cloud cache it stands for). Entries live in memory, shared by all
-/// instances of the process, until their time to live ends; an expired or unknown key reads as null.
+/// instances of the process, until their time to live ends, and are written through to the cache service that the
+/// server reads them from; an expired or unknown key reads as null.
 /// </summary>
 public class GCPGlobalCache : IGlobalCache
 {
@@ -41,33 +42,37 @@ public class GCPGlobalCache : IGlobalCache
     async Task<byte[]> ReadThroughAsync(string key)
     {
         using var client = new System.Net.Http.HttpClient();
-        var host = string.IsNullOrEmpty(HostOverride) ? WhisperUI.AppGlobalSettings.GlobalCacheHost : HostOverride;
-        using var response = await client.GetAsync(host.TrimEnd('/') + "/api/cache/" + Uri.EscapeDataString(key));
+        using var response = await client.GetAsync(Url(key));
         return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : null;
     }
 
-    public Task SetValueAsync(string key, byte[] value, TimeSpan ttl)
+    string Url(string key) => (string.IsNullOrEmpty(HostOverride) ? WhisperUI.AppGlobalSettings.GlobalCacheHost : HostOverride).TrimEnd('/') + "/api/cache/" + Uri.EscapeDataString(key);
+
+    /// <summary>Kept here and written through to the cache service's /api/cache/{key}, where the server reads it.</summary>
+    public async Task SetValueAsync(string key, byte[] value, TimeSpan ttl)
     {
         if (key == null) throw new ArgumentNullException(nameof(key));
         RemoveExpired();
         if (value == null || ttl <= TimeSpan.Zero)
         {
-            Entries.TryRemove(key, out _);
+            await DeleteAsync(key);
+            return;
         }
-        else
-        {
-            Entries[key] = (value, DateTimeOffset.UtcNow + ttl);
-        }
-        return Task.CompletedTask;
+        Entries[key] = (value, DateTimeOffset.UtcNow + ttl);
+        using var client = new System.Net.Http.HttpClient();
+        using var response = await client.PutAsync(Url(key), new System.Net.Http.ByteArrayContent(value));
+        response.EnsureSuccessStatusCode();
     }
 
     public Task SetStringAsync(string key, string value, TimeSpan ttl)
         => SetValueAsync(key, value == null ? null : Encoding.UTF8.GetBytes(value), ttl);
 
-    public Task DeleteAsync(string key)
+    public async Task DeleteAsync(string key)
     {
-        if (key != null) Entries.TryRemove(key, out _);
-        return Task.CompletedTask;
+        if (key == null) return;
+        Entries.TryRemove(key, out _);
+        using var client = new System.Net.Http.HttpClient();
+        using var response = await client.DeleteAsync(Url(key));
     }
 
     static void RemoveExpired()
