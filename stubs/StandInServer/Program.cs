@@ -299,6 +299,7 @@ app.MapChatbotJobsEndpoints();
 app.MapDownloadsEndpoints();
 app.MapMediaEndpoints();
 app.MapSdApiEndpoints();
+app.MapPhotoOpsEndpoints(cache);
 app.Run();
 
 // ---- helpers

@@ -617,6 +617,58 @@ public class MediaJobsTests
         Assert.Contains("93x61 srgb(0,255,0)", outputs);
     }
 
+    // ---- 10. cloud apps with an input: it goes to the shared cache (GCPGlobalCache), where the cloud service reads it by the session
+    [Fact]
+    public async Task AIPhotoOps_EditsThePhotosAsAsked_ThroughTheSharedCache_AndNeedsAnExistingPhoto()
+    {
+        Start("AIPhotoOps");
+        AppGlobalSettings.AIPhotoOpsHost = AppGlobalSettings.GlobalCacheHost = server.BaseUrl;
+        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        var service = IOC.Container.GetInstance<IAIPhotoOpsService>();
+        var dir = NewFolder();
+        var photo = Image(dir, "photo.png", "xc:red", "64x48");
+
+        var result = await service.ProcessImagesAsync(new List<string> { photo }, "Rotate it 90 degrees and make it grayscale");
+        Assert.True(result.Success, result.Message);
+        Assert.Equal("48x64 Gray", Identify(result.OutputFiles.Single().FilePath, "%wx%h %[colorspace]"));
+
+        result = await service.ProcessImagesAsync(new List<string> { photo, Image(dir, "small.jpg", "xc:blue", "30x20") }, "resize to 50% as jpg");
+        Assert.True(result.Success, result.Message);
+        Assert.Equal(new[] { "JPEG 15x10", "JPEG 32x24" }, result.OutputFiles.Select(f => Identify(f.FilePath, "%m %wx%h")).OrderBy(s => s));
+
+        result = await service.ProcessImagesAsync(new List<string> { Path.Combine(dir, "gone.png") }, "blur it");
+        Assert.False(result.Success);
+        Assert.StartsWith("Image file not found", result.Message);
+    }
+
+    [Fact]
+    public async Task AIVideoFrameRateEnhancher_SendsTheVideo_AndKeepsItAtTheChosenRate_AndReportsANonVideo()
+    {
+        Start("AIVideoFrameRateEnhancher");
+        AppGlobalSettings.AIVideoFrameRateEnhancherHost = AppGlobalSettings.GlobalCacheHost = server.BaseUrl;
+        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        var vm = IOC.Container.GetInstance<AIVideoFrameRateEnhancherPageViewModel>();
+        await vm.LoadAsync();
+        var dir = NewFolder();
+        vm.VideoPath = Video(dir, seconds: 1);   // 10 frames a second
+        foreach (var (fps, quality, rate) in new[] { (0, 0, "30/1"), (1, 1, "60/1") })   // 30 fast, 60 balanced
+        {
+            var before = DateTime.Now.AddSeconds(-1);
+            vm.SelectedFPSIndex = fps;
+            vm.SelectedQualityIndex = quality;
+            vm.EnhanceCommand.Execute(null);
+            Assert.True(await Until(() => !vm.IsBusy && vm.HasEnhancedVideo, 120), vm.StatusText);
+            var video = new DirectoryInfo(Path.GetTempPath()).GetFiles("aivideoframerate_*_enhanced.mp4").Where(f => f.LastWriteTime >= before).MaxBy(f => f.LastWriteTime)!;
+            Assert.Equal(rate, await Probe(video.FullName, "stream=r_frame_rate"));
+        }
+
+        vm.VideoPath = Path.Combine(dir, "notes.mp4");   // not a video
+        File.WriteAllText(vm.VideoPath, "not a video");
+        vm.EnhanceCommand.Execute(null);
+        Assert.True(await Until(() => !vm.IsBusy && !vm.HasEnhancedVideo, 60));
+        Assert.StartsWith("Error: API returned UnprocessableEntity", vm.StatusText);
+    }
+
     sealed class Bar : IRelativeProgressBar
     {
         public TimeSpan MinDuration { get; set; }
