@@ -303,6 +303,7 @@ app.MapMediaEndpoints();
 app.MapSdApiEndpoints();
 app.MapWhisperEndpoints();
 app.MapPdfEndpoints();
+app.MapPhotoOpsEndpoints(cache);
 app.Run();
 
 // ---- helpers
