@@ -10,6 +10,13 @@ namespace WhisperUI
         public SettingsSMSPage()
         {
             this.InitializeComponent();
+            this.Loaded += SettingsSMSPage_Loaded;
+        }
+
+        private async void SettingsSMSPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.Loaded -= SettingsSMSPage_Loaded;
+            root.Children.Add(new ParallaxGalleryControl.SettingsUINavigationController(await ApplicationShared.GetUserPageGroupAsync()));
         }
     }
 
