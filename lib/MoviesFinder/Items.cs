@@ -25,6 +25,8 @@ namespace MoviesFinder
         /// <summary>Watched part in percent (0-100).</summary>
         double? Progress { get; set; }
         DateTime? RecordUpdated { get; set; }
+        /// <summary>The unwatched part of the title.</summary>
+        TimeSpan? Remaining { get; }
     }
 
     public class ContinueIMDbItem : IContinueItem
@@ -33,6 +35,7 @@ namespace MoviesFinder
         public double? Duration { get; set; }
         public double? Progress { get; set; }
         public DateTime? RecordUpdated { get; set; }
+        public TimeSpan? Remaining => Duration is double duration ? TimeSpan.FromSeconds(duration * (100 - (Progress ?? 0)) / 100) : null;
     }
 
     /// <summary>A cast / crew member shown in the lists.</summary>
@@ -42,6 +45,9 @@ namespace MoviesFinder
         string Name { get; set; }
         /// <summary>The person's id when known, else the name.</summary>
         string IdOrName { get; }
+        string CharacterOrRole { get; set; }
+        string Birthday { get; set; }
+        string Poster { get; set; }
     }
 
     /// <summary>A user profile of an account (stored as JSON under FinderService.UserProfileKey_ID).</summary>
@@ -55,6 +61,7 @@ namespace MoviesFinder
         public int ID { get; set; }
         public string Name { get; set; }
         public string Poster { get; set; }
+        public string CachedPoster => Poster;
         public bool IsEnabled { get; set; } = true;
         public bool IsEmpty { get; set; }
         public bool Deleted { get; set; }
@@ -67,7 +74,7 @@ namespace MoviesFinder
     {
         public string ID { get; set; }
         public string Name { get; set; }
-        public string Poster { get; set; }
+        public string Cover { get; set; }
         public string Backdrop { get; set; }
         public string[] Items { get; set; }
 

@@ -124,7 +124,7 @@ public class EpisodeItem : INotifyPropertyChanged
     public string Title { get; set; }
     public string Plot { get; set; }
     public string Description { get; set; }
-    public string PosterUrl { get; set; }
+    public string PictureUrl { get; set; }
     public int Season { get; set; }
     public int EpisodeIndex { get; set; }
     public DateTime? AirDate { get; set; }
@@ -135,7 +135,11 @@ public class EpisodeItem : INotifyPropertyChanged
     public double? Progress { get => _progress; set { _progress = value; OnPropertyChanged(); } }
 
     private TheFile[] _files;
-    public TheFile[] Files { get => _files; set { _files = value; OnPropertyChanged(); } }
+    public TheFile[] Files { get => _files; set { _files = value; OnPropertyChanged(); OnPropertyChanged(nameof(BestFile)); } }
+
+    /// <summary>The file of the highest resolution (the larger one among equals).</summary>
+    public TheFile BestFile => Files?.OrderByDescending(f => f.VideoWidth ?? 0).ThenByDescending(f => f.Size).FirstOrDefault();
+    public bool CanPlay => Files?.Length > 0;
 
     private int _busy;
     public bool IsBusy => _busy > 0;
@@ -180,14 +184,14 @@ public class CollectionItem : IItem
 {
     public string Id { get; set; }
     public string Name { get; set; }
-    public string PosterUrl { get; set; }
+    public string Poster { get; set; }
     public string[] IMDbs { get; set; }
 
     public static CollectionItem Create(MoviesFinder.CollectionPlaylist playlist) => playlist == null ? null : new CollectionItem
     {
         Id = playlist.ID,
         Name = playlist.Name,
-        PosterUrl = playlist.Poster,
+        Poster = playlist.Cover,
         IMDbs = playlist.Items,
     };
 }
@@ -246,6 +250,8 @@ public interface IPeopleDetail
     string ID { get; set; }
     string IMDbId { get; set; }
     string Name { get; set; }
+    string Biography { get; set; }
+    string ProfileUrl { get; set; }
     string[] RelatedIMDbIds { get; set; }
 }
 
@@ -256,7 +262,7 @@ public class People : IPeopleDetail, IItem
     public string Name { get; set; }
     public string Birthday { get; set; }
     public string Biography { get; set; }
-    public string PictureUrl { get; set; }
+    public string ProfileUrl { get; set; }
     public string[] RelatedIMDbIds { get; set; }
 }
 
@@ -284,6 +290,7 @@ public static class MembershipType
 public class Membership : IItem
 {
     public string Id { get; set; }
+    public string Name { get; set; }
     public int Type { get; set; }
     public bool IsActive { get; set; }
     public DateTime? ExpiresAt { get; set; }
