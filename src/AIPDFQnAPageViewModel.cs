@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using dalnefen.Toolkit14;
 using WhisperUI.Services;
+using WhisperUICore.Models.UI;
 
 namespace WhisperUI;
 

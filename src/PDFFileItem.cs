@@ -1,4 +1,6 @@
-namespace WhisperUI;
+using WhisperUI;
+
+namespace WhisperUICore.Models.UI;
 
 public class PDFFileItem : DocumentFileItemBase
 {

@@ -186,7 +186,7 @@ namespace WhisperUI
                         FileInfo file = new FileInfo(item);
                         var name = System.IO.Path.GetFileNameWithoutExtension(item);
 
-                        TTSVoiceCloneViewModel itemvv = new TTSVoiceCloneViewModel()
+                        TTSVoiceCloneViewModel itemvv = new ScorpioPlayer.ViewModels.TTSVoiceCloneViewModel()
                         {
                             Name=name,
                             Folder=file.Directory.FullName,

@@ -151,7 +151,7 @@ public class FasterSpeakerPageViewModel : ViewModelBase
                     {
                         try
                         {
-                            var sp = new TTSVoiceCloneViewModel()
+                            var sp = new ViewModels.TTSVoiceCloneViewModel()
                             {
                                 Name = new FileInfo(item).Name,
                                 Folder = ParentFastTTSItem.Name,
@@ -222,7 +222,7 @@ public class FasterSpeakerPageViewModel : ViewModelBase
                 {
                     try
                     {
-                        var sp = new TTSVoiceCloneViewModel()
+                        var sp = new ViewModels.TTSVoiceCloneViewModel()
                         {
                             Name = item.DisplayName,
                             Folder = item.Name,
