@@ -51,7 +51,7 @@ namespace Apps.ChatGPT.Services
             }
         }
         string GROQAPIKEY => extensionfeatureflag.GetFeatureFlag("GROQAPIKEY_" + AppInfo.PackageFamilyName) is { } grokApiApp && grokApiApp.IsNotEmptyItems() ? grokApiApp : extensionfeatureflag.GetFeatureFlag("GROQAPIKEY");
-        string GROQAPIHOST => "http://localhost:5300";
+        string GROQAPIHOST => AppGlobalSettings.GroqApiHost;
         string GROQModelName =>
             extensionfeatureflag.GetFeatureFlag("GROQAPIMODEL_" + AppInfo.PackageFamilyName) is { } grokApiModelApp && grokApiModelApp.IsNotEmptyItems() ? grokApiModelApp :
             AppGlobalSettings.IsGemma7BChatApp ? SystemExtension.IfEmptyUse(extensionfeatureflag.GetFeatureFlag("GROQAPIMODELMistral"), "gemma-7b-it") :

@@ -106,6 +106,54 @@ public class ChatJobsTests
         Assert.Equal("Answer to: Tell me a joke (2 messages, model: tiny-chat.gguf)", await ReadAsync(vm.AskAsync("Tell me a joke", model)));
     }
 
+    /// <summary>A chat app whose IGPTClient answers: an empty message is refused, then two questions in one conversation.</summary>
+    static async Task AsksTheClientAsync<TClient>(Llama2ChatPageViewModel vm, string model, string secondCount)
+    {
+        Assert.IsType<TClient>(IOC.Container.GetInstance<IGPTClient>());
+        vm.InputMessage = "";
+        vm.SendCommand.Execute(null);
+        await Task.Delay(300);
+        Assert.Empty(vm.Messages);
+        Assert.False(vm.IsResponding);
+
+        Assert.Equal($"Answer to: Hello there (1 message, model: {model})", await ReadAsync(vm.AskAsync("Hello there", null)));
+        Assert.Equal($"Answer to: Tell me a joke ({secondCount}, model: {model})", await ReadAsync(vm.AskAsync("Tell me a joke", null)));
+    }
+
+    [Fact]
+    public async Task AzureOpenAIChat_AsksTheAzureDeployment()
+    {
+        AppGlobalSettings.AzureOpenAIEndpoint = server.BaseUrl;
+        AppGlobalSettings.AzureOpenAIKey = "azure-key";
+        AppGlobalSettings.AzureOpenAIDeploymentName = "gpt-4o-mini";
+        await AsksTheClientAsync<AzureAIGPTClient>(await LoadedChatAsync("AzureOpenAIChat"), "gpt-4o-mini", "1 message");   // the client sends the question alone
+    }
+
+    [Fact]
+    public async Task GemmaChat_AsksGroqsOpenAIStyleApi_InOneConversation()
+    {
+        AppGlobalSettings.GroqApiHost = server.BaseUrl;
+        await AsksTheClientAsync<OpenAIGPTClient>(await LoadedChatAsync("Gemma7BChat"), "gemma-7b-it", "3 messages");
+    }
+
+    [Fact]
+    public async Task LocalChat_WithOllama_AsksOllamasModel_InOneConversation()
+    {
+        AppGlobalSettings.UseOllama = true;
+        try
+        {
+            AppGlobalSettings.OllamaServerAPI = server.BaseUrl;
+            AppGlobalSettings.OllamaModelName = "llama3.2";
+            var vm = await LoadedChatAsync("LLAMA3");
+            Assert.IsType<OllamaHttpStartServer>(IOC.Container.GetInstance<IHttpStartServer>());
+            await AsksTheClientAsync<OllamaGPTProxyClient>(vm, "llama3.2", "3 messages");
+        }
+        finally
+        {
+            AppGlobalSettings.UseOllama = false;
+        }
+    }
+
     [Fact]
     public async Task LLaVA_AsksAboutTheAttachedPhoto_UntilItIsClosed()
     {

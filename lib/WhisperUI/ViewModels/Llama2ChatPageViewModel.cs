@@ -10,6 +10,7 @@ using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage;
+using Apps.ChatGPT.Services;
 using WhisperUI.Apps.ChatGPT;
 
 namespace WhisperUI;
@@ -23,9 +24,34 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
 {
     private string _translatedText;
 
+    private readonly ICustomEvent customEvent;
+
+    private readonly IHttpStartServer httpStartServer;
+
+    /// <summary>
+    /// The app's chat client (<see cref="IOC.GPTClientType"/>), which answers instead of the llama server; null for the llama server.
+    /// </summary>
+    private readonly IGPTClient gptClient = IOC.GPTClientType != null ? IOC.Container.GetInstance<IGPTClient>() : null;
+
+    private Task<bool> gptSession;
+
+    private CancellationTokenSource gptCancellation;
+
     public Llama2ChatPageViewModel(INavigation navigation, ICustomEvent customEvent, IWindowAccessor windowAccessor, IHttpStartServer httpStartServer)
         : base(navigation, customEvent, windowAccessor, httpStartServer)
     {
+        this.customEvent = customEvent;
+        this.httpStartServer = httpStartServer;
+
+        if (gptClient != null)
+        {
+            StopRespondingCommand = new SimpleCommand(_ =>
+            {
+                gptCancellation?.Cancel();
+                IsResponding = false;
+            });
+        }
+
         CopyCommand = new SimpleCommand(_ =>
         {
             if (TranslatedText.IsNotEmptyItems())
@@ -258,6 +284,80 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
         }
         var partial = streamed.ToString().Trim();
         return partial.IsNotEmptyItems() ? partial : null;
+    }
+
+    /// <summary>
+    /// A new conversation: with a chat client, its session (the llama server's model is not needed).
+    /// </summary>
+    public override async Task LoadAsync()
+    {
+        if (gptClient == null)
+        {
+            await base.LoadAsync();
+            return;
+        }
+        using var busy = MakeBusy();
+        if (!gptServerStarted)
+        {
+            await StartHttpServerAsync(httpStartServer, GetXamlRootCallback?.Invoke());
+            gptServerStarted = true;
+        }
+        Messages.Clear();
+        try
+        {
+            IsReady = await (gptSession = gptClient.CreateNewSession(null));
+        }
+        catch (Exception ex)
+        {
+            customEvent.TrackError(ex);
+            IsReady = false;
+        }
+    }
+
+    private static bool gptServerStarted;
+
+    /// <summary>
+    /// With a chat client, the prompt goes to its conversation and its answer streams in; else to the llama server.
+    /// </summary>
+    public override IAsyncEnumerable<string> AskAsync(string prompt, string path)
+    {
+        if (gptClient == null)
+        {
+            return base.AskAsync(prompt, path);
+        }
+        var content = new WordsIAsyncEnumerable.WordsIAsyncEnumerator { StopSeconds = AppGlobalSettings.XChatGPTChatLLMStopSeconds };
+        var session = new WordsIAsyncEnumerable(content);
+        var cancellation = gptCancellation = new CancellationTokenSource();
+        IsResponding = true;
+        Task.Run(async () =>
+        {
+            try
+            {
+                if (await (gptSession ??= gptClient.CreateNewSession(null)))
+                {
+                    var words = gptClient.InferAsync(prompt, AskDocuments, cancellation.Token);
+                    if (words is WordsIAsyncEnumerable clientSession)
+                    {
+                        clientSession.FinishedCallback = result =>
+                        {
+                            IsResponding = false;
+                            session.FinishedCallback?.Invoke(result);
+                        };
+                    }
+                    await foreach (var word in words)
+                    {
+                        content.AddItem(word);
+                    }
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                customEvent.TrackError(ex);
+            }
+            IOC.RunAtUI(() => IsResponding = false);
+        });
+        return session;
     }
 
     /// <summary>

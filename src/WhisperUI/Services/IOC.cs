@@ -84,6 +84,7 @@ public static class IOC
         Container.Register(typeof(IRecordClient), typeof(NAudioRecordClient), LifetimeType.Singleton);
         Container.Register(typeof(IListenClient), typeof(RemoteWhisperListenClient), LifetimeType.Singleton);
         if (AppGlobalSettings.IsVoiceAssistantApp) Container.Register(typeof(ISpeechClient), typeof(RemotePiperSpeechService), LifetimeType.Singleton);
+        if (GPTClientType != null) Container.Register(typeof(IGPTClient), GPTClientType, LifetimeType.Singleton);
         Container.Register(typeof(IGoogleTV), typeof(SharpCastGoogleTV), LifetimeType.Singleton);
         Container.Register(typeof(ICastManager), typeof(CastManager), LifetimeType.Singleton);
         RegisterHttpServer();
@@ -226,8 +227,22 @@ public static class IOC
             }
         }
     }
+    /// <summary>
+    /// The chat client that answers on the app's chat page instead of the llama server: Azure OpenAI for the Azure OpenAI chat,
+    /// Ollama when the local chat apps use it, Groq's OpenAI-style API for the Mistral and Gemma chats; null for the llama server.
+    /// </summary>
+    public static Type GPTClientType =>
+        AppGlobalSettings.IsAzureOpenAIChatApp ? typeof(AzureAIGPTClient) :
+        AppGlobalSettings.UseOllama && (AppGlobalSettings.IsLLAMA2App || AppGlobalSettings.IsLLAMA3App || AppGlobalSettings.IsPhi3MiniApp || AppGlobalSettings.IsMistral7BApp || AppGlobalSettings.IsGemma7BChatApp || AppGlobalSettings.IsCodeLlamaApp || AppGlobalSettings.IsChatGGUFApp || AppGlobalSettings.IsIntelliAIChatApp || AppGlobalSettings.IsVoiceAssistantApp) ? typeof(OllamaGPTProxyClient) :
+        AppGlobalSettings.IsMistral7BApp || AppGlobalSettings.IsGemma7BChatApp ? typeof(OpenAIGPTClient) : null;
+
     static void RegisterHttpServer()
     {
+        if (GPTClientType == typeof(OllamaGPTProxyClient))
+        {
+            Container.Register(typeof(IHttpStartServer), typeof(OllamaHttpStartServer), LifetimeType.Singleton);
+            return;
+        }
         if(AppGlobalSettings.IsChatGPTApp || AppGlobalSettings.IsCodeLlamaApp || AppGlobalSettings.IsAzureOpenAIChatApp || AppGlobalSettings.IsLLAMA2App || AppGlobalSettings.IsLLAMA3App || AppGlobalSettings.IsPhi3MiniApp || AppGlobalSettings.IsMistral7BApp || AppGlobalSettings.IsGemma7BChatApp || AppGlobalSettings.IsChatGGUFApp || AppGlobalSettings.IsIntelliAIChatApp || AppGlobalSettings.IsVoiceAssistantApp || AppGlobalSettings.IsChatPDFApp || AppGlobalSettings.IsLLaVAApp || AppGlobalSettings.IsTranslatorGPTApp || AppGlobalSettings.IsTranslateProApp || AppGlobalSettings.IsSubtitleTranslatorApp)
         {
             Container.Register(typeof(IHttpStartServer), typeof(XChatGPTHttpStartServer), LifetimeType.Singleton);

@@ -283,7 +283,7 @@ namespace WhisperUI.Apps.ChatGPT
             }
         }
 
-        public IAsyncEnumerable<string> AskAsync(string prompt, string path)
+        public virtual IAsyncEnumerable<string> AskAsync(string prompt, string path)
         {
             try
             {
