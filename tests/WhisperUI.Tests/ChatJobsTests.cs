@@ -186,6 +186,28 @@ public class ChatJobsTests
         Assert.EndsWith("From comets.pdf: Comets are balls of ice and dust.", await ReadAsync(vm.AskAsync("What are comets made of?", model)));
     }
 
+    [Fact]
+    public async Task ChatPDF_RemovingTheSelectedDocument_LeavesItOutOfTheNextQuestion()
+    {
+        var vm = await LoadedChatAsync("ChatPDF");
+        var folder = Directory.CreateTempSubdirectory("chatpdf-remove").FullName;
+        DocumentFileViewModel apples = new(null), pears = new(null);   // what a dropped file adds (StorageFile can't be made here)
+        foreach (var (item, name, text) in new[] { (apples, "apples.txt", "Apples are red."), (pears, "pears.txt", "Pears are green.") })
+        {
+            File.WriteAllText(Path.Combine(folder, name), text);
+            vm.Files.Add(item);
+            vm.Documents.Add(Path.Combine(folder, name));
+        }
+        vm.SelectedFiles.Add(apples);
+
+        vm.RemoveSelectedCommand.Execute(null);
+
+        Assert.Equal([pears], vm.Files);
+        var answer = await ReadAsync(vm.AskAsync("What colour are apples?", await GPTCommon.GetCurrentModelGPTPathAsync()));
+        Assert.Contains("pears.txt", answer);
+        Assert.DoesNotContain("apples.txt", answer);
+    }
+
     [Theory]
     [InlineData("TranslatorGPT")]
     [InlineData("TranslatePro")]

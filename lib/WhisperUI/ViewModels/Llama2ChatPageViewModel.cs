@@ -52,6 +52,49 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
             });
         }
 
+        OpenSelectedCommand = new SimpleCommand(async _ =>
+        {
+            foreach (var file in SelectedFiles.ToArray())
+            {
+                await GlobalApp.OpenFileAsync(file.File.FullName);
+            }
+        });
+
+        RemoveSelectedCommand = new SimpleCommand(_ =>
+        {
+            foreach (var file in SelectedFiles.ToArray())
+            {
+                var index = Files.IndexOf(file);
+                if (index >= 0)
+                {
+                    Files.RemoveAt(index);
+                    Documents.RemoveAt(index);
+                }
+            }
+            SelectedFiles.Clear();
+            SessionID = Guid.NewGuid().ToString();
+            RaisePropertyChanged(nameof(CanDrop));
+        });
+
+        RecordCommand = new SimpleCommand(async _ =>
+        {
+            var recordClient = IOC.Container.GetInstance<IRecordClient>();
+            if (recordClient.IsRecording)
+            {
+                await recordClient.StopRecordingAsync();
+                return;
+            }
+            await recordClient.StartRecordingAsync(async wavFile =>
+            {
+                var listenClient = IOC.Container.GetInstance<IListenClient>();
+                await listenClient.CreateNewSession(SessionID);
+                var text = await listenClient.TranscribeAsync(wavFile, CancellationToken.None);
+                if (text.IsNotEmptyItems())
+                {
+                    InputMessage = text.Trim();
+                }
+            }, CancellationToken.None);
+        });
         CopyCommand = new SimpleCommand(_ =>
         {
             if (TranslatedText.IsNotEmptyItems())
@@ -119,6 +162,21 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
     public SimpleCommand CopyCommand;
 
     public SimpleCommand PickFileCommand;
+
+    /// <summary>
+    /// Opens the documents selected in the document list.
+    /// </summary>
+    public SimpleCommand OpenSelectedCommand;
+
+    /// <summary>
+    /// Removes the selected documents: the next questions are asked about the others.
+    /// </summary>
+    public SimpleCommand RemoveSelectedCommand;
+
+    /// <summary>
+    /// Starts recording from the microphone; run again, stops, and the spoken words become the message.
+    /// </summary>
+    public SimpleCommand RecordCommand;
 
     /// <summary>
     /// Removes the attached photos.
