@@ -106,6 +106,54 @@ public class ChatJobsTests
         Assert.Equal("Answer to: Tell me a joke (2 messages, model: tiny-chat.gguf)", await ReadAsync(vm.AskAsync("Tell me a joke", model)));
     }
 
+    /// <summary>A chat app whose IGPTClient answers: an empty message is refused, then two questions in one conversation.</summary>
+    static async Task AsksTheClientAsync<TClient>(Llama2ChatPageViewModel vm, string model, string secondCount)
+    {
+        Assert.IsType<TClient>(IOC.Container.GetInstance<IGPTClient>());
+        vm.InputMessage = "";
+        vm.SendCommand.Execute(null);
+        await Task.Delay(300);
+        Assert.Empty(vm.Messages);
+        Assert.False(vm.IsResponding);
+
+        Assert.Equal($"Answer to: Hello there (1 message, model: {model})", await ReadAsync(vm.AskAsync("Hello there", null)));
+        Assert.Equal($"Answer to: Tell me a joke ({secondCount}, model: {model})", await ReadAsync(vm.AskAsync("Tell me a joke", null)));
+    }
+
+    [Fact]
+    public async Task AzureOpenAIChat_AsksTheAzureDeployment()
+    {
+        AppGlobalSettings.AzureOpenAIEndpoint = server.BaseUrl;
+        AppGlobalSettings.AzureOpenAIKey = "azure-key";
+        AppGlobalSettings.AzureOpenAIDeploymentName = "gpt-4o-mini";
+        await AsksTheClientAsync<AzureAIGPTClient>(await LoadedChatAsync("AzureOpenAIChat"), "gpt-4o-mini", "1 message");   // the client sends the question alone
+    }
+
+    [Fact]
+    public async Task GemmaChat_AsksGroqsOpenAIStyleApi_InOneConversation()
+    {
+        AppGlobalSettings.GroqApiHost = server.BaseUrl;
+        await AsksTheClientAsync<OpenAIGPTClient>(await LoadedChatAsync("Gemma7BChat"), "gemma-7b-it", "3 messages");
+    }
+
+    [Fact]
+    public async Task LocalChat_WithOllama_AsksOllamasModel_InOneConversation()
+    {
+        AppGlobalSettings.UseOllama = true;
+        try
+        {
+            AppGlobalSettings.OllamaServerAPI = server.BaseUrl;
+            AppGlobalSettings.OllamaModelName = "llama3.2";
+            var vm = await LoadedChatAsync("LLAMA3");
+            Assert.IsType<OllamaHttpStartServer>(IOC.Container.GetInstance<IHttpStartServer>());
+            await AsksTheClientAsync<OllamaGPTProxyClient>(vm, "llama3.2", "3 messages");
+        }
+        finally
+        {
+            AppGlobalSettings.UseOllama = false;
+        }
+    }
+
     [Fact]
     public async Task LLaVA_AsksAboutTheAttachedPhoto_UntilItIsClosed()
     {
@@ -136,6 +184,28 @@ public class ChatJobsTests
 
         Assert.EndsWith("From comets.pdf: Their tails always point away from the Sun.", await ReadAsync(vm.AskAsync("Where do the tails of comets point?", model)));
         Assert.EndsWith("From comets.pdf: Comets are balls of ice and dust.", await ReadAsync(vm.AskAsync("What are comets made of?", model)));
+    }
+
+    [Fact]
+    public async Task ChatPDF_RemovingTheSelectedDocument_LeavesItOutOfTheNextQuestion()
+    {
+        var vm = await LoadedChatAsync("ChatPDF");
+        var folder = Directory.CreateTempSubdirectory("chatpdf-remove").FullName;
+        DocumentFileViewModel apples = new(null), pears = new(null);   // what a dropped file adds (StorageFile can't be made here)
+        foreach (var (item, name, text) in new[] { (apples, "apples.txt", "Apples are red."), (pears, "pears.txt", "Pears are green.") })
+        {
+            File.WriteAllText(Path.Combine(folder, name), text);
+            vm.Files.Add(item);
+            vm.Documents.Add(Path.Combine(folder, name));
+        }
+        vm.SelectedFiles.Add(apples);
+
+        vm.RemoveSelectedCommand.Execute(null);
+
+        Assert.Equal([pears], vm.Files);
+        var answer = await ReadAsync(vm.AskAsync("What colour are apples?", await GPTCommon.GetCurrentModelGPTPathAsync()));
+        Assert.Contains("pears.txt", answer);
+        Assert.DoesNotContain("apples.txt", answer);
     }
 
     [Theory]

@@ -10,6 +10,7 @@ using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml;
 using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage;
+using Apps.ChatGPT.Services;
 using WhisperUI.Apps.ChatGPT;
 
 namespace WhisperUI;
@@ -23,9 +24,77 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
 {
     private string _translatedText;
 
+    private readonly ICustomEvent customEvent;
+
+    private readonly IHttpStartServer httpStartServer;
+
+    /// <summary>
+    /// The app's chat client (<see cref="IOC.GPTClientType"/>), which answers instead of the llama server; null for the llama server.
+    /// </summary>
+    private readonly IGPTClient gptClient = IOC.GPTClientType != null ? IOC.Container.GetInstance<IGPTClient>() : null;
+
+    private Task<bool> gptSession;
+
+    private CancellationTokenSource gptCancellation;
+
     public Llama2ChatPageViewModel(INavigation navigation, ICustomEvent customEvent, IWindowAccessor windowAccessor, IHttpStartServer httpStartServer)
         : base(navigation, customEvent, windowAccessor, httpStartServer)
     {
+        this.customEvent = customEvent;
+        this.httpStartServer = httpStartServer;
+
+        if (gptClient != null)
+        {
+            StopRespondingCommand = new SimpleCommand(_ =>
+            {
+                gptCancellation?.Cancel();
+                IsResponding = false;
+            });
+        }
+
+        OpenSelectedCommand = new SimpleCommand(async _ =>
+        {
+            foreach (var file in SelectedFiles.ToArray())
+            {
+                await GlobalApp.OpenFileAsync(file.File.FullName);
+            }
+        });
+
+        RemoveSelectedCommand = new SimpleCommand(_ =>
+        {
+            foreach (var file in SelectedFiles.ToArray())
+            {
+                var index = Files.IndexOf(file);
+                if (index >= 0)
+                {
+                    Files.RemoveAt(index);
+                    Documents.RemoveAt(index);
+                }
+            }
+            SelectedFiles.Clear();
+            SessionID = Guid.NewGuid().ToString();
+            RaisePropertyChanged(nameof(CanDrop));
+        });
+
+        RecordCommand = new SimpleCommand(async _ =>
+        {
+            var recordClient = IOC.Container.GetInstance<IRecordClient>();
+            if (recordClient.IsRecording)
+            {
+                await recordClient.StopRecordingAsync();
+                return;
+            }
+            await recordClient.StartRecordingAsync(async wavFile =>
+            {
+                var listenClient = IOC.Container.GetInstance<IListenClient>();
+                await listenClient.CreateNewSession(SessionID);
+                var text = await listenClient.TranscribeAsync(wavFile, CancellationToken.None);
+                if (text.IsNotEmptyItems())
+                {
+                    InputMessage = text.Trim();
+                }
+            }, CancellationToken.None);
+        });
         CopyCommand = new SimpleCommand(_ =>
         {
             if (TranslatedText.IsNotEmptyItems())
@@ -93,6 +162,21 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
     public SimpleCommand CopyCommand;
 
     public SimpleCommand PickFileCommand;
+
+    /// <summary>
+    /// Opens the documents selected in the document list.
+    /// </summary>
+    public SimpleCommand OpenSelectedCommand;
+
+    /// <summary>
+    /// Removes the selected documents: the next questions are asked about the others.
+    /// </summary>
+    public SimpleCommand RemoveSelectedCommand;
+
+    /// <summary>
+    /// Starts recording from the microphone; run again, stops, and the spoken words become the message.
+    /// </summary>
+    public SimpleCommand RecordCommand;
 
     /// <summary>
     /// Removes the attached photos.
@@ -258,6 +342,80 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
         }
         var partial = streamed.ToString().Trim();
         return partial.IsNotEmptyItems() ? partial : null;
+    }
+
+    /// <summary>
+    /// A new conversation: with a chat client, its session (the llama server's model is not needed).
+    /// </summary>
+    public override async Task LoadAsync()
+    {
+        if (gptClient == null)
+        {
+            await base.LoadAsync();
+            return;
+        }
+        using var busy = MakeBusy();
+        if (!gptServerStarted)
+        {
+            await StartHttpServerAsync(httpStartServer, GetXamlRootCallback?.Invoke());
+            gptServerStarted = true;
+        }
+        Messages.Clear();
+        try
+        {
+            IsReady = await (gptSession = gptClient.CreateNewSession(null));
+        }
+        catch (Exception ex)
+        {
+            customEvent.TrackError(ex);
+            IsReady = false;
+        }
+    }
+
+    private static bool gptServerStarted;
+
+    /// <summary>
+    /// With a chat client, the prompt goes to its conversation and its answer streams in; else to the llama server.
+    /// </summary>
+    public override IAsyncEnumerable<string> AskAsync(string prompt, string path)
+    {
+        if (gptClient == null)
+        {
+            return base.AskAsync(prompt, path);
+        }
+        var content = new WordsIAsyncEnumerable.WordsIAsyncEnumerator { StopSeconds = AppGlobalSettings.XChatGPTChatLLMStopSeconds };
+        var session = new WordsIAsyncEnumerable(content);
+        var cancellation = gptCancellation = new CancellationTokenSource();
+        IsResponding = true;
+        Task.Run(async () =>
+        {
+            try
+            {
+                if (await (gptSession ??= gptClient.CreateNewSession(null)))
+                {
+                    var words = gptClient.InferAsync(prompt, AskDocuments, cancellation.Token);
+                    if (words is WordsIAsyncEnumerable clientSession)
+                    {
+                        clientSession.FinishedCallback = result =>
+                        {
+                            IsResponding = false;
+                            session.FinishedCallback?.Invoke(result);
+                        };
+                    }
+                    await foreach (var word in words)
+                    {
+                        content.AddItem(word);
+                    }
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                customEvent.TrackError(ex);
+            }
+            IOC.RunAtUI(() => IsResponding = false);
+        });
+        return session;
     }
 
     /// <summary>
