@@ -185,7 +185,6 @@ public class UtilityJobsTests
 
     [Theory]
     [InlineData("JustNotepad", "NotepadWordWrap")]
-    [InlineData("Downloader", "UseProxy")]
     public async Task Settings_AppGroup_ChangeIsStoredUnderItsSettingName(string app, string key)
     {
         AppGlobalSettings.AppDebuggingIdentity = app;
@@ -199,6 +198,42 @@ public class UtilityJobsTests
         new InAppDefaultSettingAccessor().SetValue(item.Key, (!before).ToString());
 
         Assert.Equal(!before, typeof(AppGlobalSettings).GetProperty(key).GetValue(null));
+    }
+
+    // Every app GetUserPageGroupAsync names: its shipped group loads, and each entry the page stores names a settable
+    // AppGlobalSettings property that takes the entry's values (a toggle a bool, the others text the property converts)
+    static readonly string[] SettingsApps =
+    {
+        "ChatVideo", "ChatGPT", "ImagineIt", "StableDiffusion", "BatchPhotoColorizer", "BatchPhotoFaceChanger", "PhotoVideoColorizer",
+        "JustNotepad", "AIPhotoVideoEnhancer", "AIPhotoVideoFaceChanger", "FaceSwapStudio", "FaceFusion", "YtDlp", "ScorpioMediaServer",
+        "Downloader", "YtDlpMusic", "YouTubeNext", "PodcastDL", "PixelPioneer", "SubtitleDownloader", "TTS", "FasterSpeechStudio",
+        "HeicStudio", "AacStudio", "ImageConversionStudio", "HevcStudio", "WhisperUI", "TranscribePro", "PDFConverter", "MediaInfoProbe",
+        "ChatPDF", "VectorsAPI", "FRPCUI", "PhotoMakerAI", "TranslatePro", "AIPhotoVideoUpscaler", "AIVideoUpscaler", "AIFormatConverter",
+        "AIOCR", "AICurrency", "AICocktailsEssentials", "UTCNow", "Base64DecodeEncode",
+    };
+
+    [Fact]
+    public async Task Settings_EveryAppsGroup_NamesSettingsThatExist()
+    {
+        LoadRuntimeConfigs();
+        var faults = new List<string>();
+        foreach (var app in SettingsApps)
+        {
+            AppGlobalSettings.AppDebuggingIdentity = app;
+            var group = await ApplicationShared.GetUserPageGroupAsync();
+            if (group is null) { faults.Add($"{app}: no group"); continue; }
+            foreach (var item in group.Settings.SelectMany(s => s.Items).Where(i => i.Type is "ToggleSwitch" or "Slider" or "TextBox" or "MultiValue"))
+            {
+                var property = typeof(AppGlobalSettings).GetProperty(item.Key);
+                var type = property?.SetMethod?.IsPublic == true ? Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType : null;
+                var values = new[] { item.DefaultValue }.Concat(item.Values?.Select(v => v.Key) ?? Enumerable.Empty<string>());
+                bool Takes(string v) { try { Convert.ChangeType(v, type, System.Globalization.CultureInfo.InvariantCulture); return true; } catch (Exception) { return false; } }
+                if (type is null || (item.Type == "ToggleSwitch" ? type != typeof(bool) : type != typeof(string) && !(type.IsPrimitive && values.All(Takes))))
+                    faults.Add($"{app}: {item.Type} {item.Key}");
+            }
+        }
+
+        Assert.Empty(faults);
     }
 
     [Fact]
