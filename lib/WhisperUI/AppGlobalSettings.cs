@@ -335,7 +335,7 @@ public static partial class AppGlobalSettings
     public static double StableDiffusionHeight { get => Get(0d); set => Set(value); }
     public static double StableDiffusionSteps { get => Get(0d); set => Set(value); }
     public static double StableDiffusionWidth { get => Get(0d); set => Set(value); }
-    public static double TTSVoiceSpeed { get => Get(0d); set => Set(value); }
+    public static double TTSVoiceSpeed { get => Get(1d); set => Set(value); }
     public static double VideoMakerGuidanceScale { get => Get(0d); set => Set(value); }
     public static float XChatGPTChatLLMInferenceParamsRepeatPenalty { get => Get(0f); set => Set(value); }
     public static float XChatGPTChatLLMInferenceParamsTemperature { get => Get(0f); set => Set(value); }
@@ -362,7 +362,7 @@ public static partial class AppGlobalSettings
     public static int TSQLFormatter_MaxLineWidth { get => Get(120); set => Set(value); }
     public static int TSQLFormatter_SpacesPerTab { get => Get(4); set => Set(value); }
     public static int TTSCumulativeDelay { get => Get(0); set => Set(value); }
-    public static int TTSVolume { get => Get(0); set => Set(value); }
+    public static int TTSVolume { get => Get(100); set => Set(value); }
     public static int XChatGPTChatLLMInferenceParamsMaxTokens { get => Get(0); set => Set(value); }
     public static int XChatGPTChatLLMInferenceParamsRepeatLastTokensCount { get => Get(0); set => Set(value); }
     public static int XChatGPTChatLLMInferenceParamsTopK { get => Get(0); set => Set(value); }
