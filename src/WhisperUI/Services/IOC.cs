@@ -243,7 +243,7 @@ public static class IOC
             Container.Register(typeof(IHttpStartServer), typeof(OllamaHttpStartServer), LifetimeType.Singleton);
             return;
         }
-        if(AppGlobalSettings.IsChatGPTApp || AppGlobalSettings.IsCodeLlamaApp || AppGlobalSettings.IsAzureOpenAIChatApp || AppGlobalSettings.IsLLAMA2App || AppGlobalSettings.IsLLAMA3App || AppGlobalSettings.IsPhi3MiniApp || AppGlobalSettings.IsMistral7BApp || AppGlobalSettings.IsGemma7BChatApp || AppGlobalSettings.IsChatGGUFApp || AppGlobalSettings.IsIntelliAIChatApp || AppGlobalSettings.IsVoiceAssistantApp || AppGlobalSettings.IsChatPDFApp || AppGlobalSettings.IsLLaVAApp || AppGlobalSettings.IsTranslatorGPTApp || AppGlobalSettings.IsTranslateProApp || AppGlobalSettings.IsSubtitleTranslatorApp)
+        if(AppGlobalSettings.IsChatGPTApp || AppGlobalSettings.IsCodeLlamaApp || AppGlobalSettings.IsAzureOpenAIChatApp || AppGlobalSettings.IsLLAMA2App || AppGlobalSettings.IsLLAMA3App || AppGlobalSettings.IsPhi3MiniApp || AppGlobalSettings.IsMistral7BApp || AppGlobalSettings.IsGemma7BChatApp || AppGlobalSettings.IsChatGGUFApp || AppGlobalSettings.IsIntelliAIChatApp || AppGlobalSettings.IsVoiceAssistantApp || AppGlobalSettings.IsChatPDFApp || AppGlobalSettings.IsVectorsAPIApp || AppGlobalSettings.IsLLaVAApp || AppGlobalSettings.IsTranslatorGPTApp || AppGlobalSettings.IsTranslateProApp || AppGlobalSettings.IsSubtitleTranslatorApp)
         {
             Container.Register(typeof(IHttpStartServer), typeof(XChatGPTHttpStartServer), LifetimeType.Singleton);
             return;
