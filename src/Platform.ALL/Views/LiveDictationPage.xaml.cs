@@ -17,7 +17,7 @@ public sealed partial class LiveDictationPage : Page
 
     private async void DictationPage_Loaded(object sender, RoutedEventArgs e)
     {
-
+        await VM.LoadAsync();
     }
 
 }

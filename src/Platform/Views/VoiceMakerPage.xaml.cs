@@ -48,7 +48,7 @@ namespace WhisperUI
         }
         async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
         {
-
+            await VM.LoadAsync();
         }
     }
 }

@@ -45,7 +45,7 @@ public sealed partial class FasterTTSPage : Page
 
     private async void ChatLLMPage_Loaded(object sender, RoutedEventArgs e)
     {
-
+        await VM.LoadAsync();
     }
 
 }

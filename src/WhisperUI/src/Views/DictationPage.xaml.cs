@@ -29,7 +29,7 @@ public sealed partial class DictationPage
 
     private async void DictationPage_Loaded(object sender, RoutedEventArgs e)
     {
-
+        await this.VM.LoadAsync();
     }
 
     private void VM_PropertyChanged(object sender, PropertyChangedEventArgs e)
