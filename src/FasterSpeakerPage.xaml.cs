@@ -19,6 +19,7 @@ public sealed partial class FasterSpeakerPage : Page
     public FasterSpeakerPage()
     {
         InitializeComponent();
+        gv.ItemsSource = VM.Messages;
         Loaded += ChatLLMPage_Loaded;
         VM.GetXamlRootCallback = () => XamlRoot;
         VM.SelectedItemChangedCallback = () =>

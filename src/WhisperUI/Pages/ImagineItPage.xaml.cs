@@ -19,6 +19,7 @@ public sealed partial class ImagineItPage : Page
     public ImagineItPage()
     {
         this.InitializeComponent();
+        GenerationModeComboBox.ItemsSource = new[] { LocalizationUI.ImagineIt_LocalMode.Translate(), LocalizationUI.ImagineIt_CloudMode.Translate() };
         this.Loaded += ChatLLMPage_Loaded;
 
         VM.GetXamlRootCallback = () => this.XamlRoot;

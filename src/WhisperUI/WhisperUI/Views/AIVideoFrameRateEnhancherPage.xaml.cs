@@ -53,6 +53,8 @@ namespace WhisperUI
         public AIVideoFrameRateEnhancherPage()
         {
             InitializeComponent();
+            qualityComboBox.ItemsSource = new[] { LocalizationUI.AIVideoFrameRateEnhancher_QualityFast.Translate(), LocalizationUI.AIVideoFrameRateEnhancher_QualityBalanced.Translate(), LocalizationUI.AIVideoFrameRateEnhancher_QualityHigh.Translate() };
+            targetFPSComboBox.ItemsSource = new[] { "30", "60", "120", "144" };
 
             this.Loaded += AIVideoFrameRateEnhancherPage_Loaded;
             this.Unloaded += AIVideoFrameRateEnhancherPage_Unloaded;

@@ -10,6 +10,7 @@ public sealed partial class TTSSpeakerPage : Page
     public TTSSpeakerPage()
     {
         InitializeComponent();
+        this.gv.ItemsSource = this.VM.Messages;
         this.Loaded += ChatLLMPage_Loaded;
         this.VM.GetXamlRootCallback = () => this.XamlRoot;
         this.VM.SelectedItemChangedCallback = () =>
