@@ -74,6 +74,7 @@ namespace WhisperUI
             IOC.RunAtUI(async () =>
             {
                 await VM.LoadAsync();
+                await NavigateToMenuItem(VM.MenuItems.First());
             });
 
 

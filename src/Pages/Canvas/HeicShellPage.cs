@@ -117,6 +117,7 @@ public sealed partial class HeicShellPage : Page
         await Task.Yield();
         ReAlignGoBackButtonScreenPosition();
         VM.StartCallback();
+        await NavigateToMenuItem(VM.MenuItems.First());
     }
 
 

@@ -43,7 +43,7 @@ namespace WhisperUI
 
         private async void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            
+            await trx();
             VisualStateManager.GoToState(this, "NormalMinWidth", true);
         }
 
@@ -97,6 +97,7 @@ namespace WhisperUI
             IOC.RunAtUI(async () =>
             {
                 await VM.LoadAsync();
+                await NavigateToMenuItem(VM.MenuItems.First());
             });
         }
     }

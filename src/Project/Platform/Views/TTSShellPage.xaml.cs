@@ -130,6 +130,7 @@ namespace WhisperUI
             IOC.RunAtUI(async () =>
             {
                 await VM.LoadAsync();
+                await NavigateToMenuItem(VM.MenuItems.First());
             });
         }
 
