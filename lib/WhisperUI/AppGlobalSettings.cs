@@ -503,7 +503,7 @@ public static partial class AppGlobalSettings
     public static string WhisperSourceLanguage { get => Get("Auto"); set => Set(value); }
     public static string WhisperSourceMaxLen { get => Get(string.Empty); set => Set(value); }
     public static string WhisperSubtitleFormat { get => Get("srt"); set => Set(value); }
-    public static string WhisperTask { get => Get(string.Empty); set => Set(value); }
+    public static string WhisperTask { get => Get("translate"); set => Set(value); }
     public static string XChatGPTChatLLMInferenceParams { get => Get(string.Empty); set => Set(value); }
     public static string XChatGPTChatLLMInferenceParamsAntiPrompts2 { get => Get(string.Empty); set => Set(value); }
     public static string XChatGPTChatLLMInferenceParamsAntiPromptsTrim2 { get => Get(string.Empty); set => Set(value); }
