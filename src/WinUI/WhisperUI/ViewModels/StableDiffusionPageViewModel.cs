@@ -100,7 +100,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
 
         AppGlobalSettings.PropertyChanged += (a, b) =>
         {
-            if (b.PropertyName == "UpScaleTo" || b.PropertyName == "UpScaleToMode")
+            if (b.PropertyName == "VideoUpScaleTo" || b.PropertyName == "VideoUpScaleToMode")
             {
                 this.RaisePropertyChanged(nameof(TargetVideoSize));
             }
