@@ -47,7 +47,7 @@ namespace WhisperUI
             {
                 SettingService.Clear((k) =>
                 {
-                    if (k.StartsWith("ResetXChatGPTChatLLMModelParams"))
+                    if (k.StartsWith("XChatGPTChatLLMModelParams"))
                     {
                         return true;
                     }
