@@ -23,7 +23,10 @@ public sealed partial class DLItemDetailPage : Page
     {
         base.OnNavigatedTo(e);
 
-        if (e.Parameter is IDLItem item)
+        // A file row hands on the file: its task is the one whose files hold it.
+        var item = e.Parameter as IDLItem ?? (e.Parameter is IDLItemFile file
+            ? IOC.Container.GetInstance<IDownloadManager>().Items.FirstOrDefault(i => i.Files?.Contains(file) == true) : null);
+        if (item != null)
         {
             VM.SelectedItem = item;
             await VM.LoadAsync();
