@@ -406,6 +406,7 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
                     {
                         content.AddItem(word);
                     }
+                    IsResponding = false;   // also when the client ends without an answer, and so without its finished callback
                     return;
                 }
             }
