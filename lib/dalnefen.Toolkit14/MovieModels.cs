@@ -135,7 +135,7 @@ public class EpisodeItem : INotifyPropertyChanged
     public double? Progress { get => _progress; set { _progress = value; OnPropertyChanged(); } }
 
     private TheFile[] _files;
-    public TheFile[] Files { get => _files; set { _files = value; OnPropertyChanged(); OnPropertyChanged(nameof(BestFile)); } }
+    public TheFile[] Files { get => _files; set { _files = value; OnPropertyChanged(); OnPropertyChanged(nameof(BestFile)); OnPropertyChanged(nameof(CanPlay)); } }
 
     /// <summary>The file of the highest resolution (the larger one among equals).</summary>
     public TheFile BestFile => Files?.OrderByDescending(f => f.VideoWidth ?? 0).ThenByDescending(f => f.Size).FirstOrDefault();
