@@ -54,7 +54,6 @@ public static class MediaEndpoints
     {
         app.MapPost("/api/AIVideo/Generate", async (HttpRequest req) =>
         {
-            if (req.Query["app"] == "enhanceframerate") { await PhotoOpsEndpoints.EnhanceFrameRateAsync(req.HttpContext); return Results.Empty; }
             if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
                 return Results.Json(new { error = "missing bearer token" }, statusCode: 401);
             var body = await System.Text.Json.JsonSerializer.DeserializeAsync<System.Text.Json.JsonElement>(req.Body);

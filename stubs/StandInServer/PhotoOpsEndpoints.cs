@@ -18,11 +18,8 @@ namespace StandInServer;
 
 public static class PhotoOpsEndpoints
 {
-    static ConcurrentDictionary<string, byte[]> cache = new();
-
-    public static void MapPhotoOpsEndpoints(this WebApplication app, ConcurrentDictionary<string, byte[]> shared)
+    public static void MapPhotoOpsEndpoints(this WebApplication app, ConcurrentDictionary<string, byte[]> cache)
     {
-        cache = shared;
         app.MapPost("/api/PhotoOps/Generate", async (HttpRequest req) =>
         {
             if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
@@ -37,7 +34,7 @@ public static class PhotoOpsEndpoints
             var files = new List<object>();
             foreach (var (key, bytes) in inputs)
             {
-                string src = Tmp(".img"), dst = Tmp("." + ext);
+                string src = Speech.Tmp(".img"), dst = Speech.Tmp("." + ext);
                 await File.WriteAllBytesAsync(src, bytes);
                 var r = await Speech.RunAsync("/usr/bin/convert", default, new[] { src + "[0]" }.Concat(ops).Append(dst).ToArray());
                 if (r.code != 0) return Results.Json(new { error = r.stderr.Trim() }, statusCode: 422);
@@ -49,16 +46,23 @@ public static class PhotoOpsEndpoints
             }
             return Results.Json(new { SessionId = session, Status = "completed", OutputCount = files.Count, FileCount = inputs.Count, Files = files });
         });
+
+        // The frame-rate enhancer shares the video generator's route (MediaEndpoints): its calls are answered here, in
+        // front of that endpoint; every other call, and one without a bearer token (401 there), goes on to it.
+        app.Use(async (ctx, next) =>
+        {
+            if (ctx.Request.Path != "/api/AIVideo/Generate" || !HttpMethods.IsPost(ctx.Request.Method) || ctx.Request.Query["app"] != "enhanceframerate"
+                || !ctx.Request.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            {
+                await next();
+                return;
+            }
+            await (await EnhanceFrameRateAsync(ctx, cache)).ExecuteAsync(ctx);
+        });
     }
 
-    /// <summary>The frame-rate enhancer's call of /api/AIVideo/Generate (app=enhanceframerate), which MediaEndpoints hands on.</summary>
-    public static async Task EnhanceFrameRateAsync(HttpContext ctx)
+    static async Task<IResult> EnhanceFrameRateAsync(HttpContext ctx, ConcurrentDictionary<string, byte[]> cache)
     {
-        if (!ctx.Request.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
-        {
-            await Results.Json(new { error = "missing bearer token" }, statusCode: 401).ExecuteAsync(ctx);
-            return;
-        }
         var body = await JsonNode.ParseAsync(ctx.Request.Body, new JsonNodeOptions { PropertyNameCaseInsensitive = true });
         string session = body?["Key"]?.ToString() ?? "", value = body?["Value"]?.ToString() ?? "";
         var input = Take(cache, $"IXREVIK_AIVideoEnhanceFrameRate_FILE_{session}_").LastOrDefault().Value;
@@ -74,7 +78,7 @@ public static class PhotoOpsEndpoints
         else if (fps.Length == 0) result = Results.Json(new { error = "targetFPS is required" }, statusCode: 400);
         else
         {
-            string src = Tmp(".video"), dst = Tmp(".mp4");
+            string src = Speech.Tmp(".video"), dst = Speech.Tmp(".mp4");
             await File.WriteAllBytesAsync(src, input);
             var r = await Speech.RunAsync("ffmpeg", ctx.RequestAborted, "-nostdin", "-v", "error", "-y", "-i", src, "-vf", filter,
                 "-c:v", "libx264", "-pix_fmt", "yuv420p", "-c:a", "aac", dst);
@@ -82,7 +86,7 @@ public static class PhotoOpsEndpoints
                 : Results.Bytes(await File.ReadAllBytesAsync(dst), "video/mp4");
             File.Delete(src); File.Delete(dst);
         }
-        await result.ExecuteAsync(ctx);
+        return result;
     }
 
     static readonly ConcurrentDictionary<string, bool> Taken = new();
@@ -90,8 +94,6 @@ public static class PhotoOpsEndpoints
     /// <summary>The inputs of a request: the session's entries that no earlier request took (a session runs again with new uploads).</summary>
     static List<KeyValuePair<string, byte[]>> Take(ConcurrentDictionary<string, byte[]> cache, string prefix)
         => cache.Where(e => e.Key.StartsWith(prefix) && Taken.TryAdd(e.Key, true)).ToList();
-
-    static string Tmp(string ext) => Path.Combine(Path.GetTempPath(), $"standin_{Guid.NewGuid():N}{ext}");
 
     /// <summary>ImageMagick's options for what the prompt names, in the prompt's order, and the output's format.</summary>
     static (List<string> ops, string ext) PhotoOps(string prompt)

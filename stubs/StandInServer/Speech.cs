@@ -19,7 +19,7 @@ public static class Speech
         return (p.ExitCode, await o, await e);
     }
 
-    static string Tmp(string ext) => Path.Combine(Path.GetTempPath(), $"standin_{Guid.NewGuid():N}{ext}");
+    public static string Tmp(string ext) => Path.Combine(Path.GetTempPath(), $"standin_{Guid.NewGuid():N}{ext}");
 
     /// <summary>Any audio that ffmpeg reads -> 16 kHz mono 16-bit wav, with half a second of silence
     /// on both sides (pocketsphinx misses words that start or end right at the edge).</summary>
