@@ -83,17 +83,10 @@ public static class MediaEndpoints
             var body = await System.Text.Json.Nodes.JsonNode.ParseAsync(req.Body, new System.Text.Json.Nodes.JsonNodeOptions { PropertyNameCaseInsensitive = true });
             var prompt = body?["prompt"]?.ToString() ?? "";
             if (prompt.Trim().Length == 0) return Results.Json(new { error = "Prompt is required" }, statusCode: 400);
-            var size = body?["aspect_ratio"]?.ToString() switch { "16:9" => "512x288", "9:16" => "288x512", _ => "512x512" };
+            var (width, height) = body?["aspect_ratio"]?.ToString() switch { "16:9" => (512, 288), "9:16" => (288, 512), _ => (512, 512) };
             var output = Path.Combine(Path.GetTempPath(), $"standin_image_{Guid.NewGuid():N}.png");
-            var seed = Convert.ToUInt32(Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(prompt)))[..7], 16);
-            var psi = new System.Diagnostics.ProcessStartInfo("/usr/bin/convert") { RedirectStandardError = true };
-            foreach (var a in new[] { "-size", size, "-seed", seed.ToString(), "plasma:", "-gravity", "south", "-font", "DejaVu-Sans", "-pointsize", "20", "-fill", "white",
-                         "-stroke", "black", "-annotate", "+0+10", prompt.Length > 50 ? prompt[..50] : prompt, "-set", "comment", prompt, output })
-                psi.ArgumentList.Add(a);
-            using var convert = System.Diagnostics.Process.Start(psi)!;
-            var err = await convert.StandardError.ReadToEndAsync();
-            await convert.WaitForExitAsync();
-            if (convert.ExitCode != 0) return Results.Json(new { error = err }, statusCode: 500);
+            var r = await SdApiEndpoints.PaintAsync(width, height, prompt, null, prompt, output);
+            if (r.code != 0) return Results.Json(new { error = r.stderr }, statusCode: 500);
             var bytes = await File.ReadAllBytesAsync(output);
             File.Delete(output);
             return Results.Bytes(bytes, "image/png");

@@ -9,9 +9,7 @@
 // No model runs: ImageMagick paints a picture seeded by the prompt, lays the first ID photo of InputPhotoPath (PhotoMaker's
 // input-id-images) in its middle, writes the prompt on it and keeps the settings in the PNG comment.
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Globalization;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
@@ -54,7 +52,7 @@ public static class SdApiEndpoints
             var sampler = Text(options, "SampleMethod") is { Length: > 0 } s ? s : "euler_a";
             var negative = Text(options, "NegativePrompt");
             var photos = Text(options, "InputPhotoPath") is { Length: > 0 } dir && Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).ToArray() : Array.Empty<string>();
-            var seed = Convert.ToUInt32(Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(prompt)))[..7], 16);
+            var seed = Seed(prompt);
 
             using var cts = new CancellationTokenSource();
             Runs[sid] = cts;
@@ -73,20 +71,25 @@ public static class SdApiEndpoints
             Directory.CreateDirectory(Path.GetDirectoryName(output)!);
             var comment = $"{prompt}\nNegative prompt: {negative}\nSteps: {steps}, CFG scale: {cfg}, Sampler: {sampler}, Seed: {seed}, "
                 + $"Style ratio: {Text(options, "StyleRatio")}, ID images: {photos.Length}, Model: {Path.GetFileName(modelPath.TrimEnd('/'))}";
-            var args = new List<string> { "-size", $"{width}x{height}", "-seed", seed.ToString(CultureInfo.InvariantCulture), "plasma:" };
-            if (photos.Length > 0) args.AddRange(new[] { "(", photos[0], "-resize", $"{width / 2}x{height / 2}^", "-gravity", "center", "-extent", $"{width / 2}x{height / 2}", ")", "-gravity", "center", "-composite" });
-            args.AddRange(new[] { "-gravity", "south", "-font", "DejaVu-Sans", "-pointsize", "20", "-fill", "white", "-stroke", "black", "-annotate", "+0+10", prompt.Length > 50 ? prompt[..50] : prompt, "-set", "comment", comment, "PNG:" + output + ".part" });
-            var psi = new ProcessStartInfo("/usr/bin/convert") { RedirectStandardError = true };
-            args.ForEach(psi.ArgumentList.Add);
-            using var convert = Process.Start(psi)!;
-            var err = await convert.StandardError.ReadToEndAsync();
-            await convert.WaitForExitAsync();
-            if (convert.ExitCode != 0) return Results.Json(new { output = (string?)null, error = err }, statusCode: 500);
+            var r = await PaintAsync(width, height, prompt, photos.FirstOrDefault(), comment, "PNG:" + output + ".part");
+            if (r.code != 0) return Results.Json(new { output = (string?)null, error = r.stderr }, statusCode: 500);
             File.Move(output + ".part", output);
             await hub.Clients.All.SendAsync("ReceiveMessage", sid, $"save result image to '{output}'");
             return Results.Json(new { output, message = comment, error = "" });
         });
     }
+
+    /// <summary>The picture of a prompt (also the cloud image generator's, MediaEndpoints): ImageMagick's plasma seeded by the
+    /// prompt, the photo (if any) in its middle, the prompt written on it and the comment kept in it.</summary>
+    public static Task<(int code, string stdout, string stderr)> PaintAsync(int width, int height, string prompt, string? photo, string comment, string output)
+    {
+        var args = new List<string> { "-size", $"{width}x{height}", "-seed", Seed(prompt).ToString(CultureInfo.InvariantCulture), "plasma:" };
+        if (photo != null) args.AddRange(new[] { "(", photo, "-resize", $"{width / 2}x{height / 2}^", "-gravity", "center", "-extent", $"{width / 2}x{height / 2}", ")", "-gravity", "center", "-composite" });
+        args.AddRange(new[] { "-gravity", "south", "-font", "DejaVu-Sans", "-pointsize", "20", "-fill", "white", "-stroke", "black", "-annotate", "+0+10", prompt.Length > 50 ? prompt[..50] : prompt, "-set", "comment", comment, output });
+        return Speech.RunAsync("/usr/bin/convert", default, args.ToArray());
+    }
+
+    static uint Seed(string prompt) => Convert.ToUInt32(Answer.Hash(prompt)[..7], 16);
 
     static string Text(JsonObject? o, string name) => o != null && o.TryGetPropertyValue(name, out var v) && v != null
         ? (v is JsonValue jv && jv.TryGetValue<string>(out var s) ? s : v.ToJsonString().Trim('"')) : "";
