@@ -17,7 +17,7 @@ public class UtilityJobsTests
     }
 
     // What App() does before the pages open: the runtime configs (settings JSON) from the install folder
-    static void LoadRuntimeConfigs()
+    internal static void LoadRuntimeConfigs()
     {
         AppGlobalSettings.RuntimeConfigHost = "http://127.0.0.1:9"; // nothing listens: the shipped configs are used
         RuntimeService.Init(null, true);
@@ -407,11 +407,6 @@ public class UtilityJobsTests
 
     // Scorpio media server: the HTTP page's server, asked as a browser or player does
 
-    static async Task Until(Func<bool> done)
-    {
-        for (var sw = System.Diagnostics.Stopwatch.StartNew(); !done() && sw.Elapsed.TotalSeconds < 20;) await Task.Delay(100);
-    }
-
     [Fact]
     public async Task MediaServer_HttpServesTheSharedFolderAndTheAddedPath_InRangesWithCors()
     {
@@ -428,7 +423,7 @@ public class UtilityJobsTests
         try
         {
             vm.StartCommand.Execute(null);
-            await Until(() => vm.IsRunnning);
+            await ChatbotJobsTests.Until(() => vm.IsRunnning, 20);
             using var http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{vm.Port}/") };
 
             var range = new HttpRequestMessage(HttpMethod.Get, "Shared/movie.mp4") { Headers = { Range = new(2, 5) } };
@@ -443,7 +438,7 @@ public class UtilityJobsTests
             Assert.Equal("la la la", await http.GetStringAsync("Music/song.mp3"));
 
             vm.StopCommand.Execute(null);
-            await Until(() => !vm.IsRunnning);
+            await ChatbotJobsTests.Until(() => !vm.IsRunnning, 20);
             await Assert.ThrowsAsync<HttpRequestException>(() => http.GetStringAsync("Shared/movie.mp4"));
         }
         finally
@@ -467,7 +462,7 @@ public class UtilityJobsTests
             vm.ListenIP = "127.0.0.1";
             vm.Port = ((System.Net.IPEndPoint)taken.LocalEndpoint).Port.ToString();
             vm.StartCommand.Execute(null);
-            await Until(() => logs.Any(l => l.Contains("address already in use", StringComparison.OrdinalIgnoreCase)));
+            await ChatbotJobsTests.Until(() => logs.Any(l => l.Contains("address already in use", StringComparison.OrdinalIgnoreCase)), 20);
             Assert.False(vm.IsRunnning);
         }
         finally
