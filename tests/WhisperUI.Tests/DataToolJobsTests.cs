@@ -288,8 +288,7 @@ public class PdfConverterJobsTests(StandInServerFixture fixture)
     {
         AppGlobalSettings.AppDebuggingIdentity = "PDFConverter";
         IOC.Initialize();
-        AppGlobalSettings.RuntimeConfigHost = "http://127.0.0.1:9"; // nothing listens: the shipped configs are used
-        RuntimeService.Init(null, true);
+        UtilityJobsTests.LoadRuntimeConfigs();
         AppGlobalSettings.PDFConverterHost = fixture.BaseUrl;
         var vm = IOC.Container.GetInstance<PDFHomePageViewModel>();
         var folder = Directory.CreateTempSubdirectory("pdfconverter_").FullName;
