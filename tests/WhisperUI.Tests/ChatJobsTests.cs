@@ -35,15 +35,22 @@ public class ChatJobsTests
     {
         AppGlobalSettings.AppDebuggingIdentity = app;
         IOC.Initialize();
+        UseLlamaServer(server, ModelsFolder);
+    }
+
+    /// <summary>The llama server in debug mode (the stand-in on the custom port) and tiny-chat.gguf in <paramref name="modelsFolder"/>
+    /// as the current model; also for the other apps that ask the llama server.</summary>
+    internal static void UseLlamaServer(StandInServerFixture server, string modelsFolder)
+    {
         AppGlobalSettings.WhisperDebug = true;
         AppGlobalSettings.XChatGPTUseGPU = true;
         AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
-        AppGlobalSettings.LlamaModelsFolder = ModelsFolder;
+        AppGlobalSettings.LlamaModelsFolder = modelsFolder;
         AppGlobalSettings.WhisperModelName = "tiny-chat.gguf";
         AppGlobalSettings.ModelFilePathForLLM = "";
         AppGlobalSettings.XChatGPTChatLLMStopSeconds = 1;
         AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds = 3;
-        File.WriteAllText(Path.Combine(ModelsFolder, "tiny-chat.gguf"), "GGUF stand-in");
+        File.WriteAllText(Path.Combine(modelsFolder, "tiny-chat.gguf"), "GGUF stand-in");
     }
 
     /// <summary>A chat page's view model after its Loaded handler ran LoadAsync (server started, model found).</summary>

@@ -267,24 +267,11 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         Assert.Equal("   ", await (Task<string>)correct.Invoke(vm, new object[] { "   " })!);   // nothing to correct: not sent
     }
 
-    /// <summary>The llama server (debug mode: the one already running on the custom port, here the stand-in, which
-    /// answers with what it was asked) and a .gguf model in the models folder (no weights: only its name is read).</summary>
-    void UseLlamaServer()
-    {
-        File.WriteAllText(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "tiny-chat.gguf"), "GGUF stand-in");
-        AppGlobalSettings.WhisperModelName = "tiny-chat.gguf";
-        AppGlobalSettings.WhisperDebug = true;
-        AppGlobalSettings.XChatGPTUseGPU = true;
-        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
-        AppGlobalSettings.XChatGPTChatLLMStopSeconds = 1;
-        AppGlobalSettings.XChatGPTChatLLMTimeoutSeconds = 3;
-    }
-
     [Fact]
     public async Task SubtitleTranslator_TranslatesEachLineOfTheSrt_AndWritesTheTranslatedSubtitle()
     {
         Start("SubtitleTranslator");
-        UseLlamaServer();
+        ChatJobsTests.UseLlamaServer(server, AppGlobalSettings.LlamaModelsFolder);   // the stand-in answers with what it was asked
         AppGlobalSettings.TranslatorSourceLanguage = "English";
         AppGlobalSettings.TranslatorTargetLanguage = "French";
         AppGlobalSettings.TranslatorTargetLanguageOverride = string.Empty;
