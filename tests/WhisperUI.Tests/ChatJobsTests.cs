@@ -181,8 +181,7 @@ public class ChatJobsTests
     public async Task ChatPDF_AnswersFromTheAddedPdfsText()
     {
         var vm = await LoadedChatAsync("ChatPDF");
-        var pdf = Path.Combine(Directory.CreateTempSubdirectory("chatpdf").FullName, "comets.pdf");
-        File.WriteAllText(pdf, "%PDF-1.4\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj\n2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj\n"
+        var pdf = ChatbotJobsTests.TempFile("comets.pdf", "%PDF-1.4\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj\n2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj\n"
             + "3 0 obj<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]/Resources<</Font<</F1 4 0 R>>>>/Contents 5 0 R>>endobj\n"
             + "4 0 obj<</Type/Font/Subtype/Type1/BaseFont/Helvetica>>endobj\n5 0 obj<<>>stream\nBT /F1 12 Tf 50 700 Td "
             + "(Comets are balls of ice and dust.) Tj 0 -20 Td (Their tails always point away from the Sun.) Tj ET\nendstream\nendobj\ntrailer<</Root 1 0 R>>\n%%EOF\n");
@@ -197,13 +196,11 @@ public class ChatJobsTests
     public async Task ChatPDF_RemovingTheSelectedDocument_LeavesItOutOfTheNextQuestion()
     {
         var vm = await LoadedChatAsync("ChatPDF");
-        var folder = Directory.CreateTempSubdirectory("chatpdf-remove").FullName;
         DocumentFileViewModel apples = new(null), pears = new(null);   // what a dropped file adds (StorageFile can't be made here)
         foreach (var (item, name, text) in new[] { (apples, "apples.txt", "Apples are red."), (pears, "pears.txt", "Pears are green.") })
         {
-            File.WriteAllText(Path.Combine(folder, name), text);
             vm.Files.Add(item);
-            vm.Documents.Add(Path.Combine(folder, name));
+            vm.Documents.Add(ChatbotJobsTests.TempFile(name, text));
         }
         vm.SelectedFiles.Add(apples);
 
@@ -258,8 +255,7 @@ public class ChatJobsTests
         var custom = vm.Models.Single(m => m.Item.Name == "tiny-chat.gguf");
         Assert.True(custom.IsAvailable && custom.IsCustom);
 
-        var dropped = Path.Combine(Directory.CreateTempSubdirectory("chatjobs-drop").FullName, "dropped.gguf");
-        File.WriteAllText(dropped, "GGUF stand-in");
+        var dropped = ChatbotJobsTests.TempFile("dropped.gguf", "GGUF stand-in");
         AppGlobalSettings.ModelFilePathForLLM = dropped;   // what a .gguf dropped on the chat page sets
         Assert.Equal(dropped, await GPTCommon.GetCurrentModelGPTPathAsync());
 
