@@ -36,10 +36,10 @@ public class ChatbotJobsDataTests
         var gbp = vm.DisplayedCurrencies.First(c => c.Code == "GBP");
         vm.UserMessage = "Is the euro cheap today?";
         vm.SendMessageCommand.Execute(null);
-        await Until(() => vm.ChatMessages.Count == 2);
+        await Until(() => vm.ChatMessages.Count == 3);   // the welcome, the question, the answer
 
         Assert.Equal(("5.00", "2.50"), (eur.Amount, gbp.Amount));
-        Assert.Contains("Is the euro cheap today?", vm.ChatMessages[1].Content);
+        Assert.StartsWith("Answer to: Is the euro cheap today?", vm.ChatMessages[2].Content);
     }
 
     [Fact]
@@ -74,6 +74,6 @@ public class ChatbotJobsDataTests
 
         Assert.Equal(new[] { "negroni", "tom_collins" }, vm.AllCocktails.Select(c => c.Id).OrderBy(i => i));
         Assert.Equal(3, vm.SelectedCocktail.Ingredients.Count);
-        Assert.Contains("What can replace Campari?", vm.ChatMessages[1].Content);
+        Assert.Matches(@"(?s)^Answer to: .*What can replace Campari\?", vm.ChatMessages[1].Content);
     }
 }

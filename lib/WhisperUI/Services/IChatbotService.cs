@@ -18,7 +18,7 @@ public interface IChatbotService
     /// <param name="attachments">Optional file attachments (fileName, fileBytes, contentType)</param>
     /// <param name="includeInstalledId">Whether to send the installedId with the request</param>
     /// <param name="useInternet">Let the AI service search the web for the answer</param>
-    /// <param name="requestJsonFormat">Ask for a response that is a single JSON document</param>
+    /// <param name="requestJsonFormat">Kept for the callers: the answer is returned as the text it is; no JSON document is asked for</param>
     /// <param name="useConversationHistory">The attachments carry the conversation history that the answer must consider</param>
     Task<string> SendCompletionAsync(
         string message,

@@ -49,7 +49,7 @@ public class ChatbotService : IChatbotService, IDisposable
     /// <param name="attachments">Optional list of file attachments (fileName, fileBytes, contentType)</param>
     /// <param name="includeInstalledId">Whether to include installedId in the request. If false, installedId is excluded even if available</param>
     /// <param name="useInternet">Let the AI service search the web</param>
-    /// <param name="requestJsonFormat">Ask for a response that is a single JSON document</param>
+    /// <param name="requestJsonFormat">Kept for the callers: the answer is returned as the text it is; no JSON document is asked for</param>
     /// <param name="useConversationHistory">The attachments carry the conversation history that the answer must consider</param>
     /// <returns>AI response text</returns>
     public async Task<string> SendCompletionAsync(
@@ -64,8 +64,6 @@ public class ChatbotService : IChatbotService, IDisposable
         using var _ = customEvent.StartOp($"ChatbotService_SendCompletionAsync");
 
         var fileAttachments = attachments;
-        if (requestJsonFormat)
-            systemMessage = $"{systemMessage}\n\nRespond ONLY with one valid JSON document, without markdown code fences or any other text.".TrimStart();
 
         try
         {
@@ -92,8 +90,6 @@ public class ChatbotService : IChatbotService, IDisposable
             formContent.Add(new StringContent(message ?? string.Empty), "message");
             formContent.Add(new StringContent(systemMessage ?? string.Empty), "systemMessage");
             formContent.Add(new StringContent(useInternet ? "true" : "false"), "useInternet");
-            if (requestJsonFormat)
-                formContent.Add(new StringContent("json_object"), "responseFormat");
             if (useConversationHistory)
                 formContent.Add(new StringContent("true"), "useConversationHistory");
 
