@@ -13,7 +13,7 @@ public static class ChatbotJobsEndpoints
     public static void MapChatbotJobsEndpoints(this WebApplication app) => app.Use(async (ctx, next) =>
     {
         if (ctx.Request.Path != "/api/Chatbot/CompletionWithFiles" || !ctx.Request.HasFormContentType
-            || !ctx.Request.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            || !ApiTokens.IsIssued(ctx.Request))
         {
             await next();
             return;

@@ -54,7 +54,7 @@ public static class MediaEndpoints
     {
         app.MapPost("/api/AIVideo/Generate", async (HttpRequest req) =>
         {
-            if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            if (!ApiTokens.IsIssued(req))
                 return Results.Json(new { error = "missing bearer token" }, statusCode: 401);
             var body = await System.Text.Json.JsonSerializer.DeserializeAsync<System.Text.Json.JsonElement>(req.Body);
             var prompt = body.TryGetProperty("Prompt", out var p) ? p.GetString() ?? "" : "";
@@ -78,7 +78,7 @@ public static class MediaEndpoints
 
         app.MapPost("/api/AIImage/Generate", async (HttpRequest req) =>
         {
-            if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            if (!ApiTokens.IsIssued(req))
                 return Results.Json(new { error = "missing bearer token" }, statusCode: 401);
             var body = await System.Text.Json.Nodes.JsonNode.ParseAsync(req.Body, new System.Text.Json.Nodes.JsonNodeOptions { PropertyNameCaseInsensitive = true });
             var prompt = body?["prompt"]?.ToString() ?? "";

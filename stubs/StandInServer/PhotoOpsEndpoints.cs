@@ -22,7 +22,7 @@ public static class PhotoOpsEndpoints
     {
         app.MapPost("/api/PhotoOps/Generate", async (HttpRequest req) =>
         {
-            if (!req.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+            if (!ApiTokens.IsIssued(req))
                 return Results.Json(new { error = "missing bearer token" }, statusCode: 401);
             var body = await JsonNode.ParseAsync(req.Body, new JsonNodeOptions { PropertyNameCaseInsensitive = true });
             string prompt = body?["Prompt"]?.ToString() ?? "", session = body?["SessionId"]?.ToString() ?? "";
@@ -52,7 +52,7 @@ public static class PhotoOpsEndpoints
         app.Use(async (ctx, next) =>
         {
             if (ctx.Request.Path != "/api/AIVideo/Generate" || !HttpMethods.IsPost(ctx.Request.Method) || ctx.Request.Query["app"] != "enhanceframerate"
-                || !ctx.Request.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
+                || !ApiTokens.IsIssued(ctx.Request))
             {
                 await next();
                 return;

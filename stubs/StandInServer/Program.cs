@@ -26,6 +26,7 @@
 //  GET /api/whispercpp, POST /api/whispercpp/inference (and /inference), GET /api/chrome/ping,
 //       POST /api/chrome/towav            RemoteWhisperListenClient
 //  GET /api/tts/version, POST /api/tts/speak   RemotePiperSpeechService
+//  POST /api/AAA/RuntimeTemplates, POST /api/AAA/Token/{service}   RuntimeService, ApiTokenSource (RuntimeConfigEndpoints.cs)
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO.Compression;
@@ -57,8 +58,7 @@ app.MapHub<ChatHub>("/api/chatHub");
 // ---- cloud chatbot service (multipart, bearer token) -> {"message": ...}
 app.MapPost("/api/Chatbot/CompletionWithFiles", async (HttpRequest req) =>
 {
-    var auth = req.Headers.Authorization.ToString();
-    if (!auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) || auth.Trim().Length <= 7)
+    if (!ApiTokens.IsIssued(req))
         return Results.Json(new { message = "", error = "missing bearer token" }, statusCode: 401);
     if (!req.HasFormContentType) return Results.Json(new { message = "", error = "multipart form expected" }, statusCode: 400);
     var form = await req.ReadFormAsync();
@@ -297,6 +297,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
     return Results.Json(new { path = Convert.ToBase64String(gz.ToArray()) });
 });
 
+app.MapRuntimeConfigEndpoints();
 app.MapChatbotJobsEndpoints();
 app.MapDownloadsEndpoints();
 app.MapMediaEndpoints();

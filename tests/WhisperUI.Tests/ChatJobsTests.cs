@@ -23,8 +23,8 @@ public class ChatJobsTests
 
     static readonly string ModelsFolder = Directory.CreateTempSubdirectory("chatjobs-models").FullName;
 
-    /// <summary>The app's start for <paramref name="app"/>: IOC, the llama server (debug mode: the one already running on the
-    /// custom port, here the stand-in) and a .gguf model in the models folder (no weights: the stand-in only reads its name).</summary>
+    /// <summary>The app's start for <paramref name="app"/>: IOC, the llama server that the app launches (the stand-in program)
+    /// and a .gguf model in the models folder (no weights: the stand-in only reads its name).</summary>
     T Start<T>(string app)
     {
         Start(app);
@@ -38,13 +38,11 @@ public class ChatJobsTests
         UseLlamaServer(server, ModelsFolder);
     }
 
-    /// <summary>The llama server in debug mode (the stand-in on the custom port) and tiny-chat.gguf in <paramref name="modelsFolder"/>
+    /// <summary>The llama server launched as the app does and tiny-chat.gguf in <paramref name="modelsFolder"/>
     /// as the current model; also for the other apps that ask the llama server.</summary>
     internal static void UseLlamaServer(StandInServerFixture server, string modelsFolder)
     {
-        AppGlobalSettings.WhisperDebug = true;
-        AppGlobalSettings.XChatGPTUseGPU = true;
-        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        server.Launch("/api/llama/paths");
         AppGlobalSettings.LlamaModelsFolder = modelsFolder;
         AppGlobalSettings.WhisperModelName = "tiny-chat.gguf";
         AppGlobalSettings.ModelFilePathForLLM = "";
@@ -80,7 +78,9 @@ public class ChatJobsTests
     public async Task ChatGPT_ShellBuildsTheMenu_AndChatPageAsksTheChatService()
     {
         var shell = Start<GPTShellPageViewModel>("ChatGPT");
-        AppGlobalSettings.UseChatGPT = true;
+        UtilityJobsTests.LoadRuntimeConfigs();
+        var page = (await ApplicationShared.GetUserPageGroupAsync()).Settings.SelectMany(s => s.Items).Single(i => i.Key == "UseChatGPT");
+        new InAppDefaultSettingAccessor().SetValue(page.Key, bool.TrueString);   // the settings page's toggle
         shell.Frames["WhisperUI_Code_Chat".Translate()] = null;   // the menu's Frames are WinUI objects that can't be made here
         await shell.LoadAsync();
         Assert.Equal([typeof(ChatPage), typeof(Llama2ChatPage), typeof(SettingsPage)], shell.MenuItems.Select(m => m.PageType));
@@ -245,13 +245,13 @@ public class ChatJobsTests
         GlobalApp.Host = server.BaseUrl;
         AppGlobalSettings.WhisperModelName = "";
         File.WriteAllText(Path.Combine(ModelsFolder, "notes.txt"), "not a model");
-        RuntimeService.RuntimeConfigs["gptmodels.json"] = """{"sources":[],"models":[{"Name":"phi-3-mini.gguf","Size":2300000000}]}""";
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);   // App's start: the catalogue from the configuration host
 
         await vm.LoadAsync();
 
         Assert.True(vm.IsServerActive);
-        Assert.Equal(["phi-3-mini.gguf", "tiny-chat.gguf"], vm.Models.Select(m => m.Item.Name).OrderBy(n => n));
-        Assert.False(vm.Models.Single(m => m.Item.Name == "phi-3-mini.gguf").IsAvailable);
+        Assert.Equal(["qwen2.5-0.5b-instruct-fp16.gguf", "qwen2.5-0.5b-instruct-q4_k_m.gguf", "qwen2.5-0.5b-instruct-q8_0.gguf", "tiny-chat.gguf"], vm.Models.Select(m => m.Item.Name).OrderBy(n => n));
+        Assert.DoesNotContain(vm.Models, m => m.IsAvailable && !m.IsCustom);
         var custom = vm.Models.Single(m => m.Item.Name == "tiny-chat.gguf");
         Assert.True(custom.IsAvailable && custom.IsCustom);
 

@@ -15,7 +15,7 @@ public class ChatbotJobsTests
 
     public ChatbotJobsTests(StandInServerFixture fixture) => this.fixture = fixture;
 
-    /// <summary>Picks the app as the program does and points the chatbot service at the stand-in, with a bearer token flag.</summary>
+    /// <summary>Picks the app as the program does and points the chatbot service and the configuration host at the stand-in.</summary>
     public static void Start(string app, string baseUrl)
     {
         AppGlobalSettings.AppDebuggingIdentity = app;
@@ -24,7 +24,7 @@ public class ChatbotJobsTests
         AppGlobalSettings.GlobalCacheHost = baseUrl;
         AppGlobalSettings.TranslatorApiHost = baseUrl;
         AppGlobalSettings.LanguagesApiHost = baseUrl;
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        UtilityJobsTests.LoadRuntimeConfigs(baseUrl);   // the feature flags name the token endpoint
     }
 
     public static string TempFile(string name, string text = null, byte[] bytes = null)

@@ -207,7 +207,7 @@ public class MediaJobsTests
     {
         Start(app);
         AppGlobalSettings.ChatbotHost = server.BaseUrl;
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);
         return IOC.Container.GetInstance<IAIFFmpegService>();
     }
 
@@ -442,7 +442,7 @@ public class MediaJobsTests
     {
         Start("AIVideoCreator");
         AppGlobalSettings.AIVideoCreatorHost = server.BaseUrl;
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"ScorpioXApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);
         var vm = IOC.Container.GetInstance<AIVideoCreatorPageViewModel>();
         var before = DateTime.Now;
         vm.PromptText = "a paper boat on a stream";
@@ -462,16 +462,13 @@ public class MediaJobsTests
     StableDiffusionPageViewModel StartSdApi(string app)
     {
         Start(app);
-        AppGlobalSettings.WhisperDebug = true;   // debug mode: sdapi already runs on the custom port (here the stand-in server)
-        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
         AppGlobalSettings.StableDiffusionUseGPU = true;   // no question about administrator rights
         Directory.CreateDirectory(Path.Combine(NativeResource.modelsPath, "sd-model"));
         AppGlobalSettings.WhisperModelName = "sd-model";
         AppGlobalSettings.StableDiffusionWidth = AppGlobalSettings.StableDiffusionHeight = 128;
         AppGlobalSettings.StableDiffusionSteps = 4;
-        var starter = IOC.Container.GetInstance<IHttpStartServer>();
-        Assert.IsType<StableDiffusionHttpStartServer>(starter);
-        starter.StartServerAsync().Wait();
+        Assert.IsType<StableDiffusionHttpStartServer>(IOC.Container.GetInstance<IHttpStartServer>());
+        server.Launch("/api/sd/paths");
         var vm = IOC.Container.GetInstance<StableDiffusionPageViewModel>();
         vm.GetXamlRootCallback = () => null;
         return vm;
@@ -492,29 +489,21 @@ public class MediaJobsTests
     public async Task PhotoMakerAI_PaintsThePromptWithTheIdPhoto_ThroughSdapi_AndNeedsAPrompt()
     {
         var face = Image(NewFolder(), "face.png", "xc:red", "40x40");
-        try
+        foreach (var (gender, photos) in new[] { ("woman", new[] { face }), ("man", new string[0]) })
         {
-            foreach (var (gender, photos) in new[] { ("woman", new[] { face }), ("man", new string[0]) })
-            {
-                var vm = StartSdApi("PhotoMakerAI");   // a new screen for each run
-                await vm.LoadAsync();
-                Assert.True(vm.IsReady);
-                Assert.False(vm.SendCommand.CanExecute(null));   // no prompt yet
-                AppGlobalSettings.PhotoMakerGenderSelection = gender;
-                foreach (var photo in photos) vm.Photos.Add(photo);
-                vm.InputMessage = "smiling on a beach";
-                vm.SendCommand.Execute(null);
+            var vm = StartSdApi("PhotoMakerAI");   // a new screen for each run
+            await vm.LoadAsync();
+            Assert.True(vm.IsReady);
+            Assert.False(vm.SendCommand.CanExecute(null));   // no prompt yet
+            AppGlobalSettings.PhotoMakerGenderSelection = gender;
+            foreach (var photo in photos) vm.Photos.Add(photo);
+            vm.InputMessage = "smiling on a beach";
+            vm.SendCommand.Execute(null);
 
-                var image = Identify(await SdApiImage(vm));
-                Assert.StartsWith(photos.Length > 0 ? "128x128 255 " : "128x128 ", image);   // the ID photo in the middle
-                Assert.Contains($"a {gender} img, smiling on a beach\nNegative prompt", image);
-                Assert.Contains($"ID images: {photos.Length}", image);
-            }
-        }
-        finally
-        {
-            AppGlobalSettings.WhisperDebug = false;
-            AppGlobalSettings.HttpStartServerCustomPort = null;
+            var image = Identify(await SdApiImage(vm));
+            Assert.StartsWith(photos.Length > 0 ? "128x128 255 " : "128x128 ", image);   // the ID photo in the middle
+            Assert.Contains($"a {gender} img, smiling on a beach\nNegative prompt", image);
+            Assert.Contains($"ID images: {photos.Length}", image);
         }
     }
 
@@ -522,31 +511,23 @@ public class MediaJobsTests
     public async Task ImagineIt_PaintsLocallyThroughSdapi_OrInTheCloudByTheScreensMode_AndStopsWithoutAToken()
     {
         AppGlobalSettings.AIImageHost = server.BaseUrl;
-        try
-        {
-            var vm = StartSdApi("ImagineIt");
-            await vm.LoadAsync();
-            vm.InputMessage = "a lighthouse in a storm";
-            vm.SendCommand.Execute(null);
-            var local = Identify(await SdApiImage(vm));
-            Assert.StartsWith("128x128", local);
-            Assert.Contains("a lighthouse in a storm\nNegative prompt", local);
+        var vm = StartSdApi("ImagineIt");
+        await vm.LoadAsync();
+        vm.InputMessage = "a lighthouse in a storm";
+        vm.SendCommand.Execute(null);
+        var local = Identify(await SdApiImage(vm));
+        Assert.StartsWith("128x128", local);
+        Assert.Contains("a lighthouse in a storm\nNegative prompt", local);
 
-            RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
-            vm = StartSdApi("ImagineIt");
-            vm.GenerationModeIndex = 1;   // the screen's "Cloud" choice
-            var body = new StableDiffusionBody(NativeResource.StableDiffusionCppMainExe, null, "a fox in the snow", null, "{}").ToJSONString();
-            var cloud = (await vm.CallAPIAsync(body, "sid", null, CancellationToken.None)).FromJObject().GetStringValue("output");
-            Assert.Equal("512x512 a fox in the snow", Identify(cloud, "%wx%h %c"));
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);
+        vm = StartSdApi("ImagineIt");
+        vm.GenerationModeIndex = 1;   // the screen's "Cloud" choice
+        var body = new StableDiffusionBody(NativeResource.StableDiffusionCppMainExe, null, "a fox in the snow", null, "{}").ToJSONString();
+        var cloud = (await vm.CallAPIAsync(body, "sid", null, CancellationToken.None)).FromJObject().GetStringValue("output");
+        Assert.Equal("512x512 a fox in the snow", Identify(cloud, "%wx%h %c"));
 
-            RuntimeService.RuntimeConfigs.Remove("ffws.json");   // no token: nothing is sent
-            await Assert.ThrowsAsync<InvalidOperationException>(() => vm.CallAPIAsync(body, "sid", null, CancellationToken.None));
-        }
-        finally
-        {
-            AppGlobalSettings.WhisperDebug = false;
-            AppGlobalSettings.HttpStartServerCustomPort = null;
-        }
+        RuntimeService.RuntimeConfigs.Remove("ffws.json");   // no token: nothing is sent
+        await Assert.ThrowsAsync<InvalidOperationException>(() => vm.CallAPIAsync(body, "sid", null, CancellationToken.None));
     }
 
     // ---- 10. cloud image apps: the prompt goes to the image generator, the picture that comes back is kept
@@ -555,7 +536,7 @@ public class MediaJobsTests
     {
         Start("AITinyBanana");
         AppGlobalSettings.AIImageHost = server.BaseUrl;
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);
         var vm = IOC.Container.GetInstance<AITinyBananaPageViewModel>();
         vm.GetXamlRootCallback = () => null;
         Assert.False(vm.GenerateCommand.CanExecute(null));   // no prompt
@@ -623,7 +604,7 @@ public class MediaJobsTests
     {
         Start("AIPhotoOps");
         AppGlobalSettings.AIPhotoOpsHost = AppGlobalSettings.GlobalCacheHost = server.BaseUrl;
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);
         var service = IOC.Container.GetInstance<IAIPhotoOpsService>();
         var dir = NewFolder();
         var photo = Image(dir, "photo.png", "xc:red", "64x48");
@@ -646,7 +627,7 @@ public class MediaJobsTests
     {
         Start("AIVideoFrameRateEnhancher");
         AppGlobalSettings.AIVideoFrameRateEnhancherHost = AppGlobalSettings.GlobalCacheHost = server.BaseUrl;
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"IxreVikApiToken\",\"DefaultValue\":\"test-token\"}]}";
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);
         var vm = IOC.Container.GetInstance<AIVideoFrameRateEnhancherPageViewModel>();
         await vm.LoadAsync();
         var dir = NewFolder();

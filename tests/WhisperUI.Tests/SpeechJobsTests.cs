@@ -139,18 +139,20 @@ public class SpeechJobsTests
     }
 
     [Fact]
-    public async Task TTS_WithTheTTSEnableGPUFlag_TheServerNeverStarts()
+    public async Task TTS_WithTheTTSEnableGPUFlag_TheServerStarts()
     {
         StartApp("TTS");
         ConstantValues.FeatureFlags = [new IdValue { Id = "TTSEnableGPU", Value = "true" }];
+        var server = IOC.Container.GetInstance<IHttpStartServer>();
         try
         {
-            await ShellPageViewModel.StartHttpServerAsync(IOC.Container.GetInstance<IHttpStartServer>(), null);
-            Assert.Empty(AppGlobalSettings.LastUseTTSPythonPort);
+            await ShellPageViewModel.StartHttpServerAsync(server, null);   // the GPU question can't open here: the CPU
+            Assert.NotNull(await WaitFor(() => (GlobalApp.Host + "/ping").GetUrlStringAsync().Result, 20));
         }
         finally
         {
             ConstantValues.FeatureFlags = null;
+            await server.CancelAsync();
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using dalnefen.Toolkit14;
 using Xunit;
 
 namespace WhisperUI.Tests;
@@ -9,6 +10,7 @@ namespace WhisperUI.Tests;
 public sealed class StandInServerFixture : IDisposable
 {
     readonly Process _process;
+    readonly List<IHttpStartServer> _launched = new();
 
     public string BaseUrl { get; }
 
@@ -25,13 +27,13 @@ public sealed class StandInServerFixture : IDisposable
     public StandInServerFixture()
     {
         var project = Path.Combine(RepoRoot, "stubs", "StandInServer");
-        Run("dotnet", $"build \"{project}\" -v q -o \"{Path.Combine(project, "bin", "test")}\"");
+        Run("dotnet", $"build \"{project}\" -v q -o \"{Path.Combine(project, "bin", "standin")}\"");
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         BaseUrl = $"http://127.0.0.1:{port}";
-        _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(project, "bin", "test", "StandInServer.dll")}\" --urls {BaseUrl}")
+        _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(project, "bin", "standin", "StandInServer.dll")}\" --urls {BaseUrl}")
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true,
@@ -56,6 +58,22 @@ public sealed class StandInServerFixture : IDisposable
         throw new TimeoutException("the stand-in server did not start");
     }
 
+    /// <summary>Starts the chosen app's own local server as its shell or page does (ShellPageViewModel.StartHttpServerAsync:
+    /// the program in the install folder, here stubs/StandInServer/standin-server, on a free port) and waits until it
+    /// answers <paramref name="ready"/> at GlobalApp.Host; it is stopped when the tests end.</summary>
+    public void Launch(string ready)
+    {
+        InstallFolder.LinkProgram("llama/llama.exe", Path.Combine(RepoRoot, "stubs", "StandInServer", "standin-server"));
+        InstallFolder.LinkProgram("sdapi/sdapi.exe", Path.Combine(RepoRoot, "stubs", "StandInServer", "standin-server"));
+        AppGlobalSettings.WhisperDebug = false;
+        AppGlobalSettings.HttpStartServerCustomPort = null;
+        AppGlobalSettings.XChatGPTUseGPU = false;   // the question about administrator rights can't open here: the CPU
+        var starter = IOC.Container.GetInstance<IHttpStartServer>();
+        _launched.Add(starter);
+        ShellPageViewModel.StartHttpServerAsync(starter, null).Wait();
+        for (var i = 0; i < 100 && (GlobalApp.Host + ready).GetUrlStringAsync().Result.IsEmptyItems(); i++) Thread.Sleep(100);
+    }
+
     static void Run(string file, string args)
     {
         using var p = Process.Start(new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true });
@@ -66,6 +84,7 @@ public sealed class StandInServerFixture : IDisposable
 
     public void Dispose()
     {
+        _launched.ForEach(c => c.Dispose());
         try
         {
             _process.Kill(true);

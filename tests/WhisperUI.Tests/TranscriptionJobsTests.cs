@@ -136,12 +136,11 @@ public class TranscriptionJobsTests(StandInServerFixture server)
     public async Task Dictation_Microphone_RecordsInPiecesThatAreTranscribed_AndAGoneDeviceRecordsNothing()
     {
         Start("WhisperUI");
-        AppGlobalSettings.WhisperDebug = true;
-        AppGlobalSettings.HttpStartServerCustomPort = new Uri(server.BaseUrl).Port.ToString();
+        GlobalApp.Host = ChatbotJobsTests.DeadHost;
+        server.Launch("/api/whisper/version");   // the shell's start: its helper server at GlobalApp.Host
         AppGlobalSettings.UseFFmpegListDevices = true;
         AppGlobalSettings.ParallelThreadCount = 1;
         AppGlobalSettings.ffmpeg_segment_time = "2";
-        await IOC.Container.GetInstance<IHttpStartServer>().StartServerAsync();   // the shell's start: GlobalApp.Host
         var microphones = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "standin-microphones")).FullName;
         var sound = Path.Combine(microphones, "Desk microphone.wav");
         File.Copy(Speak("hello world", "desk.wav"), sound, true);
@@ -200,42 +199,23 @@ public class TranscriptionJobsTests(StandInServerFixture server)
     }
 
     [Fact]
-    public async Task Models_ListedFromWhisperModelsJson_AvailableByMD5_LargeOnesStayBehindTheLicence()
+    public async Task Models_ListedFromTheConfigHostsCatalogue_LargeOnesStayBehindTheLicence()
     {
         Start("WhisperUI", model: "ggml-base.bin");
-        var tiny = File.ReadAllBytes(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-tiny.bin"));
-        File.WriteAllText(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-base.bin"), "a broken download");
-        RuntimeService.RuntimeConfigs["whispermodels.json"] = new
-        {
-            sources = new[] { "https://huggingface.co/ggerganov/whisper.cpp/resolve/main/" },
-            models = new object[]
-            {
-                new { Name = "ggml-large-v3.bin", Size = 3_095_033_483L, MD5 = "0000" },
-                new { Name = "ggml-base.bin", Size = 147_951_465L, MD5 = "ffff" },
-                new { Name = "ggml-tiny.bin", Size = (long)tiny.Length, MD5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(tiny)).ToLowerInvariant() },
-            }
-        }.ToJSONString();
-        RuntimeService.RuntimeConfigs["ffws.json"] = "{\"Settings\":[{\"Key\":\"BuyProMinSizeMB\",\"DefaultValue\":\"500\"}]}";
+        File.WriteAllBytes(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-large-v3.bin"), "lmgg-large-stand-in"u8.ToArray());
+        UtilityJobsTests.LoadRuntimeConfigs(server.BaseUrl);   // App's start: the catalogue and BuyProMinSizeMB from the configuration host
         AppGlobalSettings.IsLicenseActive = false;
-        try
-        {
-            var vm = new ModelsPageViewModel(IOC.Container.GetInstance<INavigation>(), IOC.Container.GetInstance<ICustomEvent>());
-            await vm.LoadAsync();
+        var vm = new ModelsPageViewModel(IOC.Container.GetInstance<INavigation>(), IOC.Container.GetInstance<ICustomEvent>());
+        await vm.LoadAsync();
 
-            Assert.Equal(new[] { "ggml-tiny.bin", "ggml-base.bin", "ggml-large-v3.bin" }, vm.Models.Select(c => c.Item.Name));
-            Assert.Equal(new[] { true, false, false }, vm.Models.Select(c => c.IsAvailable));
+        Assert.Equal((11, "ggml-tiny.bin", "ggml-large-v3.bin"), (vm.Models.Count, vm.Models[0].Item.Name, vm.Models.Last().Item.Name));
+        Assert.True(vm.Models[0].IsAvailable && vm.Models.Last().IsAvailable);
+        Assert.NotNull(await ClickAsync(vm.Models.Last()));           // above the limit: the "upgrade to pro" dialog, nothing picked
+        Assert.Equal("ggml-base.bin", AppGlobalSettings.WhisperModelName);
 
-            Assert.NotNull(await ClickAsync(vm.Models[2]));                // the "upgrade to pro" dialog, nothing picked
-            Assert.Equal("ggml-base.bin", AppGlobalSettings.WhisperModelName);
-
-            Assert.Null(await ClickAsync(vm.Models[0]));
-            Assert.Equal("ggml-tiny.bin", AppGlobalSettings.WhisperModelName);
-            Assert.Same(vm.Models[0], vm.SelectedItem);
-        }
-        finally
-        {
-            RuntimeService.RuntimeConfigs.Remove("ffws.json");
-        }
+        Assert.Null(await ClickAsync(vm.Models[0]));
+        Assert.Equal("ggml-tiny.bin", AppGlobalSettings.WhisperModelName);
+        Assert.Same(vm.Models[0], vm.SelectedItem);
     }
 
     [Fact]
@@ -326,7 +306,7 @@ public class TranscriptionJobsTests(StandInServerFixture server)
 
     /// <summary>What LiveHomePageViewModel's RecodingCommand starts (its floating window can't open here):
     /// whisper.cpp's stream with the model from the install folder, "hearing" a wav file as its microphone; the
-    /// lines that LiveDictationPageViewModel shows come as LinesReceived and go to the output file.</summary>
+    /// lines that LiveDictationPageViewModel shows come as LinesReceived and go to a file in the picked output folder.</summary>
     [Fact]
     public async Task Live_StreamHearsTheMicrophone_FinishedLinesArriveAndAreWritten_AndABrokenModelStopsIt()
     {
@@ -335,8 +315,8 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         var bundled = Path.Combine(Directory.CreateDirectory(Path.Combine(InstallFolder.Path, "whisper_models")).FullName, "ggml-tiny.bin");
         File.Copy(Path.Combine(AppGlobalSettings.LlamaModelsFolder, "ggml-tiny.bin"), bundled, true);
         Environment.SetEnvironmentVariable("STANDIN_MICROPHONE_WAV", Speak("hello world", "microphone.wav"));
-        var output = Path.Combine(Work, "live.txt");
-        using var mini = new HttpStartServers.StreamWhisperHttpStartServerMini { GetOutputFile = () => output };
+        var folder = Directory.CreateTempSubdirectory("live_").FullName;   // the folder the live page's Open picks
+        using var mini = new HttpStartServers.StreamWhisperHttpStartServerMini { GetOutputFile = () => folder };
         var lines = new List<string>();
         var live = new List<string>();
         mini.LinesReceived += (_, b) => { lock (lines) lines.AddRange(b); };
@@ -347,7 +327,7 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         Assert.True(mini.IsRunning());
         Assert.Equal("hello world", Assert.Single(lines));
         Assert.Contains("hello", live);
-        Assert.Equal("hello world", File.ReadAllText(output).Trim());
+        Assert.Equal("hello world", File.ReadAllText(Assert.Single(Directory.GetFiles(folder))).Trim());
         await mini.CancelAsync();
         Assert.False(mini.IsRunning());
 

@@ -16,10 +16,11 @@ public class UtilityJobsTests
         return IOC.Container.GetInstance<T>();
     }
 
-    // What App() does before the pages open: the runtime configs (settings JSON) from the install folder
-    internal static void LoadRuntimeConfigs()
+    // What App() does before the pages open: the runtime configs (settings JSON) from the install folder and the
+    // configuration host (by default nothing listens: the shipped configs are used)
+    internal static void LoadRuntimeConfigs(string host = ChatbotJobsTests.DeadHost)
     {
-        AppGlobalSettings.RuntimeConfigHost = "http://127.0.0.1:9"; // nothing listens: the shipped configs are used
+        AppGlobalSettings.RuntimeConfigHost = host;
         RuntimeService.Init(null, true);
     }
 

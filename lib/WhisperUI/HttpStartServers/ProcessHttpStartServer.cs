@@ -242,11 +242,15 @@ namespace WhisperUI.HttpStartServers
     }
 
     /// <summary>
-    /// The whisper API (llama.exe host) behind the WhisperUI app.
+    /// The whisper API (llama.exe host) behind the WhisperUI app; can run elevated for the GPU.
     /// </summary>
-    public class WhisperUIHttpStartServer : ProcessHttpStartServer
+    public class WhisperUIHttpStartServer : ProcessHttpStartServer, ICanUseGPU
     {
+        public bool UseGPU { get; set; }
+
         protected override string ExecutablePath => NativeResource.llamaapi;
+
+        protected override bool RunAsAdministrator => UseGPU;
     }
 
     /// <summary>

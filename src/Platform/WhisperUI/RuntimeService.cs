@@ -119,7 +119,8 @@ public class RuntimeService
             path = "Contents/Resources/Assets/package/runtimetemplatebundle.txt";
         }
 
-        return File.ReadAllBytes(System.IO.Path.Combine(global::Windows.ApplicationModel.Package.Current.InstalledLocation.Path, path)).Uncompress();
+        var file = System.IO.Path.Combine(NativeResource.appxFolder, path);
+        return File.Exists(file) ? File.ReadAllBytes(file).Uncompress() : null; // none shipped: the runtimetemplates folder only
     }
 
     static void Restore()
@@ -194,7 +195,15 @@ public class RuntimeService
                 if (json.IsNotEmptyItems())
                 {
                     var templates = json.FromJSONObject<Dictionary<string, string>>();
-                    Save(templates);
+                    try
+                    {
+                        Save(templates);
+                    }
+                    catch (Exception)
+                    {
+                        // no app data folder (unpackaged): the fetched configs stay in process
+                    }
+
                     return templates;
                 }
             }

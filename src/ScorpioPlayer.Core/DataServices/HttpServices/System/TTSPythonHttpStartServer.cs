@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 namespace WhisperUI;
 
 
-public class TTSPythonHttpStartServer : IHttpStartServer, IDisposable
+public class TTSPythonHttpStartServer : IHttpStartServer, IDisposable, ICanUseGPU
 {
     private Process _process;
 
