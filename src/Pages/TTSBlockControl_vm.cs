@@ -336,7 +336,7 @@ public class TTSBlockControlViewModel:ViewModelBase{
 
                     if (wavPath.IsNotEmptyItems())
                     {
-                        File.Move(wavPath, wavFileInfo.FullName, true);
+                        File.Copy(wavPath, wavFileInfo.FullName, true);
                         return new SpeakResult(wavFileInfo.FullName, string.Empty).ToJSONString(true, true);
                     }
 

@@ -240,6 +240,52 @@ public class SpeechJobsTests
         }
     }
 
+    [Fact]
+    public async Task FasterSpeechStudio_TheSameTextInAnotherVoiceOrASecondProject_GetsItsOwnAudio()
+    {
+        StartApp("FasterSpeechStudio");
+        var models = NativeResource.modelsPath;
+        try
+        {
+            var voices = new[] { ("en_GB-alan-medium", "en-gb", 22050), ("en_US-amy-low", "en-us", 16000) };
+            foreach (var (key, espeak, rate) in voices)
+            {
+                var model = Path.Combine(models, "en", key[..5], key + ".onnx");
+                Directory.CreateDirectory(Path.GetDirectoryName(model));
+                File.WriteAllText(model, "");
+                File.WriteAllText(model + ".json", $$"""{"espeak": {"voice": "{{espeak}}"}, "audio": {"sample_rate": {{rate}} } }""");
+            }
+            File.WriteAllText(Path.Combine(models, "voices.json"), "{" + string.Join(",", voices.Select(v => $$"""
+                "{{v.Item1}}": {"key": "{{v.Item1}}", "name": "{{v.Item1}}", "num_speakers": 1, "language": {"family": "en", "region": "GB"},
+                  "files": {"en/{{v.Item1[..5]}}/{{v.Item1}}.onnx": { } } }
+                """)) + "}");
+            var speakers = IOC.Container.GetInstance<FasterSpeakerPageViewModel>();
+            await speakers.LoadAsync();
+            var chat = IOC.Container.GetInstance<ChatTTSPageViewModel>();
+
+            async Task<string> Speak(string voice, string project)
+            {
+                speakers.SelectedItem = speakers.Messages.Single(m => m.Folder == voice);
+                chat.SelectedItem = new TTSProjectViewModel { Path = Path.Combine(project, "Demo.json") };
+                var control = IOC.Container.GetInstance<TTSBlockControlViewModel>();
+                control.RelativeProgress = new Bar();
+                control.SelectedItem = new TTSMessageBlock { Message = "The same words, spoken again." };
+                await control.LoadAsync();
+                await control.SelectedItem.RequestGenerateAsync();
+                return control.SelectedItem.ActiveFileName;
+            }
+            var (first, second) = (Temp(), Temp());
+            Assert.Equal("22050", SampleRate(await Speak("en_GB-alan-medium", first)));
+            Assert.Equal("16000", SampleRate(await Speak("en_US-amy-low", first)));
+            Assert.Equal("22050", SampleRate(await Speak("en_GB-alan-medium", second)));
+        }
+        finally
+        {
+            Directory.Delete(Path.Combine(models, "en"), true);
+            File.Delete(Path.Combine(models, "voices.json"));
+        }
+    }
+
     static FasterTTSPageViewModel FasterTTSPage()
     {
         StartApp("FasterTTS");

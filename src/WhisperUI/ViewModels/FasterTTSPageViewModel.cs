@@ -235,7 +235,7 @@ namespace WhisperUI
                 && Description.IsNotEmptyItems())
                 {
                     var sw = Stopwatch.StartNew();
-                    string cacheKey = $"{PromptText.GetStringStableHashCode()}{Description.GetStringStableHashCode()}";
+                    string cacheKey = $"{PromptText.GetStringStableHashCode()}{Description.GetStringStableHashCode()}{ModelPath.GetStringStableHashCode()}";
                     var cacheFile = _cache.GetStringValueByKey(cacheKey);
                     if (cacheFile.IsNotEmptyItems())
                     {
