@@ -286,6 +286,27 @@ public class SpeechJobsTests
         }
     }
 
+    [Fact]
+    public void ChatTTS_BlocksMadeByDuplicateAndAddHaveWorkingButtons()
+    {
+        StartApp("TTS");
+        var chat = IOC.Container.GetInstance<ChatTTSPageViewModel>();
+        chat.InputMessage = "Hello there.";
+        chat.SendCommand.Execute(null);
+
+        void Press(int block, string button)
+        {
+            var control = IOC.Container.GetInstance<TTSBlockControlViewModel>();
+            control.SelectedItem = chat.Messages[block];
+            control.SendCommand.Execute(button);
+        }
+        Press(0, "DuplicateCommand");
+        Press(1, "AddCommand");
+        Assert.Equal(["Hello there.", "Hello there.", ""], chat.Messages.Select(m => m.Message));
+        Press(2, "DeleteCommand");
+        Assert.Equal(2, chat.Messages.Count);
+    }
+
     static FasterTTSPageViewModel FasterTTSPage()
     {
         StartApp("FasterTTS");

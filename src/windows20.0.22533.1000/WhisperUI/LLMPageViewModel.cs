@@ -237,20 +237,12 @@ public class ChatTTSPageViewModel : ViewModelBase
             if (b.Message == "AddCommand")
             {
                 var index = Messages.IndexOf(block);
-                Messages.Insert(Math.Min(index + 1, Messages.Count), new TTSMessageBlock
-                {
-                    Message = string.Empty,
-                });
+                Messages.Insert(Math.Min(index + 1, Messages.Count), CreateMessageBlock(string.Empty, TimeSpan.Zero, TimeSpan.Zero, null, 0));
             }
             if (b.Message == "DuplicateCommand")
             {
                 var index = Messages.IndexOf(block);
-                Messages.Insert(Math.Min(index + 1, Messages.Count), new TTSMessageBlock
-                {
-                    Message = block.Message,
-                    ActiveFileName = block.ActiveFileName,
-                    Duration = block.Duration
-                });
+                Messages.Insert(Math.Min(index + 1, Messages.Count), CreateMessageBlock(block.Message, TimeSpan.Zero, block.Duration, block.ActiveFileName, 0));
 
             }
             if (b.Message == "DeleteCommand")
