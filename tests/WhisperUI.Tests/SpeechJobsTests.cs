@@ -377,4 +377,21 @@ public class SpeechJobsTests
             Assert.InRange(Seconds(output), Seconds(source) - 0.5, Seconds(source) + 0.8);
         }
     }
+
+    [Fact]
+    public async Task VoiceClone_ClonesFromTheReferenceTrimmedToStartAndEnd()
+    {
+        StartApp("AIVoiceClone");
+        var vm = IOC.Container.GetInstance<VoiceClonePageViewModel>();
+        vm.RelativeProgress = new Bar();
+        vm.ReferenceAudioPath = Path.Combine(Temp(), "reference.wav");  // a low voice, then a long whisper to cut away
+        Run("sox", Espeak("en+m7", "This low voice is the one to copy."), Espeak("en+whisper", "And this long whisper after it is not part of the voice at all."), vm.ReferenceAudioPath);
+        vm.EndTime = "00:00:01.5";
+        vm.OriginalAudioPath = Espeak("en+m1", "The line to clone.");
+        vm.GenerateNowCommand.Execute(null);
+
+        var output = await WaitFor(() => vm.OutputReferenceAudioPath);
+        static double Pitch(string file) => double.Parse(System.Text.RegularExpressions.Regex.Match(Run("sh", "-c", $"sox '{file}' -n stat 2>&1"), @"Rough\s+frequency:\s+(\d+)").Groups[1].Value);
+        Assert.True(Pitch(output) < Pitch(vm.OriginalAudioPath));
+    }
 }

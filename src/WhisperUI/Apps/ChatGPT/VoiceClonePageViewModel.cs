@@ -160,7 +160,7 @@ namespace WhisperUI.Apps.ChatGPT
 
                     try
                     {
-                        await TryCreateVoiceAsync();
+                        var reference = await TryCreateVoiceAsync();
                         var dict = new Dictionary<string, string>()
                                 {
                                     { "OriginalAudioPath", OriginalAudioPath  },
@@ -176,7 +176,7 @@ namespace WhisperUI.Apps.ChatGPT
                         
                             RelativeProgress.Start();
                             var converted = await TryConvertToWavAsync(OriginalAudioPath);
-                            var voiceFile = await AskAsync(converted);
+                            var voiceFile = await AskAsync(converted, reference);
                         if (voiceFile.IsNotEmptyItems())
                         {
                             if (UseRemoteServer) //decode
@@ -284,7 +284,7 @@ namespace WhisperUI.Apps.ChatGPT
         }
 
 
-        public async Task<string> AskAsync(string convertedOriginalVoice)
+        public async Task<string> AskAsync(string convertedOriginalVoice, string reference)
         {
             var sid = Guid.NewGuid().ToString();
             if (UseRemoteServer is false) //local
@@ -294,7 +294,7 @@ namespace WhisperUI.Apps.ChatGPT
             var upscaledWithAudio = SystemExtension.GetTmpFileWithExtension("wav");
             await CLIToolBox.VoiceCloneAsync(new(
                 UseRemoteServer ?  File.ReadAllBytes(convertedOriginalVoice).ToBase64() : convertedOriginalVoice,
-                UseRemoteServer ?  File.ReadAllBytes(ReferenceAudioPath).ToBase64() : ReferenceAudioPath,
+                UseRemoteServer ?  File.ReadAllBytes(reference).ToBase64() : reference,
                 project: null,
                 home: FileSystemService.TTSProjectsFolderModels,
                 force: false,
