@@ -242,6 +242,73 @@ public class SpeechJobsTests
         }
     }
 
+    [Fact]
+    public async Task FasterSpeechStudio_TheSameTextInAnotherVoiceOrASecondProject_GetsItsOwnAudio()
+    {
+        StartApp("FasterSpeechStudio");
+        var models = NativeResource.modelsPath;
+        try
+        {
+            var voices = new[] { ("en_GB-alan-medium", "en-gb", 22050), ("en_US-amy-low", "en-us", 16000) };
+            foreach (var (key, espeak, rate) in voices)
+            {
+                var model = Path.Combine(models, "en", key[..5], key + ".onnx");
+                Directory.CreateDirectory(Path.GetDirectoryName(model));
+                File.WriteAllText(model, "");
+                File.WriteAllText(model + ".json", $$"""{"espeak": {"voice": "{{espeak}}"}, "audio": {"sample_rate": {{rate}} } }""");
+            }
+            File.WriteAllText(Path.Combine(models, "voices.json"), "{" + string.Join(",", voices.Select(v => $$"""
+                "{{v.Item1}}": {"key": "{{v.Item1}}", "name": "{{v.Item1}}", "num_speakers": 1, "language": {"family": "en", "region": "GB"},
+                  "files": {"en/{{v.Item1[..5]}}/{{v.Item1}}.onnx": { } } }
+                """)) + "}");
+            var speakers = IOC.Container.GetInstance<FasterSpeakerPageViewModel>();
+            await speakers.LoadAsync();
+            var chat = IOC.Container.GetInstance<ChatTTSPageViewModel>();
+
+            async Task<string> Speak(string voice, string project)
+            {
+                speakers.SelectedItem = speakers.Messages.Single(m => m.Folder == voice);
+                chat.SelectedItem = new TTSProjectViewModel { Path = Path.Combine(project, "Demo.json") };
+                var control = IOC.Container.GetInstance<TTSBlockControlViewModel>();
+                control.RelativeProgress = new Bar();
+                control.SelectedItem = new TTSMessageBlock { Message = "The same words, spoken again." };
+                await control.LoadAsync();
+                await control.SelectedItem.RequestGenerateAsync();
+                return control.SelectedItem.ActiveFileName;
+            }
+            var (first, second) = (Temp(), Temp());
+            Assert.Equal("22050", SampleRate(await Speak("en_GB-alan-medium", first)));
+            Assert.Equal("16000", SampleRate(await Speak("en_US-amy-low", first)));
+            Assert.Equal("22050", SampleRate(await Speak("en_GB-alan-medium", second)));
+        }
+        finally
+        {
+            Directory.Delete(Path.Combine(models, "en"), true);
+            File.Delete(Path.Combine(models, "voices.json"));
+        }
+    }
+
+    [Fact]
+    public void ChatTTS_BlocksMadeByDuplicateAndAddHaveWorkingButtons()
+    {
+        StartApp("TTS");
+        var chat = IOC.Container.GetInstance<ChatTTSPageViewModel>();
+        chat.InputMessage = "Hello there.";
+        chat.SendCommand.Execute(null);
+
+        void Press(int block, string button)
+        {
+            var control = IOC.Container.GetInstance<TTSBlockControlViewModel>();
+            control.SelectedItem = chat.Messages[block];
+            control.SendCommand.Execute(button);
+        }
+        Press(0, "DuplicateCommand");
+        Press(1, "AddCommand");
+        Assert.Equal(["Hello there.", "Hello there.", ""], chat.Messages.Select(m => m.Message));
+        Press(2, "DeleteCommand");
+        Assert.Equal(2, chat.Messages.Count);
+    }
+
     static FasterTTSPageViewModel FasterTTSPage()
     {
         StartApp("FasterTTS");
@@ -311,5 +378,22 @@ public class SpeechJobsTests
             Assert.Equal("24000", SampleRate(output));
             Assert.InRange(Seconds(output), Seconds(source) - 0.5, Seconds(source) + 0.8);
         }
+    }
+
+    [Fact]
+    public async Task VoiceClone_ClonesFromTheReferenceTrimmedToStartAndEnd()
+    {
+        StartApp("AIVoiceClone");
+        var vm = IOC.Container.GetInstance<VoiceClonePageViewModel>();
+        vm.RelativeProgress = new Bar();
+        vm.ReferenceAudioPath = Path.Combine(Temp(), "reference.wav");  // a low voice, then a long whisper to cut away
+        Run("sox", Espeak("en+m7", "This low voice is the one to copy."), Espeak("en+whisper", "And this long whisper after it is not part of the voice at all."), vm.ReferenceAudioPath);
+        vm.EndTime = "00:00:01.5";
+        vm.OriginalAudioPath = Espeak("en+m1", "The line to clone.");
+        vm.GenerateNowCommand.Execute(null);
+
+        var output = await WaitFor(() => vm.OutputReferenceAudioPath);
+        static double Pitch(string file) => double.Parse(System.Text.RegularExpressions.Regex.Match(Run("sh", "-c", $"sox '{file}' -n stat 2>&1"), @"Rough\s+frequency:\s+(\d+)").Groups[1].Value);
+        Assert.True(Pitch(output) < Pitch(vm.OriginalAudioPath));
     }
 }
