@@ -1,20 +1,27 @@
 using System;
+using System.Buffers.Text;
 using System.IO;
+using System.Text;
 using System.Threading.Tasks;
 using dalnefen.Toolkit14;
 using Microsoft.UI.Xaml.Controls;
-using Windows.ApplicationModel;
 
 namespace WhisperUI;
 
 /// <summary>
-/// Shows the AriaNg web UI (bundled in the package folder "ariang") for the aria2 download engine.
+/// Shows the AriaNg web UI (bundled in the install folder's "ariang") for the aria2 download engine.
 /// One WebView2 is kept for the app; <see cref="Callback"/> detaches it from the page that showed it last.
 /// </summary>
 [Singleton]
 public class Aria2NgPageViewModel : ViewModelBase
 {
-    const string PageUrl = "http://appassets/index.html";
+    /// <summary>The page, given aria2's RPC port and secret (set by DownloaderHttpStartServer) through AriaNg's settings route,
+    /// whose secret is base64url.</summary>
+    public string PageUrl => $"http://appassets/index.html#!/settings/rpc/set/http/localhost/{GlobalApp.RpcPort}/jsonrpc/"
+        + Base64Url.EncodeToString(Encoding.UTF8.GetBytes(GlobalApp.RpcSecret));
+
+    /// <summary>The install folder's "ariang", mapped as http://appassets.</summary>
+    public string Folder => Path.Combine(NativeResource.appxFolder, "ariang");
 
     public Aria2NgPageViewModel(ICustomEvent customEvent)
     {
@@ -56,8 +63,7 @@ public class Aria2NgPageViewModel : ViewModelBase
             WebView2.Opacity = 1;
         };
 
-        var folder = Path.Combine(Package.Current.InstalledLocation.Path, "ariang");
-        WebView2.CoreWebView2.SetVirtualHostNameToFolderMapping("appassets", folder, Microsoft.Web.WebView2.Core.CoreWebView2HostResourceAccessKind.Allow);
+        WebView2.CoreWebView2.SetVirtualHostNameToFolderMapping("appassets", Folder, Microsoft.Web.WebView2.Core.CoreWebView2HostResourceAccessKind.Allow);
         WebView2.Source = new Uri(PageUrl);
     }
 }
