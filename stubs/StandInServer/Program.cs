@@ -299,6 +299,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
 
 app.MapChatbotJobsEndpoints();
 app.MapDownloadsEndpoints();
+app.MapSubtitlesEndpoints();
 app.MapMediaEndpoints();
 app.MapSdApiEndpoints();
 app.MapWhisperEndpoints();

@@ -8,7 +8,7 @@ namespace WhisperUI;
 /// </summary>
 public class CaptionService
 {
-    const string ShooterApi = "https://www.shooter.cn/api/subapi.php";
+    static string ShooterApi => AppGlobalSettings.ShooterHost + "/api/subapi.php";
 
     /// <summary>The media file to find captions for.</summary>
     public class CaptionRequest
