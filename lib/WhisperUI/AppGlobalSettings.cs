@@ -86,7 +86,7 @@ public static partial class AppGlobalSettings
     public static bool IsAITinyBananaApp => IsApp("AITinyBanana");
     public static bool IsAIVideoCreatorApp => IsApp("AIVideoCreator");
     public static bool IsAIVideoFrameRateEnhancherApp => IsApp("AIVideoFrameRateEnhancher");
-    public static bool IsAIVideoUpscalerApp => IsApp("AIVideoUpscaler");
+    public static bool IsAIVideoUpscalerApp => IsApp("AIVideoUpscaler") || IsApp("AIPhotoVideoUpscaler");
     public static bool IsAIVoiceCloneApp => IsApp("AIVoiceClone");
     public static bool IsAIVoiceTypingApp => IsApp("AIVoiceTyping");
     public static bool IsAIXLSXGeneratorApp => IsApp("AIXLSXGenerator");

@@ -676,4 +676,36 @@ public class MediaJobsTests
         public void Stop() { }
         public void Cancel() { }
     }
+
+    // ---- AI Photo & Video Upscaler as its own app: MainWindow's flags open AppSelectionPage, whose video and photo choices upscale
+    [Fact]
+    public async Task AIPhotoVideoUpscaler_OpensTheAppChoice_AndItsVideoAndPhotoChoicesEachUpscale()
+    {
+        var vm = StartUpscaler("AIPhotoVideoUpscaler");
+        Assert.True(AppGlobalSettings.IsAIVideoUpscalerApp && AppGlobalSettings.IsAIPhotoVideoUpscalerApp);   // MainWindow: AppSelectionPage
+        AppGlobalSettings.ImageUpscleFactor = "2";
+        var dir = NewFolder();
+        try
+        {
+            (AppGlobalSettings.RuntimeIsAIPhotoVideoUpscalerApp, AppGlobalSettings.RuntimeIsMegaZoomApp) = (true, false);   // the video choice
+            await vm.LoadAsync();
+            vm.VideoPath = Video(dir, seconds: 1);
+            vm.SendCommand.Execute(null);
+            Assert.True(await Until(() => vm.UpscaledVideoPath != null, 120));
+            Assert.Equal("320,240", await Probe(vm.UpscaledVideoPath, "stream=width,height", "v"));
+
+            vm = StartUpscaler("AIPhotoVideoUpscaler");   // started anew: the UI dispatcher, which tests lack, ends a finished send
+            (AppGlobalSettings.RuntimeIsAIPhotoVideoUpscalerApp, AppGlobalSettings.RuntimeIsMegaZoomApp) = (false, true);   // the photo choice
+            await vm.LoadAsync();
+            vm.OutputFolderPath = dir;
+            vm.Photos.Add(Image(dir, "photo.png", "plasma:", "40x30"));
+            vm.SendCommand.Execute(null);
+            Assert.True(await Until(() => File.Exists(Path.Combine(dir, "photo@4.png"))));
+        }
+        finally
+        {
+            AppGlobalSettings.RuntimeIsAIPhotoVideoUpscalerApp = AppGlobalSettings.RuntimeIsMegaZoomApp = null;   // as the back button leaves them
+            AppGlobalSettings.ImageUpscleFactor = string.Empty;
+        }
+    }
 }
