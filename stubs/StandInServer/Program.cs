@@ -300,6 +300,7 @@ app.MapPost("/api/tts/speak", async (HttpRequest req, CancellationToken ct) =>
 app.MapRuntimeConfigEndpoints();
 app.MapChatbotJobsEndpoints();
 app.MapDownloadsEndpoints();
+app.MapSubtitlesEndpoints();
 app.MapMediaEndpoints();
 app.MapSdApiEndpoints();
 app.MapWhisperEndpoints();
