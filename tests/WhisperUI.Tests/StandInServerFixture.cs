@@ -59,15 +59,13 @@ public sealed class StandInServerFixture : IDisposable
     }
 
     /// <summary>Starts the chosen app's own local server as its shell or page does (ShellPageViewModel.StartHttpServerAsync:
-    /// the program in the install folder, here stubs/StandInServer/standin-server, on a free port) and waits until it
+    /// the program in the install folder, here stubs/StandInServer/standin-server, on a free port; the question about
+    /// administrator rights can't open here: the CPU) and waits until it
     /// answers <paramref name="ready"/> at GlobalApp.Host; it is stopped when the tests end.</summary>
     public void Launch(string ready)
     {
         InstallFolder.LinkProgram("llama/llama.exe", Path.Combine(RepoRoot, "stubs", "StandInServer", "standin-server"));
         InstallFolder.LinkProgram("sdapi/sdapi.exe", Path.Combine(RepoRoot, "stubs", "StandInServer", "standin-server"));
-        AppGlobalSettings.WhisperDebug = false;
-        AppGlobalSettings.HttpStartServerCustomPort = null;
-        AppGlobalSettings.XChatGPTUseGPU = false;   // the question about administrator rights can't open here: the CPU
         var starter = IOC.Container.GetInstance<IHttpStartServer>();
         _launched.Add(starter);
         ShellPageViewModel.StartHttpServerAsync(starter, null).Wait();
