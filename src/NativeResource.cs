@@ -135,7 +135,7 @@ public static class NativeResource
     {
         get
         {
-            var folder = Path.Combine(ApplicationData.Current.LocalCacheFolder.Path, "ollamatmp");
+            var folder = Path.Combine(LocalCacheFolder, "ollamatmp");
             if (!Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
             return folder;
@@ -245,6 +245,21 @@ public static class NativeResource
             catch (Exception)
             {
                 return AppContext.BaseDirectory; // unpackaged (WindowsPackageType None): the install folder is the app's own
+            }
+        }
+    }
+    public static string LocalCacheFolder
+    {
+        get
+        {
+            try
+            {
+                return ApplicationData.Current.LocalCacheFolder.Path;
+            }
+            catch (Exception)
+            {
+                // unpackaged (WindowsPackageType None): a per-user folder under LocalApplicationData
+                return Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WhisperUI", "LocalCache")).FullName;
             }
         }
     }
@@ -611,7 +626,7 @@ public static class NativeResource
                 return Path.Combine(appxFolder, "Assets", "models", "48");
             }
         }
-        return Path.Combine(Package.Current.InstalledPath, "flags");
+        return Path.Combine(appxFolder, "flags");
     }
 
 

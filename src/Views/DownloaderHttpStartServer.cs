@@ -38,7 +38,7 @@ public class DownloaderHttpStartServer : IHttpStartServer
         
     }
 
-    private string appxFolder => Package.Current.InstalledLocation.Path;
+    private string appxFolder => NativeResource.appxFolder;
     
     private string aria2c
     {
@@ -138,8 +138,15 @@ public class DownloaderHttpStartServer : IHttpStartServer
                 }
                 else
                 {
-                    var defaultDownloadFolderInfo = UserDataPaths.GetDefault();
-                    string downloadPath = defaultDownloadFolderInfo.Downloads;
+                    string downloadPath;
+                    try
+                    {
+                        downloadPath = UserDataPaths.GetDefault().Downloads;
+                    }
+                    catch (Exception)
+                    {
+                        downloadPath = null; // unpackaged: no UserDataPaths, the download folder of Aria2cLocations
+                    }
                     if (downloadPath.IsEmptyItems())
                     {
                         downloadPath = savePath;

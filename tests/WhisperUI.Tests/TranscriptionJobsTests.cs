@@ -30,7 +30,6 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         AppGlobalSettings.WhisperSourceLanguage = "Auto";
         AppGlobalSettings.WhisperSourceMaxLen = string.Empty;
         AppGlobalSettings.WhisperSubtitleFormat = "srt";
-        AppGlobalSettings.IgnoreCache = true;          // the transcript cache lives in ApplicationData, which this machine lacks
         AppGlobalSettings.ParallelThreadCount = 0;
     }
 
@@ -71,6 +70,19 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         var segment = Assert.Single(Assert.Single(transcripts).Segments);
         Assert.Equal("hello world", segment.Text.Trim());
         Assert.True(segment.EndTime > segment.StartTime && segment.EndTime < TimeSpan.FromSeconds(3));
+    }
+
+    [Fact]
+    public async Task Dictation_CachesEachPiecesTranscriptInTheLocalCache_AndReadsItBackNextTime()
+    {
+        Start("WhisperUI");
+        var wav = Speak("hello world", "cached.wav");
+        await DictateAsync(wav);
+
+        var cached = Assert.Single(Directory.GetFiles(FileSystemService.TranscriptCache, wav.GetStringStableHashCode() + "_*"));
+        Assert.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), cached);   // unpackaged: no ApplicationData
+        File.WriteAllText(cached, File.ReadAllText(cached).Replace("hello world", "cached words"));
+        Assert.Equal("cached words", Assert.Single(Assert.Single(await DictateAsync(wav)).Segments).Text.Trim());
     }
 
     [Fact]

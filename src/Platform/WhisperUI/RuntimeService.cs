@@ -58,7 +58,7 @@ public class RuntimeService
         get
         {
             string path = "runtimetemplates";
-            string folderPath = System.IO.Path.Combine(ApplicationData.Current.LocalCacheFolder.Path, path);
+            string folderPath = System.IO.Path.Combine(NativeResource.LocalCacheFolder, path);
             if (!System.IO.Directory.Exists(folderPath))
             {
                 System.IO.Directory.CreateDirectory(folderPath);
@@ -125,17 +125,10 @@ public class RuntimeService
 
     static void Restore()
     {
-        try
+        foreach (var file in System.IO.Directory.GetFiles(_folder))
         {
-            foreach (var file in System.IO.Directory.GetFiles(_folder))
-            {
-                var fileInfo = new System.IO.FileInfo(file);
-                RuntimeConfigs[fileInfo.Name] = File.ReadAllText(file);
-            }
-        }
-        catch (Exception)
-        {
-            // no app data folder (unpackaged): only the shipped configs
+            var fileInfo = new System.IO.FileInfo(file);
+            RuntimeConfigs[fileInfo.Name] = File.ReadAllText(file);
         }
 
         var shipped = System.IO.Path.Combine(NativeResource.appxFolder, "package", "runtimetemplates");
@@ -195,15 +188,7 @@ public class RuntimeService
                 if (json.IsNotEmptyItems())
                 {
                     var templates = json.FromJSONObject<Dictionary<string, string>>();
-                    try
-                    {
-                        Save(templates);
-                    }
-                    catch (Exception)
-                    {
-                        // no app data folder (unpackaged): the fetched configs stay in process
-                    }
-
+                    Save(templates);
                     return templates;
                 }
             }

@@ -109,7 +109,7 @@ public static class FileSystemService
     {
         get
         {
-            var t = Path.Combine(Windows.Storage.ApplicationData.Current.LocalCacheFolder.Path, @"transcript_result_cache");
+            var t = Path.Combine(NativeResource.LocalCacheFolder, @"transcript_result_cache");
 
             if (!Directory.Exists(t))
                 Directory.CreateDirectory(t);
@@ -122,20 +122,20 @@ public static class FileSystemService
     {
         get
         {
-            var installed_location = Windows.ApplicationModel.Package.Current.InstalledLocation.Path;
+            var installed_location = NativeResource.appxFolder;
             var aria2conf = System.IO.Path.Combine(installed_location, "aria2", "conf", "aria2.conf");
             var session_source = System.IO.Path.Combine(installed_location, "aria2", "conf", "aria2.session");
-            var session = System.IO.Path.Combine(Windows.Storage.ApplicationData.Current.LocalCacheFolder.Path, "aria2.session");
+            var session = System.IO.Path.Combine(NativeResource.LocalCacheFolder, "aria2.session");
 
             if (!System.IO.File.Exists(session))
                 System.IO.File.Copy(session_source, session, true);
 
-            var download = System.IO.Path.Combine(Windows.Storage.ApplicationData.Current.LocalCacheFolder.Path, "downloads");
+            var download = System.IO.Path.Combine(NativeResource.LocalCacheFolder, "downloads");
 
             if (!System.IO.Directory.Exists(download))
                 System.IO.Directory.CreateDirectory(download);
 
-            var new_config = System.IO.Path.Combine(Windows.Storage.ApplicationData.Current.LocalCacheFolder.Path, "aria2.conf");
+            var new_config = System.IO.Path.Combine(NativeResource.LocalCacheFolder, "aria2.conf");
 
             if (!System.IO.File.Exists(new_config))
             {

@@ -182,9 +182,24 @@ public static partial class GlobalApp
         }
     }
 
+    static bool NoFutureAccessList
+    {
+        get
+        {
+            try
+            {
+                return StorageApplicationPermissions.FutureAccessList == null;
+            }
+            catch (Exception)
+            {
+                return true; // unpackaged (WindowsPackageType None): the setting FutureAccessList_<key>, as on macOS
+            }
+        }
+    }
+
     public static void RemoveFutureAccessList(string key)
     {
-        if (AppGlobalSettings.IsSkiaMacOSApp)
+        if (AppGlobalSettings.IsSkiaMacOSApp || NoFutureAccessList)
         {
             AppGlobalSettings.CurrentSettingsAccessor.SetValue($"FutureAccessList_" + key, string.Empty);
             return;
@@ -195,7 +210,7 @@ public static partial class GlobalApp
 
     public static void AddUpdateFutureAccessList(string key, StorageFolder value)
     {
-        if (AppGlobalSettings.IsSkiaMacOSApp)
+        if (AppGlobalSettings.IsSkiaMacOSApp || NoFutureAccessList)
         {
             AppGlobalSettings.CurrentSettingsAccessor.SetValue($"FutureAccessList_" + key, value.Path);
             return;
@@ -206,7 +221,7 @@ public static partial class GlobalApp
 
     public static void AddUpdateFutureAccessList(string key, IStorageItem value)
     {
-        if (AppGlobalSettings.IsSkiaMacOSApp)
+        if (AppGlobalSettings.IsSkiaMacOSApp || NoFutureAccessList)
         {
             AppGlobalSettings.CurrentSettingsAccessor.SetValue($"FutureAccessList_" + key, value.Path);
             return;
@@ -217,7 +232,7 @@ public static partial class GlobalApp
 
     public static async Task<string?> GetFutureAccessListFolderAsync(string key)
     {
-        if (AppGlobalSettings.IsSkiaMacOSApp)
+        if (AppGlobalSettings.IsSkiaMacOSApp || NoFutureAccessList)
         {
             return AppGlobalSettings.CurrentSettingsAccessor.GetValue($"FutureAccessList_" + key);
         }
