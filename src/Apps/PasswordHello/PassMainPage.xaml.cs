@@ -43,7 +43,14 @@ public sealed partial class PassMainPage : Page, INotifyPropertyChanged
             LastUpdate_TextBlock.Text = $"{"LASTUPDATE".Translate()}: {HowLongFromNow(d)}";
         }
 
-        ApplicationData.Current.DataChanged += Current_DataChanged;
+        try
+        {
+            ApplicationData.Current.DataChanged += Current_DataChanged;
+        }
+        catch (Exception)
+        {
+            // unpackaged (WindowsPackageType None): no ApplicationData whose roaming data could change
+        }
         if (SettingService.Get<bool>("UseSound", true) is true)
         {
             ElementSoundPlayer.State = ElementSoundPlayerState.On;

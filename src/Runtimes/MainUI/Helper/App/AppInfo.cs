@@ -34,7 +34,21 @@ namespace WhisperUI
                 }
             }
         }
-        public static string PackageDisplayName => Package.Current.DisplayName.Replace("DEBUG", string.Empty);
+        public static string PackageDisplayName
+        {
+            get
+            {
+                try
+                {
+                    return Package.Current.DisplayName.Replace("DEBUG", string.Empty);
+                }
+                catch (Exception)
+                {
+                    // unpackaged (WindowsPackageType None): the app's identity, where the build or AppDebuggingIdentity gives one
+                    return VirtualIdentity.Contains("VirtualIdentity") && AppGlobalSettings.AppDebuggingIdentity.IsEmptyItems() ? Info.ApplicationName : PackageFamilyName;
+                }
+            }
+        }
         public static string PackageVersionNumber
         {
             get

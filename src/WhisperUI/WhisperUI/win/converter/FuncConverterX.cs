@@ -321,7 +321,7 @@ namespace WhisperUI
       })));
       dalnefen.Toolkit14.FuncConverter.Converters.TryAdd("IconFileToImageConverter", new dalnefen.Toolkit14.SimpleConverter((Func<object, object, object>) ((v, p) =>
       {
-        string path = $"{Package.Current.InstalledPath}\\Assets\\ControlImages\\{(v?.ToString()).IfEmptyUse("AppLogo")}";
+        string path = $"{NativeResource.appxFolder}\\Assets\\ControlImages\\{(v?.ToString()).IfEmptyUse("AppLogo")}";
         if (File.Exists(path))
         {
           byte[] buffer = File.ReadAllBytes(path);
@@ -335,7 +335,7 @@ namespace WhisperUI
       })));
       dalnefen.Toolkit14.FuncConverter.Converters.TryAdd("AssetIconToImageConverter", new dalnefen.Toolkit14.SimpleConverter((Func<object, object, object>) ((v, p) =>
       {
-        string path = $"{Package.Current.InstalledPath}\\Assets\\{(v?.ToString()).IfEmptyUse("AppLogo")}.png";
+        string path = $"{NativeResource.appxFolder}\\Assets\\{(v?.ToString()).IfEmptyUse("AppLogo")}.png";
         if (File.Exists(path))
         {
           byte[] buffer = File.ReadAllBytes(path);
@@ -392,7 +392,7 @@ namespace WhisperUI
           }
         }
         if (((IEnumerable<char>) str2).IsEmptyItems<char>())
-          str2 = $"{Package.Current.InstalledPath}\\flags\\{str1}.png";
+          str2 = $"{NativeResource.appxFolder}\\flags\\{str1}.png";
         if (!File.Exists(str2))
           return (object) null;
         byte[] buffer = File.ReadAllBytes(str2);
@@ -404,7 +404,7 @@ namespace WhisperUI
       })));
       dalnefen.Toolkit14.FuncConverter.Converters.TryAdd("DeviceNameToImageConverter", new dalnefen.Toolkit14.SimpleConverter((Func<object, object, object>) ((v, p) =>
       {
-        string path = $"{Package.Current.InstalledPath}/Assets/ControlImages/AutomationProperties.png";
+        string path = $"{NativeResource.appxFolder}/Assets/ControlImages/AutomationProperties.png";
         if (v is AudioDevice audioDevice && audioDevice != null)
         {
           string value = SystemHelper.TryGetValue(RuntimeService.RuntimeConfigs, "deviceicons.json");
