@@ -62,9 +62,12 @@ namespace MoviesFinder
 
         public string UserProfileKey => $"SMF_UserProfiles_{UserID}";
         public string DevicesKey => $"SMF_Devices_{UserID}";
-        public string WatchedKey => $"SMF_Watched_{UserID}";
-        public string PositionKey => $"SMF_Position_{UserID}";
-        public string RecentKey => $"SMF_Recent_{UserID}";
+        public string WatchedKey => $"SMF_Watched_{ProfileUserPart()}";
+        public string PositionKey => $"SMF_Position_{ProfileUserPart()}";
+        public string RecentKey => $"SMF_Recent_{ProfileUserPart()}";
+
+        /// <summary>User part of the per-profile marker keys; profile 0 keeps the plain user id.</summary>
+        string ProfileUserPart() => ProfileID == 0 ? UserID : $"{ProfileID}#{UserID}";
 
         public string DevicesKeyFull(string deviceCode) => $"{DevicesKey}_{deviceCode}";
         public string WatchedKeyFull(string imdbId, long season, long episode) => $"{WatchedKey}_{imdbId}_{season}_{episode}";
