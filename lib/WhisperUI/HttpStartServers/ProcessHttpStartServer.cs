@@ -135,7 +135,7 @@ namespace WhisperUI.HttpStartServers
                 return;
             }
 
-            if (_process != null)
+            if (_process != null && !_process.HasExited)
             {
                 return;
             }
@@ -176,12 +176,12 @@ namespace WhisperUI.HttpStartServers
                 dics["WhisperDisplayCLI"] = AppGlobalSettings.WhisperDisplayCLI.ToString();
                 dics["IHttpStartServer"] = GetType().Name;
 
-                _process = new Process { StartInfo = startInfo };
-                _process.Start();
+                var process = new Process { StartInfo = startInfo };
+                process.Start();
+                _process = process;
 
                 _cancellationTokenSource = new CancellationTokenSource();
                 var token = _cancellationTokenSource.Token;
-                var process = _process;
                 _task = Task.Run(async () =>
                 {
                     while (!token.IsCancellationRequested && !process.HasExited)
