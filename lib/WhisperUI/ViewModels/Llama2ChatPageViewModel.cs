@@ -398,7 +398,7 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
                     {
                         clientSession.FinishedCallback = result =>
                         {
-                            IsResponding = false;
+                            IOC.RunAtUI(() => IsResponding = false);
                             session.FinishedCallback?.Invoke(result);
                         };
                     }
@@ -406,7 +406,7 @@ public class Llama2ChatPageViewModel : ChatLlamaPageViewModel
                     {
                         content.AddItem(word);
                     }
-                    IsResponding = false;   // also when the client ends without an answer, and so without its finished callback
+                    IOC.RunAtUI(() => IsResponding = false);   // also when the client ends without an answer, and so without its finished callback
                     return;
                 }
             }
