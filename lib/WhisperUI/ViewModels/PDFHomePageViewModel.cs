@@ -102,8 +102,10 @@ public class PDFHomePageViewModel : ViewModelBase
                 if (!response.IsSuccessStatusCode)
                     throw new HttpRequestException($"{tool.Key}: {(int)response.StatusCode} {await response.Content.ReadAsStringAsync()}");
                 var disposition = response.Content.Headers.ContentDisposition;
-                var name = (disposition?.FileNameStar ?? disposition?.FileName)?.Trim('"').IfEmptyUse(Path.GetFileName(batch[0]));
+                var name = (disposition?.FileNameStar ?? disposition?.FileName ?? string.Empty).Trim('"').IfEmptyUse(Path.GetFileName(batch[0]));
                 var output = Path.Combine(Path.GetDirectoryName(batch[0]), Path.GetFileName(name));
+                if (string.Equals(Path.GetFullPath(output), Path.GetFullPath(batch[0]), StringComparison.OrdinalIgnoreCase))
+                    output = Path.Combine(Path.GetDirectoryName(batch[0]), $"{Path.GetFileNameWithoutExtension(output)}_out{Path.GetExtension(output)}");
                 await File.WriteAllBytesAsync(output, await response.Content.ReadAsByteArrayAsync());
                 outputs.Add(output);
             }
