@@ -34,6 +34,7 @@ public class GCPGlobalCache : IGlobalCache
                 return Task.FromResult(entry.Value);
             }
             Entries.TryRemove(key, out _);
+            return Task.FromResult<byte[]>(null);
         }
         return ReadThroughAsync(key);
     }
