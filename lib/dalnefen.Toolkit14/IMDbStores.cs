@@ -83,7 +83,10 @@ public abstract class InMemoryIMDbItemStore<TItem, TConcrete> : IIMDbIItemStore<
         if (string.IsNullOrEmpty(imdbId)) return Task.FromResult<TItem>(default);
         var cached = TryRequestItem(imdbId);
         if (cached != null) return Task.FromResult(cached);
-        return _pending.GetOrAdd(imdbId, id => LoadAsync(id));
+        var task = _pending.GetOrAdd(imdbId, id => LoadAsync(id));
+        if (task.IsCompleted)
+            ((ICollection<KeyValuePair<string, Task<TItem>>>)_pending).Remove(new KeyValuePair<string, Task<TItem>>(imdbId, task));
+        return task;
     }
 
     private async Task<TItem> LoadAsync(string imdbId)
