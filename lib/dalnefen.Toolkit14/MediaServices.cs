@@ -29,6 +29,14 @@ public class MediaPlayerInstance : IMediaPlayerInstance
 {
     private Windows.Media.Playback.MediaPlayer _player;
     private int _generation;
+    private Action _cancelPending;
+
+    private void CancelPending()
+    {
+        var cancel = _cancelPending;
+        _cancelPending = null;
+        cancel?.Invoke();
+    }
 
     public event EventHandler<bool> IsPlayingChanged;
 
@@ -105,16 +113,23 @@ public class MediaPlayerInstance : IMediaPlayerInstance
         void Failed(Windows.Media.Playback.MediaPlayer p, Windows.Media.Playback.MediaPlayerFailedEventArgs e) { p.MediaEnded -= Ended; p.MediaFailed -= Failed; tcs.TrySetResult(false); }
         player.MediaEnded += Ended;
         player.MediaFailed += Failed;
+        _cancelPending = () => { player.MediaEnded -= Ended; player.MediaFailed -= Failed; tcs.TrySetResult(false); };
         player.Source = CreateSource(path);
         player.Play();
         return tcs.Task;
     }
 
-    public void Pause() => _player?.Pause();
+    public void Pause()
+    {
+        _generation++;
+        CancelPending();
+        _player?.Pause();
+    }
 
     public void Stop()
     {
         _generation++;
+        CancelPending();
         if (_player == null) return;
         _player.Pause();
         _player.PlaybackSession.Position = TimeSpan.Zero;
@@ -123,6 +138,7 @@ public class MediaPlayerInstance : IMediaPlayerInstance
     public void Reset()
     {
         _generation++;
+        CancelPending();
         if (_player == null) return;
         _player.Pause();
         _player.Source = null;
