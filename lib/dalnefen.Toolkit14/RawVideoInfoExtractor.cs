@@ -79,6 +79,7 @@ public class RawVideoInfoExtractor
             args.Add("--proxy");
             args.Add(ProxyUrl);
         }
+        args.Add("--");
         args.Add(url);
         var json = await RunAsync(args);
         if (string.IsNullOrWhiteSpace(json)) return null;
