@@ -445,8 +445,9 @@ public static class SystemExtension
     {
         try
         {
+            using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(100));
             using var request = new HttpRequestMessage(HttpMethod.Head, url);
-            using var response = await Http.SendAsync(request);
+            using var response = await Http.SendAsync(request, cts.Token);
             return response.RequestMessage?.RequestUri?.ToString() ?? url;
         }
         catch (Exception)
@@ -460,7 +461,8 @@ public static class SystemExtension
     {
         try
         {
-            using var response = await Http.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
+            using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(100));
+            using var response = await Http.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cts.Token);
             return response.IsSuccessStatusCode;
         }
         catch (Exception)
@@ -474,8 +476,9 @@ public static class SystemExtension
     {
         try
         {
+            using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(100));
             using var request = new HttpRequestMessage(HttpMethod.Head, url);
-            using var response = await Http.SendAsync(request);
+            using var response = await Http.SendAsync(request, cts.Token);
             return response.Content.Headers.ContentLength ?? 0;
         }
         catch (Exception)
