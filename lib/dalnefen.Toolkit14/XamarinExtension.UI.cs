@@ -293,8 +293,9 @@ public static partial class XamarinExtension
             list.ItemClick += (_, e) =>
             {
                 Close();
-                if (e.ClickedItem is ListViewItem { Tag: T picked }) onSelected?.Invoke(picked);
-                else if (e.ClickedItem is ListViewItem clicked && clicked.Tag == null) onSelected?.Invoke(default);
+                var clickedItem = e.ClickedItem as ListViewItem ?? list.Items.OfType<ListViewItem>().FirstOrDefault(i => Equals(i.Content, e.ClickedItem));
+                if (clickedItem is { Tag: T picked }) onSelected?.Invoke(picked);
+                else if (clickedItem is { } clicked && clicked.Tag == null) onSelected?.Invoke(default);
             };
             if (showCancel)
             {
