@@ -158,7 +158,8 @@ namespace WhisperUI
                     VM.GetXamlRootCallback = GetXamlRootCallback;
                     VM.Close();
                     VM.OutputFolderPath = OutputFolderPath;
-                    VM.PropertyChanged += (a, b) => RaisePropertyChanged(b.PropertyName);
+                    VM.PropertyChanged -= VM_PropertyChanged;
+                    VM.PropertyChanged += VM_PropertyChanged;
                     var file = await StorageFile.GetFileFromPathAsync(temp);
                     await VM.LoadAsync();
                     await VM.TryAddPhotoStorageItem(file);
