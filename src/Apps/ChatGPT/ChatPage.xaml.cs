@@ -63,8 +63,15 @@ public sealed partial class ChatPage : Page
 
                 Messages.Add(new MessageItem() { Message = input });
 
-                string result3 = await AskAsync(Messages.ToArray());
-                Messages.Add(new MessageItem() { Message = result3, IsSystemMessage = true });
+                try
+                {
+                    string result3 = await AskAsync(Messages.ToArray());
+                    Messages.Add(new MessageItem() { Message = result3, IsSystemMessage = true });
+                }
+                catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException)
+                {
+                    Messages.Add(new MessageItem() { Message = ex.Message, IsSystemMessage = true });
+                }
             }
         };
 
