@@ -133,7 +133,7 @@ public class ChatJobsTests
         AppGlobalSettings.AzureOpenAIEndpoint = server.BaseUrl;
         AppGlobalSettings.AzureOpenAIKey = "azure-key";
         AppGlobalSettings.AzureOpenAIDeploymentName = "gpt-4o-mini";
-        await AsksTheClientAsync<AzureAIGPTClient>(await LoadedChatAsync("AzureOpenAIChat"), "gpt-4o-mini", "1 message");   // the client sends the question alone
+        await AsksTheClientAsync<AzureAIGPTClient>(await LoadedChatAsync("AzureOpenAIChat"), "gpt-4o-mini", "3 messages");
     }
 
     [Fact]

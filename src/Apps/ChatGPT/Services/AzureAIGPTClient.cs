@@ -119,18 +119,9 @@ public class AzureAIGPTClient(ICustomEvent customEvent) : IGPTClient
             var requestMessage = new ChatMessage(ChatRole.User, prompt);
 
             _ChatCompletionsOptions.Messages.Add(requestMessage);
-            var options = new ChatCompletionsOptions
-            {
-                Messages = { requestMessage, },
-                Temperature = (float)AppGlobalSettings.XChatGPTChatLLMInferenceParamsTemperature,
-                MaxTokens = AppGlobalSettings.XChatGPTChatLLMInferenceParamsMaxTokens,
-                NucleusSamplingFactor = 0.95f,
-                FrequencyPenalty = 0,
-                PresencePenalty = 0,
-            };
             try
             {
-                var completion = (await this._client.GetChatCompletionsStreamingAsync(ModelName, options, cancellationToken)).Value;
+                var completion = (await this._client.GetChatCompletionsStreamingAsync(ModelName, _ChatCompletionsOptions, cancellationToken)).Value;
                 await foreach (var choice in completion.GetChoicesStreaming(cancellationToken))
                 await foreach (var word in choice.GetMessageStreaming(cancellationToken))
                 {
