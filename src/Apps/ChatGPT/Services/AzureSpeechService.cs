@@ -47,7 +47,7 @@ public class AzureSpeechService(ICustomEvent customEvent) : ISpeechClient
         string xml = $"""
                 <speak version='1.0' xml:lang='{st.Locale}'>
                     <voice xml:lang='{st.Locale}' xml:gender='{st.Gender}' name='{st.ShortName}'>
-                    {prompt}
+                    {System.Security.SecurityElement.Escape(prompt)}
                     </voice>
                 </speak>
                 """;
