@@ -56,10 +56,10 @@ internal class SimpleTSqlFormatter
             return sql;
 
         // Remove extra whitespace
-        sql = Regex.Replace(sql, @"\s+", " ").Trim();
+        sql = Regex.Replace(sql, @"'(?:[^']|'')*'|""[^""]*""|\[.*?\]|--[^\n]*|\s+", m => !char.IsWhiteSpace(m.Value[0]) ? m.Value : m.Value.Contains('\n') ? "\n" : " ").Trim();
 
         // Split by GO to handle multiple batches
-        var batches = Regex.Split(sql, @"\bGO\b", RegexOptions.IgnoreCase);
+        var batches = SplitBatches(sql);
         var formattedBatches = new List<string>();
 
         foreach (var batch in batches)
@@ -157,7 +157,7 @@ internal class SimpleTSqlFormatter
                 {
                     result.Append(" ");
                 }
-                result.Append(token);
+                result.Append(token.StartsWith("--") ? token + "\n" : token);
             }
         }
 
@@ -188,7 +188,7 @@ internal class SimpleTSqlFormatter
     private List<string> Tokenize(string sql)
     {
         var tokens = new List<string>();
-        var pattern = @"'[^']*'|""[^""]*""|\[.*?\]|--[^\n]*|\d+\.?\d*|[\w@#$]+|[(),;.=<>!+\-*/%]";
+        var pattern = @"'(?:[^']|'')*'|""[^""]*""|\[.*?\]|--[^\n]*|\d+\.?\d*|[\w@#$]+|>=|<=|<>|!=|!<|!>|[(),;.=<>!+\-*/%&|^~:]";
         var matches = Regex.Matches(sql, pattern);
 
         foreach (Match match in matches)
@@ -199,5 +199,20 @@ internal class SimpleTSqlFormatter
         }
 
         return tokens;
+    }
+
+    private static List<string> SplitBatches(string sql)
+    {
+        var batches = new List<string>();
+        int start = 0;
+        foreach (Match m in Regex.Matches(sql, @"'(?:[^']|'')*'|""[^""]*""|\[.*?\]|--[^\n]*|\bGO\b", RegexOptions.IgnoreCase))
+        {
+            if (!m.Value.Equals("GO", StringComparison.OrdinalIgnoreCase))
+                continue;
+            batches.Add(sql.Substring(start, m.Index - start));
+            start = m.Index + m.Length;
+        }
+        batches.Add(sql.Substring(start));
+        return batches;
     }
 }
