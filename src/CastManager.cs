@@ -151,7 +151,7 @@ public class CastManager : ICastManager
                      {
                          foreach (var item in GlobalApp.Finder.Devices)
                          {
-                             if (a.SplitChar("*", StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).LastOrDefault().Contains(item.Value))
+                             if (a.SplitChar("*", StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).LastOrDefault() == (item.Value + (AppGlobalSettings.ShowDeviceCode ? " - [" + item.P4 + "]" : string.Empty)).Trim())
                              {
                                  AppGlobalSettings.CurrentDevice = item.P4;
                                  AppGlobalSettings.CastToDevice = true;
