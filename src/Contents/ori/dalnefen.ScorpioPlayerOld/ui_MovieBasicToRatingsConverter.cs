@@ -18,9 +18,9 @@ public class MovieBasicToRatingsConverter : IValueConverter
     const string _metacritic = "Metacritic";
     async void Im_Tapped(object sender, TappedRoutedEventArgs e)
     {
-        if (!string.IsNullOrEmpty(_link))
+        if (sender is Image { Tag: string link } && !string.IsNullOrEmpty(link))
         {
-            await Windows.System.Launcher.LaunchUriAsync(new Uri($"https://www.imdb.com/title/{_link}"));
+            await Windows.System.Launcher.LaunchUriAsync(new Uri($"https://www.imdb.com/title/{link}"));
         }
     }
 
@@ -99,6 +99,7 @@ public class MovieBasicToRatingsConverter : IValueConverter
                         else { im.Source = new BitmapImage(new Uri("ms-appx:///Assets/ext/imdb_logo.jpg")); }
                     }
                     _link = (mbasic as IMovieBasic)!.IMDbId;
+                    im.Tag = _link;
                     im.Tapped += Im_Tapped;
                     var border = new Border()
                     {
