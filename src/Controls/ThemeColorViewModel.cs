@@ -17,9 +17,15 @@ public class ThemeColorViewModel : ViewModelBase
     {
         // Retrieve the theme change event
         _UISettings = new UISettings();
-        _UISettings.ColorValuesChanged += (a, b) => ReloadThemeColor();
+        _DispatcherQueue = Microsoft.UI.Dispatching.DispatcherQueue.GetForCurrentThread();
+        _UISettings.ColorValuesChanged += (a, b) =>
+        {
+            if (_DispatcherQueue == null) ReloadThemeColor();
+            else _DispatcherQueue.TryEnqueue(ReloadThemeColor);
+        };
     }
     private readonly UISettings _UISettings;
+    private readonly Microsoft.UI.Dispatching.DispatcherQueue _DispatcherQueue;
     public Func<XamlRoot> GetXamlRootCallback;
 
     public ApplicationTheme AppTheme => Application.Current.RequestedTheme;
