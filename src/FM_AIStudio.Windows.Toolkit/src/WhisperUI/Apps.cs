@@ -777,7 +777,7 @@ public static class CLIToolBox
         if (stableBody.speed > 0.0)
         {
             list.Add("--speed");
-            list.Add(stableBody.speed.ToString());
+            list.Add(stableBody.speed.ToString(CultureInfo.InvariantCulture));
         }
 
         if (stableBody.lang.IsNotEmptyItems())
