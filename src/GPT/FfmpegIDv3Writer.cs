@@ -26,8 +26,10 @@ namespace WhisperUI.Apps.WhisperUI {
 
             args.Add("-map");
             args.Add("0:0");
-            args.Add("-map");
-            args.Add("1:0");
+            if (artworkUrl.IsNotEmptyItems()) {
+                args.Add("-map");
+                args.Add("1:0");
+            }
             args.Add("-c");
             args.Add("copy");
 
@@ -43,9 +45,29 @@ namespace WhisperUI.Apps.WhisperUI {
                 args.Add("track=" + trackNumber);
             }
 
+            if (album.IsNotEmptyItems()) {
+                args.Add("-metadata");
+                args.Add("album=" + album);
+            }
+
+            if (year.IsNotEmptyItems()) {
+                args.Add("-metadata");
+                args.Add("date=" + year);
+            }
+
+            if (performers != null && performers.Length > 0) {
+                args.Add("-metadata");
+                args.Add("artist=" + string.Join("/", performers));
+            }
+
+            if (genres != null && genres.Length > 0) {
+                args.Add("-metadata");
+                args.Add("genre=" + string.Join("/", genres));
+            }
+
             args.Add(file.Path.Replace(".flac", ".m4a"));
 
-            await Cli.Wrap(YtDlpItemViewModel.ffmpeg)
+            var result = await Cli.Wrap(YtDlpItemViewModel.ffmpeg)
                     .WithArguments(args)
                     .WithStandardOutputPipe(PipeTarget.ToStringBuilder(stdOutBuffer))
                     .WithStandardErrorPipe(PipeTarget.ToStringBuilder(stdErrBuffer))
@@ -54,6 +76,10 @@ namespace WhisperUI.Apps.WhisperUI {
 
             _ = stdOutBuffer.ToString();
             _ = stdErrBuffer.ToString();
+
+            if (result.ExitCode != 0) {
+                throw new InvalidOperationException(stdErrBuffer.ToString());
+            }
 
 
         }
