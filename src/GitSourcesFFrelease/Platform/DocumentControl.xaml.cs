@@ -117,7 +117,7 @@ public sealed partial class DocumentControl : UserControl
                 }
                 var textBlock = new TextBlock()
                 {
-                    Text = innerHTML,
+                    Text = c.TextContent,
                     TextWrapping = TextWrapping.Wrap
                 };
                 foreach (var className in c.ClassList)
