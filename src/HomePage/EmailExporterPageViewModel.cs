@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System;
@@ -242,6 +243,8 @@ namespace WhisperUI
 
         // Email client
         private ImapClient _imapClient;
+        private readonly SemaphoreSlim _loadLock = new SemaphoreSlim(1, 1);
+        private List<EmailMessage> _loadedEmails = new List<EmailMessage>();
         private Windows.Security.Credentials.PasswordVault _passwordVault;
         
         public EmailExporterPageViewModel()
@@ -373,6 +376,7 @@ namespace WhisperUI
 
         private async Task LoadEmailsAsync()
         {
+            await _loadLock.WaitAsync();
             try
             {
                 if (_imapClient == null || !_imapClient.IsConnected)
@@ -394,16 +398,16 @@ namespace WhisperUI
                 if (UseDateRange && StartDate.HasValue && EndDate.HasValue)
                 {
                     query = SearchQuery.DeliveredAfter(StartDate.Value.DateTime)
-                           .And(SearchQuery.DeliveredBefore(EndDate.Value.DateTime));
+                           .And(SearchQuery.DeliveredBefore(EndDate.Value.DateTime.AddDays(1)));
                 }
 
                 var uids = await folder.SearchAsync(query);
                 
                 var emails = new List<EmailMessage>();
                 
-                // Limit to first 100 emails for performance
+                // Limit to most recent 100 emails for performance
                 int count = Math.Min(uids.Count, 100);
-                for (int i = 0; i < count; i++)
+                for (int i = uids.Count - count; i < uids.Count; i++)
                 {
                     var message = await folder.GetMessageAsync(uids[i]);
                     emails.Add(new EmailMessage
@@ -421,7 +425,8 @@ namespace WhisperUI
 
                 await folder.CloseAsync(expunge: false);
                 
-                Emails = new ObservableCollection<EmailMessage>(emails.OrderByDescending(e => e.Date));
+                _loadedEmails = emails.OrderByDescending(e => e.Date).ToList();
+                Emails = new ObservableCollection<EmailMessage>(_loadedEmails);
                 StatusMessage = $"Loaded {emails.Count} emails";
             }
             catch (Exception ex)
@@ -431,6 +436,7 @@ namespace WhisperUI
             finally
             {
                 ShowProgress = false;
+                _loadLock.Release();
             }
         }
 
@@ -445,7 +451,7 @@ namespace WhisperUI
                 }
 
                 // Filter loaded emails
-                var filtered = Emails.Where(e => 
+                var filtered = _loadedEmails.Where(e => 
                     e.Subject.Contains(SearchText, StringComparison.OrdinalIgnoreCase) ||
                     e.From.Contains(SearchText, StringComparison.OrdinalIgnoreCase) ||
                     e.Body.Contains(SearchText, StringComparison.OrdinalIgnoreCase))
@@ -651,7 +657,7 @@ namespace WhisperUI
                     ctx.WriteTag(writer, false);
                     foreach (var attribute in ctx.Attributes)
                     {
-                        var value = attribute.Value?.Trim() ?? string.Empty;
+                        var value = new string((attribute.Value ?? string.Empty).Where(c => !char.IsWhiteSpace(c) && !char.IsControl(c)).ToArray());
                         if (attribute.Name.StartsWith("on", StringComparison.OrdinalIgnoreCase) ||
                             value.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) ||
                             value.StartsWith("vbscript:", StringComparison.OrdinalIgnoreCase))
