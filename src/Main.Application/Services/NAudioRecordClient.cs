@@ -62,7 +62,17 @@ public class NAudioRecordClient : IRecordClient, IDisposable
             }
 
 
-            waveIn.StartRecording();
+            try
+            {
+                waveIn.StartRecording();
+            }
+            catch
+            {
+                writer.Dispose();
+                writer = null;
+                waveIn.Dispose();
+                throw;
+            }
         }
         else
         {
