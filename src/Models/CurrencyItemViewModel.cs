@@ -122,7 +122,7 @@ public class CurrencyRowItem : ViewModelBase
                 }
                 
                 // 防止除零
-                if (cleaned.Contains("/0")) 
+                if (Regex.IsMatch(cleaned, @"/0+(\.0*)?(?![\d.])")) 
                 {
                     return _lastValidValue;
                 }
