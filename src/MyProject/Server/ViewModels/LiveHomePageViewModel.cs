@@ -391,6 +391,7 @@ namespace WhisperUI
                     SelectedOption = folders.Select(c => new FileInfo(c)).OrderBy(c => c.Length).Select(c => c.Name).FirstOrDefault();
                 }
             }
+            Runtimes.Clear();
             if (AppGlobalSettings.IsSkiaMacOSApp)
             {
                 Runtimes.AddRange("Metal".AsArrayEX());
@@ -409,8 +410,10 @@ namespace WhisperUI
                     if (dict.IsNotEmptyItems())
                     {
                         _dict_SourceLanguages = dict;
+                        var savedSourceLanguage = AppGlobalSettings.WhisperSourceLanguage;
+                        SourceLanguages.Clear();
                         SourceLanguages.AddRange(dict.Values);
-                        SelectedSourceLanguage = dict.TryGetValue(AppGlobalSettings.WhisperSourceLanguage).IfEmptyUse("Auto");
+                        SelectedSourceLanguage = dict.TryGetValue(savedSourceLanguage).IfEmptyUse("Auto");
                     }
                 }
             }
