@@ -146,7 +146,7 @@ public static class NativeResource
     {
         get
         {
-            var folder = Path.Combine(ApplicationData.Current.LocalCacheFolder.Path, "wwwroot");
+            var folder = Path.Combine(LocalCacheFolder, "wwwroot");
             if (!Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
             return folder;
@@ -309,7 +309,7 @@ public static class NativeResource
             if(gguffile is null)
                 if (Debugger.IsAttached)
                     Debugger.Break();
-            var tt = Path.Combine(AppGlobalSettings.LlamaModelsFolder, new FileInfo(gguffile).Name);
+            var tt = gguffile is null ? null : Path.Combine(AppGlobalSettings.LlamaModelsFolder, new FileInfo(gguffile).Name);
             if(!File.Exists(tt))
                 if (Debugger.IsAttached)
                     Debugger.Break();
