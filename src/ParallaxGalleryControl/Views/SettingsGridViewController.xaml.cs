@@ -160,6 +160,7 @@ namespace ParallaxGalleryControl
 				try {
 
 					var data = _group.Settings.SelectMany(c => c.Items).ToArray();
+					ItemsQueue = new Queue<SetttingsGroup.Item>(data.Skip(20));
 					Items.Clear();
 					foreach(var item in data.Take(20)) {
 						try {
