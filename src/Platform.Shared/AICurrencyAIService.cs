@@ -90,7 +90,7 @@ Do NOT provide investment advice or predict future rates.";
             string response = await this.chatbotService.SendCompletionAsync(
                 question,
                 systemMessage,
-                requestJsonFormat: true);
+                requestJsonFormat: false);
 
             op.AddUpdate("response_length", (response?.Length ?? 0).ToString());
 
@@ -124,7 +124,7 @@ Do NOT provide investment advice or predict future rates.";
             string response = await this.chatbotService.SendCompletionAsync(
                 input,
                 systemMessage,
-                requestJsonFormat: true);
+                requestJsonFormat: false);
 
             op.AddUpdate("response_length", (response?.Length ?? 0).ToString());
 
