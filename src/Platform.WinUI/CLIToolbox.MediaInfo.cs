@@ -239,7 +239,7 @@ public class MediaInfoPageViewModel : ViewModelBase
                                 var subtitles = model?.GetJObjectValueByPath("subtitles");
                                 if (subtitles is not null)
                                 {
-                                    var subCaps = subtitles.Properties().SelectMany(c => c.Value.ToString().FromJSONObject<(string url, string ext, string name)[]>(new (string url, string ext, string name)[] { new(string.Empty, string.Empty, string.Empty) })).Where(c => c.ext == "vtt").ToArray();
+                                    var subCaps = subtitles.Properties().SelectMany(c => c.Value.OfType<JObject>().Select(t => (url: (string)t["url"], ext: (string)t["ext"], name: (string)t["name"]))).Where(c => c.ext == "vtt").ToArray();
 
                                     op.AddUpdate("subCaps", subCaps.Length.ToString());
 
@@ -253,7 +253,7 @@ public class MediaInfoPageViewModel : ViewModelBase
                                 var autoSubtitles = model?.GetJObjectValueByPath("automatic_captions");
                                 if (autoSubtitles is not null)
                                 {
-                                    var autoCaps = autoSubtitles.Properties().SelectMany(c => c.Value.ToString().FromJSONObject<(string url, string ext, string name, string protocol)[]>(new (string url, string ext, string name, string protocol)[] { new(string.Empty, string.Empty, string.Empty, string.Empty) })).Where(c => !c.protocol.IsEqualToInsensitive("m3u8_native")).Where(c => c.ext == "vtt").ToArray();
+                                    var autoCaps = autoSubtitles.Properties().SelectMany(c => c.Value.OfType<JObject>().Select(t => (url: (string)t["url"], ext: (string)t["ext"], name: (string)t["name"], protocol: (string)t["protocol"] ?? string.Empty))).Where(c => !c.protocol.IsEqualToInsensitive("m3u8_native")).Where(c => c.ext == "vtt").ToArray();
 
                                     op.AddUpdate("autoCaps", autoCaps.Length.ToString());
 
