@@ -8,7 +8,7 @@ namespace WhisperUI
     {
         public static void ChangeTitleBarTheme()
         {
-            var appView = Windows.UI.ViewManagement.ApplicationView.GetForCurrentView();
+            var appView = App.MainWindow.AppWindow;
             if (AppGlobalSettings.UseDarkTheme)
             {
                 appView.TitleBar.BackgroundColor = Microsoft.UI.Colors.Transparent;
