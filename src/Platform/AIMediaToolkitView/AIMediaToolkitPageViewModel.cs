@@ -761,6 +761,7 @@ namespace WhisperUI
                 };
 
                 process.Start();
+                await process.StandardError.ReadToEndAsync();
                 await process.WaitForExitAsync();
 
                 if (File.Exists(thumbnailPath))
