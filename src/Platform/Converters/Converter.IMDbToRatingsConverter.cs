@@ -40,7 +40,7 @@ public class IMDbToRatingsConverter : IValueConverter
 					VerticalAlignment = VerticalAlignment.Top
 				};
 				image.SetImageSource(XamarinExtension.imdbBits);
-				_link = titleRatings.IMDbId;
+				stackPanel.Tag = titleRatings.IMDbId;
 				stackPanel.Tapped += Im_Tapped;
 				stackPanel.Children.Add(image);
 				stackPanel.Children.Add(new TextBlock
@@ -61,7 +61,7 @@ public class IMDbToRatingsConverter : IValueConverter
 					VerticalAlignment = VerticalAlignment.Top
 				};
 				image2.SetImageSource(XamarinExtension.rottenBits);
-				_link = titleRatings.IMDbId;
+				stackPanel.Tag = titleRatings.IMDbId;
 				if (rating == null)
 				{
 					stackPanel.Tapped += Im_Tapped;
@@ -108,9 +108,10 @@ public class IMDbToRatingsConverter : IValueConverter
 
 	private async void Im_Tapped(object sender, TappedRoutedEventArgs e)
 	{
-		if (!string.IsNullOrEmpty(_link))
+		string link = (sender as FrameworkElement)?.Tag as string;
+		if (!string.IsNullOrEmpty(link))
 		{
-			await Windows.System.Launcher.LaunchUriAsync(new Uri("https://www.imdb.com/title/" + _link));
+			await Windows.System.Launcher.LaunchUriAsync(new Uri("https://www.imdb.com/title/" + link));
 		}
 	}
 
