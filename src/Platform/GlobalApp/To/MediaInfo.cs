@@ -203,7 +203,7 @@ public class MediaInfoFileItem : ViewModelBase
                 var size = bit_rate?.Value.AsDouble() ?? 0;
                 if (size > 0)
                 {
-                    bit_rate.Value = ByteSize.FromBytes(size).Per(TimeSpan.FromSeconds(1)).Humanize("#.##", TimeUnit.Second);
+                    bit_rate.Value = ByteSize.FromBytes(size / 8).Per(TimeSpan.FromSeconds(1)).Humanize("#.##", TimeUnit.Second);
                 }
             }
 
