@@ -66,7 +66,7 @@ public sealed partial class DialogControl : Microsoft.UI.Xaml.Controls.UserContr
         base.Unloaded += BlurSheetControl_Unloaded;
     }
 
-    public bool NeedDispather => !base.Dispatcher!.HasThreadAccess;
+    public bool NeedDispather => !base.DispatcherQueue!.HasThreadAccess;
 
     void BlurSheetControl_Unloaded(object sender, RoutedEventArgs e)
     {
@@ -105,6 +105,7 @@ public sealed partial class DialogControl : Microsoft.UI.Xaml.Controls.UserContr
 
     private async void ContentDialog_PrimaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
+        var deferral = args?.GetDeferral();
         try
         {
             var app = IOC.Container.GetInstance<IAppSettings>();
@@ -129,6 +130,10 @@ public sealed partial class DialogControl : Microsoft.UI.Xaml.Controls.UserContr
         catch (Exception e)
         {
             e.TrackError();
+        }
+        finally
+        {
+            deferral?.Complete();
         }
     }
 
