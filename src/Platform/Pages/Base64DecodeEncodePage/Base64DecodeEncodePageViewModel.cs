@@ -34,6 +34,7 @@ namespace WhisperUI
                     _inputText = value;
                     _isBinaryMode = false; // إعادة تعيين الوضع الثنائي
                     _binaryInputData = null; // مسح البيانات الثنائية
+                    _lastDecodedBytes = null;
                     
                     // عرض أول 100K حرف فقط
                     if (!string.IsNullOrEmpty(value) && value.Length > MAX_DISPLAY_CHARS)
@@ -131,6 +132,7 @@ namespace WhisperUI
         public void SetBinaryInput(byte[] data, string fileName)
         {
             _binaryInputData = data;
+            _lastDecodedBytes = null;
             _loadedFileName = fileName;
             _isBinaryMode = true;
             
@@ -264,7 +266,7 @@ namespace WhisperUI
         {
             _isBinaryMode = false; // إعادة تعيين الوضع الثنائي
             _binaryInputData = null;
-            var temp = InputText;
+            var temp = _fullInputText;
             InputText = OutputText;
             OutputText = temp;
         }
