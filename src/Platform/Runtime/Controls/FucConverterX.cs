@@ -226,6 +226,11 @@ namespace ParallaxGalleryControl
                                     }
                                 }
 
+                                if (collection.Count == 0 && _default != null)
+                                {
+                                    collection.Add(_default);
+                                }
+
                                 var val = collection.FirstOrDefault().Clone();
 
                                 val.Key = string.Join(',', collection.Select(c => c.Key));
