@@ -127,6 +127,7 @@ namespace WhisperUI.Services.DatabaseProviders
                             JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE pt
                                 ON pk.CONSTRAINT_NAME = pt.CONSTRAINT_NAME
                                 AND pk.TABLE_SCHEMA = pt.TABLE_SCHEMA
+                                AND cu.ORDINAL_POSITION = pt.ORDINAL_POSITION
                         ) fk ON c.TABLE_SCHEMA = fk.TABLE_SCHEMA AND c.TABLE_NAME = fk.TABLE_NAME AND c.COLUMN_NAME = fk.COLUMN_NAME
                         WHERE c.TABLE_SCHEMA = @SchemaName AND c.TABLE_NAME = @TableName
                         ORDER BY c.ORDINAL_POSITION", connection);
