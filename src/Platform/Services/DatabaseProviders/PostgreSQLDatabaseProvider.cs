@@ -91,7 +91,7 @@ public class PostgreSQLDatabaseProvider : IDatabaseProvider
                             c.column_default,
                             CASE WHEN pk.column_name IS NOT NULL THEN 'PK' ELSE '' END AS is_primary_key,
                             CASE WHEN fk.column_name IS NOT NULL THEN
-                                'FK -> ' || fk.foreign_table_schema || '.' || fk.foreign_table_name || '.' || fk.foreign_column_name
+                                'FK -> ' || fk.foreign_ref
                             ELSE '' END AS foreign_key_ref
                         FROM information_schema.columns c
                         LEFT JOIN (
@@ -107,17 +107,20 @@ public class PostgreSQLDatabaseProvider : IDatabaseProvider
                                 kcu.table_schema,
                                 kcu.table_name,
                                 kcu.column_name,
-                                ccu.table_schema AS foreign_table_schema,
-                                ccu.table_name AS foreign_table_name,
-                                ccu.column_name AS foreign_column_name
+                                string_agg(ccu.table_schema || '.' || ccu.table_name || '.' || ccu.column_name, ', ') AS foreign_ref
                             FROM information_schema.table_constraints tc
                             JOIN information_schema.key_column_usage kcu
                                 ON tc.constraint_name = kcu.constraint_name
                                 AND tc.table_schema = kcu.table_schema
-                            JOIN information_schema.constraint_column_usage ccu
-                                ON ccu.constraint_name = tc.constraint_name
-                                AND ccu.table_schema = tc.table_schema
+                            JOIN information_schema.referential_constraints rc
+                                ON rc.constraint_name = tc.constraint_name
+                                AND rc.constraint_schema = tc.table_schema
+                            JOIN information_schema.key_column_usage ccu
+                                ON ccu.constraint_name = rc.unique_constraint_name
+                                AND ccu.constraint_schema = rc.unique_constraint_schema
+                                AND ccu.ordinal_position = kcu.position_in_unique_constraint
                             WHERE tc.constraint_type = 'FOREIGN KEY'
+                            GROUP BY kcu.table_schema, kcu.table_name, kcu.column_name
                         ) fk ON c.table_schema = fk.table_schema AND c.table_name = fk.table_name AND c.column_name = fk.column_name
                         WHERE c.table_schema = @SchemaName AND c.table_name = @TableName
                         ORDER BY c.ordinal_position", connection);
@@ -311,7 +314,14 @@ public class PostgreSQLDatabaseProvider : IDatabaseProvider
         // Get column names
         for (int i = 0; i < reader.FieldCount; i++)
         {
-            columns.Add(reader.GetName(i));
+            var name = reader.GetName(i);
+            var uniqueName = name;
+            int suffix = 1;
+            while (columns.Contains(uniqueName))
+            {
+                uniqueName = $"{name}_{suffix++}";
+            }
+            columns.Add(uniqueName);
         }
 
         // Get rows
