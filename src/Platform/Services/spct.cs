@@ -30,11 +30,11 @@ public class SPRCSocketRemoteService : IRemoteService
 
     public void SendTogglePlayPause()
     {
-        Execute(JsonConvert.SerializeObject(new SPRCPayload() { Command = SPRCCommand.SendTogglePlayPause }));
+        Execute(JsonConvert.SerializeObject(new SPRCPayload() { Command = SPRCCommand.SendTogglePlayPause }), _serverIP);
     }
     public void SendGetPlayList()
     {
-        Execute(JsonConvert.SerializeObject(new SPRCPayload() { Command = SPRCCommand.SendGetPlayList }));
+        Execute(JsonConvert.SerializeObject(new SPRCPayload() { Command = SPRCCommand.SendGetPlayList }), _serverIP);
     }
     public void SendCmd(string cmd)
     {
@@ -46,11 +46,11 @@ public class SPRCSocketRemoteService : IRemoteService
     }
     public void SendCmd(SPRCPayload payload, string ip = null)
     {
-        Execute(JsonConvert.SerializeObject(payload), ip);
+        Execute(JsonConvert.SerializeObject(payload), ip ?? _serverIP);
     }
     public void SendCmd(string json, string ip = null)
     {
-        Execute(json, ip);
+        Execute(json, ip ?? _serverIP);
     }
 
     static void ExecuteCommand(string ip, string json)
