@@ -89,6 +89,7 @@ public class AICocktailsEssentialsPageViewModel : ViewModelBase
     }
     
     private bool _isFiltering = false;
+    private int _searchVersion;
     public bool IsFiltering
     {
         get => _isFiltering;
@@ -261,6 +262,7 @@ public class AICocktailsEssentialsPageViewModel : ViewModelBase
 
     private async void ApplySearchAnimated()
     {
+        var version = ++_searchVersion;
         IsFiltering = true;
         
         var query = SearchText?.Trim().ToLowerInvariant() ?? "";
@@ -287,6 +289,7 @@ public class AICocktailsEssentialsPageViewModel : ViewModelBase
         {
             await Task.Delay(150);
         }
+        if (version != _searchVersion) return;
         
         // Clear the collection
         FilteredCocktails.Clear();
