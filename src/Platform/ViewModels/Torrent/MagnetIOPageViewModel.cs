@@ -25,6 +25,8 @@ public class MagnetIOPageViewModel : dalnefen.Toolkit14.ViewModelBase
     private string _generatedMagnetLink = string.Empty;
     private bool _isCopyButtonGreen;
     private bool _isBusy;
+    private long _exactSizeBytes;
+    private string _exactSizeText;
     #endregion
 
     #region Props
@@ -284,6 +286,9 @@ public class MagnetIOPageViewModel : dalnefen.Toolkit14.ViewModelBase
         {
             var queryPart = input.Substring(8);
             var parameters = ParseQueryString(queryPart);
+            DisplayName = string.Empty;
+            FileSize = string.Empty;
+            Trackers = string.Empty;
 
             if (parameters.TryGetValue("xt", out var xtValues))
             {
@@ -311,7 +316,7 @@ public class MagnetIOPageViewModel : dalnefen.Toolkit14.ViewModelBase
             {
                 if (long.TryParse(xlValues[0], out var fileSizeBytes))
                 {
-                    FileSize = FormatFileSize(fileSizeBytes);
+                    SetFileSizeBytes(fileSizeBytes);
                 }
                 else
                 {
@@ -355,7 +360,7 @@ public class MagnetIOPageViewModel : dalnefen.Toolkit14.ViewModelBase
 
         if (IncludeSize && !string.IsNullOrWhiteSpace(FileSize))
         {
-            var fileSizeBytes = ParseFileSize(FileSize);
+            var fileSizeBytes = FileSize == _exactSizeText ? _exactSizeBytes : ParseFileSize(FileSize);
             if (fileSizeBytes > 0)
             {
                 magnetBuilder.Append("&xl=");
@@ -467,14 +472,12 @@ public class MagnetIOPageViewModel : dalnefen.Toolkit14.ViewModelBase
                 if (!string.IsNullOrEmpty(torrentData.InfoHash))
                     InfoHash = torrentData.InfoHash;
 
-                if (!string.IsNullOrEmpty(torrentData.Name))
-                    DisplayName = torrentData.Name;
+                DisplayName = torrentData.Name ?? string.Empty;
 
                 if (torrentData.Length > 0)
-                    FileSize = FormatFileSize(torrentData.Length);
+                    SetFileSizeBytes(torrentData.Length);
 
-                if (torrentData.Trackers.Count > 0)
-                    Trackers = string.Join("\n", torrentData.Trackers);
+                Trackers = string.Join("\n", torrentData.Trackers);
 
                 GenerateMagnetLink();
             }
@@ -593,6 +596,13 @@ public class MagnetIOPageViewModel : dalnefen.Toolkit14.ViewModelBase
         }
 
         return $"{size:0.##} {sizes[order]}";
+    }
+
+    private void SetFileSizeBytes(long bytes)
+    {
+        _exactSizeBytes = bytes;
+        _exactSizeText = FormatFileSize(bytes);
+        FileSize = _exactSizeText;
     }
 
     private long ParseFileSize(string sizeString)
