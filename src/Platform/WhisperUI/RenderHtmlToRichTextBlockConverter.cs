@@ -17,7 +17,7 @@ public class RenderHtmlToRichTextBlockConverter
         var doc = new HtmlDocument();
         doc.LoadHtml(htmlContent);
         var paragraph = RichTextFactory.CreateParagraph();
-        ProcessHtmlNode(doc.DocumentNode.ChildNodes.FirstOrDefault(), GetFirstStyleHtmlNode(doc.DocumentNode), paragraph);
+        ProcessHtmlNode(doc.DocumentNode, GetFirstStyleHtmlNode(doc.DocumentNode), paragraph);
         blocks.AddParagraph(paragraph);
         return blocks;
     }
@@ -26,7 +26,8 @@ public class RenderHtmlToRichTextBlockConverter
     {
         foreach (var child in node.ChildNodes)
         {
-            if (child.Name == "span")
+            var textOnly = child.ChildNodes.All(n => n.Name == "#text");
+            if (child.Name == "span" && textOnly)
             {
                 var run = new Run { Text = HtmlEntity.DeEntitize(child.InnerText) };
                 if (child.Attributes.Contains("style"))
@@ -42,10 +43,10 @@ public class RenderHtmlToRichTextBlockConverter
                 ApplyStyleToRun(run, baseStyle);
                 paragraph.AddInlineRun(run);
             }
-
-            if (child.ChildNodes.Any() && (child.ChildNodes.Count != 1 || child.FirstChild.Name != "#text"))
+            else if (child.ChildNodes.Any())
             {
-                ProcessHtmlNode(child, baseStyle, paragraph);
+                var childStyle = child.Name == "span" && child.Attributes.Contains("style") ? child.Attributes["style"].Value : baseStyle;
+                ProcessHtmlNode(child, childStyle, paragraph);
             }
         }
     }
@@ -114,9 +115,17 @@ public class RenderHtmlToRichTextBlockConverter
     private Color ColorFromHex(string hex)
     {
         hex = hex.Replace("#", string.Empty);
+        if (hex.Length == 3)
+        {
+            hex = string.Concat(hex.Select(c => new string(c, 2)));
+        }
         if (hex.Length == 6)
         {
             hex = "FF" + hex;
+        }
+        if (hex.Length < 8)
+        {
+            return Microsoft.UI.Colors.Black;
         }
         var a = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
         var r = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
