@@ -8,7 +8,7 @@ namespace WhisperUI;
 public class RuntimeService
 {
     public static readonly Dictionary<string, string> RuntimeFlags = new Dictionary<string, string>();
-    public static readonly Dictionary<string, string> RuntimeConfigs = new Dictionary<string, string>();
+    public static Dictionary<string, string> RuntimeConfigs = new Dictionary<string, string>();   // Refresh swaps in a whole new copy, as other threads read it
 
     public static bool HasFlag(string key, string value)
     {
@@ -95,10 +95,12 @@ public class RuntimeService
             var runtimeConfigs = GetRuntimeConfigs(RuntimeConfigs.ToDictionary(c => c.Key, c => c.Value.GetStringStableHashCode().ToString()), userId, false);
             if (runtimeConfigs.IsNotEmptyItems())
             {
+                var configs = new Dictionary<string, string>(RuntimeConfigs);
                 foreach (var item in runtimeConfigs)
                 {
-                    RuntimeConfigs[item.Key] = item.Value;
+                    configs[item.Key] = item.Value;
                 }
+                RuntimeConfigs = configs;
             }
         }
         catch (Exception)
