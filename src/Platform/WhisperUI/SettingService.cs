@@ -75,7 +75,7 @@ public class SettingService
     /// </summary>
     public static void SetDateTime(string key, DateTime value)
     {
-        Set(key, value.ToString("yyyyMMddHHmmss"));
+        Set(key, value.ToString("yyyyMMddHHmmss", new CultureInfo("en-US")));
     }
 
     /// <summary>
