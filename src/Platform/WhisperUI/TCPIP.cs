@@ -94,7 +94,8 @@ namespace WhisperUI
                         var writer = new dalnefen.ScorpioPlayer.Core.BinaryWriter2(stream);
                         FileStream fs = null;
                         BinaryReader fileReader = null;
-
+                        try
+                        {
                         var pr = 0;
                         while ((pr = reader.ReadInt32()) != 0)
                         {
@@ -192,7 +193,7 @@ namespace WhisperUI
                                     var sf = JsonConvert.DeserializeObject<dalnefen.ScorpioPlayer.Core.ScorpioServerFile>(json);
 
                                     // fp use full path 
-                                    if (sf.FullName is not null) fs = new FileInfo(sf.FullName).OpenRead();
+                                    if (sf.FullName is not null) fs = IsUnderBasePath(sf.FullName) ? new FileInfo(sf.FullName).OpenRead() : throw new UnauthorizedAccessException(sf.FullName);
                                     else if (string.IsNullOrEmpty(sf.Folder) == false) fs = Directory.GetDirectories(ViewModel.BasePath).Select(c => new DirectoryInfo(c)).First(c => c.Name == sf.Folder).GetFiles().First(c => c.Name == sf.Name).OpenRead();
                                     else fs = Directory.GetFiles(ViewModel.BasePath).Select(c => new FileInfo(c)).First(c => c.Name == sf.Name).OpenRead();
 
@@ -203,7 +204,7 @@ namespace WhisperUI
                                     var template = reader.ReadString(ref bytesIn);
                                     var sf = JsonConvert.DeserializeObject<dalnefen.ScorpioPlayer.Core.ScorpioServerFile>(template);
                                     IEnumerable<FileInfo> result = default;
-                                    if (sf.FullName is not null) result = new FileInfo(sf.FullName).Directory.GetFiles().Where(c => c.Name.Contains(sf.Name.Replace(sf.FileType, string.Empty))).Where(c => c.Extension.IsSubtitleType());
+                                    if (sf.FullName is not null) result = IsUnderBasePath(sf.FullName) ? new FileInfo(sf.FullName).Directory.GetFiles().Where(c => c.Name.Contains(sf.Name.Replace(sf.FileType, string.Empty))).Where(c => c.Extension.IsSubtitleType()) : Enumerable.Empty<FileInfo>();
                                     else if (string.IsNullOrEmpty(sf.Folder) == false) result = Directory.GetDirectories(ViewModel.BasePath).Select(c => new DirectoryInfo(c)).First(c => c.Name == sf.Folder).GetFiles().Where(c => c.Name.Contains(sf.Name.Replace(sf.FileType, string.Empty))).Where(c => c.Extension.IsSubtitleType());
                                     else result = Directory.GetFiles(ViewModel.BasePath).Select(c => new FileInfo(c)).Where(c => c.Name.Contains(sf.Name.Replace(sf.FileType, string.Empty))).Where(c => c.Extension.IsSubtitleType());
 
@@ -228,7 +229,7 @@ namespace WhisperUI
                                 case dalnefen.ScorpioPlayer.Core.SocketAction.Get_Folders_Info2:
                                 {
                                     var folderName = reader.ReadString(ref bytesIn);
-                                    var data = JsonConvert.SerializeObject(Directory.GetDirectories(folderName).Select(c => dalnefen.ScorpioPlayer.Core.MediaServer.EX.GetScorpioServerFolder(c)).Where(c => c is not null));
+                                    var data = JsonConvert.SerializeObject((IsUnderBasePath(folderName) ? Directory.GetDirectories(folderName) : Array.Empty<string>()).Select(c => dalnefen.ScorpioPlayer.Core.MediaServer.EX.GetScorpioServerFolder(c)).Where(c => c is not null));
                                     writer.Write(data, ref bytesOut);
                                     writer.Flush();
                                     break;
@@ -237,7 +238,7 @@ namespace WhisperUI
                                 case dalnefen.ScorpioPlayer.Core.SocketAction.Get_Files_Info:
                                 {
                                     var str = reader.ReadString(ref bytesIn);
-                                    if (Directory.Exists(str)) // str is parent full fold name
+                                    if (Directory.Exists(str) && IsUnderBasePath(str)) // str is parent full fold name
                                     {
                                         var folderName = new DirectoryInfo(str);
                                         var data = JsonConvert.SerializeObject(Directory.GetFiles(str).Select(c => new FileInfo(c)).Select(c => new dalnefen.ScorpioPlayer.Core.ScorpioServerFile
@@ -274,6 +275,12 @@ namespace WhisperUI
                             }
                         }
                         WriteLine($"session #{Task.CurrentId} disconnected.");
+                        }
+                        finally
+                        {
+                            fs?.Dispose();
+                            client.Dispose();
+                        }
                     });
                 }
             }
@@ -308,5 +315,12 @@ namespace WhisperUI
         }
 
         private void WriteLine(string v) => IoCContainer.Instancce.GetInstance<IMessageHub>().WriteLine(GetType().FullName, v);
+
+        private bool IsUnderBasePath(string path)
+        {
+            var root = Path.GetFullPath(BasePath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var full = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
     }
 }
