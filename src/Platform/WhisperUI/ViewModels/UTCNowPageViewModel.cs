@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using dalnefen.Toolkit14;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -184,22 +185,22 @@ namespace WhisperUI
                 return formatName switch
                 {
                     // UTC Formats
-                    "UTC" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss") + "Z",
-                    "ISO-8601" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss") + "+0000",
+                    "UTC" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "Z",
+                    "ISO-8601" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "+0000",
                     
                     // RFC Formats
-                    "RFC 2822" => utcTime.ToString("ddd, dd MMM yyyy HH:mm:ss") + " +0000",
-                    "RFC 850" => utcTime.ToString("dddd, dd-MMM-yy HH:mm:ss") + " UTC",
-                    "RFC 1036" => utcTime.ToString("ddd, dd MMM yy HH:mm:ss") + " +0000",
-                    "RFC 1123" => utcTime.ToString("ddd, dd MMM yyyy HH:mm:ss") + " +0000",
-                    "RFC 822" => utcTime.ToString("ddd, dd MMM yy HH:mm:ss") + " +0000",
-                    "RFC 3339" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss") + "+00:00",
+                    "RFC 2822" => utcTime.ToString("ddd, dd MMM yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " +0000",
+                    "RFC 850" => utcTime.ToString("dddd, dd-MMM-yy HH:mm:ss", CultureInfo.InvariantCulture) + " UTC",
+                    "RFC 1036" => utcTime.ToString("ddd, dd MMM yy HH:mm:ss", CultureInfo.InvariantCulture) + " +0000",
+                    "RFC 1123" => utcTime.ToString("ddd, dd MMM yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " +0000",
+                    "RFC 822" => utcTime.ToString("ddd, dd MMM yy HH:mm:ss", CultureInfo.InvariantCulture) + " +0000",
+                    "RFC 3339" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "+00:00",
                     
                     // Special Formats
-                    "ATOM" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss") + "+00:00",
-                    "COOKIE" => utcTime.ToString("dddd, dd-MMM-yyyy HH:mm:ss") + " UTC",
-                    "RSS" => utcTime.ToString("ddd, dd MMM yyyy HH:mm:ss") + " +0000",
-                    "W3C" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss") + "+00:00",
+                    "ATOM" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "+00:00",
+                    "COOKIE" => utcTime.ToString("dddd, dd-MMM-yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " UTC",
+                    "RSS" => utcTime.ToString("ddd, dd MMM yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " +0000",
+                    "W3C" => utcTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "+00:00",
                     
                     // Legacy Formats
                     "Unix Epoch" => ((long)(utcTime - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds).ToString(),
