@@ -77,7 +77,7 @@ namespace WhisperUI.Apps.WhisperUI
                 StorageFile file = await savePicker.PickSaveFileAsync();
                 if (file != null)
                 {
-                    File.Move(SelectedItem.NewPath.IfEmptyUse(SelectedItem.Path), file.Path, true);
+                    File.Copy(SelectedItem.NewPath.IfEmptyUse(SelectedItem.Path), file.Path, true);
                 }
             }
             );
