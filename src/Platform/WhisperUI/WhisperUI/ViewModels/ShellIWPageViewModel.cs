@@ -102,8 +102,8 @@ public class ShellIWPageViewModel : ViewModelBase
     {
         if (!Navigation.TryGoBack())
         {
-            Frame? rootFrame = Window.Current.Content as Frame;
-            if (rootFrame.CanGoBack)
+            Frame? rootFrame = Window.Current?.Content as Frame;
+            if (rootFrame != null && rootFrame.CanGoBack)
             {
                 rootFrame.GoBack();
             }
