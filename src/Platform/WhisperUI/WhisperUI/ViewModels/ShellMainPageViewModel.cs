@@ -109,8 +109,8 @@ public class ShellMainPageViewModel : ViewModelBase
     {
         if (!Navigation.TryGoBack())
         {
-            Frame? rootFrame = Window.Current.Content as Frame;
-            if (rootFrame.CanGoBack)
+            Frame? rootFrame = Window.Current?.Content as Frame;
+            if (rootFrame != null && rootFrame.CanGoBack)
             {
                 rootFrame.GoBack();
             }
