@@ -52,7 +52,7 @@ public sealed partial class SoftDeckPluginWebsiteControl : UserControl, ISoftDec
 
     public async Task ExecuteAsync()
     {
-        if (Uri.TryCreate(Link, UriKind.RelativeOrAbsolute, out var uri))
+        if (Uri.TryCreate(Link, UriKind.Absolute, out var uri) || Uri.TryCreate("https://" + Link, UriKind.Absolute, out uri))
             await Launcher.LaunchUriAsync(uri);
     }
 
