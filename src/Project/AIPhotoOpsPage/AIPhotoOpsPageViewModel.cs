@@ -431,6 +431,10 @@ namespace WhisperUI
                     }
 
                     _currentOutputIndex = 0;
+                    RaisePropertyChanged(nameof(CurrentOutputIndex));
+                    RaisePropertyChanged(nameof(OutputIndexDisplay));
+                    RaisePropertyChanged(nameof(CanGoPrevious));
+                    RaisePropertyChanged(nameof(CanGoNext));
                     UpdateCurrentOutputImage();
                     StatusText = result.Message ?? Extension.Translate("AIPhotoOps_ProcessingComplete").IfEmptyUse("Processing complete!");
                     traceEvent["Success"] = "true";
