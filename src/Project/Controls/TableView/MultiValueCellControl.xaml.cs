@@ -65,6 +65,14 @@ namespace ParallaxGalleryControl
                 int valueIndex = b.Values!.Select(c => c.Key).ToList().IndexOf(b.DefaultValue);
                 if (SettingsViewController.EditGroup?.RuntimeSettings != null)
                 {
+                    if (SettingsViewController.EditGroup.RuntimeSettings.TryGetValue(b.Key, out var current))
+                    {
+                        int currentIndex = b.Values!.Select(c => c.Key?.ToString()).ToList().IndexOf(current?.ToString());
+                        if (currentIndex != -1)
+                        {
+                            return currentIndex;
+                        }
+                    }
                     if (valueIndex != -1)
                     {
                         SettingsViewController.EditGroup.RuntimeSettings[b.Key] = b.Values![valueIndex].Key!.ToString();
