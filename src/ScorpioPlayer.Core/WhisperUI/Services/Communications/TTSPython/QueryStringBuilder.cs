@@ -42,7 +42,7 @@ namespace WhisperUI
             {
                 speed = 1;
             }
-            queryString["speed"] = speed.ToString();
+            queryString["speed"] = speed.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             if (!string.IsNullOrEmpty(tts_home))
             {
