@@ -61,6 +61,7 @@ namespace WhisperUI
 
 
             var stopwatch = Stopwatch.StartNew();
+            contents ??= new List<TextChunk>();
 
             {
                 if (contents.Any(c => c.Vectors.IsEmptyItems()))
