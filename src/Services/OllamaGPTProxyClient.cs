@@ -40,13 +40,15 @@ public class OllamaGPTProxyClient : IGPTClient
         var selectModel = AppGlobalSettings.OllamaModelName;
         _ollama.SelectedModel = selectModel;
         _Chat = new Chat(_ollama);
+        if (!string.IsNullOrEmpty(systemMessage))
+            _Chat.Messages.Add(new OllamaSharp.Models.Chat.Message(ChatRole.System, systemMessage));
         customEvent.TrackEvent("OllamaModelFile",new Dictionary<string, string> { 
             ["SpeechEnabled"] = AppGlobalSettings.XChatGPTSpeechEnabled.ToString(),
             ["HotkeyEnabled"] = AppGlobalSettings.XChatGPTHotkeyEnabled.ToString(),
         });
 
         var found = localModels.Where(_ => _.Name.ToLower().Contains(selectModel.ToLower())).FirstOrDefault();
-        this.ModelName = found.Name;
+        this.ModelName = found?.Name ?? selectModel;
 
         return true;
     }
@@ -157,9 +159,10 @@ public class OllamaGPTProxyClient : IGPTClient
                     {
                         dict["ResponseText"] = result;
                         dict["takeseconds"] = sw.Elapsed.TotalSeconds.ToString();
-                        IOC.RunAtUI(() => session.FinishedCallback?.Invoke(result));
                     }
+                    IOC.RunAtUI(() => session.FinishedCallback?.Invoke(result));
                     running?.Dispose();
+                    if (stream.Done) return;
                 }
                 var text = stream.Message?.Content ?? "";
                 sb.Append(text);
@@ -203,9 +206,16 @@ public class OllamaGPTProxyClient : IGPTClient
                         customEvent.TrackError(e);
                     }
 
-                    imagesBase64 = session.Images?.Select(_ => File.ReadAllBytes(_).ToBase64());
-                    await foreach (var token in _Chat.SendAsync(promptToSend, imagesBase64, cancellationToken))
-                        _messageCallback?.Invoke(new ChatResponseStream { Message = new OllamaSharp.Models.Chat.Message(ChatRole.Assistant, token) });
+                    try
+                    {
+                        imagesBase64 = session.Images?.Select(_ => File.ReadAllBytes(_).ToBase64());
+                        await foreach (var token in _Chat.SendAsync(promptToSend, imagesBase64, cancellationToken))
+                            _messageCallback?.Invoke(new ChatResponseStream { Message = new OllamaSharp.Models.Chat.Message(ChatRole.Assistant, token) });
+                    }
+                    catch (Exception e)
+                    {
+                        customEvent.TrackError(e);
+                    }
                     _messageCallback?.Invoke(new ChatResponseStream { Done = true });
                 });
             }
