@@ -105,6 +105,8 @@ public class SharpCastGoogleTV : IGoogleTV
                     if (_client.ContainsKey(name))
                     {
                         _client[name].GetStatus();
+                        foreach (var other in Items)
+                            other.IsSelected = other.Name == name;
 
                     }
                     else
@@ -113,7 +115,8 @@ public class SharpCastGoogleTV : IGoogleTV
 
                         var d = new Player(item.Host, item.Port);
 
-                        item.IsSelected = true;
+                        foreach (var other in Items)
+                            other.IsSelected = other == item;
 
                         _client.Add(name, d);
                         ConnectionChanged?.Invoke(d, EventArgs.Empty);
