@@ -48,7 +48,7 @@ public sealed partial class BatchPhotoPage : Page
                 await VM.LoadAsync();
             });
         }
-
+        await f();
     }
 
     private void Grid_DragOver(object sender, DragEventArgs e)
