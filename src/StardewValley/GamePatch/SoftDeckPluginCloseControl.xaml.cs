@@ -202,7 +202,7 @@ namespace WhisperUI
 		public async Task<string> SaveAsync(SoftDeckLocation location, SoftDeckPluginItem plugin)
 		{
 			// ID，标题，地址，位置，插件
-			return (new { Id, Title, Link, location, plugin }).ToJSONString();
+			return (new { Id, Title, Link, ForceQuit, location, plugin }).ToJSONString();
 		}
 
 		private JObject _payload;
@@ -218,6 +218,7 @@ namespace WhisperUI
 				Title = title;
 				handler.SetupTextCallback?.Invoke(title);
 				Link = link;
+				ForceQuit = (bool?)json["ForceQuit"] ?? false;
 				Id = id;
 			}
 		}
