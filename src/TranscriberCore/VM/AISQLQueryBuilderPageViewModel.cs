@@ -96,7 +96,7 @@ namespace WhisperUI
                 cmd.CommandTimeout = 300; // 5 minutes timeout for INSERT/UPDATE/DELETE operations
                 
                 // Determine query type for appropriate execution method
-                var queryType = GeneratedSQL.ToUpperInvariant().Trim();
+                var queryType = System.Text.RegularExpressions.Regex.Replace(GeneratedSQL, @"^(\s*--[^\n]*(\n|$))*", "").ToUpperInvariant().Trim();
                 
                 if (queryType.StartsWith("SELECT") || queryType.StartsWith("WITH"))
                 {
@@ -249,7 +249,7 @@ namespace WhisperUI
             {
                 var connection = ConnectionFactory.GetConnection();
                 using var cmd = connection.CreateCommand();
-                cmd.CommandText = $"EXPLAIN (ANALYZE, BUFFERS) {GeneratedSQL}";
+                cmd.CommandText = $"EXPLAIN {GeneratedSQL}";
                 cmd.CommandTimeout = 30;
                 
                 using var reader = await cmd.ExecuteReaderAsync();
@@ -280,7 +280,7 @@ namespace WhisperUI
                 QueryResults = results;
                 HasQueryResults = results.Count > 0;
                 ResultsStatus = $"Execution plan analysis";
-                StatusMessage = "EXPLAIN ANALYZE completed";
+                StatusMessage = "EXPLAIN completed";
             }
             catch (Exception ex)
             {
