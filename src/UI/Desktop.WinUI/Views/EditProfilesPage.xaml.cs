@@ -27,18 +27,25 @@ public sealed partial class EditProfilesPage : Page, INotifyPropertyChanged, Nat
     /// </summary>
     private SimpleCommand GoBackCommand;
 
+    private bool goingBack = false;
+
     public EditProfilesPage()
     {
         GoBackCommand = new SimpleCommand((where) =>
         {
             try
             {
-                if (this.Frame.CanGoBack)
+                if (this.Frame.CanGoBack && !goingBack)
                 {
-                    fadeoutsb.Completed += (a, b) =>
+                    goingBack = true;
+                    EventHandler<object>? onCompleted = null;
+                    onCompleted = (a, b) =>
                     {
+                        fadeoutsb.Completed -= onCompleted;
+                        goingBack = false;
                         this.Frame.GoBack(new Microsoft.UI.Xaml.Media.Animation.EntranceNavigationTransitionInfo());
                     };
+                    fadeoutsb.Completed += onCompleted;
                     fadeoutsb.Begin();
                 }
             }
