@@ -204,8 +204,8 @@ namespace WhisperUI
         {
             if (!Navigation.TryGoBack())
             {
-                var rootFrame=Window.Current.Content as Microsoft.UI.Xaml.Controls.Frame;
-                if (rootFrame.CanGoBack)
+                var rootFrame=Window.Current?.Content as Microsoft.UI.Xaml.Controls.Frame;
+                if (rootFrame != null && rootFrame.CanGoBack)
                 {
                     rootFrame.GoBack();
                 }
