@@ -87,7 +87,10 @@ public class DownloaderHttpStartServer : IHttpStartServer
         }
 
         var nssm = GetCreateNssm();
-        await nssm.Start(callback);
+        if (nssm != null)
+        {
+            await nssm.Start(callback);
+        }
     }
 
     public async Task StartServerAsync()
