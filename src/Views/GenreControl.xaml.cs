@@ -125,6 +125,7 @@ public sealed partial class GenreControl : UserControl, INotifyPropertyChanged, 
                 {
                 }
 
+                shakeSB.Completed -= ShakeSB_Completed;
                 shakeSB.Completed += ShakeSB_Completed;
                 shakeSB.Begin();
             }
