@@ -61,6 +61,10 @@ public sealed partial class SoftDeckPage : Page
 				{
 					string folderPath = this.GetCurrentProfileSaveFolder();
 					string jsonPath = Path.Combine(folderPath, $"{ctrl.Id}.json");
+					if (File.Exists(jsonPath) == false)
+					{
+						return;
+					}
 
 					JObject json = (await File.ReadAllTextAsync(jsonPath)).FromJObject();
 					json.AddPropertyValue("IconPath", package.Path);
@@ -110,8 +114,15 @@ public sealed partial class SoftDeckPage : Page
 			string cachedData = await e.DataView.GetTextAsync();
 			if (cachedData.IsNotEmptyItems())
 			{
-				SoftDeckPluginItem plugin = cachedData.FromJSONObject<SoftDeckPluginItem>();
-				if (plugin.Name.IsNotEmptyItems())
+				SoftDeckPluginItem plugin = null;
+				try
+				{
+					plugin = cachedData.FromJSONObject<SoftDeckPluginItem>();
+				}
+				catch (Exception)
+				{
+				}
+				if (plugin?.Name.IsNotEmptyItems() == true)
 				{
 					if (sender is FrameworkElement panel)
 					{
@@ -180,7 +191,7 @@ public sealed partial class SoftDeckPage : Page
 	private async Task SaveContentAsync(SoftDeckPluginItemHandler handler, ISoftDeckPluginItemSaver ctrl, SoftDeckPluginItem plugin)
 	{
 		AutoResetEvent scorpe = StringLockerContainer.GetLocker(ctrl.Id);
-		if (scorpe.WaitOne(TimeSpan.FromSeconds(10)))
+		if (await Task.Run(() => scorpe.WaitOne(TimeSpan.FromSeconds(10))))
 		{
 			try
 			{
@@ -294,7 +305,7 @@ public sealed partial class SoftDeckPage : Page
 							if (handler?.Controller is ISoftDeckPluginItemLoader ctrl)
 							{
 								AutoResetEvent scorpe = StringLockerContainer.GetLocker(ctrl.Id);
-								if (scorpe.WaitOne(TimeSpan.FromSeconds(10)))
+								if (await Task.Run(() => scorpe.WaitOne(TimeSpan.FromSeconds(10))))
 								{
 									try
 									{
