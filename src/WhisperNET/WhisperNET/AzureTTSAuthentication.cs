@@ -74,6 +74,7 @@ namespace WhisperUI
             var uri = new UriBuilder(fetchUri);
 
             var reponse =  await client.PostAsync(uri.Uri.AbsoluteUri, null);
+            reponse.EnsureSuccessStatusCode();
             Console.WriteLine("Token Uri: {0}", uri.Uri.AbsoluteUri);
             var myobject = await reponse.Content.ReadAsStringAsync();
              return myobject;
