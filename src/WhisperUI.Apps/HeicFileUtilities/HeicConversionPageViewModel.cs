@@ -159,6 +159,13 @@ namespace WhisperUI.Apps.WhisperUI
                                             var newFileTitleName = Path.GetFileNameWithoutExtension(item.Path) + "." + outputFormat.Trim('.');
                                             fullNewFileTitleName = Path.Combine(des, newFileTitleName);
 
+                                            int duplicateNumber = 1;
+                                            while (File.Exists(fullNewFileTitleName))
+                                            {
+                                                newFileTitleName = $"{Path.GetFileNameWithoutExtension(item.Path)}.{duplicateNumber++}.{outputFormat.Trim('.')}";
+                                                fullNewFileTitleName = Path.Combine(des, newFileTitleName);
+                                            }
+
                                             var stdOutBuffer = new StringBuilder();
                                             var stdErrBuffer = new StringBuilder();
 
