@@ -449,7 +449,7 @@ public class SubtitleGeneratorViewModel : ViewModelBase
                     if (b.Value is TypedTranscript e)
                     {
                         this.TypedTranscripts.Add(e);
-                        this.Position = e?.Segments?.Select(c => c.EndTime)?.Max() ?? this.Position;
+                        this.Position = e?.Segments?.Select(c => c.EndTime).DefaultIfEmpty(this.Position).Max() ?? this.Position;
                         if (e?.Segments?.Select(c => callback?.Invoke(c) ?? c.Text).Where(c => c.IsNotEmptyItems()).ToArray() is { } newTexts)
                         {
                            
