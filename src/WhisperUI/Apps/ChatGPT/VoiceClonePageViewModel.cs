@@ -181,7 +181,7 @@ namespace WhisperUI.Apps.ChatGPT
                         {
                             if (UseRemoteServer) //decode
                             {
-                                var arr = voiceFile.FromBase64ToBytes();
+                                var arr = File.ReadAllText(voiceFile).FromBase64ToBytes();
                                 var targetFile = SystemExtension.GetTmpFileWithExtension("wav");
                                 File.WriteAllBytes(targetFile, arr);
                                 voiceFile = targetFile;
