@@ -107,6 +107,7 @@ public static partial class ConstantValues
 	internal static async Task<NativeHandlerInvokeResult> SignOutAsync(SetttingsGroupEventArgs c)
 	{
 		MessageDialog messageDialog = new MessageDialog(Extension.Translate("Code_SignOutDescription"), Extension.Translate("Code_CodeSignOutTitle"));
+		GlobalApp.InitializeCore(messageDialog);
 		UICommand item = new UICommand(Extension.Translate("Code_SignOutCancel"));
 		messageDialog.Commands.Add(item);
 		UICommand item2 = new UICommand(Extension.Translate("Code_SignOutYes"), delegate
