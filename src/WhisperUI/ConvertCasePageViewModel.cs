@@ -122,7 +122,7 @@ namespace WhisperUI
             string replacement = SpaceReplacement ?? "_";
             if (ReplaceSpaceClusters)
             {
-                text = Regex.Replace(text, @"\s+", replacement);
+                text = Regex.Replace(text, @" +", replacement);
             }
             else
             {
@@ -146,11 +146,11 @@ namespace WhisperUI
             string replacement = NewlineReplacement ?? "↵";
             if (ReplaceNewlineClusters)
             {
-                text = Regex.Replace(text, @"\n+", replacement);
+                text = Regex.Replace(text, @"(\r\n|\r|\n)+", replacement);
             }
             else
             {
-                text = text.Replace("\n", replacement);
+                text = Regex.Replace(text, @"\r\n|\r|\n", replacement);
             }
         }
         InputText = text;

@@ -129,7 +129,7 @@ public class UtilityJobsTests
         vm.ReplaceSpaceClusters = true;
         vm.SpaceReplacement = "-";
         vm.ReplaceCharactersCommand.Execute(null);
-        Assert.Equal("say-_hi_-there-all", vm.InputText);
+        Assert.Equal("say-_hi_-there\tall", vm.InputText);   // a space cluster is spaces only: the tab has options of its own
 
         vm.InputText = "   ";
         vm.UpperCaseCommand.Execute(null); // blank text is left alone
