@@ -69,6 +69,7 @@ namespace WhisperUI
                 audioSessionDir = new(null, sessionId.ToString(), whisperSession);
                 AudioSessionArrivalSetup(audioSessionDir, c => $"[{c.StartTime.ToString("hh\\:mm\\:ss")} - {c.EndTime.ToString("hh\\:mm\\:ss")}] {c.Text}");
 
+                var startIndex = TypedTranscripts.Count;
                 audioSessionDir.Start(null, () => StopCommand?.Execute(null), () => cancel.Cancel(), pItem);
                 RaisePropertyChanged(nameof(IsRecording));
                 while (cancel.IsCancellationRequested is false)
@@ -76,7 +77,14 @@ namespace WhisperUI
                     await Task.Delay(100);
                 }
 
-                var subOutput = await CLIToolBox.ConvertToSubtitleAsync(TypedTranscripts.First().ToJSONString()!.FromJSONObject<TypedTranscript>()!.ToJSONString(indent: true, ignoreNullValues: true));
+                var sessionTranscripts = TypedTranscripts.Skip(startIndex).ToArray();
+                if (sessionTranscripts.IsNotEmptyItems() is false)
+                {
+                    return default;
+                }
+                var merged = sessionTranscripts.First().ToJSONString()!.FromJSONObject<TypedTranscript>()!;
+                merged.Segments = sessionTranscripts.SelectMany(c => c.Segments).OrderBy(c => c.StartTime).ToArray();
+                var subOutput = await CLIToolBox.ConvertToSubtitleAsync(merged.ToJSONString(indent: true, ignoreNullValues: true));
                 if (subOutput.IsNotEmptyItems())
                 {
                     var result = File.ReadAllText(subOutput);
@@ -219,7 +227,7 @@ namespace WhisperUI
                         var savePicker = new Windows.Storage.Pickers.FileSavePicker
                         {
                             SuggestedStartLocation = Windows.Storage.Pickers.PickerLocationId.MusicLibrary,
-                            SuggestedFileName = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                            SuggestedFileName = DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"),
                         };
                         GlobalApp.Initialize(savePicker);
                         savePicker.FileTypeChoices.Add("audio", new List<string>() { ".mp3" });
@@ -251,7 +259,7 @@ namespace WhisperUI
                         {
                             TypedTranscripts.Add(typedTranscript);
 
-                            Position = typedTranscript?.Segments?.Select(c => c.EndTime).Max() ?? Position;
+                            Position = typedTranscript?.Segments?.Select(c => c.EndTime).DefaultIfEmpty(Position).Max() ?? Position;
                             var texts = typedTranscript?.Segments?.Select(c => callback?.Invoke(c) ?? c.Text)
                                     .Where(c => c.IsNotEmptyItems())
                                     .ToArray();
@@ -513,7 +521,8 @@ namespace WhisperUI
                         });
                         item.Clicked += (a, b) =>
                         {
-                            SelectedItem = item;
+                            if (item.IsFile is false)
+                                SelectedItem = item;
                         };
                     }
                 }
@@ -539,7 +548,8 @@ namespace WhisperUI
                         });
                         item.Clicked += (a, b) =>
                         {
-                            SelectedItem = item;
+                            if (item.IsFile is false)
+                                SelectedItem = item;
                         };
                     }
                 }
