@@ -27,7 +27,7 @@ public class DirectoryCopier
             var tempPath = Path.Combine(destinationDir, file.Name);
             if (config.SourceProjectName.IsNotEmptyItems() && config.NewProjectName.IsNotEmptyItems())
             {
-                tempPath = tempPath.Replace(config.SourceProjectName, config.NewProjectName);
+                tempPath = Path.Combine(destinationDir, file.Name.Replace(config.SourceProjectName, config.NewProjectName));
 
             }
             if (config.OverwriteConfig != null)
@@ -37,17 +37,19 @@ public class DirectoryCopier
                 {
                     if (config.OverwriteConfig.CheckMD5)
                     {
+                        bool differs;
                         using (var bufferStream1 = File.OpenRead(tempPath))
                         {
                             using (var bufferStream2 = File.OpenRead(file.FullName))
                             {
                                 var md5_1 = bufferStream2.GetMD5String();
                                 var md5_2 = bufferStream1.GetMD5String();
-                                if (md5_1 != md5_2)
-                                {
-                                    file.CopyTo(tempPath, true);
-                                }
+                                differs = md5_1 != md5_2;
                             }
+                        }
+                        if (differs)
+                        {
+                            file.CopyTo(tempPath, true);
                         }
                         // 如果文件已存在,计算文件的 MD5 值
                     }
@@ -97,7 +99,7 @@ public class DirectoryCopier
                 var tempPath = Path.Combine(destinationDir, subdir.Name);
                 if (config.SourceProjectName.IsNotEmptyItems() && config.NewProjectName.IsNotEmptyItems())
                 {
-                    tempPath = tempPath.Replace(config.SourceProjectName, config.NewProjectName);
+                    tempPath = Path.Combine(destinationDir, subdir.Name.Replace(config.SourceProjectName, config.NewProjectName));
 
                 }
                 CopyDirectory(subdir.FullName, tempPath, true, config);
