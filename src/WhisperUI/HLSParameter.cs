@@ -43,6 +43,7 @@ public class HLSParameter
         string? track = hint.Tracks?.Where(c=>c.IsEnabled)?.FirstOrDefault()?.Uri ;
         if (track.IsNotEmptyItems())
             track = Uri.EscapeDataString(track);
+        this.track = track;
 
 
 
