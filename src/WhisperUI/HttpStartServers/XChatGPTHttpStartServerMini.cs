@@ -101,7 +101,8 @@ namespace WhisperUI.HttpStartServers
                             }
                             else
                             {
-                                break;
+                                _process = null;
+                                throw;
                             }
                         }
                     }
