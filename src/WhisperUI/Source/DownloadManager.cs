@@ -112,7 +112,7 @@ public class AriaIDLItem : IDLItem, IDLItemFile
         }
     }
 
-    public double Size => double.Parse(status.CompletedLength);
+    public double Size => double.Parse(status.TotalLength);
 
     public string Bits => status.Bitfield;
 
