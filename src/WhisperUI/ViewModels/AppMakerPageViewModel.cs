@@ -175,7 +175,7 @@ public class AppMakerPageViewModel : ViewModelBase
 
         CreateIconCommand = new(async (param) =>
         {
-            if (QueryText is { } projectName && projectName.IsNotEmptyItems() && SelectedIconFilePath is { } sourceIconFile)
+            if (QueryText is { } projectName && projectName.IsNotEmptyItems() && SelectedIconFilePath is { } sourceIconFile && SelectedMediaFilePath.IsNotEmptyItems())
             {
                 using var _ = MakeBusy();
                 var parentDir = new DirectoryInfo(SelectedMediaFilePath);
