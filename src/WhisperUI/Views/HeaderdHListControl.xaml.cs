@@ -85,7 +85,6 @@ public sealed partial class HeaderdHListControl : UserControl, INotifyPropertyCh
         Items = new ObservableCollection<IItem>();
         this.InitializeComponent();
         HeaderdHListControl_SeeAll.Content = Extension.Translate(nameof(HeaderdHListControl_SeeAll));
-        Items.CollectionChanged += Items_CollectionChanged;
         scroller.ViewChanged += Scroller_ViewChanged;
     }
 
@@ -191,7 +190,9 @@ public sealed partial class HeaderdHListControl : UserControl, INotifyPropertyCh
     {
         get => myVar; set
         {
+            if (myVar != null) myVar.CollectionChanged -= Items_CollectionChanged;
             myVar = value;
+            if (myVar != null) myVar.CollectionChanged += Items_CollectionChanged;
             if (LoadAll && value.IsNotEmptyItems())
             {
                 PageSizeOverride2 = 100;
