@@ -21,7 +21,7 @@ public sealed partial class SoftDeckIconPickerControl : UserControl,INotifyPrope
     public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
         nameof(Title),
         typeof(string),
-        typeof(SoftDeckPluginOpenControl),
+        typeof(SoftDeckIconPickerControl),
         new PropertyMetadata(default(string)));
 
     public string Title
@@ -34,7 +34,7 @@ public sealed partial class SoftDeckIconPickerControl : UserControl,INotifyPrope
     public static readonly DependencyProperty SourceProperty = DependencyProperty.Register(
         nameof(Source),
         typeof(object),
-        typeof(SoftDeckPluginOpenControl),
+        typeof(SoftDeckIconPickerControl),
         new PropertyMetadata(default(object)));
 
     public object Source
