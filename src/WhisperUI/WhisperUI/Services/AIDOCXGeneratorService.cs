@@ -284,11 +284,11 @@ IMPORTANT: You must write your response into output.txt and upload it using the 
 
             // Extract cache key from output.txt
             var cacheKey = responseJson["cacheKey"]?.ToString();
-            if (string.IsNullOrEmpty(cacheKey))
+            if (string.IsNullOrEmpty(cacheKey) || !cacheKey.StartsWith("docx_generator_", StringComparison.Ordinal))
             {
                 op.AddUpdate("cache_key_missing", "true");
                 throw new InvalidOperationException(
-                    "Cache key not found in response. The AI may not have stored the DOCX correctly.");
+                    "Valid cache key not found in response. The AI may not have stored the DOCX correctly.");
             }
 
             op.AddUpdate("cache_key", cacheKey);
