@@ -321,6 +321,12 @@ IMPORTANT: You must write your response into output.txt and upload it using the 
                     throw new InvalidOperationException("Cache key not found in response. The AI may not have stored the PPTX correctly.");
                 }
 
+                if (!cacheKey.StartsWith("pptx_generator_", StringComparison.Ordinal))
+                {
+                    op.AddUpdate("cache_key_invalid", "true");
+                    throw new InvalidOperationException("Cache key in response does not match the expected pattern.");
+                }
+
                 op.AddUpdate("cache_key", cacheKey);
 
                 // Retrieve the PPTX from cache
