@@ -353,7 +353,7 @@ public class YtDlpItemViewModel : dalnefen.Toolkit14.ViewModelBase
                             StringBuilder sbError = new StringBuilder();
                             using (MakeBusy())
                             {
-                                await CliWrap.Cli.Wrap(ffmpeg)
+                                var convertResult = await CliWrap.Cli.Wrap(ffmpeg)
                                     .WithArguments(parameters)
                                     .WithStandardOutputPipe(CliWrap.PipeTarget.ToStringBuilder(sbMessage))
                                     .WithStandardErrorPipe(CliWrap.PipeTarget.ToStringBuilder(sbError))
@@ -361,7 +361,8 @@ public class YtDlpItemViewModel : dalnefen.Toolkit14.ViewModelBase
                                 .ExecuteAsync(CancellationToken.Token);
                                 var logMessage = sbMessage.ToString();
                                 var logError = sbError.ToString();
-                                File.Delete(targetFile);
+                                if (convertResult.ExitCode == 0 && File.Exists(newFile2))
+                                    File.Delete(targetFile);
                                 if (logMessage.IsNotEmptyItems() == true) Logs.Add(logMessage);
                                 if (logError.IsNotEmptyItems() == true) Logs.Add(logError);
                                 try
@@ -388,7 +389,7 @@ public class YtDlpItemViewModel : dalnefen.Toolkit14.ViewModelBase
                         else
                         {
                             string newFile = $"{ytplayerIndex} - {GetValidFileName(title)}{sourceExtension}";
-                            string newPath = Path.Combine(FullPath, newFile);
+                            string newPath = Path.Combine(folder, newFile);
                             File.Move(targetFile, newPath);
                             AttachedFiles.Add(newPath);
                         }
