@@ -167,7 +167,7 @@ namespace WhisperUI
       dalnefen.Toolkit14.FuncConverter.Converters.TryAdd("BoolToThickness3Converter", new dalnefen.Toolkit14.SimpleConverter((Func<object, object, object>) ((v, p) =>
       {
         bool x = bool.Parse(v.ToString());
-        if (p.ToString() == "r")
+        if ((p?.ToString() ?? "") == "r")
           x = !x;
         return x ? new Thickness(3.0) : new Thickness(0.0);
       })));
@@ -748,13 +748,13 @@ namespace WhisperUI
                 int num2 = audioChannelCount.GetValueOrDefault();
                 TextBlock textBlock = new TextBlock();
                 string text = "HD";
-                if (num2 < 720)
+                if (num2 < 1280)
                   text = "SD";
-                if (num2 >= 720 && num2 < 1080)
+                if (num2 >= 1280 && num2 < 1920)
                   text = "HD";
-                if (num2 >= 1080 && num2 < 2160)
+                if (num2 >= 1920 && num2 < 3840)
                   text = "FHD";
-                if (num2 >= 2160)
+                if (num2 >= 3840)
                   text = "4K";
                 textBlock.Inlines.Add((Inline) new Run()
                 {
