@@ -156,6 +156,8 @@ public static class DownloadHelper
             fileSize = (ulong.Parse(_kvHeader.Value.First()));
             if (fileSize != 0)
                 break;
+            if (tryCount > 10)
+                return (null, null, 0);
         }
 
 
