@@ -19,7 +19,7 @@ public class WordsIAsyncEnumerable : IAsyncEnumerable<string>, IHasReferences
 
         public string GetFullText()
         {
-            return string.Join(string.Empty, _items);
+            return string.Join(string.Empty, _allItems);
         }
 
         public void AddItem(string item)
@@ -30,6 +30,7 @@ public class WordsIAsyncEnumerable : IAsyncEnumerable<string>, IHasReferences
                 this.Inited?.Invoke(this, EventArgs.Empty);
             }
             _items.Enqueue(item);
+            _allItems.Enqueue(item);
             Added?.Invoke(this, item);
         }
 
@@ -61,6 +62,8 @@ public class WordsIAsyncEnumerable : IAsyncEnumerable<string>, IHasReferences
         }
 
         private ConcurrentQueue<string> _items = new ConcurrentQueue<string>();
+
+        private ConcurrentQueue<string> _allItems = new ConcurrentQueue<string>();
 
         bool isFirst = true;
     };
