@@ -1012,7 +1012,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
 
             while (true)
             {
-                if (cts.IsCancellationRequested)
+                if (cts.IsCancellationRequested || !this.IsResponding)
                 {
                     break;
                 }
@@ -1503,7 +1503,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                              TempPath = AppGlobalSettings.TempPathOverride,
                              ModelName = AppGlobalSettings.ImageUpScaleModel,
                              StartTime = (this.StartTimeTS + (this._cutStart ?? TimeSpan.Zero)).ToString(TIMESPANFORMAT),
-                             EndTime = (this.EndTimeTS + (this._cutEnd ?? TimeSpan.Zero)).ToString(TIMESPANFORMAT),
+                             EndTime = (this.EndTimeTS + (this._cutStart ?? TimeSpan.Zero)).ToString(TIMESPANFORMAT),
                              TranscodeVideoFormat = AppGlobalSettings.TranscodeVideoFormat,
                              EnableTTAMode = AppGlobalSettings.EnableTTAMode,
                              UpscaleFactor = AppGlobalSettings.ImageUpscleFactor,
@@ -1751,7 +1751,7 @@ public class StableDiffusionPageViewModel : dalnefen.Toolkit14.ViewModelBase
                             TempPath = AppGlobalSettings.TempPathOverride,
                             ModelName = AppGlobalSettings.ImageUpScaleModel,
                             StartTime = (this.StartTimeTS + (this._cutStart ?? TimeSpan.Zero)).ToString(TIMESPANFORMAT),
-                            EndTime = (this.EndTimeTS + (this._cutEnd ?? TimeSpan.Zero)).ToString(TIMESPANFORMAT),
+                            EndTime = (this.EndTimeTS + (this._cutStart ?? TimeSpan.Zero)).ToString(TIMESPANFORMAT),
                             TranscodeVideoFormat = AppGlobalSettings.TranscodeVideoFormat,
                             EnableTTAMode = AppGlobalSettings.EnableTTAMode,
                             UpscaleFactor = AppGlobalSettings.ImageUpscleFactor,
