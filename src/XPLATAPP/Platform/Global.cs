@@ -187,7 +187,13 @@ namespace WhisperUI
             }
             catch (Exception ex)
             {
-
+                XamarinExtension.WriteMessage(ex.Message, MessageTarget.Console | MessageTarget.File);
+                if (connection != null && connection.State == HubConnectionState.Disconnected)
+                {
+                    connection = null;
+                    timer?.Dispose();
+                    timer = null;
+                }
             }
         }
           private bool useNewImpl = true;
