@@ -224,11 +224,13 @@ namespace WhisperUI.Services
         {
             try
             {
+                // Initialize new engine with specified language
+                var newEngine = new TesseractEngine(tessdata, language, EngineMode.Default);
+
                 // Dispose existing engine if any
                 engine?.Dispose();
 
-                // Initialize new engine with specified language
-                engine = new TesseractEngine(tessdata, language, EngineMode.Default);
+                engine = newEngine;
                 currentLanguage = language;
             }
             catch (System.Exception ex)
