@@ -115,6 +115,7 @@ namespace WhisperUI
                     IsEmpty = true
                 };
 
+                pItems.Add(newer);
                 listControl.Items.AddRange(pItems);
                 UserProfiles.Add(newer);
                 listControl.InitLoadMore();
