@@ -128,7 +128,7 @@ namespace WhisperUI
             bool didGoBack = Navigation.TryGoBack();
             if (!didGoBack)
             {
-                var frame = Microsoft.UI.Xaml.Window.Current.Content as Microsoft.UI.Xaml.Controls.Frame;
+                var frame = Microsoft.UI.Xaml.Window.Current?.Content as Microsoft.UI.Xaml.Controls.Frame;
                 if (frame != null && frame.CanGoBack)
                 {
                     frame.GoBack();
