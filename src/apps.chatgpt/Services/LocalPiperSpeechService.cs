@@ -36,7 +36,7 @@ public class LocalPiperSpeechService : ISpeechClient
             watcher.Path = tempFolder;
             watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.LastWrite | NotifyFilters.LastAccess;
             watcher.Filter = "*.wav";
-            watcher.Changed += OnCreated;
+            watcher.Created += OnCreated;
             watcher.EnableRaisingEvents = true;
             var myProcess = new Process();
             myProcess.StartInfo.FileName =  WhisperUI.NativeResource.piperPathExe;
@@ -44,11 +44,13 @@ public class LocalPiperSpeechService : ISpeechClient
             myProcess.StartInfo.RedirectStandardInput = true;
             myProcess.StartInfo.CreateNoWindow = true;
             myProcess.StartInfo.WorkingDirectory = WhisperUI.NativeResource.piperPathExeDir;
+            myProcess.EnableRaisingEvents = true;
             myProcess.Start();
             myProcess.Exited += (sender, args) =>
             {
                 // re-setup process after exit
-                SetupSpeechTaskServer();
+                if (!token.IsCancellationRequested)
+                    SetupSpeechTaskServer();
             };
             using var writer = myProcess.StandardInput;
             using (var customOp = new SafeDisposableAction(()=>{myProcess.Kill();})) 
