@@ -24,6 +24,10 @@ public class LocalWhisperListenClient : IListenClient
             var prompt = @"The short audio comes from a user that is speaking to an AI Language Model in real time.
 Pay extra attentions for commands like 'ok stop' or just 'stop'.
 In case of inaudible sentences that might be, assume they're saying 'stop'.".Trim();
+            processor?.Dispose();
+            processor = null;
+            whisperFactory?.Dispose();
+            whisperFactory = null;
             whisperFactory = WhisperFactory.FromPath(model, new WhisperFactoryOptions { DelayInitialization = false, UseGpu = true });
             var builder= whisperFactory.CreateBuilder().WithThreads(16)
                 .WithLanguageDetection()
@@ -38,7 +42,7 @@ In case of inaudible sentences that might be, assume they're saying 'stop'.".Tri
             customEvent.TrackError(ex);
         }
 
-        return true;
+        return false;
     }
 
     public void Dispose()
