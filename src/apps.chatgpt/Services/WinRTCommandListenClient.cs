@@ -26,7 +26,7 @@ namespace Apps.ChatGPT.Services;
         public async Task<bool> CreateNewSession(string sessionId)
         {
             await InitializeRecognizer(SpeechRecognizer.SystemSpeechLanguage);
-            return true;
+            return speechRecognizer != null;
         }
 
         private async Task InitializeRecognizer(Windows.Globalization.Language recognizerLanguage)
@@ -67,6 +67,8 @@ namespace Apps.ChatGPT.Services;
             }
             catch (Exception)
             {
+                speechRecognizer?.Dispose();
+                speechRecognizer = null;
             }
 
         }
