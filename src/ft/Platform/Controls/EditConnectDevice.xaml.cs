@@ -59,6 +59,8 @@ namespace WhisperUI
             }
             catch (Exception)
             {
+                Error = "Error happend.";
+                args.Cancel = true;
             }
             finally
             {
