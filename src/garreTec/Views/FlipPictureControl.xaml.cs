@@ -151,6 +151,7 @@ public sealed partial class FlipPictureControl : UserControl, INotifyPropertyCha
                         _poster = uri.ToString();
                         TheTitle = mb.TagLine;
                         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TheTitle)));
+                        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowTitle)));
                         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Poster)));
                     }
                 }
@@ -179,6 +180,7 @@ public sealed partial class FlipPictureControl : UserControl, INotifyPropertyCha
                             _poster = uri.ToString();
                             TheTitle = mb.TagLine;
                             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TheTitle)));
+                            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowTitle)));
                             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Poster)));
                         });
                     }
