@@ -209,7 +209,10 @@ namespace Apps.ChatGPT.Services
                         dict["ResponseText"] = result;
                         dict["takeseconds"] = sw.Elapsed.TotalSeconds.ToString();
                         dict["takemseconds"] = sw.Elapsed.Milliseconds.ToString();
-                        _messages.Add(new() { Role = "assistant", Message = result });
+                        if (!AppGlobalSettings.IsTranslatorGPTApp)
+                        {
+                            _messages.Add(new() { Role = "assistant", Message = result });
+                        }
                     }
                     IOC.RunAtUI(() => session.FinishedCallback?.Invoke(result));
                     running?.Dispose();
@@ -269,7 +272,7 @@ namespace Apps.ChatGPT.Services
                     catch (Exception e)
                     {
                         customEvent.TrackError(e);
-                        if (!reseted)
+                        if (!reseted && sb.Length == 0)
                         {
                             reseted = true;
                             dict["reseted"] = reseted.ToString();
