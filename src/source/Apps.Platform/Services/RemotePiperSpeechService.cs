@@ -40,7 +40,7 @@ public class RemotePiperSpeechService : ISpeechClient, IDisposable
             {
                 var items = File.ReadAllText(jsonFilePath).FromJObject().Properties().Select(c => c.Value.ToString().FromJSONObject<FastTTSItem>()).ToArray();
                 var ff = items.FirstOrDefault(c => c.key == AppGlobalSettings.TTSFastTTSItem);
-                if (ff.num_speakers > 1 && ff.speaker_id_map != null && ff.speaker_id_map.Count > 0)
+                if (ff != null && ff.num_speakers > 1 && ff.speaker_id_map != null && ff.speaker_id_map.Count > 0)
                 {
                     voiceModelName = AppGlobalSettings.TTSFastTTSItemSpeakerFilePath;
                     var speaker_id_text = Path.GetFileNameWithoutExtension(voiceModelName).Split('_', StringSplitOptions.None).LastOrDefault();
@@ -49,7 +49,7 @@ public class RemotePiperSpeechService : ISpeechClient, IDisposable
                         inputPrompt = JsonConvert.SerializeObject(new { text = prompt, speaker_id = speaker_id }, Formatting.None);   
                     }
                 }
-                var fileFullName = Path.Combine(modelFolder, ff.FileName);
+                var fileFullName = ff != null ? Path.Combine(modelFolder, ff.FileName) : null;
                 if (File.Exists(fileFullName))
                 {
                     modelPath = fileFullName;
