@@ -35,6 +35,7 @@ namespace ParallaxGalleryControl
         public SetttingsGroup Group => _group;
 
         Action _oneTimeGobackCallback = null;
+        RoutedEventHandler _saveNewServerHandler = null;
 
         public void UpdateGroupData(SetttingsGroup group)
         {
@@ -94,7 +95,9 @@ namespace ParallaxGalleryControl
                                 if (item.Type == "NativeHandler" && item.DefaultValue == "SaveNewServer")
                                 {
                                     savebtn.Visibility = Visibility.Visible;
-                                    savebtn.Click += async (c, d) =>
+                                    if (_saveNewServerHandler != null)
+                                        savebtn.Click -= _saveNewServerHandler;
+                                    _saveNewServerHandler = async (c, d) =>
                                     {
                                         var res = await Initializer.CurrentOption.NativeHandlerExecutor?.Invoke("SaveNewServer", new SetttingsGroupEventArgs { UISource = this, Group = group, SelectedItem = new SetttingsGroup.Item() { Type = "NativeHandler", DefaultValue = "SaveNewServer" }, Indicator = GetIndicator });
                                         if (res is { DismissViewController: true })
@@ -102,6 +105,7 @@ namespace ParallaxGalleryControl
                                             await Initializer.CurrentOption.NativeHandlerExecutor?.Invoke("ClosePane", new SetttingsGroupEventArgs { UISource = this, SelectedItem = new SetttingsGroup.Item() { Type = "NativeHandler", DefaultValue = "ClosePane" } });
                                         } 
                                     };
+                                    savebtn.Click += _saveNewServerHandler;
                                 }
                             }
                         }
