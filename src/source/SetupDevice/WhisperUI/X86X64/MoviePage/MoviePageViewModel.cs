@@ -297,6 +297,8 @@ public class MoviePageViewModel : ViewModelBase,IHasPictures
                         i.Title = detail.Title;
                     }
                     Item = i;
+                    TitleSpecsItem?.Apply(Item?.Actors, Item?.Awards, Item?.BoxOffice);
+                    RaisePropertyChanged(nameof(TitleSpecsItem));
                     ItemDetail = detail;
 
 
@@ -378,7 +380,7 @@ public class MoviePageViewModel : ViewModelBase,IHasPictures
                     }
                     if (detail.Casts.IsNotEmptyItems())
                     {
-                        PeoplesItems = new ObservableCollection<CastItem>(detail.Casts.OrderByDescending(c => c.CharacterOrRole == "director").ThenBy(c => c.Poster.Contains("douban")));
+                        PeoplesItems = new ObservableCollection<CastItem>(detail.Casts.OrderByDescending(c => c.CharacterOrRole == "director").ThenBy(c => c.Poster?.Contains("douban") == true));
                     }
 
                     if (CurrentSeason != null)
