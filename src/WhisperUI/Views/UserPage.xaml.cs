@@ -160,6 +160,7 @@ public sealed partial class UserPage : Page, NativeNavigable, IDismissable
             var dialog = new MessageDialog(
                 "Code_SignOutDescription".Translate(),
                 "Code_CodeSignOutTitle".Translate());
+            GlobalApp.InitializeCore(dialog);
             var yesCommand = new UICommand("Code_SignOutCancel".Translate());
             dialog.Commands.Add(yesCommand);
             var noCommand = new UICommand("Code_SignOutYes".Translate(), a =>
