@@ -242,7 +242,7 @@ namespace WhisperUI
         public void BackRequested(object sender, object args)
         {
             if (Navigation.TryGoBack()) { }
-            else if (Microsoft.UI.Xaml.Window.Current.Content is Microsoft.UI.Xaml.Controls.Frame rootFrame)
+            else if (Microsoft.UI.Xaml.Window.Current?.Content is Microsoft.UI.Xaml.Controls.Frame rootFrame)
             {
                 if (rootFrame.CanGoBack)
                     rootFrame.GoBack();
