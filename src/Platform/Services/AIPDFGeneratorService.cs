@@ -280,6 +280,11 @@ IMPORTANT: You must write your response into output.txt and upload it using the 
 
             op.AddUpdate("cache_key", cacheKey);
 
+            if (!cacheKey.StartsWith("pdf_generator_", StringComparison.Ordinal))
+            {
+                throw new InvalidOperationException("Cache key in response does not use the expected prefix.");
+            }
+
             // Retrieve PDF from cache
             var cache = new GCPGlobalCache();
             byte[] pdfBytes;
