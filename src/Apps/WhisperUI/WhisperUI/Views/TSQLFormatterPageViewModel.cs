@@ -162,7 +162,7 @@ public class TSQLFormatterPageViewModel : ViewModelBase
     private string MinifySql(string sql)
     {
         // Collapse all whitespace into single spaces
-        return Regex.Replace(sql, @"\s+", " ").Trim();
+        return Regex.Replace(sql, @"'(?:[^']|'')*'|""[^""]*""|\[.*?\]|--[^\n]*\n?|\s+", m => char.IsWhiteSpace(m.Value[0]) ? " " : m.Value).Trim();
     }
 
     private void Clear()
