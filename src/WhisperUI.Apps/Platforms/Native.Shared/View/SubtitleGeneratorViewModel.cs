@@ -248,6 +248,7 @@ public class SubtitleGeneratorViewModel : ViewModelBase
             {
                 await GPTCommon.GetCurrentModelGPTPathAsync();
                 var files = Directory.GetFiles(AppGlobalSettings.LlamaModelsFolder, "ggml-*.bin");
+                Options.Clear();
                 Options.AddRange(files.Select(c => new FileInfo(c).Name));
                 SelectedOption = Options.FirstOrDefault(c => c == AppGlobalSettings.WhisperModelName);
                 if (SelectedOption == null)
@@ -255,12 +256,15 @@ public class SubtitleGeneratorViewModel : ViewModelBase
                     SelectedOption = Options.FirstOrDefault();
                 }
 
+                SubtitleFormats.Clear();
                 SubtitleFormats.AddRange(extensionfeatureflag.GetFeatureFlag("SubtitleFormats").IfEmptyUse("srt,ass,vtt,ssa,lrc").Split(','));
                 SelectedSubtitleFormat = AppGlobalSettings.WhisperSubtitleFormat;
 
                 var items = string.Join(',', Enumerable.Range(1, 50).Select(c => c.ToString()).Prepend("Auto".Translate()));
+                MaxLength.Clear();
                 MaxLength.AddRange(extensionfeatureflag.GetFeatureFlag("WhisperMaxLength").IfEmptyUse(items).Split(','));
 
+                Runtimes.Clear();
                 if (AppGlobalSettings.IsSkiaMacOSApp) {
                     Runtimes.AddRange("Metal".AsArrayEX());
                 }
@@ -272,6 +276,7 @@ public class SubtitleGeneratorViewModel : ViewModelBase
                 SelectedMaxLength = AppGlobalSettings.WhisperSourceMaxLen.IfEmptyUse(MaxLength.FirstOrDefault());
                 SelectedRuntime = AppGlobalSettings.WhisperCppMainFolder;
 
+                SegmentFileTimes.Clear();
                 SegmentFileTimes.AddRange(extensionfeatureflag.GetFeatureFlag("SegmentFileTimes").IfEmptyUse("00:00:10,00:00:20,00:00:30,00:01:00,00:02:00,00:03:00,00:05:00,00:10:00").Split(','));
                 SelectedSegmentFileTime = AppGlobalSettings.ffmpeg_segment_time_file;
 
@@ -282,8 +287,10 @@ public class SubtitleGeneratorViewModel : ViewModelBase
                     if (x.IsNotEmptyItems())
                     {
                         this._dict_SourceLanguages = x;
+                        var savedSourceLanguage = AppGlobalSettings.WhisperSourceLanguage;
+                        SourceLanguages.Clear();
                         SourceLanguages.AddRange(x.Values);
-                        this.SelectedSourceLanguage = x.TryGetValue(AppGlobalSettings.WhisperSourceLanguage).IfEmptyUse("Auto");
+                        this.SelectedSourceLanguage = x.TryGetValue(savedSourceLanguage).IfEmptyUse("Auto");
                     }
                 }
             }
