@@ -108,7 +108,7 @@ public class DownloaderHttpStartServer : IHttpStartServer
             return;
         }
 
-        if (_process == null)
+        if (_process == null || _process.HasExited)
         {
             var log = IOC.Container.GetInstance<ICustomEvent>();
             Dictionary<string, string> dics = new Dictionary<string, string>();
@@ -176,11 +176,12 @@ public class DownloaderHttpStartServer : IHttpStartServer
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 }
                 
-                _process = new Process
+                var process = new Process
                 {
                     StartInfo = startInfo
                 };
-                _process.Start();
+                process.Start();
+                _process = process;
                 CancellationTokenSource = new CancellationTokenSource();
                 CancellationToken token = CancellationTokenSource.Token;
 

@@ -112,7 +112,7 @@ public class HeicStudioHttpStartServer : IHttpStartServer
             return;
         }
 
-        if (_process == null )
+        if (_process == null || _process.HasExited)
         {
             var log = IOC.Container.GetInstance<ICustomEvent>();
             Dictionary<string, string> dics = new Dictionary<string, string>();
@@ -146,11 +146,12 @@ public class HeicStudioHttpStartServer : IHttpStartServer
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 }
                 
-                _process = new Process
+                var process = new Process
                 {
                     StartInfo = startInfo
                 };
-                _process.Start();
+                process.Start();
+                _process = process;
                 CancellationTokenSource = new CancellationTokenSource();
                 var token = CancellationTokenSource.Token;
 

@@ -51,7 +51,7 @@ namespace WhisperUI.HttpStartServers
 
         public async Task StartServerAsync()
         {
-            if (_process == null)
+            if (_process == null || _process.HasExited)
             {
                 var customEvent = IOC.Container.GetInstance<ICustomEvent>();
                 var telemetryProperties = new Dictionary<string, string>();

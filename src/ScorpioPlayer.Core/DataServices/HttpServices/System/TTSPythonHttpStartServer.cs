@@ -66,7 +66,7 @@ public class TTSPythonHttpStartServer : IHttpStartServer, IDisposable, ICanUseGP
     SafeDisposableAction? disposable;
     public async Task StartServerAsync()
     {
-        if (_process == null)
+        if (_process == null || _process.HasExited)
         {
             var events = IOC.Container.GetInstance<ICustomEvent>()!;
             var dic = new Dictionary<string, string>();
@@ -112,8 +112,9 @@ public class TTSPythonHttpStartServer : IHttpStartServer, IDisposable, ICanUseGP
                 }
 
              
-                _process = new Process { StartInfo = pi };
-                _process.Start();
+                var process = new Process { StartInfo = pi };
+                process.Start();
+                _process = process;
 
                 AppGlobalSettings.LastUseTTSPythonPort = r.port.ToString();
                 
