@@ -81,7 +81,10 @@ public class FrpcHttpStartServer : IHttpStartServer
         }
 
         var nssm =GetCreateNssm();
-        await nssm.Start(callback);
+        if (nssm != null)
+        {
+            await nssm.Start(callback);
+        }
     }
     
     public async Task StartServerAsync()

@@ -80,7 +80,10 @@ public class HeicStudioHttpStartServer : IHttpStartServer
         }
     
         var nssm =GetCreateNssm();
-        await nssm.Start(callback);
+        if (nssm != null)
+        {
+            await nssm.Start(callback);
+        }
     }
     
     public async Task StartServerAsync()
