@@ -272,6 +272,7 @@ public sealed partial class CoverControl : UserControl, INotifyPropertyChanged, 
                 {
                 }
 
+                shakeSB.Completed -= ShakeSB_Completed;
                 shakeSB.Completed += ShakeSB_Completed;
                 shakeSB.Begin();
             }

@@ -157,6 +157,7 @@ public sealed partial class ContinueControl : UserControl, INotifyPropertyChange
                     element.RenderTransform = compositeTransform;
                 }
                 catch (Exception) { }
+                shakeSB.Completed -= ShakeSB_Completed;
                 shakeSB.Completed += ShakeSB_Completed;
                 shakeSB.Begin();
             }

@@ -108,6 +108,7 @@ namespace WhisperUI
                     {
 
                     }
+                    shakeSB.Completed -= ShakeSB_Completed;
                     shakeSB.Completed += ShakeSB_Completed;
                     shakeSB.Begin();
                     return;

@@ -244,6 +244,7 @@ public sealed partial class FlipPictureControl : UserControl, INotifyPropertyCha
                     ;
                 }
 
+                this.shakeSB.Completed -= ShakeSB_Completed;
                 this.shakeSB.Completed += ShakeSB_Completed;
                 this.shakeSB.Begin();
             }
