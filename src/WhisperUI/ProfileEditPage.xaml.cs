@@ -20,6 +20,7 @@ namespace WhisperUI
     public sealed partial class ProfileEditPage : Page, INotifyPropertyChanged,NativeNavigable,IDismissable
     {
         SimpleCommand GoBackCommand;
+        bool goingBack;
         SimpleCommand SaveCommand;
         ProfileItem _profileItem;
         bool isBusy=false;
@@ -81,12 +82,17 @@ namespace WhisperUI
             {
                 try
                 {
-                    if (base.Frame.CanGoBack)
+                    if (base.Frame.CanGoBack && !goingBack)
                     {
-                        this.fadeoutsb.Completed += delegate
+                        goingBack = true;
+                        EventHandler<object> onCompleted = null;
+                        onCompleted = delegate
                         {
+                            this.fadeoutsb.Completed -= onCompleted;
+                            goingBack = false;
                             base.Frame.GoBack(new EntranceNavigationTransitionInfo());
                         };
+                        this.fadeoutsb.Completed += onCompleted;
                         this.fadeoutsb.Begin();
                     }
                 }

@@ -18,6 +18,7 @@ namespace WhisperUI
 
         private SimpleCommand ShowCommand;
         private SimpleCommand GoBackCommand;
+        private bool goingBack;
         private bool isBusy;
         private string _currentTitle;
         private string _pageTitle;
@@ -30,12 +31,17 @@ namespace WhisperUI
             {
                 try
                 {
-                    if (Frame.CanGoBack)
+                    if (Frame.CanGoBack && !goingBack)
                     {
-                        fadeoutsb.Completed += (a, b) =>
+                        goingBack = true;
+                        EventHandler<object> onCompleted = null;
+                        onCompleted = (a, b) =>
                         {
+                            fadeoutsb.Completed -= onCompleted;
+                            goingBack = false;
                             Frame.GoBack(new EntranceNavigationTransitionInfo());
                         };
+                        fadeoutsb.Completed += onCompleted;
                         fadeoutsb.Begin();
                     }
                 }
