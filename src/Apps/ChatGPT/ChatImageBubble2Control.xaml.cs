@@ -11,7 +11,7 @@ namespace WhisperUI
 {
     public sealed partial class ChatImageBubble2Control : UserControl
     {
-        public static readonly DependencyProperty MessageProperty = DependencyProperty.Register(nameof(Message), typeof(MessageItem), typeof(ChatBubbleControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty MessageProperty = DependencyProperty.Register(nameof(Message), typeof(MessageItem), typeof(ChatImageBubble2Control), new PropertyMetadata(null));
         public ChatImageBubble2ControlViewModel VM = IOC.Container.GetInstance<ChatImageBubble2ControlViewModel>();
         public MessageItem Message
         {
