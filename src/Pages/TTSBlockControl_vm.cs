@@ -247,7 +247,7 @@ public class TTSBlockControlViewModel:ViewModelBase{
 
                         #region 说话人ID
 
-                        if (item.num_speakers > 1 && item.speaker_id_map != null && item.speaker_id_map.Count > 0)
+                        if (item != null && item.num_speakers > 1 && item.speaker_id_map != null && item.speaker_id_map.Count > 0)
                         {
                             int speakerId = 0;
 
@@ -264,7 +264,7 @@ public class TTSBlockControlViewModel:ViewModelBase{
 
                         #endregion
 
-                        var localPath = Path.Combine(modelFolder, item.FileName);
+                        var localPath = item != null ? Path.Combine(modelFolder, item.FileName) : null;
 
                         if (File.Exists(localPath))
                         {
