@@ -346,7 +346,11 @@ namespace WhisperUI
         {
             if (error.IsNotEmptyItems() && error.StartsWith("WARNING"))
             {
-                return;
+                error = string.Join(Environment.NewLine, error.Split('\n').Select(c => c.TrimEnd('\r')).Where(c => !string.IsNullOrWhiteSpace(c) && !c.StartsWith("WARNING") && !char.IsWhiteSpace(c[0])));
+                if (error.IsEmptyItems())
+                {
+                    return;
+                }
             }
             var sb = new StringBuilder();
             sb.AppendLine(error);
