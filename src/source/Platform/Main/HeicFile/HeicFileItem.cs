@@ -239,6 +239,7 @@ public class YtDlpDownloader : IYtDlpDownloader
             }
             arguments.Add("-o");
             arguments.Add("[%(id)s].%(ext)s");
+            arguments.Add("--");
             arguments.Add(parameter.Url);
             try
             {
@@ -409,6 +410,7 @@ public class YtDlpDownloader : IYtDlpDownloader
                     arguments.Add("-o");
                     arguments.Add("[%(id)s].%(ext)s");
                 }
+                arguments.Add("--");
                 arguments.Add(parameter.Url);
                 try
                 {
