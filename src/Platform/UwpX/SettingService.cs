@@ -70,7 +70,7 @@ namespace PasswordHello.Services
 
         public static void SetDateTime(string key, DateTime value, string containerName = "settings")
         {
-            Set(key, value.ToString("yyyyMMddHHmmss"), containerName);
+            Set(key, value.ToString("yyyyMMddHHmmss", new System.Globalization.CultureInfo("en-US")), containerName);
         }
 
         public static DateTime GetDateTime(string key, DateTime defaultValue, string containerName = "settings")
