@@ -111,6 +111,16 @@ public class ChatJobsTests
 
         Assert.Equal("Answer to: Hello there (1 message, model: tiny-chat.gguf)", await ReadAsync(vm.AskAsync("Hello there", model)));
         Assert.Equal("Answer to: Tell me a joke (2 messages, model: tiny-chat.gguf)", await ReadAsync(vm.AskAsync("Tell me a joke", model)));
+
+        var port = new Uri(GlobalApp.Host).Port;   // the llama server exits on its own: the app's next start brings it back
+        var exited = System.Diagnostics.Process.GetProcesses().First(p =>
+        {
+            try { return File.ReadAllText($"/proc/{p.Id}/cmdline").Contains($":{port}\0"); } catch (Exception) { return false; }
+        });
+        exited.Kill();
+        exited.WaitForExit();
+        server.Launch("/api/llama/paths");
+        Assert.StartsWith("Answer to: Hello again", await ReadAsync(vm.AskAsync("Hello again", model)));
     }
 
     /// <summary>A chat app whose IGPTClient answers: an empty message is refused, then two questions in one conversation.</summary>
@@ -154,6 +164,10 @@ public class ChatJobsTests
             var vm = await LoadedChatAsync("LLAMA3");
             Assert.IsType<OllamaHttpStartServer>(IOC.Container.GetInstance<IHttpStartServer>());
             await AsksTheClientAsync<OllamaGPTProxyClient>(vm, "llama3.2", "3 messages");
+
+            AppGlobalSettings.OllamaModelName = "mistral";   // a model the server doesn't list is asked for by its name
+            vm = await LoadedChatAsync("LLAMA3");
+            Assert.Equal("Answer to: Hello there (1 message, model: mistral)", await ReadAsync(vm.AskAsync("Hello there", null)));
         }
         finally
         {

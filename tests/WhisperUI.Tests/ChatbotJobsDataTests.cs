@@ -39,6 +39,8 @@ public class ChatbotJobsDataTests
         await Until(() => vm.ChatMessages.Count == 3);   // the welcome, the question, the answer
 
         Assert.Equal(("5.00", "2.50"), (eur.Amount, gbp.Amount));
+        usd.Amount = "10/0.5";   // dividing by a fraction is not dividing by zero
+        Assert.Equal("10.00", eur.Amount);
         Assert.StartsWith("Answer to: Is the euro cheap today?", vm.ChatMessages[2].Content);
     }
 
@@ -75,5 +77,11 @@ public class ChatbotJobsDataTests
         Assert.Equal(new[] { "negroni", "tom_collins" }, vm.AllCocktails.Select(c => c.Id).OrderBy(i => i));
         Assert.Equal(3, vm.SelectedCocktail.Ingredients.Count);
         Assert.Matches(@"(?s)^Answer to: .*What can replace Campari\?", vm.ChatMessages[1].Content);
+
+        vm.SearchText = "";
+        vm.SearchText = "tom";
+        vm.SearchText = "";   // typed quickly: the earlier search, still fading out, must not come back
+        await Task.Delay(500);
+        Assert.Equal(2, vm.FilteredCocktails.Count);
     }
 }

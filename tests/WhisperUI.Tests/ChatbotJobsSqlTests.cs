@@ -39,6 +39,27 @@ public class ChatbotJobsSqlTests
         Assert.Equal(3L, Convert.ToInt64(count.Rows.Single()["count"]));
         Assert.Equal(new[] { "pen", "ink", "nib" }, list.Rows.Select(r => r["name"].ToString()));
         await Assert.ThrowsAsync<ArgumentException>(() => builder.GenerateSQLAsync("", "SELECT", schema, type));
+
+        var pair = await db.ExecuteQueryAsync(cs, "SELECT 1 AS id, 2 AS id");   // a repeated column name keeps both values
+        Assert.Equal(new[] { "id", "id_1" }, pair.Columns);
+        Assert.Equal((1L, 2L), (Convert.ToInt64(pair.Rows.Single()["id"]), Convert.ToInt64(pair.Rows.Single()["id_1"])));
+
+        await db.ExecuteNonQueryAsync(cs, "CREATE TABLE pairs (x int, y int, PRIMARY KEY (x, y)); CREATE TABLE links (p int, q int, FOREIGN KEY (p, q) REFERENCES pairs (x, y))");
+        var links = (await db.GetDatabaseSchemaAsync(cs))[table.Replace("items", "links")];   // a two-column key pairs its columns in order
+        Assert.Equal(2, links.Count);
+        Assert.Matches(@"^p .*pairs\.x\]?$", links[0]);
+        Assert.Matches(@"^q .*pairs\.y\]?$", links[1]);
+
+        var page = IOC.Container.GetInstance<AISQLQueryBuilderPageViewModel>();   // the page runs SQL on the connection of its settings
+        await page.OnNavigatedTo(null);
+        (page.DatabaseType, page.ServerAddress, page.ServerPort, page.DatabaseName, page.AuthTypeIndex, page.Username, page.Password) =
+            (type, "127.0.0.1", host.Port.ToString(), host.Database, 1, "tester", "");
+        page.GeneratedSQL = "-- the items\nSELECT name FROM items";   // a comment line before the query: its rows are shown
+        await ((Data.DatabaseExporter.AsyncCommand)page.ExecuteSQLCommand).ExecuteAsync();
+        Assert.Equal(3, page.QueryResults.Count);
+        page.GeneratedSQL = "DELETE FROM items";   // a plan only: nothing is deleted
+        await ((Data.DatabaseExporter.AsyncCommand)page.ExplainSQLCommand).ExecuteAsync();
+        Assert.Equal(3L, Convert.ToInt64((await db.ExecuteQueryAsync(cs, "SELECT count(*) AS n FROM items")).Rows.Single()["n"]));
     }
 
     /// <summary>A PostgreSQL cluster (run as the postgres account: initdb refuses root) or a MariaDB server (any user

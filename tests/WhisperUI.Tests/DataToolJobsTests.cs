@@ -31,6 +31,14 @@ public class DataToolJobsTests
         vm.SwapCommand.Execute(null);
         Assert.StartsWith("select id, name from users", vm.InputText);
         Assert.StartsWith("select id, name from users where id = 1 and active = 1;\n  select", vm.OutputText);
+
+        vm.IsMinify = false;   // a line comment ends at its line; operators and string literals stay whole
+        vm.InputText = "select a -- the note\nfrom t where x >= 1 and y = 'it''s  ok'";
+        vm.FormatCommand.Execute(null);
+        Assert.Equal("SELECT a -- the note\n\nFROM t\nWHERE x >= 1\nAND y = 'it''s  ok'", vm.OutputText);
+        vm.IsMinify = true;
+        vm.FormatCommand.Execute(null);
+        Assert.Equal("select a -- the note\nfrom t where x >= 1 and y = 'it''s  ok'", vm.OutputText);
     }
 
     [Fact]
@@ -149,6 +157,16 @@ public class DataToolJobsTests
         var html = File.ReadAllText(Path.Combine(vm.OutputFolder, "20240120_000000_Party.html"));
         Assert.Contains("<b>8</b>", html);
         Assert.DoesNotContain("alert", html);
+
+        vm.EndDate = new DateTimeOffset(2024, 1, 20, 0, 0, 0, TimeSpan.Zero);   // the end day's mail is included
+        vm.SearchEmailsCommand.Execute(null);
+        await Until(() => vm.StatusMessage == "Loaded 2 emails", vm);
+        vm.SearchText = "Invoice";
+        vm.SearchEmailsCommand.Execute(null);
+        Assert.Equal("Invoice 17", Assert.Single(vm.Emails).Subject);
+        vm.SearchText = "Party";   // a second search looks through all the loaded mail again
+        vm.SearchEmailsCommand.Execute(null);
+        Assert.Equal("Party", Assert.Single(vm.Emails).Subject);
     }
 
     [Fact]

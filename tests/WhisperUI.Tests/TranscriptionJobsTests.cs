@@ -99,6 +99,7 @@ public class TranscriptionJobsTests(StandInServerFixture server)
         AppGlobalSettings.WhisperModelName = "ggml-base.bin";     // a download that went wrong: main.exe can't load it
         Assert.Null(await CLIToolBox.TranscribeTheFileAsync(null, wav));
         Assert.Empty(await DictateAsync(wav));
+        Assert.Null(await IOC.Container.GetInstance<DictationPageViewModel>().TranscriptAsync(wav));   // the page's transcription: no subtitle
     }
 
     [Fact]

@@ -131,6 +131,11 @@ public class UtilityJobsTests
         vm.ReplaceCharactersCommand.Execute(null);
         Assert.Equal("say-_hi_-there\tall", vm.InputText);   // a space cluster is spaces only: the tab has options of its own
 
+        (vm.ReplaceSpaces, vm.ReplaceNewlines) = (false, true);
+        vm.InputText = "one\r\ntwo\rthree";   // a Windows text box breaks lines with \r
+        vm.ReplaceCharactersCommand.Execute(null);
+        Assert.Equal("one↵two↵three", vm.InputText);
+
         vm.InputText = "   ";
         vm.UpperCaseCommand.Execute(null); // blank text is left alone
         Assert.Equal("   ", vm.InputText);
@@ -151,6 +156,10 @@ public class UtilityJobsTests
         vm.SetBinaryInput(new byte[] { 0xff, 0x00, 0x10 }, "a.bin");
         vm.EncodeCommand.Execute(null);
         Assert.Equal("/wAQ", vm.OutputText);
+
+        vm.InputText = new string('A', 150_000);   // the box shows the first 100K characters; a swap moves them all
+        vm.SwapCommand.Execute(null);
+        Assert.Equal(150_000, vm.OutputText.Length);
     }
 
     [Fact]
@@ -180,6 +189,16 @@ public class UtilityJobsTests
         vm.ToggleFormatCommand.Execute(null);
         Assert.False(AppGlobalSettings.UTCNowIs24HourFormat);
         Assert.Matches("(AM|PM)$", vm.DisplayTime);
+
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");   // the standard formats stay in English
+        try
+        {
+            await vm.LoadAsync();
+            Assert.Matches(@"^(Mon|Tue|Wed|Thu|Fri|Sat|Sun), \d\d (Jan|Feb|Mar|Apr|May|Jun|Jul|Aug|Sep|Oct|Nov|Dec) \d{4} \d\d:\d\d:\d\d \+0000$",
+                vm.TimeFormats.Single(f => f.FormatName == "RFC 1123").FormatValue);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 
     // Settings pages: the group comes from the app's shipped JSON through RuntimeService, a change is stored under its name
