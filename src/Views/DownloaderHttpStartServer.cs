@@ -87,7 +87,10 @@ public class DownloaderHttpStartServer : IHttpStartServer
         }
 
         var nssm = GetCreateNssm();
-        await nssm.Start(callback);
+        if (nssm != null)
+        {
+            await nssm.Start(callback);
+        }
     }
 
     public async Task StartServerAsync()
@@ -105,7 +108,7 @@ public class DownloaderHttpStartServer : IHttpStartServer
             return;
         }
 
-        if (_process == null)
+        if (_process == null || _process.HasExited)
         {
             var log = IOC.Container.GetInstance<ICustomEvent>();
             Dictionary<string, string> dics = new Dictionary<string, string>();
@@ -173,11 +176,12 @@ public class DownloaderHttpStartServer : IHttpStartServer
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 }
                 
-                _process = new Process
+                var process = new Process
                 {
                     StartInfo = startInfo
                 };
-                _process.Start();
+                process.Start();
+                _process = process;
                 CancellationTokenSource = new CancellationTokenSource();
                 CancellationToken token = CancellationTokenSource.Token;
 

@@ -80,7 +80,10 @@ public class HeicStudioHttpStartServer : IHttpStartServer
         }
     
         var nssm =GetCreateNssm();
-        await nssm.Start(callback);
+        if (nssm != null)
+        {
+            await nssm.Start(callback);
+        }
     }
     
     public async Task StartServerAsync()
@@ -112,7 +115,7 @@ public class HeicStudioHttpStartServer : IHttpStartServer
             return;
         }
 
-        if (_process == null )
+        if (_process == null || _process.HasExited)
         {
             var log = IOC.Container.GetInstance<ICustomEvent>();
             Dictionary<string, string> dics = new Dictionary<string, string>();
@@ -146,11 +149,12 @@ public class HeicStudioHttpStartServer : IHttpStartServer
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 }
                 
-                _process = new Process
+                var process = new Process
                 {
                     StartInfo = startInfo
                 };
-                _process.Start();
+                process.Start();
+                _process = process;
                 CancellationTokenSource = new CancellationTokenSource();
                 var token = CancellationTokenSource.Token;
 

@@ -96,7 +96,7 @@ namespace WhisperUI
                 cmd.CommandTimeout = 300; // 5 minutes timeout for INSERT/UPDATE/DELETE operations
                 
                 // Determine query type for appropriate execution method
-                var queryType = GeneratedSQL.ToUpperInvariant().Trim();
+                var queryType = System.Text.RegularExpressions.Regex.Replace(GeneratedSQL, @"^(\s*--[^\n]*(\n|$))*", "").ToUpperInvariant().Trim();
                 
                 if (queryType.StartsWith("SELECT") || queryType.StartsWith("WITH"))
                 {
@@ -109,7 +109,14 @@ namespace WhisperUI
                     // Get column names
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
-                        columns.Add(reader.GetName(i));
+                        var name = reader.GetName(i);
+                        var uniqueName = name;
+                        int suffix = 1;
+                        while (columns.Contains(uniqueName))
+                        {
+                            uniqueName = $"{name}_{suffix++}";
+                        }
+                        columns.Add(uniqueName);
                     }
                     
                     // Read data
@@ -249,7 +256,7 @@ namespace WhisperUI
             {
                 var connection = ConnectionFactory.GetConnection();
                 using var cmd = connection.CreateCommand();
-                cmd.CommandText = $"EXPLAIN (ANALYZE, BUFFERS) {GeneratedSQL}";
+                cmd.CommandText = $"EXPLAIN {GeneratedSQL}";
                 cmd.CommandTimeout = 30;
                 
                 using var reader = await cmd.ExecuteReaderAsync();
@@ -280,7 +287,7 @@ namespace WhisperUI
                 QueryResults = results;
                 HasQueryResults = results.Count > 0;
                 ResultsStatus = $"Execution plan analysis";
-                StatusMessage = "EXPLAIN ANALYZE completed";
+                StatusMessage = "EXPLAIN completed";
             }
             catch (Exception ex)
             {
