@@ -9,7 +9,7 @@ using Xunit;
 namespace WhisperUI.Tests;
 
 /// <summary>
-/// The chat apps (issue 4): the ChatGPT shell and its ChatPage, the local LLM chat (Llama2ChatPageViewModel against the
+/// The chat apps: the ChatGPT shell and its ChatPage, the local LLM chat (Llama2ChatPageViewModel against the
 /// llama server), LLaVA, the translators, the models page, the voice assistant's speech and the document search.
 /// The llama server, chat service and speech API are stubs/StandInServer; its answers say what they were asked.
 /// Answers that the view model hands on through IOC.RunAtUI (no dispatcher here) are read from the stream AskAsync returns.

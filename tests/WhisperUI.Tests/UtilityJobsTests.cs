@@ -5,7 +5,7 @@ using Xunit;
 
 namespace WhisperUI.Tests;
 
-/// <summary>Issue 11: the utilities (Just Notepad, Convert case, Base64, UTC now, Password Hello, Soft Deck),
+/// <summary>The utilities (Just Notepad, Convert case, Base64, UTC now, Password Hello, Soft Deck),
 /// the Scorpio media server and the settings pages, driven through the view models IOC gives the pages.</summary>
 public class UtilityJobsTests
 {
