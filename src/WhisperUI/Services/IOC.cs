@@ -63,7 +63,7 @@ public static class IOC
 
         Container.Register(typeof(IWindowAccessor), typeof(DefaultWindowAccessor), LifetimeType.Singleton);
 
-        Container.Register(typeof(IDownloadManager), typeof(dalnefen.ScorpioPlayer.Core.Aria21.Aria2IDownloadManager), LifetimeType.Singleton);
+        Container.Register(typeof(IDownloadManager), typeof(dalnefen.ScorpioPlayer.Core.Aria2.Aria2IDownloadManager), LifetimeType.Singleton);
         Container.Register(typeof(IDatabaseHelper), typeof(PDFAnalyzer.DatabaseHelper), LifetimeType.Singleton);
 
 

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WinAria.Util;
 
-namespace dalnefen.ScorpioPlayer.Core.Aria21;
+namespace dalnefen.ScorpioPlayer.Core.Aria2;
 
 public class AriaManager
 {

@@ -8,7 +8,7 @@ using System.Collections.ObjectModel;
 using AriaNet.Attributes;
 using MonoTorrent;
 
-namespace dalnefen.ScorpioPlayer.Core.Aria21
+namespace dalnefen.ScorpioPlayer.Core.Aria2
 { 
     public class Aria2IDownloadManager : IDownloadManager, IDownloadSpeed
     {
