@@ -19,7 +19,7 @@ namespace WhisperUI
     {
         private bool isBusy;
         private PlaylistSpotlight _backitem;
-        private PlaylistSpotlight[] _ccccccccbackitem;
+        private PlaylistSpotlight[] _allSpotlights;
         private bool _showSeeAll;
 
         public bool IsBusy { get => isBusy; private set => Set(nameof(IsBusy), ref isBusy, value); }
@@ -33,7 +33,7 @@ namespace WhisperUI
 
         public PlaylistSpotlight Spotlight { get => _backitem; set => Set(nameof(Spotlight), ref _backitem, value); }
 
-        public PlaylistSpotlight[] AllSpotlights { get => _ccccccccbackitem; set => Set(nameof(AllSpotlights), ref _ccccccccbackitem, value); }
+        public PlaylistSpotlight[] AllSpotlights { get => _allSpotlights; set => Set(nameof(AllSpotlights), ref _allSpotlights, value); }
 
         public bool ShowSeeAll { get => _showSeeAll; set => Set(nameof(ShowSeeAll), ref _showSeeAll, value); }
 

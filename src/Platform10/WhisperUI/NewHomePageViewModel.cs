@@ -32,7 +32,7 @@ namespace WhisperUI
         readonly IMemCacheIDGroup memCacheIDGroup;
         readonly ISPIMDbService sPIMDbService;
         readonly IAppSettings appSettings;
-        public SimpleCommand XXXXCommand;
+        public SimpleCommand ControlCommand;
         public SimpleCommand MoreCommand;
         public IUIElementPresenter UIElementPresenter { get; set; }
         public NewHomePageViewModel(IPageAccessor pageAccessor, IDeviceTunnel deviceTunnel, ICustomEvent customEvent, IMovieLocalizer movieLocalizer, ITheFileItemService theFileItemService, IMemCacheIDGroup memCacheIDGroup, IGoogleTV googleTV, ICastManager castManager, INavigation navigation, ISPIMDbService sPIMDbService, IAppSettings appSettings)
@@ -65,7 +65,7 @@ namespace WhisperUI
 
         void InitCommands()
         {
-            XXXXCommand = new SimpleCommand(async _ =>
+            ControlCommand = new SimpleCommand(async _ =>
             {
                
             });

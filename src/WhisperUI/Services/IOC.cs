@@ -43,7 +43,7 @@ public static class IOC
         Container.Register(typeof(ICanPlayTheFileEntry), typeof(CanPlayTheFileEntry), LifetimeType.Singleton);
         Container.Register(typeof(IFeatureFlagProvider), typeof(featureflagprovider), LifetimeType.Singleton);
         Container.Register(typeof(ILocalTranslator), typeof(localtranslator), LifetimeType.Singleton);
-        Container.Register(typeof(IIOCProvider), typeof(IOCProvider2), LifetimeType.Singleton);
+        Container.Register(typeof(IIOCProvider), typeof(IOCProvider), LifetimeType.Singleton);
         Container.Register(typeof(IIXREVIKHostProvider), typeof(scorpioxhostprovider), LifetimeType.Singleton);
         Container.Register(typeof(IMediaPlayerManager), typeof(mediaplayermanager), LifetimeType.Singleton);
         Container.Register(typeof(ISettingsGroupStore), typeof(LocalSettingsGroupStore), LifetimeType.Singleton);

@@ -1059,7 +1059,7 @@ public class MoviePageViewModel : ViewModelBase,IHasPictures
     public string? Backdrop { get => _backdrop; set => Set(nameof(Backdrop), ref _backdrop, value); }
     public double MovieProgress { get => _movieProgress; set => Set(nameof(MovieProgress), ref _movieProgress, value); }
     public string? TagLineOrPlot { get => _tagline; set => Set(nameof(TagLineOrPlot), ref _tagline, value); }
-    public IMDb.IMDb? Item { get => _itemsdkfjsldjflskdjf; private set => Set(nameof(Item), ref _itemsdkfjsldjflskdjf, value); }
+    public IMDb.IMDb? Item { get => _item; private set => Set(nameof(Item), ref _item, value); }
     public Action FlyoutAction { get; set; }
 
     public void UpdatePictureSource()
@@ -1369,7 +1369,7 @@ public class MoviePageViewModel : ViewModelBase,IHasPictures
 
     private double _movieProgress;
     private string _tagline;
-    private IMDb.IMDb? _itemsdkfjsldjflskdjf;
+    private IMDb.IMDb? _item;
 
     #endregion
     public IIMDbProgress[]? Progress { get; set; }

@@ -3,7 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace WhisperUI;
 
-public class IOCProvider2 : IIOCProvider
+public class IOCProvider : IIOCProvider
 {
     public IIoCContainer Container => IOC.Container;
 }
