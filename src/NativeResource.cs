@@ -178,8 +178,7 @@ public static class NativeResource
     {
         get
         {
-            var ss = File.ReadAllText(Path.Combine(NativeResource.appxFolder, "speakers", "voices.json"));
-            return ss;
+            return File.ReadAllText(Path.Combine(NativeResource.appxFolder, "speakers", "voices.json"));
         }
     }
     public static string[] ttsspeakerswavs
@@ -461,16 +460,14 @@ public static class NativeResource
     {
         get
         {
-            var content = File.ReadAllText(getBasePathUno5ForFile("ntextcat", "base64iso6392tcsv.txt"));
-            return content;
+            return File.ReadAllText(getBasePathUno5ForFile("ntextcat", "base64iso6392tcsv.txt"));
         }
     }
     public static string base64ofcore14profilexml
     {
         get
         {
-            var content = File.ReadAllText(getBasePathUno5ForFile("ntextcat", "base64ofcore14profilexml.txt"));
-            return content;
+            return File.ReadAllText(getBasePathUno5ForFile("ntextcat", "base64ofcore14profilexml.txt"));
         }
     }
     public static string pythonappfolder

@@ -74,8 +74,6 @@ namespace WhisperUI.Apps.WhisperUI {
                     .WithValidation(CommandResultValidation.None)
                     .ExecuteAsync();
 
-            _ = stdOutBuffer.ToString();
-            _ = stdErrBuffer.ToString();
 
             if (result.ExitCode != 0) {
                 throw new InvalidOperationException(stdErrBuffer.ToString());

@@ -24,8 +24,7 @@ public static class IOSHelper
 
         if (SystemExtension.IsNotEmptyItems(SFSymbolsToSegoeMDL2))
         {
-            var value = SFSymbolsToSegoeMDL2.GetStringValueByKey(SFSymbols);
-            return value;
+            return SFSymbolsToSegoeMDL2.GetStringValueByKey(SFSymbols);
         }
 
         return default;

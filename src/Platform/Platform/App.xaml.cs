@@ -223,8 +223,7 @@ namespace WhisperUI
 
                 option.IconMapGettr = (SFSymbols) =>
                 {
-                    var v = IOSHelper.GetSegoeMDL2Code(SFSymbols);
-                    return v;
+                    return IOSHelper.GetSegoeMDL2Code(SFSymbols);
                 };
 
             });

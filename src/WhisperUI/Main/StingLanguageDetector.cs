@@ -36,8 +36,7 @@ namespace WhisperUI
             if (document.Doctype?.Name.Equals("html", StringComparison.OrdinalIgnoreCase) == true)
             {
                
-                var result = document.ToHtml(new PrettyMarkupFormatter { Indentation = "\t", NewLine = "\n" });
-                return result;
+                return document.ToHtml(new PrettyMarkupFormatter { Indentation = "\t", NewLine = "\n" });
             }
             return null;
         }

@@ -65,8 +65,7 @@ namespace WhisperUI
         {
             get
             {
-                var _r = Item?.IdOrName;
-                return _r;
+                return Item?.IdOrName;
             }
         }
 

@@ -26,7 +26,6 @@ public class AriaManager
         }
 
         jArray.Add(JArray.FromObject(new string[1] { uri }));
-        _ = jArray.ToString();
         return (await AriaUtil.JsonRequestAsync("aria2.addUri", jArray, rpcUrl)).ToString();
     }
 
@@ -40,7 +39,6 @@ public class AriaManager
 
         byte[] array = uri;
         jArray.Add(array.ToBase64());
-        _ = jArray.ToString();
         return (await AriaUtil.JsonRequestAsync("aria2.addTorrent", jArray, rpcUrl)).ToString();
     }
 
@@ -121,7 +119,6 @@ public class AriaManager
 
         jArray.Add(JToken.FromObject(0));
         jArray.Add(JToken.FromObject(1000));
-        _ = jArray.ToString();
         return JsonConvert.DeserializeObject<AriaStatus[]>((await AriaUtil.JsonRequestAsync("aria2.tellWaiting", jArray, rpcUrl)).ToString());
     }
 
@@ -135,7 +132,6 @@ public class AriaManager
 
         jArray.Add(JToken.FromObject(0));
         jArray.Add(JToken.FromObject(1000));
-        _ = jArray.ToString();
         return JsonConvert.DeserializeObject<AriaStatus[]>((await AriaUtil.JsonRequestAsync("aria2.tellStopped", jArray, rpcUrl)).ToString());
     }
 
@@ -150,7 +146,6 @@ public class AriaManager
         JObject jObject = new JObject();
         jObject.Add(new JProperty(name, value));
         jArray.Add(jObject);
-        _ = jArray.ToString();
         return (await AriaUtil.JsonRequestAsync("aria2.changeGlobalOption", jArray, rpcUrl)).ToString();
     }
 

@@ -129,7 +129,7 @@ namespace dalnefen.ScorpioPlayer.Core.Aria2
                         var aria2globalSTatus = await ariaManager.GetGlobalStatusAsync();
                         if (aria2globalSTatus is not null)
                         {
-                            this._speed = new((double)aria2globalSTatus.DownloadSpeed, (double)aria2globalSTatus.UploadSpeed);
+                            this._speed = new(aria2globalSTatus.DownloadSpeed, aria2globalSTatus.UploadSpeed);
                         }
 
                         var ariaStatus0 = await this.ariaManager.TellActiveAsync();

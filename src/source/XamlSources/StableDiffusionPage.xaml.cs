@@ -52,8 +52,7 @@ public class TimeSpanTimeSpanDoubleValueConverter : IValueConverter
             }
             if (parameter?.ToString() == "End")
             {
-                var value2 = TimeSpan.FromMilliseconds(duration.TotalMilliseconds * scale);
-                return value2;
+                return TimeSpan.FromMilliseconds(duration.TotalMilliseconds * scale);
             }
         }
 
