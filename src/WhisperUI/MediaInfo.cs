@@ -391,7 +391,7 @@ public class MediaInfoFileItem : ViewModelBase
 
     internal class TagExtraItem
     {
-        public string IDv3Xml { get; set; }
+        public string ID3Xml { get; set; }
     }
 
     private TagExtraItem AssignTagsArray(JObject format, MediaInfoFileItemSection section)
@@ -410,7 +410,7 @@ public class MediaInfoFileItem : ViewModelBase
             {
                 if (item.Key == "id3v2_priv.XMP")
                 {
-                    extra.IDv3Xml = item.Value;
+                    extra.ID3Xml = item.Value;
                 }
                 else
                 {

@@ -12,9 +12,9 @@ using Windows.Storage.Streams;
 using System.IO;
 
 namespace WhisperUI;
-public class TaglibID3Writer : IDv3Writer
+public class TaglibID3Writer : ID3Writer
 {
-    public async Task<bool> NeedWriteIDv3Async(StorageFile file)
+    public async Task<bool> NeedWriteID3Async(StorageFile file)
     {
         try
         {
@@ -41,7 +41,7 @@ public class TaglibID3Writer : IDv3Writer
         return false;
     }
 
-    public async Task<bool> HasIDv3TrackNumberAsync(StorageFile file)
+    public async Task<bool> HasID3TrackNumberAsync(StorageFile file)
     {
         try
         {
@@ -58,7 +58,7 @@ public class TaglibID3Writer : IDv3Writer
         return true;
     }
     private StringLengthConverter stringLengthConverter = new StringLengthConverter();
-    public async Task UpdateIDv3Async(StorageFile file, string artworkUrl, string? title, string? album, string? trackNumber, string? year, string[]? performers, string[] genres)
+    public async Task UpdateID3Async(StorageFile file, string artworkUrl, string? title, string? album, string? trackNumber, string? year, string[]? performers, string[] genres)
     {
         MemoryStream stream = _cached.TryGetValue(artworkUrl);
         if (stream is null)
@@ -120,7 +120,7 @@ public class TaglibID3Writer : IDv3Writer
         }
     }
 
-    public async Task UpdateIDv3Async(StorageFile file, uint? trackNumber)
+    public async Task UpdateID3Async(StorageFile file, uint? trackNumber)
     {
         using (IRandomAccessStream backgroundStream = await file.OpenAsync(FileAccessMode.ReadWrite))
         using (var inputStream = backgroundStream.AsStream())

@@ -374,11 +374,11 @@ public class YtDlpItemViewModel : dalnefen.Toolkit14.ViewModelBase
                                         if (file is not null && GlobalApp.IsAvailable(file))
                                         {
                                             var tagger = new TaglibID3Writer();
-                                            if (await tagger.NeedWriteIDv3Async(file))
+                                            if (await tagger.NeedWriteID3Async(file))
                                             {
                                                 string? _artist = SystemExtension.IfEmptyUse(uploader, channel);
                                                 string? _album = SystemExtension.IfEmptyUse(playlist_title, this.PlaylistName);
-                                                await tagger.UpdateIDv3Async(file, this.ImageUrl, SystemExtension.IfEmptyUse(title, this.Title), _album, SystemExtension.IfEmptyUse(playlist_index, ytplayerIndex), year: null, performers: _artist is null ? null : dalnefen.Toolkit.Extension.AsIEnumerableEX(_artist)?.ToArray(), genres: tags);
+                                                await tagger.UpdateID3Async(file, this.ImageUrl, SystemExtension.IfEmptyUse(title, this.Title), _album, SystemExtension.IfEmptyUse(playlist_index, ytplayerIndex), year: null, performers: _artist is null ? null : dalnefen.Toolkit.Extension.AsIEnumerableEX(_artist)?.ToArray(), genres: tags);
                                             }
                                         }
                                     }

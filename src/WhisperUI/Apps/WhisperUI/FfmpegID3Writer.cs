@@ -5,8 +5,8 @@ using Windows.Storage;
 using System.Text;
 
 namespace WhisperUI.Apps.WhisperUI {
-    public class FfmpegIDv3Writer : IDv3Writer {
-        public async Task UpdateIDv3Async(StorageFile file, string artworkUrl, string title, string album, string trackNumber, string year, string[] performers, string[] genres) {
+    public class FfmpegID3Writer : ID3Writer {
+        public async Task UpdateID3Async(StorageFile file, string artworkUrl, string title, string album, string trackNumber, string year, string[] performers, string[] genres) {
 
             // FFMPEG
 
