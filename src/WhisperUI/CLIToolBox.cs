@@ -424,7 +424,7 @@ public static class CLIToolBox
         }
     }
 
-    public static async Task<(string, string)> ExecuteCLIAsync(string[] args, string executable, Action<string>? caLLback = null, CancellationToken cancellationToken = default(CancellationToken), string? workingDir = null, string? inputString = null, Dictionary<string, string>? envs = null)
+    public static async Task<(string, string)> ExecuteCLIAsync(string[] args, string executable, Action<string>? callback = null, CancellationToken cancellationToken = default(CancellationToken), string? workingDir = null, string? inputString = null, Dictionary<string, string>? envs = null)
     {
         using IDisposable op = customEvent.StartOp("ExecuteCLIAsync");
         try
@@ -468,11 +468,11 @@ public static class CLIToolBox
 
             CliWrap.CommandResult commandResult = await command.WithStandardOutputPipe(CliWrap.PipeTarget.ToDelegate(async (string input, CancellationToken t) =>
             {
-                caLLback?.Invoke(input);
+                callback?.Invoke(input);
                 ProcessFfmpegLine(input, stdOutBuffer);
             })).WithStandardErrorPipe(CliWrap.PipeTarget.ToDelegate(async (string input, CancellationToken t) =>
             {
-                caLLback?.Invoke(input);
+                callback?.Invoke(input);
                 ProcessFfmpegLine(input, stdOutBuffer);
             })).WithValidation(CliWrap.CommandResultValidation.None)
                 .ExecuteAsync(forceToken.Token, cancellationToken);

@@ -12,7 +12,7 @@ public class SignalRTunnel : ISignalRTunnel
     HubConnection connection;
 
     public GCPGlobalCache Cache = new GCPGlobalCache();
-    public int SplitTImes = 10;
+    public int SplitTimes = 10;
     public bool OneoffData = true;
     public event EventHandler Received;
 

@@ -132,7 +132,7 @@ public static class MarkdownConverter
 
             if (item is ListBlock listBlack)
             {
-                var para = RenderListBLock(richTextBlock, listBlack);
+                var para = RenderListBlock(richTextBlock, listBlack);
                 richTextBlock.AddParagraph(para);
                 continue;
             }
@@ -141,7 +141,7 @@ public static class MarkdownConverter
         return richTextBlock;
     }
 
-    private static IRichTextParagraph RenderListBLock(IRichTextContainer richTextBlock, ListBlock black)
+    private static IRichTextParagraph RenderListBlock(IRichTextContainer richTextBlock, ListBlock black)
     {
         var pare = RichTextFactory.CreateParagraph();
         pare.TextIndent = 20;
@@ -158,7 +158,7 @@ public static class MarkdownConverter
                 }
                 else if (p is ListBlock childBlack)
                 {
-                    var para = RenderListBLock(richTextBlock, childBlack);
+                    var para = RenderListBlock(richTextBlock, childBlack);
                     richTextBlock.AddParagraph(para);
                 }
                 else

@@ -126,10 +126,10 @@ namespace dalnefen.ScorpioPlayer.Core.Aria2
                 {
                     try
                     {
-                        var aria2globalSTatus = await ariaManager.GetGlobalStatusAsync();
-                        if (aria2globalSTatus is not null)
+                        var aria2globalStatus = await ariaManager.GetGlobalStatusAsync();
+                        if (aria2globalStatus is not null)
                         {
-                            this._speed = new(aria2globalSTatus.DownloadSpeed, aria2globalSTatus.UploadSpeed);
+                            this._speed = new(aria2globalStatus.DownloadSpeed, aria2globalStatus.UploadSpeed);
                         }
 
                         var ariaStatus0 = await this.ariaManager.TellActiveAsync();

@@ -9,7 +9,7 @@ using WhisperUI.Views;
 
 namespace WhisperUI;
 
-public class MainVIew : IMainVIew
+public class MainView : IMainView
 {
     public static Action ReloadCallback;
     public void RunReloadFavorites()

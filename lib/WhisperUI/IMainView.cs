@@ -2,8 +2,8 @@ using System.Threading.Tasks;
 
 namespace WhisperUI;
 
-/// <summary>What the shell offers to background code: reload favourites, start listening, show messages (implemented by MainVIew).</summary>
-public interface IMainVIew
+/// <summary>What the shell offers to background code: reload favourites, start listening, show messages (implemented by MainView).</summary>
+public interface IMainView
 {
     void RunReloadFavorites();
     Task<bool> TryListenAsync();

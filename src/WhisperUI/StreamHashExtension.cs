@@ -12,7 +12,7 @@ using dalnefen.Toolkit;
 namespace WhisperUI
 
 {
-    public static class ex
+    public static class StreamHashExtension
     {
         /// <summary>
         /// 异步获取流的hash值
