@@ -109,14 +109,7 @@ namespace WhisperUI
                     // Get column names
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
-                        var name = reader.GetName(i);
-                        var uniqueName = name;
-                        int suffix = 1;
-                        while (columns.Contains(uniqueName))
-                        {
-                            uniqueName = $"{name}_{suffix++}";
-                        }
-                        columns.Add(uniqueName);
+                        Services.DatabaseProviders.DatabaseProviderFactory.AddColumnName(columns, reader.GetName(i));
                     }
                     
                     // Read data

@@ -13,6 +13,20 @@ namespace WhisperUI.Services.DatabaseProviders
         };
 
         /// <summary>
+        /// Adds a result column's name to <paramref name="columns"/>; a repeated name gets _1, _2 ... so that each row keeps every column's value
+        /// </summary>
+        public static void AddColumnName(List<string> columns, string name)
+        {
+            var uniqueName = name;
+            int suffix = 1;
+            while (columns.Contains(uniqueName))
+            {
+                uniqueName = $"{name}_{suffix++}";
+            }
+            columns.Add(uniqueName);
+        }
+
+        /// <summary>
         /// Gets a specific database provider by type
         /// </summary>
         public static IDatabaseProvider GetProvider(DatabaseType databaseType)

@@ -314,14 +314,7 @@ public class PostgreSQLDatabaseProvider : IDatabaseProvider
         // Get column names
         for (int i = 0; i < reader.FieldCount; i++)
         {
-            var name = reader.GetName(i);
-            var uniqueName = name;
-            int suffix = 1;
-            while (columns.Contains(uniqueName))
-            {
-                uniqueName = $"{name}_{suffix++}";
-            }
-            columns.Add(uniqueName);
+            DatabaseProviderFactory.AddColumnName(columns, reader.GetName(i));
         }
 
         // Get rows
