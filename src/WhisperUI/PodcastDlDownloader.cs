@@ -346,7 +346,7 @@ namespace WhisperUI
         {
             if (error.IsNotEmptyItems() && error.StartsWith("WARNING"))
             {
-                error = string.Join(Environment.NewLine, error.Split('\n').Select(c => c.TrimEnd('\r')).Where(c => !string.IsNullOrWhiteSpace(c) && !c.StartsWith("WARNING") && !char.IsWhiteSpace(c[0])));
+                error = YtDlpDownloader.WithoutWarnings(error);
                 if (error.IsEmptyItems())
                 {
                     return;

@@ -599,11 +599,14 @@ public class YtDlpDownloader : IYtDlpDownloader
         }
     }
 
+    /// <summary>The error output without yt-dlp's warnings (a WARNING line and its indented continuation lines).</summary>
+    internal static string WithoutWarnings(string error) => string.Join(Environment.NewLine, error.Split('\n').Select(c => c.TrimEnd('\r')).Where(c => !string.IsNullOrWhiteSpace(c) && !c.StartsWith("WARNING") && !char.IsWhiteSpace(c[0])));
+
     public static async Task DisplayErrorMessageAsync(YtDlpParam parameter,string error, List<string> arguments)
     {
         if (error.IsNotEmptyItems() && error.StartsWith("WARNING"))
         {
-            error = string.Join(Environment.NewLine, error.Split('\n').Select(c => c.TrimEnd('\r')).Where(c => !string.IsNullOrWhiteSpace(c) && !c.StartsWith("WARNING") && !char.IsWhiteSpace(c[0])));
+            error = WithoutWarnings(error);
             if (error.IsEmptyItems())
             {
                 return;
