@@ -38,12 +38,19 @@ public class ChatbotJobsShellTests
     [Fact]
     public async Task SSH_RefusesAWrongPasswordAndCommandsBeforeConnecting()
     {
-        using var host = new SshHost();
         Start("AISSH", fixture.BaseUrl);
         var ssh = IOC.Container.GetInstance<IAISSHService>();
+        int port;
+        using (var host = new SshHost())
+        {
+            port = host.Port;
+            await Assert.ThrowsAsync<InvalidOperationException>(() => ssh.ExecuteRemoteCommandAsync("uname"));
+            await Assert.ThrowsAnyAsync<Exception>(() => ssh.ConnectAsync("127.0.0.1", port, SshHost.User, host.Password + "x"));
+            Assert.False(ssh.IsConnected);
+        }
 
-        await Assert.ThrowsAsync<InvalidOperationException>(() => ssh.ExecuteRemoteCommandAsync("uname"));
-        await Assert.ThrowsAnyAsync<Exception>(() => ssh.ConnectAsync("127.0.0.1", host.Port, SshHost.User, host.Password + "x"));
+        using var other = new SshHost(port, otherKey: true);   // another machine's key at the same address
+        await Assert.ThrowsAnyAsync<Exception>(() => ssh.ConnectAsync("127.0.0.1", port, SshHost.User, other.Password));
         Assert.False(ssh.IsConnected);
     }
 
@@ -84,7 +91,8 @@ public class ChatbotJobsShellTests
         if (!path.StartsWith(dir)) Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
     }
 
-    /// <summary>Debian's sshd on a free loopback port, with a host key made now and a test account whose password is
+    /// <summary>Debian's sshd on a free loopback port (or the given one), with the tests' host key, kept from run to run as a
+    /// machine keeps its own (the app trusts a host's first key), or another made now, and a test account whose password is
     /// set now (AISSHService logs in with a password).</summary>
     sealed class SshHost : IDisposable
     {
@@ -93,16 +101,17 @@ public class ChatbotJobsShellTests
         public int Port { get; }
         public string Password { get; } = Guid.NewGuid().ToString("N");
 
-        public SshHost()
+        public SshHost(int port = 0, bool otherKey = false)
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "chatbotjobs-sshd-" + Guid.NewGuid().ToString("N")[..8])).FullName;
+            var key = otherKey ? Path.Combine(dir, "host_key") : Path.Combine(Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WhisperUI.Tests")).FullName, "sshd_host_key");
             Run("/bin/sh", "-c", $"id -u {User} >/dev/null 2>&1 || useradd -M -d /tmp -s /bin/sh {User}; echo '{User}:{Password}' | chpasswd; mkdir -p /run/sshd");
-            Run("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-f", Path.Combine(dir, "host_key"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            if (!File.Exists(key)) Run("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-f", key);
+            var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            File.WriteAllText(Path.Combine(dir, "sshd_config"), $"Port {Port}\nListenAddress 127.0.0.1\nHostKey {dir}/host_key\nPidFile {dir}/sshd.pid\n" +
+            File.WriteAllText(Path.Combine(dir, "sshd_config"), $"Port {Port}\nListenAddress 127.0.0.1\nHostKey {key}\nPidFile {dir}/sshd.pid\n" +
                 $"PasswordAuthentication yes\nKbdInteractiveAuthentication no\nUsePAM no\nAllowUsers {User}\nStrictModes no\n");
             sshd = Process.Start(new ProcessStartInfo("/usr/sbin/sshd", $"-D -e -f {dir}/sshd_config") { RedirectStandardError = true });
             sshd.ErrorDataReceived += (_, _) => { };
@@ -131,6 +140,7 @@ public class ChatbotJobsShellTests
         public void Dispose()
         {
             sshd.Kill(true);
+            sshd.WaitForExit();
             sshd.Dispose();
         }
     }

@@ -255,7 +255,12 @@ public class SFTPRuntimeConfigHandler : RuntimeConfigHandlerBase
         var port = int.TryParse(Setting(c, "Port"), out var p) ? p : 22;
         var user = User(c);
         var password = Password(c) ?? "";
-        return () => new Renci.SshNet.SftpClient(host, port, user, password);
+        return () =>
+        {
+            var client = new Renci.SshNet.SftpClient(host, port, user, password);
+            client.HostKeyReceived += SshKnownHosts.Verify(host, port);
+            return client;
+        };
     }
 
     public override IPlayListFolder CreateRootFolder(PlayListFolderRuntimeConfigHandlerContext context)

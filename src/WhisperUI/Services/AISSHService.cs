@@ -61,6 +61,7 @@ public class AISSHService : IAISSHService
             connectionInfo.Timeout = TimeSpan.FromSeconds(30);
             
             sshClient = new SshClient(connectionInfo);
+            sshClient.HostKeyReceived += SshKnownHosts.Verify(host, port);
             
             // Run synchronous connect on background thread
             await Task.Run(() => sshClient.Connect());
