@@ -3,7 +3,7 @@
 // (SubhubPageViewModel.base_url, setting AppGlobalSettings.CaptionHubHost): a JSON array of SubtitleSelection
 // ({File, Selection{Id, FileName, Language, ...}}) built from the searched name (an .srt and an .ass in the asked
 // language); an empty name answers "" (nothing found). GET /api/hub/files/{name} serves such a subtitle.
-// 2. A Synology NAS's Download Station Web API (GET /webapi/entry.cgi), as called by
+// 2. A Synology NAS's Download Station Web API (GET or POST /webapi/entry.cgi, a POST's form fields read as the query's), as called by
 // DownloadStationForSynologyPageViewModel: SYNO.API.Auth login/logout and SYNO.DownloadStation.Task
 // list/create/pause/resume/delete. It keeps the tasks in memory; the one account is "admin" with password
 // "synology" (a wrong password answers error 400, a missing or unknown _sid error 119, an unknown task id 404).
@@ -44,9 +44,10 @@ public static class DownloadsEndpoints
         app.MapGet("/api/hub/files/{name}", (string name) =>
             Results.Text($"1\n00:00:01,000 --> 00:00:03,000\n{Path.GetFileNameWithoutExtension(name)}\n", "application/x-subrip"));
 
-        app.MapGet("/webapi/entry.cgi", (HttpRequest r) =>
+        app.MapMethods("/webapi/entry.cgi", ["GET", "POST"], async (HttpRequest r) =>
         {
-            string Q(string name) => r.Query[name].ToString();
+            var form = r.HasFormContentType ? await r.ReadFormAsync() : null;
+            string Q(string name) => form?.ContainsKey(name) == true ? form[name].ToString() : r.Query[name].ToString();
             var (api, method) = (Q("api"), Q("method"));
             if (api == "SYNO.API.Auth" && method == "login")
             {

@@ -173,8 +173,9 @@ public class SynologyRuntimeConfigHandler : RuntimeConfigHandlerBase
         var baseUrl = BaseUrl(context);
         var link = DownloadLink(context);
         if (baseUrl == null || string.IsNullOrEmpty(link) || InstantOnly(context)) return null;
-        var login = JObject.Parse(await Http.GetStringAsync($"{baseUrl}/webapi/entry.cgi?api=SYNO.API.Auth&method=login&version=3&session=DownloadStation&format=sid" +
-            $"&account={Uri.EscapeDataString(User(context) ?? "")}&passwd={Uri.EscapeDataString(Password(context) ?? "")}").ConfigureAwait(false));
+        using var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["account"] = User(context) ?? "", ["passwd"] = Password(context) ?? "" });
+        using var loginResponse = await Http.PostAsync($"{baseUrl}/webapi/entry.cgi?api=SYNO.API.Auth&method=login&version=3&session=DownloadStation&format=sid", form).ConfigureAwait(false);
+        var login = JObject.Parse(await loginResponse.Content.ReadAsStringAsync().ConfigureAwait(false));
         var sid = login["data"]?["sid"]?.ToString();
         if (login["success"]?.Value<bool>() != true || sid == null) return "DownloadStationForSynology_LoginFailed".Translate();
         try

@@ -198,7 +198,8 @@ public class DownloadStationForSynologyPageViewModel : ViewModelBase
 		{
 			StatusMessage = "Connecting to NAS...";
 
-			var url = BuildApiUrl("SYNO.API.Auth", "login", 3, new Dictionary<string, string>
+			var url = BuildApiUrl("SYNO.API.Auth", "login", 3);
+			using var form = new FormUrlEncodedContent(new Dictionary<string, string>
 			{
 				{ "account", Username },
 				{ "passwd", Password },
@@ -206,7 +207,7 @@ public class DownloadStationForSynologyPageViewModel : ViewModelBase
 				{ "format", "cookie" }
 			});
 
-			var response = await httpClient.GetStringAsync(url);
+			var response = await (await httpClient.PostAsync(url, form)).Content.ReadAsStringAsync();
 			var json = JObject.Parse(response);
 
 			if (json["success"]?.Value<bool>() == true)
