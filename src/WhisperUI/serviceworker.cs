@@ -19,6 +19,7 @@ namespace WhisperUI
         public async Task Install(Action<dalnefen.Toolkit14.SystemProcessRunner.ProcessRunnerResult> callback)
         {
             StartAPI(out string url, out Process _process, true);
+            await ListeningAsync(_process, url);
             await (url + "/api/nssm")
                     .PostUrlStringAsync(new Payload(NativeResource.nssmPath, serviceName, sourceExe, args, "install").ToJSONString());
             _process.Kill();
@@ -26,6 +27,7 @@ namespace WhisperUI
         public async Task<bool> IsInstalledAsync()
         {
             StartAPI(out string url, out Process _process, false);
+            await ListeningAsync(_process, url);
             var result = await (url + "/api/nssm")
                 .PostUrlStringAsync(new Payload(NativeResource.nssmPath, serviceName, sourceExe, args, "check").ToJSONString());
             _process.Kill();
@@ -53,6 +55,15 @@ namespace WhisperUI
             _theprocess = _process;
             _theurl = url;
         }
+        /// <summary>Waits until the started helper listens on its port (or has exited), so that the first post is not refused.</summary>
+        private static async Task ListeningAsync(Process process, string url)
+        {
+            var port = new Uri(url).Port;
+            for (int i = 0; i < 300 && !process.HasExited && !System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(c => c.Port == port); i++)
+            {
+                await Task.Delay(100);
+            }
+        }
         /// <summary>
         /// 开启服务
         /// </summary>
@@ -60,6 +71,7 @@ namespace WhisperUI
         public async Task Start(Action<dalnefen.Toolkit14.SystemProcessRunner.ProcessRunnerResult> callback)
         {
             StartAPI(out string url, out Process _process, true);
+            await ListeningAsync(_process, url);
             await (url + "/api/nssm")
                     .PostUrlStringAsync(new Payload(NativeResource.nssmPath, serviceName, sourceExe, args, "start").ToJSONString());
             _process.Kill();
@@ -71,6 +83,7 @@ namespace WhisperUI
         public async Task Stop(Action<dalnefen.Toolkit14.SystemProcessRunner.ProcessRunnerResult> callback)
         {
             StartAPI(out string url, out Process _process, true);
+            await ListeningAsync(_process, url);
             await (url + "/api/nssm")
                     .PostUrlStringAsync(new Payload(NativeResource.nssmPath, serviceName, sourceExe, args, "stop").ToJSONString());
             _process.Kill();
@@ -78,6 +91,7 @@ namespace WhisperUI
         public async Task StopUninstall(Action<dalnefen.Toolkit14.SystemProcessRunner.ProcessRunnerResult> callback)
         {
             StartAPI(out string url, out Process _process, true);
+            await ListeningAsync(_process, url);
             await (url + "/api/nssm")
                     .PostUrlStringAsync(new Payload(NativeResource.nssmPath, serviceName, sourceExe, args, "stop").ToJSONString());
             await (url + "/api/nssm")
@@ -87,6 +101,7 @@ namespace WhisperUI
         public async Task Uninstall(Action<dalnefen.Toolkit14.SystemProcessRunner.ProcessRunnerResult> callback)
         {
             StartAPI(out string url, out Process _process, true);
+            await ListeningAsync(_process, url);
             await (url + "/api/nssm")
                     .PostUrlStringAsync(new Payload(NativeResource.nssmPath, serviceName, sourceExe, args, "remove").ToJSONString());
             _process.Kill();
