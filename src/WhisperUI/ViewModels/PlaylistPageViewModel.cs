@@ -258,14 +258,14 @@ public class PlaylistPageViewModel : ViewModelBase, IPlaylistsDetail
                         var bas = _basicStore.TryRequestItem(c);
                         if (Filters.HasFlag(FilterOption.IsMovie) && bas is not null)
                         {
-                            if (bas.IsTVShow == true)
+                            if (bas.IsTVShow == false)
                             {
                                 return c;
                             }
                         }
                         if (Filters.HasFlag(FilterOption.IsSeries) && bas is not null)
                         {
-                            if (bas.IsTVShow == false)
+                            if (bas.IsTVShow == true)
                             {
                                 return c;
                             }
