@@ -600,7 +600,7 @@ namespace WhisperUI
                 };
 
 
-                foreach (var cast in casts.RelatedIMDbIds)
+                foreach (var cast in casts.RelatedIMDbIds ?? [])
                 {
                     if (cast?.IsNotEmptyItems() == true)
                     {
