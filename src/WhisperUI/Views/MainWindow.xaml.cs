@@ -138,9 +138,9 @@ public sealed partial class MainWindow : Window
             }
             else
             {
-                appWindow.AppWindow.Hide();
                 if (appWindow.Visible)
                 {
+                    appWindow.AppWindow.Hide();
                     if (AppGlobalSettings.UseFloatWindow)
                     {
                         if (_floatWindow is null || _floatWindow.IsClosed)
