@@ -529,7 +529,7 @@ public static class NativeResource
         get
         {
             if (RuntimeInformation.ProcessArchitecture == Architecture.X64)
-                return "C:\\GitHub\\WhisperUI\\resources.shared\\vlcwindows";
+                return getBasePathUno5ForFolder("vlcwindows");
             else
             {
                 var dds = new FileInfo(getBasePathUno5ForFile("vlcmacos", "libvlc.dylib"));
