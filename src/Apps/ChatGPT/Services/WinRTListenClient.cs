@@ -83,7 +83,7 @@ public class WinRTListenClient : IListenClient
     {
         using var op = customEvent.StartOp("IListenClient_WinRTListenClient_TranscribeAsync");
         var sbAll = new StringBuilder();
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 10 && !cancellationToken.IsCancellationRequested; i++)
         {
             await this.InitializeRecognizer(SpeechRecognizer.SystemSpeechLanguage);
             var text = await this.RecognizeWithoutUIDictationGrammarAsync();
