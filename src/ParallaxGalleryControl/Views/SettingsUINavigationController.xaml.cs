@@ -317,6 +317,13 @@ namespace ParallaxGalleryControl
 
         void SettingsUINavigationController_Unloaded(object sender, RoutedEventArgs e)
         {
+            if (Initializer.CurrentOption.EventHub != null)
+                Initializer.CurrentOption.EventHub.BrushChanged -= EventHub_BrushChanged;
+        }
+
+        void EventHub_BrushChanged(object sender, EventArgs e)
+        {
+            header.Background = Initializer.CurrentOption.PageBrush?.Invoke();
         }
 
         private void SettingsUINavigationController_Loaded(object sender, RoutedEventArgs e)
@@ -335,10 +342,7 @@ namespace ParallaxGalleryControl
                 }
                 if (Initializer.CurrentOption.EventHub != null)
                 {
-                    Initializer.CurrentOption.EventHub.BrushChanged += (a, b) =>
-                    {
-                        header.Background = Initializer.CurrentOption.PageBrush?.Invoke();
-                    };
+                    Initializer.CurrentOption.EventHub.BrushChanged += EventHub_BrushChanged;
                 }
             }
         }

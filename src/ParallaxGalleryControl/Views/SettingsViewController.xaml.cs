@@ -33,6 +33,11 @@ public sealed partial class SettingsViewController : Microsoft.UI.Xaml.Controls.
     {
         this.InitializeComponent();
         this.Loaded += SettingsViewController_Loaded;
+        this.Unloaded += (a, b) =>
+        {
+            if (Initializer.CurrentOption.EventHub != null)
+                Initializer.CurrentOption.EventHub.BrushChanged -= EventHub_BrushChanged;
+        };
         if (AutoFocus)
         {
             customGroupSectionList.SizeChanged += List_SizeChanged;
@@ -102,15 +107,17 @@ public sealed partial class SettingsViewController : Microsoft.UI.Xaml.Controls.
             {
                 this.Background = Initializer.CurrentOption.PageBrush?.Invoke();
                 if (Initializer.CurrentOption.EventHub != null) {
-                    Initializer.CurrentOption.EventHub.BrushChanged += (a, b) =>
-                    {
-                        this.Background = Initializer.CurrentOption.PageBrush?.Invoke();
-                    };
+                    Initializer.CurrentOption.EventHub.BrushChanged += EventHub_BrushChanged;
                 }
             }
 
 
         }
+    }
+
+    private void EventHub_BrushChanged(object sender, EventArgs e)
+    {
+        this.Background = Initializer.CurrentOption.PageBrush?.Invoke();
     }
 
     public SettingsViewController(SetttingsGroup group) : this()
